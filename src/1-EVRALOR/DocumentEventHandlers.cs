@@ -1,0 +1,468 @@
+using System;
+using System.ComponentModel;
+using System.Linq;
+using App.Licensing;
+
+//Thư viện Acad (AutoCad)
+using Autodesk.AutoCAD.Colors;
+using Autodesk.AutoCAD.DatabaseServices;
+using Autodesk.AutoCAD.Geometry;
+using Autodesk.AutoCAD.EditorInput;
+using Autodesk.AutoCAD.ApplicationServices;
+using Autodesk.AutoCAD.Runtime;
+
+using System.Windows.Forms;
+using Application = Autodesk.AutoCAD.ApplicationServices.Application;
+using StringTable = Config.StringTable;
+
+namespace App.Drawing
+{
+    [LicenseProvider(typeof(TrialLicenseProvider))]
+    public static class DocumentEventHandlers
+    {
+        #region _Main_
+
+        public static void HandleDocumentActivated(object sender, DocumentActivationChangedEventArgs e)
+        {
+            try
+            {
+                ToolkitHelpers.SetPrimaryLanguage(0);
+            }
+            catch (System.Exception)
+            {
+            }
+        }
+
+        public static void HandleDocumentLockModeChanged(object sender, DocumentLockModeChangedEventArgs e)
+        {
+            if (StringTable.GetFlag(1060)) return;
+
+            string commandName = e.GlobalCommandName.ToUpper();
+            if (commandName == StringTable.GetString(4660))
+            {
+                Document document = Application.DocumentManager.MdiActiveDocument;
+                Database database = document.Database;
+                Editor editor = document.Editor;
+
+                PromptSelectionResult selectionResult = editor.SelectImplied();
+                SelectionSet selectionSet = selectionResult.Value;
+
+                if (selectionResult.Status == PromptStatus.OK)
+                {
+                    ObjectId objectId = selectionResult.Value.GetObjectIds()[0];
+                    Transaction transaction = database.TransactionManager.StartTransaction();
+                    using (transaction)
+                    {
+                        Entity entity = transaction.GetObject(objectId, OpenMode.ForWrite) as Entity;
+                        transaction.Commit();
+                    }
+                }
+                editor.SetImpliedSelection(selectionSet);
+            }
+            else if (commandName == StringTable.GetString(4664) || commandName == StringTable.GetString(4668))
+            {
+                Document document = Application.DocumentManager.MdiActiveDocument;
+                Database database = document.Database;
+                Editor editor = document.Editor;
+
+                ToolkitHelpers.SetSecondaryLanguage(0);
+
+                PromptSelectionResult selectionResult = editor.SelectImplied();
+                SelectionSet selectionSet = selectionResult.Value;
+
+                if (selectionResult.Status == PromptStatus.OK)
+                {
+                    if (DrawingSettings.RepeatCount == 1)
+                    {
+                        ObjectId objectId = selectionResult.Value.GetObjectIds()[0];
+                        Transaction transaction = database.TransactionManager.StartTransaction();
+                        using (transaction)
+                        {
+                            Entity entity = transaction.GetObject(objectId, OpenMode.ForWrite) as Entity;
+
+                            if (entity.GetType().Name.ToUpper().Contains(StringTable.GetString(4672)) && DrawingSettings.ShowBorders)
+                            {
+                                e.Veto();
+                                ToolkitHelpers.SetSecondaryLanguage(0);
+
+                                Dimension dimension = entity as Dimension;
+
+                                //Main text value
+                                string measuredText = dimension.Measurement.ToString(StringTable.GetString(3244));
+                                string dimensionText = dimension.DimensionText;
+                                if (dimensionText != "")
+                                {
+                                    DrawingSettings.LabelFormat = dimensionText;
+                                    SuffixPickerForm suffixForm = new SuffixPickerForm();
+                                    suffixForm.HighlightEntry();
+                                    suffixForm.StartPosition = FormStartPosition.CenterScreen;
+                                    suffixForm.ShowDialog();
+                                }
+                                else
+                                {
+                                    DrawingSettings.LabelFormat = measuredText;
+                                    SuffixPickerForm suffixForm = new SuffixPickerForm();
+                                    suffixForm.StartPosition = FormStartPosition.CenterScreen;
+                                    suffixForm.ShowDialog();
+                                }
+                                if (DrawingSettings.LabelFormat != "" && DrawingSettings.LabelFormat != measuredText)
+                                {
+                                    dimension.DimensionText = DrawingSettings.LabelFormat;
+                                }
+                                else
+                                {
+                                    dimension.DimensionText = "";
+                                }
+                                ToolkitHelpers.SetPrimaryLanguage(12);
+
+                            }
+                            //2. TH - Lựa chọn là Text -> Thay đổi giá trị
+                            else if (entity.GetType().Name.ToUpper() == StringTable.GetString(3420))
+                            {
+                                e.Veto();
+                                ToolkitHelpers.SetSecondaryLanguage(0);
+
+                                //Xu ly Text
+                                DBText text = entity as DBText;
+                                if (text.TextString.Contains(StringTable.GetString(4676)))
+                                {
+                                    text.TextString = text.TextString.Replace(StringTable.GetString(4676), StringTable.GetString(1728));
+                                }
+
+                                if (text.TextString.Contains(StringTable.GetString(4680)))
+                                {
+                                    text.TextString = text.TextString.Replace(StringTable.GetString(4680), StringTable.GetString(1752));
+                                }
+
+                                if (CadExtensions2.IsAffirmativeAnswer(text.TextString))
+                                {
+                                    DrawingSettings.GroupLabel = text.TextString;
+                                    ValuePickerForm valueForm = new ValuePickerForm() { StartPosition = FormStartPosition.CenterScreen };
+                                    Application.ShowModalDialog(valueForm);
+                                    valueForm.Name = StringTable.GetString(4684) + text.Height.ToString(StringTable.GetString(3244)) + StringTable.GetString(4688) + DrawingSettings.PageWidth.ToString(StringTable.GetString(3244)) + StringTable.GetString(4692);
+
+                                    text.TextString = DrawingSettings.GroupLabel;
+                                    ToolkitHelpers.SetPrimaryLanguage(14);
+                                }
+                                else
+                                {
+                                    string sizeText = text.Height.ToString(StringTable.GetString(3244)) + StringTable.GetString(4696) + DrawingSettings.PageWidth.ToString(StringTable.GetString(3244)) + StringTable.GetString(4700);
+
+                                    DrawingSettings.LastMessage = text.TextString;
+                                    MultilineTextForm textForm = new MultilineTextForm(sizeText) { StartPosition = FormStartPosition.CenterScreen };
+                                    Application.ShowModalDialog(textForm);
+
+                                    text.TextString = DrawingSettings.LastMessage;
+                                    ToolkitHelpers.SetPrimaryLanguage(0);
+                                }
+                            }
+                            else
+                            {
+                                //Xu ly khi chon sai
+                                editor.WriteMessage(StringTable.GetString(4704));
+                            }
+
+                            transaction.Commit();
+                        }
+
+                        selectionSet.Dispose();
+                        editor.SetImpliedSelection(selectionSet);
+                    }
+                    else
+                    {
+                        ToolkitHelpers.SetSecondaryLanguage(0);
+                    }
+                }
+            }
+            else if (commandName == StringTable.GetString(4708))
+            {
+                Document document = Application.DocumentManager.MdiActiveDocument;
+                Database database = document.Database;
+                Editor editor = document.Editor;
+
+                ToolkitHelpers.SetSecondaryLanguage(0);
+
+                //Object in db
+                PromptSelectionResult selectionResult = editor.SelectImplied();
+                ObjectId[] objectIds = selectionResult.Status == PromptStatus.OK ? selectionResult.Value.GetObjectIds() : new ObjectId[0];
+            }
+            else
+            {
+                #region _If_
+
+                if (commandName == StringTable.GetString(4712))
+                {
+                    return;
+                }
+                else if (commandName == StringTable.GetString(4716))
+                {
+                    return;
+                }
+                else if (commandName == StringTable.GetString(4720))
+                {
+                    return;
+                }
+                else if (DrawingSettings.FieldNames.Contains(commandName) && commandName != "" && DrawingSettings.SelectionMode == 1)
+                {
+                    ToolkitHelpers.SetSecondaryLanguage(0);
+                }
+                else if (commandName == StringTable.GetString(1088) && DrawingSettings.SelectionMode == 1 && DrawingSettings.HasSelection)
+                {
+                    if ((DateTime.Now - DrawingSettings.CreatedAt).TotalMilliseconds < 1.2 * MouseNativeMethods.GetDoubleClickTime())
+                    {
+                        Editor waitingEditor = Application.DocumentManager.MdiActiveDocument.Editor;
+                    }
+                    else
+                    {
+                        ToolkitHelpers.SetPrimaryLanguage(0);
+                        DrawingSettings.HasSelection = false;
+                        Editor activeEditor = Application.DocumentManager.MdiActiveDocument.Editor;
+                    }
+                }
+                else if (DrawingSettings.AttributeNames.Contains(commandName) && DrawingSettings.SelectionMode == 1)
+                {
+                    ToolkitHelpers.SetPrimaryLanguage(0);
+                }
+                else if (DrawingSettings.BlockNames.Contains(commandName) && DrawingSettings.SelectionMode == 2)
+                {
+                    ToolkitHelpers.SetSecondaryLanguage(0);
+                }
+                else if (DrawingSettings.LayerNames.Contains(commandName) && DrawingSettings.SelectionMode == 2)
+                {
+                    ToolkitHelpers.SetPrimaryLanguage(0);
+                }
+                else
+                {
+                    if (commandName.Trim().Contains(StringTable.GetString(4724)))
+                    {
+                        string[] commandParts = commandName.Trim().Split(new char[2] { ')', ':' });
+                        commandName = commandParts[1].Trim().ToUpper();
+                    }
+
+                    if (DrawingSettings.TagNames.Contains(commandName) && commandName != "")
+                    {
+                        ToolkitHelpers.SetSecondaryLanguage(0);
+                    }
+                }
+
+                #endregion _If_
+            }
+        }
+
+        public static void HandleDocumentCollectionCreated(object sender, DocumentCollectionEventArgs e)
+        {
+            Document document = Application.DocumentManager.MdiActiveDocument;
+            //Subscribe
+            document.CommandEnded += HandleCommandEnded;
+            document.CommandCancelled += HandleCommandEnded;
+            document.CommandFailed += HandleCommandEnded;
+
+            try
+            {
+                ToolkitHelpers.SetPrimaryLanguage(0);
+            }
+            catch (System.Exception)
+            {
+            }
+        }
+
+        public static void HandleCommandEnded(object sender, CommandEventArgs e)
+        {
+            ToolkitHelpers.SetPrimaryLanguage(0);
+        }
+
+        public static void ReportSelectionCount(object sender, System.EventArgs e)
+        {
+            if (StringTable.GetFlag(1064)) return;
+
+            Document document = Application.DocumentManager.MdiActiveDocument;
+            Editor editor = document.Editor;
+
+            PromptSelectionResult selectionResult = editor.SelectImplied();
+            if (!(selectionResult.Status == PromptStatus.OK)) return;
+
+            ObjectId[] objectIds = selectionResult.Value.GetObjectIds();
+            string handles = "";
+
+            foreach (ObjectId objectId in objectIds) handles = handles + StringTable.GetString(4728) + objectId.ToString();
+
+            editor.WriteMessage(StringTable.GetString(4732) + objectIds.Length.ToString() + StringTable.GetString(1760));
+        }
+
+        public static void HandleObjectModified(object sender, ObjectEventArgs e)
+        {
+            Document document = Application.DocumentManager.MdiActiveDocument;
+            Database database = document.Database;
+            Editor editor = document.Editor;
+            editor.WriteMessage(StringTable.GetString(4736));
+        }
+
+        private static void HandleFixedTextModified(object sender, ObjectEventArgs e)
+        {
+            if (StringTable.GetFlag(1068)) return;
+
+            Editor editor = Application.DocumentManager.MdiActiveDocument.Editor;
+            Database database = Application.DocumentManager.MdiActiveDocument.Database;
+            DBText text = e.DBObject as DBText;
+
+            if (text != null)
+            {
+                if (text.Layer == DrawingSettings.KeySeventyEight)
+                {
+                    editor.WriteMessage(StringTable.GetString(4740) + text.TextString);
+
+                    Transaction transaction = database.TransactionManager.StartTransaction();
+                    using (transaction)
+                    {
+                        transaction.Commit();
+                    }
+                }
+            }
+        }
+
+        public static void HandleWblockNotice(object sender, WblockNoticeEventArgs e)
+        {
+            Document document = Application.DocumentManager.MdiActiveDocument;
+            Database database = document.Database;
+            Editor editor = document.Editor;
+            editor.WriteMessage(StringTable.GetString(4744));
+        }
+
+        #endregion _Main_
+
+        #region _Others_
+
+        public static void HandleApplicationIdle(object sender, EventArgs e)
+        {
+            try
+            {
+                DrawingSettings.BlockReader.OnIdle();
+                DrawingSettings.ViewSettings.OnIdle();
+            }
+            catch
+            {
+            }
+        }
+
+        public static void HandleBeginDoubleClick(object sender, BeginDoubleClickEventArgs e)
+        {
+            DrawingSettings.AnchorPoint = e.Location;
+        }
+
+        #endregion _Others_
+
+        #region _EndActions_
+
+        public static void HandleKeyDown(object sender, System.Windows.Forms.KeyEventArgs e)
+        {
+            if (StringTable.GetFlag(1072)) return;
+
+            if (e.KeyData == System.Windows.Forms.Keys.Escape && DrawingSettings.StepSize == 1)
+            {
+                try
+                {
+                    Editor editor = Application.DocumentManager.MdiActiveDocument.Editor;
+                    ToolkitHelpers.SetPrimaryLanguage(0);
+                    DrawingSettings.CreatedAt = System.DateTime.Now.AddSeconds(-3);
+                    DrawingSettings.ModifiedAt = System.DateTime.Now.AddSeconds(-3);
+                }
+                catch (System.Exception)
+                {
+                }
+            }
+            else if (e.KeyData == System.Windows.Forms.Keys.Return && DrawingSettings.StartIndex == 1)
+            {
+                try
+                {
+                    Editor editor = Application.DocumentManager.MdiActiveDocument.Editor;
+                    ToolkitHelpers.SetPrimaryLanguage(0);
+                    DrawingSettings.CreatedAt = System.DateTime.Now.AddSeconds(-3);
+                    DrawingSettings.ModifiedAt = System.DateTime.Now.AddSeconds(-3);
+                }
+                catch (System.Exception)
+                {
+                }
+            }
+        }
+
+        public static void TrackDoubleClickCandidate(object sender, System.Windows.Forms.MouseEventArgs e)
+        {
+            if (StringTable.GetFlag(1076)) return;
+
+            try
+            {
+                Document document = Application.DocumentManager.MdiActiveDocument;
+                Database database = document.Database;
+                Editor editor = document.Editor;
+
+                PromptSelectionResult selectionResult = editor.SelectImplied();
+                SelectionSet selectionSet = selectionResult.Value;
+                if (selectionResult.Status == PromptStatus.OK)
+                {
+                    int count = selectionResult.Value.GetObjectIds().Count();
+                    if (count == 1)
+                    {
+                        ObjectId objectId = selectionResult.Value.GetObjectIds()[0];
+                        Transaction transaction = database.TransactionManager.StartTransaction();
+                        using (transaction)
+                        {
+                            Entity entity = transaction.GetObject(objectId, OpenMode.ForRead) as Entity;
+                            if (entity.GetType().Name.ToUpper() == StringTable.GetString(4748) || entity.GetType().Name.ToUpper() == StringTable.GetString(4752))
+                            {
+                                ToolkitHelpers.SetSecondaryLanguage(0);
+                                DrawingSettings.HasSelection = true;
+                                DrawingSettings.CreatedAt = System.DateTime.Now;
+                            }
+                            transaction.Commit();
+                        }
+                    }
+                }
+            }
+            catch (System.Exception)
+            {
+            }
+        }
+
+        public static void TrackTextClick(object sender, System.Windows.Forms.MouseEventArgs e)
+        {
+            if (StringTable.GetFlag(1080)) return;
+
+            try
+            {
+                Document document = Application.DocumentManager.MdiActiveDocument;
+                Database database = document.Database;
+                Editor editor = document.Editor;
+
+                PromptSelectionResult selectionResult = editor.SelectImplied();
+                SelectionSet selectionSet = selectionResult.Value;
+                if (selectionResult.Status == PromptStatus.OK)
+                {
+                    int count = selectionResult.Value.GetObjectIds().Count();
+                    if (count == 1)
+                    {
+                        ObjectId objectId = selectionResult.Value.GetObjectIds()[0];
+                        Transaction transaction = database.TransactionManager.StartTransaction();
+                        using (transaction)
+                        {
+                            Entity entity = transaction.GetObject(objectId, OpenMode.ForRead) as Entity;
+                            if (entity.GetType().Name.ToUpper() == StringTable.GetString(3420))
+                            {
+                                ToolkitHelpers.SetSecondaryLanguage(0);
+                                DrawingSettings.IsPreview = true;
+                                DrawingSettings.ModifiedAt = System.DateTime.Now;
+                            }
+                            transaction.Commit();
+                        }
+                    }
+                }
+            }
+            catch (System.Exception)
+            {
+            }
+        }
+
+        #endregion _EndActions_
+
+        static DocumentEventHandlers() => LicenseManager.Validate(typeof(DocumentEventHandlers));
+    }
+}

@@ -1,0 +1,160 @@
+using Config;
+using App.Licensing;
+using System.Collections.Generic;
+using Autodesk.AutoCAD.Runtime;
+using Autodesk.AutoCAD.ApplicationServices;
+using Autodesk.AutoCAD.DatabaseServices;
+using Autodesk.AutoCAD.DatabaseServices.Filters;
+using Autodesk.AutoCAD.DatabaseServices.LinkedData;
+using Autodesk.AutoCAD.Windows;
+using Autodesk.AutoCAD.Colors;
+using Autodesk.AutoCAD.EditorInput;
+using Autodesk.AutoCAD.GraphicsInterface;
+using Autodesk.AutoCAD.Geometry;
+namespace App.Drawing
+{
+    [System.ComponentModel.LicenseProvider(typeof(TrialLicenseProvider))]
+    public static class DocumentExtensions
+    {
+        static DocumentExtensions()
+        {
+            System.ComponentModel.LicenseManager.Validate(typeof(DocumentExtensions));
+        }
+
+        ///This method is used to draw an offset line between two picked points.
+        public static bool DrawOffsetLine(this Document document, string layerName, double offset)
+        {
+            if (StringTable.bmn(992))
+            {
+            }
+            else
+            {
+                Database database = document.Database;
+                Autodesk.AutoCAD.DatabaseServices.Line line = new Autodesk.AutoCAD.DatabaseServices.Line();
+                Point3d FirstPoint;
+                Point3d SecondPoint;
+                ObjectId CreatedID = ObjectId.Null;
+                Editor ed = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument.Editor;
+
+                PromptPointOptions FirstPointOption = new PromptPointOptions("");
+                FirstPointOption.Message = StringTable.bmp(4560);
+
+                PromptPointResult result;
+                result = document.Editor.GetPoint(FirstPointOption);
+                FirstPoint = result.Value;
+                if (result.Status == PromptStatus.Cancel)
+                {
+                    return false;
+                }
+                else
+                {
+                    PromptPointOptions SecondPointOption = FirstPointOption;
+                    SecondPointOption.Message = StringTable.bmp(4564);
+                    SecondPointOption.UseBasePoint = true;
+                    SecondPointOption.BasePoint = FirstPoint;
+
+                    result = document.Editor.GetPoint(SecondPointOption);
+                    SecondPoint = result.Value;
+                    if (result.Status == PromptStatus.Cancel)
+                    {
+                        return false;
+                    }
+                    else
+                    {
+                        CreatedID = EntityHelpers.bcs(database, FirstPoint, SecondPoint, StringTable.bmp(716), offset);
+                        EntityExtensions.SetLayer(CreatedID, layerName);
+                        return true;
+                    }
+                }
+            }
+            return false;
+        }
+        ///This method is used to draw two offset lines, or a closed rectangle between them.
+        public static bool DrawOffsetBand(this Document document, string layerName, double length, double width, bool type)
+        {
+            Database database = document.Database;
+            Point3d FirstPoint = new Point3d();
+            Point3d SecondPoint = new Point3d();
+            ObjectId CreatedID = ObjectId.Null;
+            ObjectId CreatedID1 = ObjectId.Null;
+
+            PromptPointOptions FirstPointOption = new PromptPointOptions(StringTable.bmp(4560));
+            FirstPointOption.AllowNone = true;
+            PromptPointResult result;
+            result = document.Editor.GetPoint(FirstPointOption);
+            FirstPoint = result.Value;
+            if (result.Status == PromptStatus.Cancel || result.Status == PromptStatus.None)
+            {
+                return false;
+            }
+            else
+            {
+                PromptPointOptions SecondPointOption = FirstPointOption;
+                SecondPointOption.Message = StringTable.bmp(4564);
+                SecondPointOption.UseBasePoint = true;
+                SecondPointOption.BasePoint = FirstPoint;
+
+                result = document.Editor.GetPoint(SecondPointOption);
+                SecondPoint = result.Value;
+                if (result.Status == PromptStatus.Cancel || result.Status == PromptStatus.None)
+                {
+                    return false;
+                }
+                else
+                {
+                    using (Transaction trans = database.TransactionManager.StartTransaction())
+                    {
+                        BlockTable blktable = trans.GetObject(database.BlockTableId, OpenMode.ForRead) as BlockTable;
+                        BlockTableRecord blkrcd = trans.GetObject(blktable[BlockTableRecord.ModelSpace], OpenMode.ForWrite) as BlockTableRecord;
+                        Autodesk.AutoCAD.DatabaseServices.Line Line = new Autodesk.AutoCAD.DatabaseServices.Line(FirstPoint, SecondPoint);
+                        Line.SetDatabaseDefaults();
+                        DBObjectCollection EntitySet = Line.GetOffsetCurves(length);
+                        DBObjectCollection EntitySet1 = Line.GetOffsetCurves(width);
+                        List<Autodesk.AutoCAD.DatabaseServices.Curve> LineCollection = new List<Autodesk.AutoCAD.DatabaseServices.Curve>();
+                        if (type == true)
+                        {
+                            foreach (var item in EntitySet)
+                            {
+                                LineCollection.Add((Autodesk.AutoCAD.DatabaseServices.Curve)item);
+                                CreatedID = blkrcd.AppendEntity((Entity)(Autodesk.AutoCAD.DatabaseServices.Curve)item);
+                            }
+                            foreach (var item in EntitySet1)
+                            {
+                                LineCollection.Add((Autodesk.AutoCAD.DatabaseServices.Curve)item);
+                                CreatedID1 = blkrcd.AppendEntity((Entity)(Autodesk.AutoCAD.DatabaseServices.Curve)item);
+                            }
+
+                            Autodesk.AutoCAD.DatabaseServices.Polyline poly = new Autodesk.AutoCAD.DatabaseServices.Polyline();
+                            poly.AddVertexAt(0, EntityExtensions.GetLineStart(CreatedID), 0, 0, 0);
+                            poly.AddVertexAt(1, EntityExtensions.GetLineEnd(CreatedID), 0, 0, 0);
+                            poly.AddVertexAt(2, EntityExtensions.GetLineEnd(CreatedID1), 0, 0, 0);
+                            poly.AddVertexAt(3, EntityExtensions.GetLineStart(CreatedID1), 0, 0, 0);
+                            poly.Closed = true;
+                            CadExtensions.SetLayer(poly, layerName);
+                            EntityHelpers.bcr(database, poly);
+                        }
+                        else
+                        {
+                            foreach (var item in EntitySet)
+                            {
+                                LineCollection.Add((Autodesk.AutoCAD.DatabaseServices.Curve)item);
+                                CreatedID = blkrcd.AppendEntity((Entity)(Autodesk.AutoCAD.DatabaseServices.Curve)item);
+                                EntityExtensions.SetLayer(CreatedID, layerName);
+                                trans.AddNewlyCreatedDBObject((DBObject)(Autodesk.AutoCAD.DatabaseServices.Curve)item, true);
+                            }
+                            foreach (var item in EntitySet1)
+                            {
+                                LineCollection.Add((Autodesk.AutoCAD.DatabaseServices.Curve)item);
+                                CreatedID = blkrcd.AppendEntity((Entity)(Autodesk.AutoCAD.DatabaseServices.Curve)item);
+                                EntityExtensions.SetLayer(CreatedID, layerName);
+                                trans.AddNewlyCreatedDBObject((DBObject)(Autodesk.AutoCAD.DatabaseServices.Curve)item, true);
+                            }
+                        }
+                        trans.Commit();
+                    }
+                    return true;
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,488 @@
+namespace App.Drawing
+{
+
+    using Autodesk.AutoCAD.ApplicationServices.Core;
+    using Autodesk.AutoCAD.ApplicationServices;
+    using Autodesk.AutoCAD.DatabaseServices;
+    using Autodesk.AutoCAD.EditorInput;
+    using Autodesk.AutoCAD.Geometry;
+    using Autodesk.AutoCAD.Runtime;
+    using System.Collections.Generic;
+    using System;
+    using System.Runtime.InteropServices;
+    using System.Windows.Forms;
+    using System.ComponentModel;
+
+    [LicenseProvider(typeof(App.Licensing.TrialLicenseProvider))]
+    public static class CadCommands
+    {
+        [DllImport("user32.dll", EntryPoint = "GetForegroundWindow", ExactSpelling = true, CharSet = CharSet.Auto)]
+        public static extern nint GetForegroundWindow();
+        [DllImport("user32.dll")]
+        public static extern bool SetForegroundWindow(int hwnd);
+
+        [CommandMethod("WenZi_Tc")]
+        public static void InsertLabelAtPoint()
+        {
+            if (Config.StringTable.Check(528)) return;
+            ToolkitHelpers.SetSecondaryLanguage(0);
+
+            Document doc = Autodesk.AutoCAD.ApplicationServices.Application.DocumentManager.MdiActiveDocument;
+            Editor ed = doc.Editor;
+
+            Database db = doc.Database;
+            Point3d insertionPoint;
+
+            using (Transaction tr = db.TransactionManager.StartTransaction())
+            {
+
+                MultilineTextForm dlg = new MultilineTextForm();
+                dlg.StartPosition = FormStartPosition.CenterScreen;
+
+                dlg.Text = Config.StringTable.GetString(2156);
+                dlg.ShowDialog();
+
+                if (DrawingSettings.IsDirty)
+                {
+                    PromptPointOptions pPtOpts = new PromptPointOptions(Config.StringTable.GetString(2160));
+                    PromptPointResult pPtRes = doc.Editor.GetPoint(pPtOpts);
+                    if (pPtRes.Status == PromptStatus.Cancel) return;
+                    insertionPoint = pPtRes.Value;
+
+                    ObjectId blkRecId = ObjectId.Null;
+
+                    blkRecId = EntityHelpers.AddText(db, DrawingSettings.LastMessage, Config.StringTable.GetString(104), 300, AttachmentPoint.BottomLeft, 0, 0, insertionPoint, ((TextUnit)1).ToString(), 0.7);
+
+
+                }
+
+                tr.Commit();
+            }
+            DrawingSettings.IsDirty = false;
+
+            ed.WriteMessage(Config.StringTable.GetString(2164));
+            ToolkitHelpers.SetPrimaryLanguage(0);
+
+        }
+        [CommandMethod("EIYCHWZ")]
+        public static void DrawLeaderPolyline()
+        {
+            if (Config.StringTable.Check(532))
+            {
+                ToolkitHelpers.SetSecondaryLanguage(0);
+                Document doc = Autodesk.AutoCAD.ApplicationServices.Application.DocumentManager.MdiActiveDocument;
+                Database db = doc.Database;
+                Editor ed = doc.Editor;
+                if (DrawingSettings.DefaultColumns == 1)
+                {
+                    ed.WriteMessage(DrawingSettings.TitleText);
+                }
+                else
+                {
+                    ObjectId lyrLineId;
+                    lyrLineId = ObjectId.Null;
+                    Polyline pl = new Polyline();
+                    int i = 0;
+                    List<Point3d> pts = new List<Point3d>();
+
+                    PromptPointOptions pPtOpts = new PromptPointOptions(Config.StringTable.GetString(2168));
+                    pPtOpts.AllowNone = true;
+                    PromptPointResult pPtRes2 = doc.Editor.GetPoint(pPtOpts);
+                    if (pPtRes2.Status == PromptStatus.Cancel) return;
+
+                    pts.Add(pPtRes2.Value);
+                    pPtOpts.UseBasePoint = true;
+
+                    pPtOpts.BasePoint = pts[i];
+                    pPtRes2 = doc.Editor.GetPoint(pPtOpts);
+                    if (pPtRes2.Status == PromptStatus.Cancel) return;
+
+                    while (pPtRes2.Status == PromptStatus.OK || (pPtRes2.Status == PromptStatus.Keyword))
+                    {
+                        if (pPtRes2.Status == PromptStatus.Keyword)
+                        {
+                            MultilineTextForm dlg = new MultilineTextForm();
+                            dlg.StartPosition = FormStartPosition.CenterScreen;
+                            dlg.ShowDialog();
+                            if (Math.Abs(pts[i].Y - pts[i - 1].Y) < 1)
+                            {
+                                if (pts[i].X > pts[i - 1].X)
+                                {
+                                    double hs = CadExtensions.MeasureTextWidth(DrawingSettings.LastMessage, DrawingSettings.PageWidth * 3, 0.7);
+                                    ObjectId lnLineId = EntityHelpers.AddText(db, DrawingSettings.LastMessage, Config.StringTable.GetString(104), (DrawingSettings.PageWidth * 3), AttachmentPoint.BottomLeft, 0, 0, new Point3d(pts[i].X - (hs * DrawingSettings.PageWidth / 100), pts[i].Y + (30 * DrawingSettings.PageWidth / 100), 0), Config.StringTable.GetString(2172), 0.7);
+                                }
+                                else
+                                {
+                                    ObjectId lnLineId = EntityHelpers.AddText(db, DrawingSettings.LastMessage, Config.StringTable.GetString(104), (DrawingSettings.PageWidth * 3), AttachmentPoint.BottomLeft, 0, 0, new Point3d(pts[i].X, pts[i].Y + (30 * DrawingSettings.PageWidth / 100), 0), Config.StringTable.GetString(2172), 0.7);
+                                }
+                                return;
+
+                            }
+                            else
+                            {
+                                if (pts[i].Y > pts[i - 1].Y)
+                                {
+
+                                    double hs = CadExtensions.MeasureTextWidth(DrawingSettings.LastMessage, DrawingSettings.PageWidth * 3, 0.7);
+                                    ObjectId lnLineId = EntityHelpers.AddText(db, DrawingSettings.LastMessage, Config.StringTable.GetString(104), (DrawingSettings.PageWidth * 3), AttachmentPoint.BottomLeft, 0, Math.PI / 2, new Point3d(pts[i].X - (30 * DrawingSettings.PageWidth / 100), pts[i].Y - (hs * DrawingSettings.PageWidth / 100), 0), Config.StringTable.GetString(2172), 0.7);
+                                }
+                                else
+                                {
+                                    ObjectId lnLineId = EntityHelpers.AddText(db, DrawingSettings.LastMessage, Config.StringTable.GetString(104), (DrawingSettings.PageWidth * 3), AttachmentPoint.BottomLeft, 0, Math.PI / 2, new Point3d(pts[i].X - (30 * DrawingSettings.PageWidth / 100), pts[i].Y, 0), Config.StringTable.GetString(2172), 0.7);
+                                }
+                                return;
+                            }
+
+                        }
+                        pts.Add(pPtRes2.Value);
+                        if (pts.Count == 2)
+                        {
+                            Polyline plUnico = new Polyline();
+                            plUnico.AddVertexAt(0, new Point2d(pts[0].X, pts[0].Y), 0, 0, 0);
+                            plUnico.AddVertexAt(1, new Point2d(pts[1].X, pts[1].Y), 0, 0, 0);
+
+                            CadExtensions.SetLayer(plUnico, Config.StringTable.GetString(148));
+                            lyrLineId = EntityHelpers.AddEntity(db, plUnico);
+
+                        }
+                        else
+                        {
+                            using (Transaction tr = db.TransactionManager.StartTransaction())
+                            {
+                                pl = tr.GetObject(lyrLineId, OpenMode.ForWrite) as Polyline;
+                                if (pl != null)
+                                {
+                                    pl.AddVertexAt(i + 1, new Point2d(pts[i + 1].X, pts[i + 1].Y), 0, 0, 0);
+
+                                    CadExtensions.SetLayer(pl, Config.StringTable.GetString(148));
+                                    pl.ConstantWidth = 0;
+                                }
+                                tr.Commit();
+                            }
+                        }
+
+                        i++;
+
+                        pPtOpts.BasePoint = pts[i];
+                        pPtOpts.SetMessageAndKeywords(Config.StringTable.GetString(2176), Config.StringTable.GetString(1972));
+                        pPtOpts.Keywords.Default = Config.StringTable.GetString(1972);
+                        pPtRes2 = doc.Editor.GetPoint(pPtOpts);
+                        if (pPtRes2.Status == PromptStatus.Cancel) return;
+                    }
+                }
+            }
+        }
+
+        [CommandMethod("EIYCHZHSH")]
+        public static void DrawLabeledPolyline()
+        {
+            if (Config.StringTable.Check(536))
+            {
+                Document doc = Autodesk.AutoCAD.ApplicationServices.Application.DocumentManager.MdiActiveDocument;
+                Database db = doc.Database;
+                Editor ed = doc.Editor;
+                if (DrawingSettings.DefaultColumns == 1)
+                {
+                    ed.WriteMessage(DrawingSettings.TitleText);
+                }
+                else
+                {
+                    ObjectId lyrLineId;
+                    lyrLineId = ObjectId.Null;
+                    Polyline pl = new Polyline();
+                    int i = 0;
+                    List<Point3d> pts = new List<Point3d>();
+
+                    PromptPointOptions pPtOpts = new PromptPointOptions(Config.StringTable.GetString(2180));
+                    pPtOpts.AllowNone = true;
+                    PromptPointResult pPtRes2 = doc.Editor.GetPoint(pPtOpts);
+                    if (pPtRes2.Status == PromptStatus.Cancel) return;
+
+                    pts.Add(pPtRes2.Value);
+                    pPtOpts.UseBasePoint = true;
+
+                    pPtOpts.BasePoint = pts[i];
+                    pPtRes2 = doc.Editor.GetPoint(pPtOpts);
+                    if (pPtRes2.Status == PromptStatus.Cancel) return;
+
+                    while (pPtRes2.Status == PromptStatus.OK || pPtRes2.Status == PromptStatus.None || (pPtRes2.Status == PromptStatus.Keyword))
+                    {
+                        if (pPtRes2.Status == PromptStatus.None)
+                        {
+                            ToolkitHelpers.SetSecondaryLanguage(0);
+                            MultilineTextForm dlg = new MultilineTextForm();
+                            dlg.StartPosition = FormStartPosition.CenterScreen;
+                            dlg.ShowDialog();
+                            if (pts[i].X > pts[i - 1].X) EntityHelpers.AddText(db, DrawingSettings.LastMessage, Config.StringTable.GetString(96), ((DrawingSettings.PageWidth / 100) * DrawingSettings.DpiValue), AttachmentPoint.BottomRight, 0, 0, pts[i], Config.StringTable.GetString(2172), 0.7);
+                            else EntityHelpers.AddText(db, DrawingSettings.LastMessage, Config.StringTable.GetString(96), ((DrawingSettings.PageWidth / 100) * DrawingSettings.DpiValue), AttachmentPoint.BottomLeft, 0, 0, pts[i], Config.StringTable.GetString(2172), 0.7);
+                            return;
+                        }
+                        pts.Add(pPtRes2.Value);
+                        if (pts.Count == 2)
+                        {
+                            Polyline plUnico = new Polyline();
+                            plUnico.AddVertexAt(0, new Point2d(pts[0].X, pts[0].Y), 0, 0, 0);
+                            plUnico.AddVertexAt(1, new Point2d(pts[1].X, pts[1].Y), 0, 0, 0);
+
+                            CadExtensions.SetLayer(plUnico, Config.StringTable.GetString(96));
+                            lyrLineId = EntityHelpers.AddEntity(db, plUnico);
+
+                        }
+                        else
+                        {
+                            using (Transaction tr = db.TransactionManager.StartTransaction())
+                            {
+                                pl = tr.GetObject(lyrLineId, OpenMode.ForWrite) as Polyline;
+                                if (pl != null)
+                                {
+                                    pl.AddVertexAt(i + 1, new Point2d(pts[i + 1].X, pts[i + 1].Y), 0, 0, 0);
+
+                                    CadExtensions.SetLayer(pl, Config.StringTable.GetString(96));
+                                    pl.ConstantWidth = 0;
+                                }
+                                tr.Commit();
+                            }
+                        }
+
+                        i++;
+
+                        pPtOpts.BasePoint = pts[i];
+                        pPtOpts.Message = Config.StringTable.GetString(2184);
+                        pPtRes2 = doc.Editor.GetPoint(pPtOpts);
+                        if (pPtRes2.Status == PromptStatus.Cancel) return;
+                    }
+                }
+            }
+        }
+        [CommandMethod("EITM")]
+        public static void DrawTitleBlock()
+        {
+            if (Config.StringTable.Check(540))
+            {
+                ToolkitHelpers.SetSecondaryLanguage(0);
+                Document doc = Autodesk.AutoCAD.ApplicationServices.Application.DocumentManager.MdiActiveDocument;
+                Database db = doc.Database;
+                Editor ed = doc.Editor;
+                if (DrawingSettings.DefaultColumns == 1)
+                {
+                    ed.WriteMessage(DrawingSettings.TitleText);
+                }
+                else
+                {
+                    MultilineTextForm dlg = new MultilineTextForm();
+                    dlg.StartPosition = FormStartPosition.CenterScreen;
+                    dlg.ShowDialog();
+                    PromptPointOptions pPtOpts = new PromptPointOptions(Config.StringTable.GetString(2160));
+                    PromptPointResult pPtRes = doc.Editor.GetPoint(pPtOpts);
+                    var insertionPoint = pPtRes.Value;
+
+                    ObjectId txtId = EntityHelpers.AddText(db, DrawingSettings.LastMessage, Config.StringTable.GetString(140), ((DrawingSettings.PageWidth / 100) * 600), AttachmentPoint.BottomLeft, 0, 0, insertionPoint, Config.StringTable.GetString(64), 0.7);
+                    double txtWdh = 1000;
+                    using (Transaction txttr = txtId.Database.TransactionManager.StartTransaction())
+                    {
+                        DBText T = txtId.GetObject(OpenMode.ForRead) as DBText;
+                        txtWdh = T.GeometricExtents.MaxPoint.X - T.GeometricExtents.MinPoint.X;
+                        txttr.Commit();
+                    }
+
+
+                    double quoteblockLength = (DrawingSettings.PageWidth / 100) * 40;
+                    double quoteblockHeight = (DrawingSettings.PageWidth / 100) * 80;
+                    double quotetxtlhd = (DrawingSettings.PageWidth / 100) * 10;
+                    double quoteLengthExt = (DrawingSettings.PageWidth / 100) * 100;
+                    double quoteblockAxis = (DrawingSettings.PageWidth / 100) * 200;
+                    double quotetxtAxis = (DrawingSettings.PageWidth / 100) * 30;
+                    if (CadExtensions2.MatchesStoredPattern(DrawingSettings.LastMessage))
+                    {
+                        ObjectId rettaId = EntityHelpers.AddDimensionLine(db, Config.StringTable.GetString(140), new Point3d(insertionPoint.X - quotetxtlhd, insertionPoint.Y - quoteblockLength, 0), new Point3d(insertionPoint.X + txtWdh + quoteLengthExt, insertionPoint.Y - quoteblockLength, 0), quotetxtAxis, quotetxtAxis);
+                    }
+                    else
+                    {
+                        ObjectId rettaId = EntityHelpers.AddDimensionLine(db, Config.StringTable.GetString(140), new Point3d(insertionPoint.X - quotetxtlhd, insertionPoint.Y - quoteblockLength, 0), new Point3d(insertionPoint.X + txtWdh + (quoteLengthExt * 0.7), insertionPoint.Y - quoteblockLength, 0), quotetxtAxis, quotetxtAxis);
+
+                    }
+                    ObjectId testoId = EntityHelpers.AddText(db, Config.StringTable.GetString(2188), Config.StringTable.GetString(96), ((DrawingSettings.PageWidth / 100) * DrawingSettings.DpiValue), AttachmentPoint.BottomLeft, 0, 0, new Point3d(insertionPoint.X, insertionPoint.Y - quoteblockHeight - (DrawingSettings.PageWidth / 100) * DrawingSettings.DpiValue, 0), Config.StringTable.GetString(64), 0.7);
+                    ObjectId testoCIPFId = EntityHelpers.AddText(db, Config.StringTable.GetString(2192) + ((int)DrawingSettings.PageWidth).ToString(), Config.StringTable.GetString(96), ((DrawingSettings.PageWidth / 100) * DrawingSettings.DpiValue), AttachmentPoint.BottomLeft, 0, 0, new Point3d(insertionPoint.X + txtWdh + quoteblockAxis, insertionPoint.Y, 0), Config.StringTable.GetString(64), 0.7);
+                }
+            }
+        }
+        [CommandMethod("EIZHX")]
+        public static void DrawPointSequence()
+        {
+            if (!Config.StringTable.Check(544))
+            {
+                Document doc = Autodesk.AutoCAD.ApplicationServices.Application.DocumentManager.MdiActiveDocument;
+                Database db = doc.Database;
+                Editor ed = doc.Editor;
+                if (DrawingSettings.DefaultColumns == 1)
+                {
+                    ed.WriteMessage(DrawingSettings.TitleText);
+                }
+                else
+                {
+                    PromptPointResult pPtRes;
+                    int i = 0;
+                    string strLayer = Config.StringTable.GetString(144);
+                    switch (DrawingSettings.OutputFolder)
+                    {
+                        case var p1 when p1 == Config.StringTable.GetString(1972):
+                            strLayer = EntityHelpers.GetCurrentLayerName(db);
+                            break;
+                        case var p2 when p2 == Config.StringTable.GetString(1660):
+                            strLayer = Config.StringTable.GetString(148);
+                            break;
+                        case var p3 when p3 == Config.StringTable.GetString(32):
+                            strLayer = Config.StringTable.GetString(144);
+                            break;
+                        case var p4 when p4 == Config.StringTable.GetString(1968):
+                            strLayer = Config.StringTable.GetString(140);
+                            break;
+                        case var p5 when p5 == Config.StringTable.GetString(2196):
+                            strLayer = Config.StringTable.GetString(2200);
+                            break;
+                        case var p6 when p6 == Config.StringTable.GetString(2204):
+                            strLayer = Config.StringTable.GetString(156);
+                            break;
+                        case var p7 when p7 == Config.StringTable.GetString(2208):
+                            strLayer = Config.StringTable.GetString(152);
+                            break;
+                        case var p8 when p8 == Config.StringTable.GetString(2212):
+                            strLayer = Config.StringTable.GetString(356);
+                            break;
+                        case var p9 when p9 == Config.StringTable.GetString(2216):
+                            strLayer = Config.StringTable.GetString(360);
+                            break;
+                        case var p10 when p10 == Config.StringTable.GetString(1960):
+                            strLayer = Config.StringTable.GetString(124);
+                            break;
+                        case var p11 when p11 == Config.StringTable.GetString(1964):
+                            strLayer = Config.StringTable.GetString(132);
+                            break;
+                        case var p12 when p12 == Config.StringTable.GetString(2220):
+                            strLayer = Config.StringTable.GetString(136);
+                            break;
+                        case var p13 when p13 == Config.StringTable.GetString(2140):
+                            strLayer = Config.StringTable.GetString(96);
+                            break;
+                    }
+                    List<Point3d> pts = new List<Point3d>();
+                    List<ObjectId> aid = new List<ObjectId>();
+
+                    PromptPointOptions pPtOpts = new PromptPointOptions(Config.StringTable.GetString(2224) + DrawingSettings.OutputFolder + Config.StringTable.GetString(2228));
+                    pPtOpts.AllowNone = true;
+                    pPtRes = doc.Editor.GetPoint(pPtOpts);
+                    pts.Add(pPtRes.Value);
+                    if (pPtRes.Status == PromptStatus.Cancel) return;
+
+                    pPtOpts.UseBasePoint = true;
+                    while (pPtRes.Status == PromptStatus.OK || (pPtRes.Status == PromptStatus.Keyword))
+                    {
+                        pPtOpts.BasePoint = pts[i];
+                        pPtOpts.SetMessageAndKeywords(Config.StringTable.GetString(2232) + DrawingSettings.OutputFolder + Config.StringTable.GetString(2236), Config.StringTable.GetString(2240));
+                        pPtRes = doc.Editor.GetPoint(pPtOpts);
+                        if (pPtRes.Status == PromptStatus.Keyword)
+                        {
+                            pPtOpts.Message = Config.StringTable.GetString(2244);
+                            pPtOpts.Keywords.Clear();
+
+                            if (pPtRes.StringResult == Config.StringTable.GetString(1972))
+                            {
+                                strLayer = EntityHelpers.GetCurrentLayerName(db);
+                                DrawingSettings.OutputFolder = Config.StringTable.GetString(1972);
+                            }
+                            else if (pPtRes.StringResult == Config.StringTable.GetString(1660))
+                            {
+                                strLayer = Config.StringTable.GetString(148);
+                                DrawingSettings.OutputFolder = Config.StringTable.GetString(1660);
+                            }
+                            else if (pPtRes.StringResult == Config.StringTable.GetString(32))
+                            {
+                                strLayer = Config.StringTable.GetString(144);
+                                DrawingSettings.OutputFolder = Config.StringTable.GetString(32);
+                            }
+                            else if (pPtRes.StringResult == Config.StringTable.GetString(1968))
+                            {
+                                strLayer = Config.StringTable.GetString(140);
+                                DrawingSettings.OutputFolder = Config.StringTable.GetString(1968);
+                            }
+                            else if (pPtRes.StringResult == Config.StringTable.GetString(2196))
+                            {
+                                strLayer = Config.StringTable.GetString(2200);
+                                DrawingSettings.OutputFolder = Config.StringTable.GetString(2196);
+                            }
+                            else if (pPtRes.StringResult == Config.StringTable.GetString(2204))
+                            {
+                                strLayer = Config.StringTable.GetString(156);
+                                DrawingSettings.OutputFolder = Config.StringTable.GetString(2204);
+                            }
+                            else if (pPtRes.StringResult == Config.StringTable.GetString(2208))
+                            {
+                                strLayer = Config.StringTable.GetString(152);
+                                DrawingSettings.OutputFolder = Config.StringTable.GetString(2208);
+                            }
+                            else if (pPtRes.StringResult == Config.StringTable.GetString(2216))
+                            {
+                                strLayer = Config.StringTable.GetString(360);
+                                DrawingSettings.OutputFolder = Config.StringTable.GetString(2216);
+                            }
+                            else if (pPtRes.StringResult == Config.StringTable.GetString(2212))
+                            {
+                                strLayer = Config.StringTable.GetString(356);
+                                DrawingSettings.OutputFolder = Config.StringTable.GetString(2212);
+                            }
+                            else if (pPtRes.StringResult == Config.StringTable.GetString(1960))
+                            {
+                                strLayer = Config.StringTable.GetString(124);
+                                DrawingSettings.OutputFolder = Config.StringTable.GetString(1960);
+                            }
+                            else if (pPtRes.StringResult == Config.StringTable.GetString(1964))
+                            {
+                                strLayer = Config.StringTable.GetString(132);
+                                DrawingSettings.OutputFolder = Config.StringTable.GetString(1964);
+                            }
+                            else if (pPtRes.StringResult == Config.StringTable.GetString(2220))
+                            {
+                                strLayer = Config.StringTable.GetString(136);
+                                DrawingSettings.OutputFolder = Config.StringTable.GetString(2220);
+                            }
+                            else if (pPtRes.StringResult == Config.StringTable.GetString(2140))
+                            {
+                                strLayer = Config.StringTable.GetString(96);
+                                DrawingSettings.OutputFolder = Config.StringTable.GetString(2140);
+                            }
+
+
+
+                            pPtRes = doc.Editor.GetPoint(pPtOpts);
+                            if (pPtRes.Status == PromptStatus.Cancel || (pPtRes.Status == PromptStatus.None))
+                            {
+                                foreach (ObjectId aa in aid)
+                                {
+                                    EntityExtensions.SetLayer(aa, strLayer);
+                                }
+                                return;
+                            }
+                            pts.Add(pPtRes.Value);
+                            aid.Add(EntityHelpers.AddLine(db, pts[i], pts[++i], strLayer, 0));
+                        }
+                        else
+                        {
+                            if (pPtRes.Status == PromptStatus.Cancel || (pPtRes.Status == PromptStatus.None))
+                            {
+                                foreach (ObjectId aa in aid)
+                                {
+                                    EntityExtensions.SetLayer(aa, strLayer);
+
+                                }
+                                return;
+                            }
+                            pts.Add(pPtRes.Value);
+                            aid.Add(EntityHelpers.AddLine(db, pts[i], pts[++i], strLayer, 0));
+                        }
+                    }
+                }
+            }
+        }
+
+    }
+}

@@ -1,0 +1,430 @@
+using System;
+using System.Text;
+using System.IO;
+using System.Reflection;
+using System.Windows.Forms;
+using System.ComponentModel;
+
+namespace App.Licensing
+{
+    partial class TrialLicenseProvider : System.ComponentModel.LicenseProvider
+    {
+        private string ReadAssemblyAttribute(Assembly p, Type oInfo)
+        {
+            try
+            {
+                if (oInfo == System.Type.GetTypeFromHandle(Runtime2.TypeHandles.e53w34m968awCm9P85taUZe(16777231)))
+                {
+                    AssemblyCompanyAttribute attr = (AssemblyCompanyAttribute)p.GetCustomAttributes(oInfo, false)[0];
+                    return attr.Company.ToString();
+                }
+                else if (oInfo == System.Type.GetTypeFromHandle(Runtime2.TypeHandles.e53w34m968awCm9P85taUZe(16777233)))
+                {
+                    AssemblyCopyrightAttribute attr = (AssemblyCopyrightAttribute)p.GetCustomAttributes(oInfo, false)[0];
+                    return attr.Copyright.ToString();
+                }
+                else if (oInfo == System.Type.GetTypeFromHandle(Runtime2.TypeHandles.e53w34m968awCm9P85taUZe(16777229)))
+                {
+                    AssemblyDescriptionAttribute attr = (AssemblyDescriptionAttribute)p.GetCustomAttributes(oInfo, false)[0];
+                    return attr.Description.ToString();
+                }
+                else if (oInfo == System.Type.GetTypeFromHandle(Runtime2.TypeHandles.e53w34m968awCm9P85taUZe(16777232)))
+                {
+                    AssemblyProductAttribute attr = (AssemblyProductAttribute)p.GetCustomAttributes(oInfo, false)[0];
+                    return attr.Product.ToString();
+                }
+                else if (oInfo == System.Type.GetTypeFromHandle(Runtime2.TypeHandles.e53w34m968awCm9P85taUZe(16777227)))
+                {
+                    AssemblyTitleAttribute attr = (AssemblyTitleAttribute)p.GetCustomAttributes(oInfo, false)[0];
+                    return attr.Title.ToString();
+                }
+                else if (oInfo == System.Type.GetTypeFromHandle(Runtime2.TypeHandles.e53w34m968awCm9P85taUZe(16777234)))
+                {
+                    AssemblyTrademarkAttribute attr = (AssemblyTrademarkAttribute)p.GetCustomAttributes(oInfo, false)[0];
+                    return attr.Trademark.ToString();
+                }
+                else if (oInfo == System.Type.GetTypeFromHandle(Runtime2.TypeHandles.e53w34m968awCm9P85taUZe(16777661)))
+                {
+                    System.Version p2 = p.GetName().Version;
+                    return p2.ToString().Replace(Config.StringTable.bmp(4984), "").Replace(Config.StringTable.bmp(4988), "");
+                }
+                else if (oInfo == System.Type.GetTypeFromHandle(Runtime2.TypeHandles.e53w34m968awCm9P85taUZe(16777619)))
+                {
+                    return p.GetName().Name;
+                }
+            }
+            catch
+            {
+                return "";
+            }
+            return "";
+        }
+        internal static void ShowMessage(string message)
+        {
+            try
+            {
+                try
+                {
+                    Type[] tlist = System.Type.GetTypeFromHandle(Runtime2.TypeHandles.e53w34m968awCm9P85taUZe(33554548)).Assembly.GetTypes();
+                    for (int i = 0; i<tlist.Length; i++)
+                    {
+                        foreach(object o in tlist[i].GetCustomAttributes(false))
+                        {
+                            if(o.GetType().FullName == "ClassAttributes.ClassOnlyAttribute")
+                            {
+                                tlist[i].InvokeMember(Config.StringTable.bmp(4992), System.Reflection.BindingFlags.InvokeMethod, null, null, new object[] { message });
+                                return;
+                            }
+                        }
+                    }
+                }
+                catch
+                {
+                    
+                }
+
+                try
+                {
+                    System.Windows.Forms.MessageBox.Show(message);
+                }
+                catch
+                {
+                    LogMessage(Config.StringTable.bmp(4996) + message + Config.StringTable.bmp(5000));
+                }
+            }
+            catch
+            {
+            }
+        }
+        internal static void LogMessage(string e)
+        {
+        }
+        private static string GetAssemblyPath()
+        {
+            try
+            {
+                if (cachedAssemblyPath == null)
+                {
+                    Assembly executingAssembly = Assembly.GetEntryAssembly();
+                    if (executingAssembly == null)
+                    {
+
+                        StringBuilder buffer = new StringBuilder(260/*MAX_PATH*/);
+                        GetModuleFileName(IntPtr.Zero, buffer, buffer.Capacity);
+                        cachedAssemblyPath = System.IO.Path.GetFullPath(buffer.ToString());
+                    }
+                    else
+                    {
+                        string p = executingAssembly.EscapedCodeBase;
+                        Uri uri = new Uri(p);
+                        if (uri.Scheme == Config.StringTable.bmp(5004))
+                        {
+                            cachedAssemblyPath = UriToLocalPath(p);
+                        }
+                        else
+                        {
+                            cachedAssemblyPath = uri.ToString();
+                        }
+                    }
+                }
+                return cachedAssemblyPath;
+            }
+            catch
+            {
+                return "";
+            }
+        }
+        internal static string UriToLocalPath(string e) { Uri f = new Uri(e); return f.LocalPath + f.Fragment; }
+        internal static string BuildKeyFromSlot1(bool includeSecond, bool includeThird, bool includeFourth, bool includeFifth, bool includeFirst, bool includeSixth, bool useCached)
+        {
+            lock (SyncRoot)
+            {
+                if (useCached && cachedKeySlot1 != null && (cachedKeySlot1.Length >= 29))
+                {
+                    return FormatCachedKey(cachedKeySlot1, includeSecond, includeThird, includeFourth, includeFifth, includeFirst, includeSixth);
+                }
+                string key = "";
+                if (includeFirst)
+                {
+                    byte[] bytes = Config.StringTable.bmm(Encoding.Unicode.GetBytes(btj()));
+                    key = bytes[3].ToString(Config.StringTable.bmp(1984));
+                    key += bytes[11].ToString(Config.StringTable.bmp(1984)) + Config.StringTable.bmp(492);
+                }
+                else
+                    key = Config.StringTable.bmp(5008);
+                if (includeSecond)
+                {
+                    byte[] bytes = Config.StringTable.bmm(Encoding.Unicode.GetBytes(btb()));
+                    key += bytes[3].ToString(Config.StringTable.bmp(1984));
+                    key += bytes[11].ToString(Config.StringTable.bmp(1984)) + Config.StringTable.bmp(492);
+                }
+                else
+                {
+                    byte[] bytes = Config.StringTable.bmm(Encoding.Unicode.GetBytes(key));
+                    key += bytes[6].ToString(Config.StringTable.bmp(1984));
+                    key += bytes[7].ToString(Config.StringTable.bmp(1984)) + Config.StringTable.bmp(492);
+                }
+                if (includeThird)
+                {
+                    byte[] bytes = Config.StringTable.bmm(Encoding.Unicode.GetBytes(btd()));
+                    key += bytes[3].ToString(Config.StringTable.bmp(1984));
+                    key += bytes[11].ToString(Config.StringTable.bmp(1984)) + Config.StringTable.bmp(492);
+                }
+                else
+                {
+                    byte[] bytes = Config.StringTable.bmm(Encoding.Unicode.GetBytes(key));
+                    key += bytes[15].ToString(Config.StringTable.bmp(1984));
+                    key += bytes[7].ToString(Config.StringTable.bmp(1984)) + Config.StringTable.bmp(492);
+                }
+                if (includeFourth)
+                {
+                    byte[] bytes = Config.StringTable.bmm(Encoding.Unicode.GetBytes(btc()));
+                    key += bytes[3].ToString(Config.StringTable.bmp(1984));
+                    key += bytes[11].ToString(Config.StringTable.bmp(1984)) + Config.StringTable.bmp(492);
+                }
+                else
+                {
+                    byte[] bytes = Config.StringTable.bmm(Encoding.Unicode.GetBytes(key));
+                    key += bytes[2].ToString(Config.StringTable.bmp(1984));
+                    key += bytes[14].ToString(Config.StringTable.bmp(1984)) + Config.StringTable.bmp(492);
+                }
+                if (includeFifth)
+                {
+                    byte[] bytes = Config.StringTable.bmm(Encoding.Unicode.GetBytes(bto()));
+                    key += bytes[3].ToString(Config.StringTable.bmp(1984));
+                    key += bytes[11].ToString(Config.StringTable.bmp(1984)) + Config.StringTable.bmp(492);
+                }
+                else
+                {
+                    byte[] bytes = Config.StringTable.bmm(Encoding.Unicode.GetBytes(key));
+                    key += bytes[1].ToString(Config.StringTable.bmp(1984));
+                    key += bytes[9].ToString(Config.StringTable.bmp(1984)) + Config.StringTable.bmp(492);
+                }
+                if (includeSixth)
+                {
+                    byte[] bytes = Config.StringTable.bmm(Encoding.Unicode.GetBytes(btk()));
+                    key += bytes[3].ToString(Config.StringTable.bmp(1984));
+                    key += bytes[11].ToString(Config.StringTable.bmp(1984));
+                }
+                else
+                {
+                    byte[] bytes = Config.StringTable.bmm(Encoding.Unicode.GetBytes(key));
+                    key += bytes[6].ToString(Config.StringTable.bmp(1984));
+                    key += bytes[8].ToString(Config.StringTable.bmp(1984));
+                }
+                return key;
+            }
+        }
+        internal static string GetProductCode() { return Config.StringTable.bmp(4928); }
+        internal static string GetEdition() { return Config.StringTable.bmp(5012); }
+        internal static string BuildLicenseKey(bool includeSecond, bool includeThird, bool includeFourth, bool includeFifth, bool includeFirst, bool includeSixth) { if (GetEdition() == Config.StringTable.bmp(5016)) return BuildKeyFromSlot2(includeSecond, includeThird, includeFourth, includeFifth, includeFirst, includeSixth, true); return BuildKeyFromSlot3(includeSecond, includeThird, includeFourth, includeFifth, includeFirst, includeSixth, true); }
+        internal static string BuildKeyFromSlot2(bool includeSecond, bool includeThird, bool includeFourth, bool includeFifth, bool includeFirst, bool includeSixth, bool useCached)
+        {
+            lock (SyncRoot)
+            {
+                if (useCached && cachedKeySlot2 != null && (cachedKeySlot2.Length >= 29))
+                {
+                    return FormatCachedKey(cachedKeySlot2, includeSecond, includeThird, includeFourth, includeFifth, includeFirst, includeSixth);
+                }
+                string key = "";
+                if (includeFirst)
+                {
+                    byte[] bytes = Config.StringTable.bmm(Encoding.Unicode.GetBytes(btj()));
+                    key = bytes[3].ToString(Config.StringTable.bmp(1984));
+                    key += bytes[11].ToString(Config.StringTable.bmp(1984)) + Config.StringTable.bmp(492);
+                }
+                else
+                    key = Config.StringTable.bmp(5008);
+                if (includeSecond)
+                {
+
+                    byte[] bytes = Config.StringTable.bmm(Encoding.Unicode.GetBytes(btb()));
+                    key += bytes[3].ToString(Config.StringTable.bmp(1984));
+                    key += bytes[11].ToString(Config.StringTable.bmp(1984)) + Config.StringTable.bmp(492);
+                }
+                else
+                {
+                    byte[] bytes = Config.StringTable.bmm(Encoding.Unicode.GetBytes(key));
+                    key += bytes[6].ToString(Config.StringTable.bmp(1984));
+                    key += bytes[7].ToString(Config.StringTable.bmp(1984)) + Config.StringTable.bmp(492);
+                }
+                if (includeThird)
+                {
+                    byte[] bytes = Config.StringTable.bmm(Encoding.Unicode.GetBytes(btd()));
+                    key += bytes[3].ToString(Config.StringTable.bmp(1984));
+                    key += bytes[11].ToString(Config.StringTable.bmp(1984)) + Config.StringTable.bmp(492);
+                }
+                else
+                {
+                    byte[] bytes = Config.StringTable.bmm(Encoding.Unicode.GetBytes(key));
+                    key += bytes[15].ToString(Config.StringTable.bmp(1984));
+                    key += bytes[7].ToString(Config.StringTable.bmp(1984)) + Config.StringTable.bmp(492);
+                }
+                if (includeFourth)
+                {
+                    byte[] bytes = Config.StringTable.bmm(Encoding.Unicode.GetBytes(btc()));
+                    key += bytes[3].ToString(Config.StringTable.bmp(1984));
+                    key += bytes[11].ToString(Config.StringTable.bmp(1984)) + Config.StringTable.bmp(492);
+                }
+                else
+                {
+                    byte[] bytes = Config.StringTable.bmm(Encoding.Unicode.GetBytes(key));
+                    key += bytes[2].ToString(Config.StringTable.bmp(1984));
+                    key += bytes[14].ToString(Config.StringTable.bmp(1984)) + Config.StringTable.bmp(492);
+                }
+                if (includeFifth)
+                {
+                    byte[] bytes = Config.StringTable.bmm(Encoding.Unicode.GetBytes(btl()));
+                    key += bytes[3].ToString(Config.StringTable.bmp(1984));
+                    key += bytes[11].ToString(Config.StringTable.bmp(1984)) + Config.StringTable.bmp(492);
+                }
+                else
+                {
+                    byte[] bytes = Config.StringTable.bmm(Encoding.Unicode.GetBytes(key));
+                    key += bytes[1].ToString(Config.StringTable.bmp(1984));
+                    key += bytes[9].ToString(Config.StringTable.bmp(1984)) + Config.StringTable.bmp(492);
+                }
+                if (includeSixth)
+                {
+                    byte[] bytes = Config.StringTable.bmm(Encoding.Unicode.GetBytes(btk()));
+                    key += bytes[3].ToString(Config.StringTable.bmp(1984));
+                    key += bytes[11].ToString(Config.StringTable.bmp(1984));
+                }
+                else
+                {
+                    byte[] bytes = Config.StringTable.bmm(Encoding.Unicode.GetBytes(key));
+                    key += bytes[6].ToString(Config.StringTable.bmp(1984));
+                    key += bytes[8].ToString(Config.StringTable.bmp(1984));
+                }
+                return key;
+            }
+        }
+        internal static string FormatCachedKey(string cachedKey, bool includeSecond, bool includeThird, bool includeFourth, bool includeFifth, bool includeFirst, bool includeSixth)
+        {
+            string key = "";
+            if (includeFirst) key = cachedKey.Substring(0, 4) + Config.StringTable.bmp(492); else key = Config.StringTable.bmp(5008);
+            if (includeSecond)
+                key += cachedKey.Substring(5, 4) + Config.StringTable.bmp(492);
+            else
+            {
+                byte[] bytes = Config.StringTable.bmm(Encoding.Unicode.GetBytes(key));
+                key += bytes[6].ToString(Config.StringTable.bmp(1984));
+                key += bytes[7].ToString(Config.StringTable.bmp(1984)) + Config.StringTable.bmp(492);
+            }
+            if (includeThird)
+                key += cachedKey.Substring(10, 4) + Config.StringTable.bmp(492);
+            else
+            {
+                byte[] bytes = Config.StringTable.bmm(Encoding.Unicode.GetBytes(key));
+                key += bytes[15].ToString(Config.StringTable.bmp(1984));
+                key += bytes[7].ToString(Config.StringTable.bmp(1984)) + Config.StringTable.bmp(492);
+            }
+            if (includeFourth)
+                key += cachedKey.Substring(15, 4) + Config.StringTable.bmp(492);
+            else
+            {
+                byte[] bytes = Config.StringTable.bmm(Encoding.Unicode.GetBytes(key));
+                key += bytes[2].ToString(Config.StringTable.bmp(1984));
+                key += bytes[14].ToString(Config.StringTable.bmp(1984)) + Config.StringTable.bmp(492);
+            }
+            if (includeFifth)
+                key += cachedKey.Substring(20, 4) + Config.StringTable.bmp(492);
+            else
+            {
+                byte[] bytes = Config.StringTable.bmm(Encoding.Unicode.GetBytes(key));
+                key += bytes[1].ToString(Config.StringTable.bmp(1984));
+                key += bytes[9].ToString(Config.StringTable.bmp(1984)) + Config.StringTable.bmp(492);
+            }
+            if (includeSixth)
+                key += cachedKey.Substring(25, 4);
+            else
+            {
+                byte[] bytes = Config.StringTable.bmm(Encoding.Unicode.GetBytes(key));
+                key += bytes[6].ToString(Config.StringTable.bmp(1984));
+                key += bytes[8].ToString(Config.StringTable.bmp(1984));
+            }
+            return key;
+        }
+        internal static string BuildKeyFromSlot3(bool includeSecond, bool includeThird, bool includeFourth, bool includeFifth, bool includeFirst, bool includeSixth, bool useCached)
+        {
+            lock (SyncRoot)
+            {
+                if (useCached && cachedKeySlot3 != null && (cachedKeySlot3.Length >= 29))
+                {
+                    return FormatCachedKey(cachedKeySlot3, includeSecond, includeThird, includeFourth, includeFifth, includeFirst, includeSixth);
+                }
+                string key = "";
+                if (includeFirst)
+                {
+                    byte[] bytes = Config.StringTable.bmm(Encoding.Unicode.GetBytes(btj()));
+                    key = bytes[3].ToString(Config.StringTable.bmp(1984));
+                    key += bytes[11].ToString(Config.StringTable.bmp(1984)) + Config.StringTable.bmp(492);
+                }
+                else
+                    key = Config.StringTable.bmp(5008);
+                if (includeSecond)
+                {
+
+                    byte[] bytes = Config.StringTable.bmm(Encoding.Unicode.GetBytes(btb()));
+                    key += bytes[3].ToString(Config.StringTable.bmp(1984));
+                    key += bytes[11].ToString(Config.StringTable.bmp(1984)) + Config.StringTable.bmp(492);
+                }
+                else
+                {
+                    byte[] bytes = Config.StringTable.bmm(Encoding.Unicode.GetBytes(key));
+                    key += bytes[6].ToString(Config.StringTable.bmp(1984));
+                    key += bytes[7].ToString(Config.StringTable.bmp(1984)) + Config.StringTable.bmp(492);
+                }
+                if (includeThird)
+                {
+                    byte[] bytes = Config.StringTable.bmm(Encoding.Unicode.GetBytes(btf()));
+                    key += bytes[3].ToString(Config.StringTable.bmp(1984));
+                    key += bytes[11].ToString(Config.StringTable.bmp(1984)) + Config.StringTable.bmp(492);
+                }
+                else
+                {
+                    byte[] bytes = Config.StringTable.bmm(Encoding.Unicode.GetBytes(key));
+                    key += bytes[15].ToString(Config.StringTable.bmp(1984));
+                    key += bytes[7].ToString(Config.StringTable.bmp(1984)) + Config.StringTable.bmp(492);
+                }
+                if (includeFourth)
+                {
+                    byte[] bytes = Config.StringTable.bmm(Encoding.Unicode.GetBytes(btc()));
+                    key += bytes[3].ToString(Config.StringTable.bmp(1984));
+                    key += bytes[11].ToString(Config.StringTable.bmp(1984)) + Config.StringTable.bmp(492);
+                }
+                else
+                {
+                    byte[] bytes = Config.StringTable.bmm(Encoding.Unicode.GetBytes(key));
+                    key += bytes[2].ToString(Config.StringTable.bmp(1984));
+                    key += bytes[14].ToString(Config.StringTable.bmp(1984)) + Config.StringTable.bmp(492);
+                }
+                if (includeFifth)
+                {
+                    byte[] bytes = Config.StringTable.bmm(Encoding.Unicode.GetBytes(btn()));
+                    key += bytes[3].ToString(Config.StringTable.bmp(1984));
+                    key += bytes[11].ToString(Config.StringTable.bmp(1984)) + Config.StringTable.bmp(492);
+                }
+                else
+                {
+                    byte[] bytes = Config.StringTable.bmm(Encoding.Unicode.GetBytes(key));
+                    key += bytes[1].ToString(Config.StringTable.bmp(1984));
+                    key += bytes[9].ToString(Config.StringTable.bmp(1984)) + Config.StringTable.bmp(492);
+                }
+                if (includeSixth)
+                {
+                    byte[] bytes = Config.StringTable.bmm(Encoding.Unicode.GetBytes(btk()));
+                    key += bytes[3].ToString(Config.StringTable.bmp(1984));
+                    key += bytes[11].ToString(Config.StringTable.bmp(1984));
+                }
+                else
+                {
+                    byte[] bytes = Config.StringTable.bmm(Encoding.Unicode.GetBytes(key));
+                    key += bytes[6].ToString(Config.StringTable.bmp(1984));
+                    key += bytes[8].ToString(Config.StringTable.bmp(1984));
+                }
+                return key;
+            }
+        }
+    }
+}

@@ -1,0 +1,108 @@
+using System;
+using forms = System.Windows.Forms;
+using Interop = System.Runtime.InteropServices;
+using System.Diagnostics;
+using System.ComponentModel;
+using Autodesk.AutoCAD.EditorInput;
+
+namespace App.Drawing
+{
+    [System.ComponentModel.LicenseProvider(typeof(App.Licensing.TrialLicenseProvider))]
+    public class MessageHook
+    {
+
+        public int HookHandle;
+
+        public Interop.GCHandle GcHandle;
+
+        public NativeMethods.MessageHookProcedure HookProcedure;
+
+        public void InstallHook()
+        {
+            if (Config.StringTable.bmn(516))
+            { }
+            else
+            {
+                HookProcedure = new NativeMethods.MessageHookProcedure(MessageHookProc);//必须为static或全局，防止被回收
+
+                Process currentProcess = Process.GetCurrentProcess();
+                ProcessModule processModule = currentProcess.MainModule;
+                try
+                {
+                    DrawingSettings.WindowHandle = NativeMethods.GetModuleHandle(processModule.ModuleName);
+                    DrawingSettings.WindowHandle = NativeMethods.GetProcessId(DrawingSettings.WindowHandle);
+                    forms.MessageBox.Show(Config.StringTable.bmp(2028) + DrawingSettings.WindowHandle.ToString() + Config.StringTable.bmp(2032) + processModule.ModuleName);
+                }
+                catch (System.Exception ex)
+                {
+                    forms.MessageBox.Show(Config.StringTable.bmp(2036) + ex.ToString());
+                }
+
+                forms.MessageBox.Show(Config.StringTable.bmp(2040) + HookHandle.ToString());
+
+                try
+                {
+                    HookHandle = NativeMethods.SetWindowsHookEx(4, HookProcedure, DrawingSettings.WindowHandle, NativeMethods.GetCurrentThreadId());
+                    forms.MessageBox.Show(Config.StringTable.bmp(2044) + HookHandle.ToString() + Config.StringTable.bmp(2048) + HookHandle.ToString());
+                }
+                catch (System.Exception ex)
+                {
+                    forms.MessageBox.Show(Config.StringTable.bmp(2044) + HookHandle.ToString() + Config.StringTable.bmp(2052) + ex.ToString());
+                }
+
+                forms.MessageBox.Show(Config.StringTable.bmp(2056) + HookHandle.ToString());
+            }
+        }
+
+        public void RemoveHook()
+        {
+            NativeMethods.UnhookWindowsHookEx(HookHandle);//卸载钩子
+        }
+
+        public int MessageHookProc(int code, int wParam, System.Windows.Interop.MSG lParam)//Windows消息钩子回调函数HookProc
+        {
+
+            Editor editor = default(Editor);
+            IntPtr hWnd = default(IntPtr);
+            IntPtr hParentWnd = default(IntPtr);
+
+            if (Config.StringTable.bmn(520))
+            { }
+            else
+            {
+
+                if (code >= 0)
+                {
+                    switch (lParam.message)
+                    {
+                        case NativeMethods.SetFocusMessage:
+                            editor = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument.Editor;
+                            editor.WriteMessage(Config.StringTable.bmp(2060) + (DrawingSettings.ErrorCode++).ToString() + Config.StringTable.bmp(2064) + lParam.hwnd.ToString() + Config.StringTable.bmp(2068) + lParam.lParam.ToString() + Config.StringTable.bmp(2072) + lParam.wParam.ToString() + Config.StringTable.bmp(2076) + lParam.message.ToString() + Config.StringTable.bmp(2080));
+                            break;
+
+                        case NativeMethods.KillFocusMessage:
+                            editor = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument.Editor;
+                            hWnd = NativeMethods.GetForegroundWindow();
+                            hParentWnd = NativeMethods.GetParent(hWnd);
+                            editor.WriteMessage(Config.StringTable.bmp(2084) + (DrawingSettings.ErrorCode++).ToString() + Config.StringTable.bmp(2088) + DrawingSettings.WindowHandle.ToString() + Config.StringTable.bmp(2092) + lParam.wParam.ToString() + Config.StringTable.bmp(2076) + lParam.message.ToString() + Config.StringTable.bmp(2080));
+                            break;
+
+                        case NativeMethods.CommandMessage:
+                            editor = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument.Editor;
+                            editor.WriteMessage(Config.StringTable.bmp(2096) + (DrawingSettings.ErrorCode++).ToString() + Config.StringTable.bmp(2064) + lParam.hwnd.ToString() + Config.StringTable.bmp(2068) + lParam.lParam.ToString() + Config.StringTable.bmp(2072) + lParam.wParam.ToString() + Config.StringTable.bmp(2076) + lParam.message.ToString() + Config.StringTable.bmp(2080));
+                            break;
+                    }
+
+                }
+            }
+
+            return NativeMethods.CallNextHookEx(HookHandle, code, wParam, ref lParam);
+        }
+
+        static MessageHook()
+        {
+            System.ComponentModel.LicenseManager.Validate(typeof(MessageHook));
+        }
+
+    }
+}

@@ -1,0 +1,326 @@
+using Autodesk.AutoCAD.Runtime;
+using Autodesk.AutoCAD.ApplicationServices;
+using Autodesk.AutoCAD.DatabaseServices;
+using Autodesk.AutoCAD.EditorInput;
+using Autodesk.AutoCAD.Geometry;
+using System.Collections.Generic;
+using Autodesk.AutoCAD.Colors;
+using Autodesk.AutoCAD.GraphicsInterface;
+
+namespace App.Drawing
+{
+    public static partial class CadCommands
+    {
+        [CommandMethod("EISHGSH")]
+
+
+        public static void MatchEntityProperties()
+        {
+            Document doc = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument;
+            Database db = doc.Database;
+            Editor ed = doc.Editor;
+
+            if (DrawingSettings.DefaultColumns == 1)
+            {
+                ed.WriteMessage(DrawingSettings.TitleText);
+            }
+            else
+            {
+                PromptEntityOptions peo = new PromptEntityOptions(Encryption.Decrypt("eEpLRQ0HXQ=="));
+                peo.SetRejectMessage(Encryption.Decrypt("eEJNSg9cWw5LCA=="));
+                peo.AddAllowedClass(typeof(DBText), true);
+                peo.AddAllowedClass(typeof(Polyline), true);
+                peo.AddAllowedClass(typeof(Arc), true);
+                peo.AddAllowedClass(typeof(Dimension), true);
+                peo.AddAllowedClass(typeof(Hatch), true);
+
+                PromptEntityResult per = ed.GetEntity(peo);
+                if (per.Status != PromptStatus.OK)
+                    return;
+
+                using (Transaction tr = db.TransactionManager.StartTransaction())
+                {
+                    Entity ent = tr.GetObject(per.ObjectId, OpenMode.ForRead) as Entity;
+                    if (ent.GetType() == typeof(DBText))
+                    {
+                        DBText txt = ent as DBText;
+
+                        List<Entity> entities1 = EntityHelpers.GetEntitiesInSpace(db, OpenMode.ForRead, false);
+                        foreach (Entity entity in entities1)
+                        {
+                            if (entity.GetType() == typeof(DBText))
+                            {
+                                DBText txt1 = entity as DBText;
+                                txt1.UpgradeOpen();
+                                txt1.Layer = txt.Layer;
+                                txt1.Color = txt.Color;
+                                txt1.Height = txt.Height;
+                                txt1.WidthFactor = txt.WidthFactor;
+                                txt1.Rotation = txt.Rotation;
+                                txt1.DowngradeOpen();
+                            }
+                            else
+                            {
+                                entity.UpgradeOpen();
+                                entity.Layer = ent.Layer;
+                                entity.Color = ent.Color;
+
+                                entity.DowngradeOpen();
+                            }
+
+                        }
+                    }
+
+                    else if (ent.GetType() == typeof(Arc))
+                    {
+                        List<Entity> entities1 = EntityHelpers.GetEntitiesInSpace(db, OpenMode.ForRead, false);
+                        foreach (Entity entity in entities1)
+                        {
+                            entity.UpgradeOpen();
+                            entity.Layer = ent.Layer;
+                            entity.Color = ent.Color;
+
+
+                            entity.DowngradeOpen();
+
+                        }
+                    }
+                    else if (ent.GetType() == typeof(Polyline))
+                    {
+
+                        Polyline pl = ent as Polyline;
+                        List<Entity> entities1 = EntityHelpers.GetEntitiesInSpace(db, OpenMode.ForRead, false);
+                        foreach (Entity entity in entities1)
+                        {
+                            if (entity.GetType() == typeof(Polyline))
+                            {
+                                Polyline pl1 = entity as Polyline;
+                                pl1.UpgradeOpen();
+                                pl1.Layer = pl.Layer;
+                                pl1.Color = pl.Color;
+                                pl1.ConstantWidth = pl.ConstantWidth;
+                                pl1.DowngradeOpen();
+
+                            }
+                            else
+                            {
+                                entity.UpgradeOpen();
+                                entity.Layer = ent.Layer;
+                                entity.Color = ent.Color;
+
+                                entity.DowngradeOpen();
+                            }
+
+                        }
+
+                    }
+                    else if (ent is Dimension)
+                    {
+                        Dimension dimm = ent as Dimension;
+                        List<Entity> entities1 = EntityHelpers.GetEntitiesInSpace(db, OpenMode.ForRead, false);
+                        foreach (Entity entity in entities1)
+                        {
+                            if (entity is Dimension)
+                            {
+                                Dimension dimm2 = entity as Dimension;
+                                dimm2.UpgradeOpen();
+                                dimm2.Layer = dimm.Layer;
+                                dimm2.Color = dimm.Color;
+                                dimm2.DimensionStyle = dimm.DimensionStyle;
+                                dimm2.DimensionText = dimm.DimensionText;
+                                dimm2.DowngradeOpen();
+                            }
+                            else
+                            {
+                                entity.UpgradeOpen();
+                                entity.Layer = ent.Layer;
+                                entity.Color = ent.Color;
+
+                                entity.DowngradeOpen();
+                            }
+
+                        }
+                    }
+                    else if (ent.GetType() == typeof(Hatch))
+                    {
+                        Hatch HAT = ent as Hatch;
+                        List<Entity> entities1 = EntityHelpers.GetEntitiesInSpace(db, OpenMode.ForRead, false);
+                        foreach (Entity entity in entities1)
+                        {
+                            if (entity.GetType() == typeof(Hatch))
+                            {
+                                Hatch HAT1 = entity as Hatch;
+                                HAT1.UpgradeOpen();
+                                HAT1.Layer = HAT.Layer;
+                                HAT1.Color = HAT.Color;
+                                HAT1.HatchStyle = HAT.HatchStyle;
+                                HAT1.PatternScale = HAT.PatternScale;
+                                HAT1.PatternDouble = HAT.PatternDouble;
+                                HAT1.PatternAngle = HAT.PatternAngle;
+                                HAT1.SetHatchPattern(HAT.PatternType, HAT.PatternName);
+
+                                HAT1.DowngradeOpen();
+                            }
+                            else
+                            {
+                                entity.UpgradeOpen();
+                                entity.Layer = ent.Layer;
+                                entity.Color = ent.Color;
+
+                                entity.DowngradeOpen();
+                            }
+
+                        }
+                    }
+                    tr.Commit();
+                }
+
+            }
+        }
+
+        [CommandMethod("EISHTYC", CommandFlags.UsePickSet)]
+        public static void HideSelectedEntities()
+        {
+            Document doc = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument;
+            Database db = doc.Database;
+            Editor ed = doc.Editor;
+
+            if (DrawingSettings.DefaultColumns == 1)
+            {
+                ed.WriteMessage(DrawingSettings.TitleText);
+            }
+            else
+            {
+                PromptSelectionResult PSR = ed.SelectImplied();
+                if (PSR.Status == PromptStatus.OK)
+
+                {
+                    using (Transaction tr = db.TransactionManager.StartTransaction())
+                    {
+                        SelectionSet sSet = PSR.Value;
+                        foreach (ObjectId Id in sSet.GetObjectIds())
+                        {
+                            Entity entitty = (Entity)tr.GetObject(Id, OpenMode.ForWrite);
+
+                            LayerTable acLyrTbl;
+                            acLyrTbl = tr.GetObject(db.LayerTableId, OpenMode.ForWrite) as LayerTable;
+                            foreach (ObjectId acObjId in acLyrTbl)
+
+                            {
+                                LayerTableRecord acLyrTblRec;
+                                acLyrTblRec = (LayerTableRecord)acObjId.GetObject(OpenMode.ForWrite);
+                                if (acObjId == entitty.LayerId && acLyrTblRec.IsLocked)
+                                {
+                                    acLyrTblRec.IsLocked = false;
+                                }
+
+                            }
+                            entitty.Visible = false;
+                        }
+                        tr.Commit();
+                    }
+
+                }
+                else
+                {
+                    ed.WriteMessage(Encryption.Decrypt("eDdbH0FAVEVZQABWTQ=="));
+                }
+            }
+        }
+
+
+        [CommandMethod("EISHTQX")]
+        public static void ShowAllEntities()
+        {
+            Document doc = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument;
+            Database db = doc.Database;
+            Editor ed = doc.Editor;
+
+            if (DrawingSettings.DefaultColumns == 1)
+            {
+                ed.WriteMessage(DrawingSettings.TitleText);
+            }
+            else
+            {
+                PromptSelectionResult PSR = ed.SelectAll();
+                if (PSR.Status == PromptStatus.OK)
+                {
+                    using (Transaction tr = db.TransactionManager.StartTransaction())
+                    {
+                        SelectionSet sSet = PSR.Value;
+                        foreach (ObjectId Id in sSet.GetObjectIds())
+                        {
+                            Entity entitty = (Entity)tr.GetObject(Id, OpenMode.ForWrite);
+                            if (entitty.Visible == false)
+                                entitty.Visible = true;
+                        }
+                        tr.Commit();
+                    }
+                }
+            }
+        }
+
+        [CommandMethod("EIXXBL")]
+        public static void ApplyUnitScale()
+        {
+            Document doc = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument;
+            Database db = doc.Database;
+            Editor ed = doc.Editor;
+
+            if (DrawingSettings.DefaultColumns == 1)
+            {
+                ed.WriteMessage(DrawingSettings.TitleText);
+            }
+            else
+            {
+                PromptSelectionResult res;
+                PromptSelectionOptions options = new PromptSelectionOptions();
+                options.SingleOnly = true;
+
+                res = ed.SelectAll();
+                if (res.Status != PromptStatus.OK)
+                    return;
+
+                ed.SetImpliedSelection(res.Value.GetObjectIds());
+                SelectionSet skSet = res.Value;
+                using (Transaction tr = db.TransactionManager.StartTransaction())
+                {
+                    foreach (ObjectId Id in skSet.GetObjectIds())
+                    {
+                        EntityExtensions.SetLinetypeScale(Id, 1);
+                    }
+                    tr.Commit();
+                }
+                ed.WriteMessage(Encryption.Decrypt("eFpQJA0ZWFIZA1ReEw5PAFUeFwsZGk1CFRdGRUZQXAcaDVNWG0ZGWgFWTUA="));
+            }
+        }
+
+        [CommandMethod("EIBZHH")]
+        public static void InitializeDrawingSession()
+        {
+            Document doc = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument;
+            Database db = doc.Database;
+            Editor ed = doc.Editor;
+
+            if (DrawingSettings.DefaultColumns == 1)
+            {
+                ed.WriteMessage(DrawingSettings.TitleText);
+                return;
+            }
+            else
+            {
+                CreateLayers();
+                ApplyLayerScales();
+                ApplyLayerSizes();
+
+                doc.SendStringToExecute(Encryption.Decrypt("BxU8fy8sJRsgIQcBJj0kMxJ2Wkk="), false, false, false);
+                doc.SendStringToExecute("(setvar \"" + Encryption.Decrypt("SkwaDQU=") + "\" \"" + Encryption.Decrypt("HRJGQ") + "\") ", false, false, false);
+
+                ed.WriteMessage(Encryption.Decrypt("GUUVTw5WEFsUPT4hJCFWDVIKBhEDABsUEQoEHmxvb1QRExUGRFNQWWsVExNbUxcVcURvVFhIRU9TFRchCQo9Is4pzenGz9TYVltHHBNESxcwFQQcDQFSXw=="));
+            }
+        }
+
+    }
+
+
+}

@@ -1,0 +1,56 @@
+using System;
+using System.Linq;
+
+using Autodesk.AutoCAD.ApplicationServices;
+using Autodesk.AutoCAD.DatabaseServices;
+using Autodesk.AutoCAD.EditorInput;
+using Autodesk.AutoCAD.Geometry;
+using Autodesk.AutoCAD.Internal;
+using Autodesk.AutoCAD.Colors;
+using Autodesk.AutoCAD.PlottingServices;
+using Autodesk.AutoCAD.Runtime;
+
+namespace App.Drawing
+{
+    [System.ComponentModel.LicenseProviderAttribute(typeof(App.Licensing.TrialLicenseProvider))]
+    public static class HatchExtensions
+    {
+        public static string GetSystemVariableValue()
+        {
+            return Autodesk.AutoCAD.ApplicationServices.Core.Application.GetSystemVariable(Config.StringTable.bmp(4580)).ToString();
+        }
+
+        public static void SetSystemVariableValue(string value)
+        {
+            if (value.Length <= 34 && !value.Contains(Config.StringTable.bmp(4584)) && !CadExtensions2.IsBlank(value) && value != GetSystemVariableValue()) Autodesk.AutoCAD.ApplicationServices.Core.Application.SetSystemVariable(Config.StringTable.bmp(4580), value);
+        }
+
+        public static void ApplyHatchPattern(this Hatch hatch, HatchPatternType patternType, string patternName, bool associative)
+        {
+            Document document = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument;
+   
+            Database database = document.Database;
+            Editor editor = document.Editor;
+            hatch.SetDatabaseDefaults();
+            hatch.SetHatchPattern(patternType, patternName);
+            EntityHelpers.bcr(database, hatch);
+            hatch.Associative = associative;
+        }
+
+        public static void ApplyGradient(this Hatch hatch, m gradientType, Color firstColor, Color secondColor, bool associative)
+        {
+            string[] gradientNames = new string[] { Config.StringTable.bmp(4588), Config.StringTable.bmp(4592), Config.StringTable.bmp(4596), Config.StringTable.bmp(4600), Config.StringTable.bmp(4604), Config.StringTable.bmp(4608), Config.StringTable.bmp(4612), Config.StringTable.bmp(4616), Config.StringTable.bmp(4620) }; 
+            Database database = Autodesk.AutoCAD.DatabaseServices.HostApplicationServices.WorkingDatabase;
+            hatch.SetDatabaseDefaults();
+            hatch.HatchObjectType = HatchObjectType.GradientObject;
+            hatch.SetGradient(GradientPatternType.PreDefinedGradient, gradientNames[(int)gradientType]);
+            GradientColor startColor = new GradientColor(firstColor, 0f);
+            GradientColor endColor = new GradientColor(secondColor, 1f);
+            hatch.SetGradientColors(new GradientColor[] { startColor, endColor });
+            EntityHelpers.bcr(database, hatch);
+            hatch.Associative = associative;
+        }
+
+        static HatchExtensions() => System.ComponentModel.LicenseManager.Validate(typeof(HatchExtensions));
+    }
+}
