@@ -138,8 +138,8 @@ namespace App.Drawing
                                 {
                                     DrawingSettings.GroupLabel = text.TextString;
                                     ValuePickerForm valueForm = new ValuePickerForm() { StartPosition = FormStartPosition.CenterScreen };
+                                    valueForm.Text = StringTable.GetString(4684) + text.Height.ToString(StringTable.GetString(3244)) + StringTable.GetString(4688) + DrawingSettings.PageWidth.ToString(StringTable.GetString(3244)) + StringTable.GetString(4692);
                                     Application.ShowModalDialog(valueForm);
-                                    valueForm.Name = StringTable.GetString(4684) + text.Height.ToString(StringTable.GetString(3244)) + StringTable.GetString(4688) + DrawingSettings.PageWidth.ToString(StringTable.GetString(3244)) + StringTable.GetString(4692);
 
                                     text.TextString = DrawingSettings.GroupLabel;
                                     ToolkitHelpers.SetPrimaryLanguage(14);

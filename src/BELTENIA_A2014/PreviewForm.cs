@@ -11,6 +11,12 @@ namespace App.Drawing
         private System.Windows.Forms.Label LABEL3;
         private System.Windows.Forms.Label LABEL5;
         private System.Windows.Forms.TextBox textBox8;
+
+        public InfoForm()
+        {
+            InitializeComponent();
+        }
+
         protected override void Dispose(bool disposing)
         {
             if (disposing && components != null)

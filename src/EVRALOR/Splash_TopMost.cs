@@ -67,7 +67,7 @@ namespace App.Drawing
         public static extern IntPtr FindWindow(string p0, string p1);
         [Interop.DllImport("user32", EntryPoint = "GetWindowThreadProcessId", CharSet = Interop.CharSet.Auto, CallingConvention = Interop.CallingConvention.StdCall)]
         public static extern int GetWindowThreadProcessId(IntPtr hwnd, out int lpdwProcessId);
-        [Interop.DllImport("user32", EntryPoint = "GetProcessId", CharSet = Interop.CharSet.Auto, CallingConvention = Interop.CallingConvention.StdCall)]
+        [Interop.DllImport("kernel32.dll", EntryPoint = "GetProcessId", CharSet = Interop.CharSet.Auto, CallingConvention = Interop.CallingConvention.StdCall)]
         public static extern IntPtr GetProcessId(IntPtr thread);
         [Interop.DllImport("kernel32.dll", EntryPoint = "GetCurrentThreadId", ExactSpelling = true, CallingConvention = Interop.CallingConvention.StdCall)]
         public static extern int GetCurrentThreadId();
