@@ -88,7 +88,7 @@ enum handle_kind win32_handle_kind(intptr_t handle)
     return kind;
 }
 
-void *win32_handle_get(intptr_t handle, enum handle_kind kind)
+static void *find_object(intptr_t handle, enum handle_kind kind, int remove)
 {
     void *object = NULL;
     pthread_mutex_lock(&table_lock);
@@ -96,6 +96,11 @@ void *win32_handle_get(intptr_t handle, enum handle_kind kind)
     if (slot != NULL && slot->kind == kind)
     {
         object = slot->object;
+        if (remove)
+        {
+            slot->kind = HANDLE_FREE;
+            slot->object = NULL;
+        }
     }
     pthread_mutex_unlock(&table_lock);
     if (object == NULL)
@@ -105,23 +110,14 @@ void *win32_handle_get(intptr_t handle, enum handle_kind kind)
     return object;
 }
 
+void *win32_handle_get(intptr_t handle, enum handle_kind kind)
+{
+    return find_object(handle, kind, 0);
+}
+
 void *win32_handle_remove(intptr_t handle, enum handle_kind kind)
 {
-    void *object = NULL;
-    pthread_mutex_lock(&table_lock);
-    struct handle_slot *slot = find_slot(handle);
-    if (slot != NULL && slot->kind == kind)
-    {
-        object = slot->object;
-        slot->kind = HANDLE_FREE;
-        slot->object = NULL;
-    }
-    pthread_mutex_unlock(&table_lock);
-    if (object == NULL)
-    {
-        win32_set_last_error(ERROR_INVALID_HANDLE);
-    }
-    return object;
+    return find_object(handle, kind, 1);
 }
 
 int GetLastError(void)
