@@ -1,0 +1,161 @@
+using System;
+using System.ComponentModel;
+using System.Diagnostics;
+using System.Linq;
+using System.ServiceModel;
+using System.Text;
+using Licensing;
+
+namespace App.Licensing
+{
+    internal partial class TrialLicenseProvider
+    {
+        public override License GetLicense(LicenseContext context, Type type, object instance, bool allowExceptions)
+        {
+            return InvokeCommand(context, type, instance, allowExceptions, false, false, false, "", "", null, false, false, false);
+        }
+
+        // Decides once per session (again when forced, given a licence or a server): a stored licence (or
+        // the one given) must carry this machine's hardware key and a valid signature; the evaluation locks
+        // it switches on must hold; a licence server it or the caller names must grant. With no licence
+        // the evaluation is granted. checkOnly leaves the session and the counters as they are;
+        // fetchResult puts the granted licence's payload into CryptoUtil.ResultBuffer.
+        internal License InvokeCommand(LicenseContext context, Type type, object instance, bool allowExceptions, bool silent, bool replaceSessions, bool force, string serverUrl, string serviceUrl, byte[] licence, bool secureChannel, bool checkOnly, bool fetchResult)
+        {
+            lock (SyncRoot)
+            {
+                InitializeLicense(false);
+                LicenseState session = LicenseState2.get_Session();
+                LicenseState3 state = session.GetStatus();
+                if (force || licence != null || serverUrl.Length > 0 || serviceUrl.Length > 0 || !session.GetIsValidated())
+                {
+                    state = EvaluateLicense(session, silent, replaceSessions, serverUrl, serviceUrl, licence, secureChannel, checkOnly);
+                }
+                if (state == LicenseState3.Licensed || state == LicenseState3.Evaluation)
+                {
+                    if (fetchResult && licence != null)
+                    {
+                        CryptoUtil.ResultBuffer = licence.Skip(4 + BitConverter.ToInt32(licence, 0)).ToArray();
+                    }
+                    return new TrialLicense(BuildLicenseKey(true, true, true, true, true, true));
+                }
+                if (allowExceptions)
+                {
+                    throw new LicenseException(type, instance, "No licence for " + type + ": " + state);
+                }
+                return null;
+            }
+        }
+
+        private static LicenseState3 EvaluateLicense(LicenseState session, bool silent, bool replaceSessions, string serverUrl, string serviceUrl, byte[] licence, bool secureChannel, bool checkOnly)
+        {
+            LicenseData data = null;
+            ReadRegistryState(ref data, null, true);
+            ReadAssemblyDirectoryState(ref data, typeof(TrialLicenseProvider), null);
+            ReadFileState(ref data, null, true);
+            if (data == null)
+            {
+                data = new LicenseData();
+            }
+            LicenseRequest request = new LicenseRequest();
+            LicenseState3 state = LicenseState3.Evaluation;
+            string text = data.LicenseText.Replace(Config.StringTable.GetString(5628), Config.StringTable.GetString(2376));
+            try
+            {
+                if (licence == null && text.Length > 0)
+                {
+                    licence = Convert.FromBase64String(text);
+                }
+                if (licence != null)
+                {
+                    bool segment1 = false, segment2 = false, segment3 = false, segment4 = false, segment5 = false, segment6 = false;
+                    if (!request.ParseSettings(licence))
+                    {
+                        state = LicenseState3.Invalid;
+                    }
+                    else if (!CheckLicenseMatch(request.MismatchTolerance, request, ref segment2, ref segment3, ref segment4, ref segment5, ref segment1, ref segment6))
+                    {
+                        state = LicenseState3.HardwareMismatch;
+                    }
+                    else if (!LicenseRequest.ValidateLicenseData(licence))
+                    {
+                        state = LicenseState3.Invalid;
+                    }
+                    else
+                    {
+                        state = LicenseState3.Licensed;
+                    }
+                }
+            }
+            catch
+            {
+                state = LicenseState3.Invalid;
+            }
+            if (state == LicenseState3.Licensed || state == LicenseState3.Evaluation)
+            {
+                if (request.bxj && !checkOnly)
+                {
+                    data.Executions++;
+                    PersistLicenseState(ref data, typeof(TrialLicenseProvider), true, null);
+                }
+                Process process = Process.GetCurrentProcess();
+                if ((request.bxf && (DateTime.Now - data.FirstRun).TotalDays > request.bxg) || (request.bxh && DateTime.Now > request.bxi) || (request.bxj && data.Executions > request.bxk) || (request.bxl && (DateTime.Now - process.StartTime).TotalMinutes > request.bxm) || (request.bxp && Process.GetProcessesByName(process.ProcessName).Length > request.bxq))
+                {
+                    state = LicenseState3.EvaluationExpired;
+                }
+            }
+            if (serverUrl.Length > 0)
+            {
+                request.ServerUrl = serverUrl;
+            }
+            if (serviceUrl.Length > 0)
+            {
+                request.ServiceUrl = serviceUrl;
+            }
+            if ((state == LicenseState3.Licensed || state == LicenseState3.Evaluation) && !string.IsNullOrEmpty(request.ServerUrl))
+            {
+                TryValidateLicense(CipherKey, CipherIv, Encoding.Unicode.GetBytes(licenseHolder), request, request, ref state, silent);
+            }
+            if ((state == LicenseState3.Licensed || state == LicenseState3.Evaluation) && !string.IsNullOrEmpty(request.ServiceUrl))
+            {
+                string sessionId;
+                TryValidateWithService(CipherKey, CipherIv, request, request, ref state, silent, replaceSessions, out sessionId, secureChannel ? SecurityMode.Transport : SecurityMode.None, null);
+            }
+            if (!checkOnly)
+            {
+                session.SetStatus(state);
+                session.SetIsValidated(true);
+                session.SetIsEvaluation(licence == null);
+                session.SetIsTrialExpired(state == LicenseState3.EvaluationExpired);
+                session.ExpirationDays = request.bxg;
+                session.Executions = request.bxk;
+                session.Runtime = request.bxm;
+                session.Instances = request.bxq;
+                session.HardwareID = BuildLicenseKey(true, true, true, true, true, true);
+            }
+            return state;
+        }
+
+        private class TrialLicense : License
+        {
+            private readonly string licenseKey;
+
+            internal TrialLicense(string licenseKey)
+            {
+                this.licenseKey = licenseKey;
+            }
+
+            public override string LicenseKey
+            {
+                get
+                {
+                    return licenseKey;
+                }
+            }
+
+            public override void Dispose()
+            {
+            }
+        }
+    }
+}

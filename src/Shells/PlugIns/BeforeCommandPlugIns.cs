@@ -1,0 +1,6 @@
+namespace Shells.PlugIns
+{
+    class BeforeCommandPlugIns
+    {
+    }
+}
