@@ -1,0 +1,80 @@
+using System;
+using System.ComponentModel;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using App.Licensing;
+using Licensing;
+using LicenseServer;
+using Xunit;
+
+namespace BELTENIA.Tests
+{
+    public class Issue3Tests
+    {
+        // Decides afresh from the stored state, leaving the session as it is; gives the refusal's state.
+        private static string RefusedState(string serverUrl, string serviceUrl)
+        {
+            TrialLicenseProvider provider = new TrialLicenseProvider();
+            provider.GetLicense(null, typeof(Issue3Tests), null, true);
+            LicenseException refusal = Assert.Throws<LicenseException>(() => provider.InvokeCommand(null, typeof(Issue3Tests), null, true, true, false, true, serverUrl, serviceUrl, null, false, true, false));
+            return refusal.Message.Substring(refusal.Message.LastIndexOf(' ') + 1);
+        }
+
+        [Theory]
+        [InlineData(false, "Invalid")]
+        [InlineData(true, "HardwareMismatch")]
+        public void StoredLicenceWithWrongSignatureOrOtherMachinesKeyIsRefused(bool otherMachine, string expectedState)
+        {
+            string hardwareKey = otherMachine ? "0000-0000-0000-0000-0000-0000" : LicenseBridge.QueryLicense(true, true, true, true, true, true);
+            byte[] settings = Encoding.Unicode.GetBytes("bwj|" + Convert.ToBase64String(Encoding.Unicode.GetBytes(hardwareKey)) + "|bwe|1|bwf|1|bwg|1|bwh|1|bwi|1|bwl|1");
+            byte[] licence = new byte[4 + 128 + settings.Length];
+            BitConverter.GetBytes(128).CopyTo(licence, 0);
+            settings.CopyTo(licence, 4 + 128);
+            LicenseState session = LicenseState2.get_Session();
+            session.SetLicenseText(Convert.ToBase64String(licence));
+            try
+            {
+                Assert.Equal(expectedState, RefusedState("", ""));
+            }
+            finally
+            {
+                session.SetLicenseText("");
+            }
+        }
+
+        [Fact]
+        public void CheckLicenseKeyReportsTheSegmentsThatMatchThisMachine()
+        {
+            string hardwareId = LicenseBridge.QueryLicense(true, true, true, true, true, true);
+            bool option1, option2, option3, option4, option5, option6;
+            LicenseBridge.CheckLicenseKey(hardwareId, out option1, out option2, out option3, out option4, out option5, out option6);
+            Assert.Equal(29, hardwareId.Length);
+            Assert.True(option1 && option2 && option3 && option4 && option5 && option6);
+            string changed = hardwareId.Substring(0, 25) + (hardwareId.Substring(25) == "FFFF" ? "EEEE" : "FFFF");
+            LicenseBridge.CheckLicenseKey(changed, out option1, out option2, out option3, out option4, out option5, out option6);
+            Assert.Equal(new[] { true, true, true, true, true, false }, new[] { option1, option2, option3, option4, option5, option6 });
+        }
+
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]
+        public void FloatingLicenceFromTheRefusingServerIsRejected(bool webService)
+        {
+            using (RefusingLicenseServer server = new RefusingLicenseServer(FreePort(), FreePort()))
+            {
+                server.Start();
+                Assert.Equal("Rejected", RefusedState(webService ? server.ServerUrl : "", webService ? "" : server.ServiceUrl));
+            }
+        }
+
+        private static int FreePort()
+        {
+            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            return port;
+        }
+    }
+}
