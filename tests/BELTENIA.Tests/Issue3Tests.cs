@@ -1,5 +1,7 @@
 using System;
 using System.ComponentModel;
+using System.Diagnostics;
+using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
@@ -12,6 +14,40 @@ namespace BELTENIA.Tests
 {
     public class Issue3Tests
     {
+        // A fresh machine (an empty home) is granted: the start's licensed classes print the banner; the
+        // state the first start writes is found on the next one, which leaves it as it is.
+        [Fact]
+        public void FreshStartIsGrantedAndFindsItsStateOnTheNextStart()
+        {
+            string home = Path.Combine(Path.GetTempPath(), "beltenia-home-" + Guid.NewGuid().ToString("N"));
+            string script = Path.Combine(home, "script.txt");
+            string state = Path.Combine(home, ".mono", "registry", "CurrentUser", "software", "beltenia", "beltenia", "values.xml");
+            Directory.CreateDirectory(home);
+            File.WriteAllText(script, "");
+            string first = StartHost(home, script);
+            string written = File.ReadAllText(state);
+            string second = StartHost(home, script);
+            Assert.Contains("=================", first);
+            Assert.DoesNotContain("No licence", first + second);
+            Assert.Equal(written, File.ReadAllText(state));
+            Directory.Delete(home, true);
+        }
+
+        private static string StartHost(string home, string script)
+        {
+            string folder = AppDomain.CurrentDomain.BaseDirectory;
+            ProcessStartInfo start = new ProcessStartInfo("mono", "\"" + Path.Combine(folder, "acad.exe") + "\" \"" + Path.Combine(folder, "BELTENIA.dll") + "\" \"" + script + "\"");
+            start.UseShellExecute = false;
+            start.RedirectStandardOutput = true;
+            start.EnvironmentVariables["HOME"] = home;
+            using (Process host = Process.Start(start))
+            {
+                string transcript = host.StandardOutput.ReadToEnd();
+                host.WaitForExit();
+                return transcript;
+            }
+        }
+
         // Decides afresh from the stored state, leaving the session as it is; gives the refusal's state.
         private static string RefusedState(string serverUrl, string serviceUrl)
         {

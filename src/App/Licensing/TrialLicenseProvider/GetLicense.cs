@@ -2,9 +2,12 @@ using System;
 using System.ComponentModel;
 using System.Diagnostics;
 using System.Linq;
+using System.Runtime.CompilerServices;
 using System.ServiceModel;
 using System.Text;
 using Licensing;
+
+[assembly: InternalsVisibleTo("BELTENIA.Tests")]
 
 namespace App.Licensing
 {
