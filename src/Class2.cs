@@ -41,7 +41,7 @@ namespace App.Drawing
 
         public static List<Point3d> AppendChainedLine(this List<Point3d> pts, Autodesk.AutoCAD.DatabaseServices.Line line, double tol = 10) { int len = pts.Count; if (len == 0) { pts.Add(line.StartPoint); pts.Add(line.EndPoint); return pts; } var pt1 = pts[0]; var pt2 = pts[len - 1]; if (pt1.DistanceTo(line.StartPoint) < tol) { pts.Reverse(); pts.Add(line.EndPoint); pts.Reverse(); } else if (pt1.DistanceTo(line.EndPoint) < tol) { pts.Reverse(); pts.Add(line.StartPoint); pts.Reverse(); } else if (pt2.DistanceTo(line.StartPoint) < tol) { pts.Add(line.EndPoint); } else if (pt2.DistanceTo(line.EndPoint) < tol) { pts.Add(line.StartPoint); } return pts; }
 
-        public static string JoinTrimmed(this List<string> list, char c = ',') { string s = ""; int len = list.Count; for (int i = 0; i < len - 1; i++) { s = s + list[i].Trim() + c; } s += list[len - 1].Trim(); return s; }
+        public static string JoinTrimmed(this List<string> list, char c = ',') { string s = ""; int len = list.Count; for (int i = 0; i < len - 1; i++) { s = s + list[i].Trim() + c; } if (len > 0) s += list[len - 1].Trim(); return s; }
 
         public static string JoinWithSeparator(this int[] a, char c) { string s = ""; for (int i = 0; i < a.Length; i++) { if (i == 0) s += a[i].ToString(); else s = s + c + a[i].ToString(); } return s; }
 
@@ -143,10 +143,10 @@ namespace App.Drawing
             //点的移动；
             arr = new double[3];
             angle = angle * 3.1415926535897931 / 180.0;//角度转成弧度；
-            arr[0] = (pt.get_Coordinate(0)) + (dist * Math.Cos(angle));
-            arr[1] = (pt.get_Coordinate(1)) + (dist * Math.Sin(angle));
+            arr[0] = (pt[0]) + (dist * Math.Cos(angle));
+            arr[1] = (pt[1]) + (dist * Math.Sin(angle));
             //图层z方向不变；
-            arr[2] = pt.get_Coordinate(2);
+            arr[2] = pt[2];
             //返回
             return new Point3d(arr[0], arr[1], arr[2]);
 
@@ -237,7 +237,7 @@ namespace App.Drawing
             opt1.AllowNone = b; //如果设置为假，则用户必须选择一个Keyword，用户不能直接按回车键，如果设置为真，则用户可以不选择Keyword即可退出Get方法，然后返回这个默认的Keyword。
             var result = doc.Editor.GetKeywords(opt1); return result.StringResult; }
         public static string PromptKeywordWithDefault(string str, string str1, string str2, bool b = false)
-        { var doc = Application.DocumentManager.MdiActiveDocument;var opt1 = new PromptKeywordOptions(str, str1);opt1.Keywords.Default = str2;opt1.AllowNone = b;var result = doc.Editor.GetKeywords(opt1); return result.StringResult; }
+        { var doc = Application.DocumentManager.MdiActiveDocument;var opt1 = new PromptKeywordOptions(str);opt1.Keywords.Add(str1);opt1.Keywords.Add(str2);opt1.Keywords.Default = str2;opt1.AllowNone = b;var result = doc.Editor.GetKeywords(opt1); return result.StringResult; }
         public static string PromptString(string str, string str1, bool b = false)
         { var doc = Application.DocumentManager.MdiActiveDocument; var opt1 = new PromptStringOptions(bmp(1760) + str); opt1.DefaultValue = str1; opt1.AllowSpaces = b; var result = doc.Editor.GetString(opt1); if (result.Status == PromptStatus.OK) return result.StringResult; return bmp(1764); }
         public static ObjectId PromptEntity(string str)

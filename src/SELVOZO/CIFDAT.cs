@@ -53,4 +53,20 @@ namespace App.Drawing
 
         static HatchExtensions() => System.ComponentModel.LicenseManager.Validate(typeof(HatchExtensions));
     }
+
+    /// <summary>
+    /// AutoCAD's predefined gradients, in the order of their names in <see cref="HatchExtensions.ApplyGradient"/>.
+    /// </summary>
+    public enum m
+    {
+        Linear,
+        Cylinder,
+        InvCylinder,
+        Spherical,
+        InvSpherical,
+        Hemispherical,
+        InvHemispherical,
+        Curved,
+        InvCurved
+    }
 }

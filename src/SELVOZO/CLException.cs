@@ -141,4 +141,14 @@ namespace App.Drawing
 
         static Point3dExtensions() => System.ComponentModel.LicenseManager.Validate(typeof(Point3dExtensions));
     }
+
+    /// <summary>
+    /// The three kinds of label <see cref="Point3dExtensions.FormatLabel"/> writes, in the order of their texts.
+    /// </summary>
+    public enum l
+    {
+        First,
+        Second,
+        Third
+    }
 }

@@ -465,7 +465,7 @@ namespace App.Drawing
 
                 foreach (ObjectId btrId in block)
                 {
-                    if (btrId.GetType() == typeof(BlockReference))
+                    if (btrId.GetObject(OpenMode.ForRead).GetType() == typeof(BlockReference))
                     {
                         var blockRef = btrId.GetObject(OpenMode.ForWrite) as BlockReference;
                         var modelSpaceInBlock = (BlockTableRecord)tr.GetObject(blockRef.BlockTableRecord, OpenMode.ForRead);

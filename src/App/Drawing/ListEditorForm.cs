@@ -66,7 +66,7 @@ namespace App.Drawing
             }
             if (this.saveConfigCheckBox.Checked)
             {
-                SettingsFile.SaveConfig();
+                ToolkitHelpers.SaveConfigFile();
             }
 
             this.Close();

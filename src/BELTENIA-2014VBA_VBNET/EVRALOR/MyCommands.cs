@@ -126,7 +126,7 @@ namespace App.Drawing
                 BlockTableRecord Btr = trans.GetObject(Btbl[BlockTableRecord.ModelSpace], OpenMode.ForRead) as BlockTableRecord;
                 foreach (ObjectId id in Btr)
                 {
-                    if (id.GetType() == typeof(BlockReference))
+                    if (id.GetObject(OpenMode.ForRead).GetType() == typeof(BlockReference))
                     {
                         BlockReference br = id.GetObject(OpenMode.ForWrite) as BlockReference;
                         BlockTableRecord btrr = (BlockTableRecord)trans.GetObject(br.BlockTableRecord, OpenMode.ForRead);
@@ -327,7 +327,7 @@ namespace App.Drawing
                     foreach (ObjectId id in ss.GetObjectIds())
                     {
                         string objLyrName = EntityExtensions.GetLayer(id);
-                        if (EntityHelpers.Exist_Layer(db, objLyrName) == false)
+                        if (objLyrName != currentLay)
                         {
                             EntityExtensions.SetLayer(id, currentLay);
                         }
@@ -382,6 +382,7 @@ namespace App.Drawing
                         if (lyrname.Contains(type))
                         {
                             string[] spstr = lyrname.Trim().Split(type.ToCharArray());
+                            if (type == "。") Array.Reverse(spstr);
                             if (!lst_dic.Keys.Contains(lyrname.Trim()))
                             {
                                 ed.WriteMessage("\n" + lyrname.Trim() + " ---> " + spstr[spstr.Length - 1]);
@@ -421,7 +422,7 @@ namespace App.Drawing
                     BlockTableRecord Btr = trans.GetObject(Btbl[BlockTableRecord.ModelSpace], OpenMode.ForRead) as BlockTableRecord;
                     foreach (ObjectId id in Btr)
                     {
-                        if (id.GetType() == typeof(BlockReference))
+                        if (id.GetObject(OpenMode.ForRead).GetType() == typeof(BlockReference))
                         {
                             BlockReference br = id.GetObject(OpenMode.ForWrite) as BlockReference;
                             BlockTableRecord btrr = (BlockTableRecord)trans.GetObject(br.BlockTableRecord, OpenMode.ForRead);
@@ -435,7 +436,7 @@ namespace App.Drawing
                     BlockTableRecord Btr = trans.GetObject(Btbl[BlockTableRecord.ModelSpace], OpenMode.ForRead) as BlockTableRecord;
                     foreach (ObjectId id in Btr)
                     {
-                        if (id.GetType() == typeof(BlockReference))
+                        if (id.GetObject(OpenMode.ForRead).GetType() == typeof(BlockReference))
                         {
                             BlockReference br = id.GetObject(OpenMode.ForWrite) as BlockReference;
                             CadExtensions.SetLayer(br, "0");

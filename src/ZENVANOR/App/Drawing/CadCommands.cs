@@ -10,7 +10,7 @@ using App.Licensing;
 namespace App.Drawing
 {
     [LicenseProvider(typeof(TrialLicenseProvider))]
-    static public class CadCommands
+    static public partial class CadCommands
     {
 
         #region 处理方法
@@ -50,7 +50,7 @@ namespace App.Drawing
             EntityHelpers.EnsureLayer(db, DrawingSettings.KeyThirtyOne, Config.StringTable.Get(2528), 1, LineWeight.LineWeight050, true, Config.StringTable.Get(2628));
             EntityHelpers.EnsureLayer(db, DrawingSettings.KeyThirtyTwo, Config.StringTable.Get(2528), 2, LineWeight.LineWeight050, true, Config.StringTable.Get(2632));
             EntityHelpers.EnsureLayer(db, DrawingSettings.KeyThirtyThree, Config.StringTable.Get(2528), 252, LineWeight.LineWeight020, true, Config.StringTable.Get(2636));
-            EntityHelpers.EnsureLayer(db, DrawingSettings.KeyThirtyThree, Config.StringTable.Get(2528), 55, LineWeight.LineWeight000, true, Config.StringTable.Get(2640));
+            EntityHelpers.EnsureLayer(db, DrawingSettings.KeyThirtyFour, Config.StringTable.Get(2528), 55, LineWeight.LineWeight000, true, Config.StringTable.Get(2640));
             EntityHelpers.EnsureLayer(db, DrawingSettings.KeyThirtyFive, Config.StringTable.Get(2528), 6, LineWeight.LineWeight020, true, Config.StringTable.Get(2644));
             EntityHelpers.EnsureLayer(db, DrawingSettings.KeyThirtySix, Config.StringTable.Get(2528), 7, LineWeight.LineWeight020, true, Config.StringTable.Get(2648));
             EntityHelpers.EnsureLayer(db, DrawingSettings.KeyThirtySeven, Config.StringTable.Get(2528), 210, LineWeight.LineWeight025, true, Config.StringTable.Get(2652));
