@@ -210,9 +210,9 @@ namespace App.Drawing
         }
         public static void SaveConfigFile()
         {
-            if (File.Exists(DrawingSettings.HeaderText + @"\" + DrawingSettings.FooterText))
+            if (File.Exists(DrawingSettings.HeaderText + @"/" + DrawingSettings.FooterText))
             {
-                IniFile ck = new IniFile(DrawingSettings.HeaderText + @"\" + DrawingSettings.FooterText);
+                IniFile ck = new IniFile(DrawingSettings.HeaderText + @"/" + DrawingSettings.FooterText);
                 ck.WriteInt(@"RibbonTab", Config.StringTable.getLang(620), DrawingSettings.OffsetX);
                 ck.WriteInt(@"RibbonTab", Config.StringTable.getLang(624), DrawingSettings.OffsetY);
                 ck.WriteInt(@"RibbonTab", Config.StringTable.getLang(628), DrawingSettings.OffsetZ);
@@ -237,9 +237,9 @@ namespace App.Drawing
         public static void LoadConfigFile()
         {
             InitDefaultLists();
-            if (File.Exists(DrawingSettings.HeaderText + @"\" + DrawingSettings.FooterText))
+            if (File.Exists(DrawingSettings.HeaderText + @"/" + DrawingSettings.FooterText))
             {
-                IniFile ck = new IniFile(DrawingSettings.HeaderText + @"\" + DrawingSettings.FooterText);
+                IniFile ck = new IniFile(DrawingSettings.HeaderText + @"/" + DrawingSettings.FooterText);
                 DrawingSettings.DpiValue = ck.ReadInt(@"RibbonTab", Config.StringTable.getLang(632), 300);
                 DrawingSettings.PageWidth = ck.ReadInt(@"RibbonTab", Config.StringTable.getLang(704), 100);
                 DrawingSettings.LineSpacing = CadExtensions2.ParseDoubleOrZero(ck.ReadString(@"RibbonTab", Config.StringTable.getLang(636), Config.StringTable.getLang(708)));

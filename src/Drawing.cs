@@ -432,7 +432,7 @@ namespace App.Drawing
                 DisplayMode = default(LicenseStatus);
                 DefaultColumns = 1;
                 DefaultRows = 1;
-                HeaderText = Config.StringTable.Get(16);
+                HeaderText = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(typeof(DrawingSettings).Assembly.Location), Config.StringTable.Get(16));
                 FooterText = Config.StringTable.Get(20);
                 TitleText = Config.StringTable.Get(24);
                 PageWidth = 100.0;

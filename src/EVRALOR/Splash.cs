@@ -47,6 +47,11 @@ namespace App.Drawing
             MouseNativeMethods.UnhookWindowsHookEx(HookHandle);
         }
 
+        public void OnIdle()
+        {
+            Uninstall();
+        }
+
 
 
 

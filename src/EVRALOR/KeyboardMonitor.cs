@@ -1,0 +1,37 @@
+using System;
+using System.Diagnostics;
+using System.Windows.Forms;
+
+namespace App.Drawing
+{
+    // The keyboard hook the start installs: each key pressed goes to KeyDown; OnIdle removes the hook.
+    public class KeyboardMonitor
+    {
+        private int hookHandle;
+
+        private MouseNativeMethods.MouseHookProcedure procedure;
+
+        public event KeyEventHandler KeyDown;
+
+        public void Install()
+        {
+            procedure = new MouseNativeMethods.MouseHookProcedure(KeyboardHookProc);
+            hookHandle = MouseNativeMethods.SetWindowsHookEx(2, procedure, MouseNativeMethods.GetModuleHandle(Process.GetCurrentProcess().MainModule.ModuleName), MouseNativeMethods.GetCurrentThreadId());
+        }
+
+        public int KeyboardHookProc(int code, int wParam, IntPtr lParam)
+        {
+            if (code >= 0 && (lParam.ToInt64() & 0x80000000) == 0 && KeyDown != null)
+            {
+                KeyDown(this, new KeyEventArgs((Keys)wParam));
+            }
+            return MouseNativeMethods.CallNextHookEx(hookHandle, code, wParam, lParam);
+        }
+
+        public void OnIdle()
+        {
+            MouseNativeMethods.UnhookWindowsHookEx(hookHandle);
+            hookHandle = 0;
+        }
+    }
+}

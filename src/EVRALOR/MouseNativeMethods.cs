@@ -1,0 +1,50 @@
+using System;
+using Interop = System.Runtime.InteropServices;
+
+namespace App.Drawing
+{
+    public partial class NativeMethods
+    {
+        public delegate int MessageHookProcedure(int code, int wParam, System.Windows.Interop.MSG lParam);
+    }
+
+    // The user32/kernel32 functions of the mouse hook DoubleClickMonitor installs.
+    public static class MouseNativeMethods
+    {
+        public delegate int MouseHookProcedure(int code, int wParam, IntPtr lParam);
+
+        [Interop.StructLayout(Interop.LayoutKind.Sequential)]
+        public struct MousePoint
+        {
+            public int ahn;
+            public int aho;
+        }
+
+        [Interop.StructLayout(Interop.LayoutKind.Sequential)]
+        public struct MouseHookStruct
+        {
+            public MousePoint Point;
+            public IntPtr WindowHandle;
+            public int HitTestCode;
+            public IntPtr ExtraInfo;
+        }
+
+        [Interop.DllImport("user32.dll", EntryPoint = "SetWindowsHookEx", CharSet = Interop.CharSet.Auto, CallingConvention = Interop.CallingConvention.StdCall)]
+        public static extern int SetWindowsHookEx(int idHook, MouseHookProcedure callback, IntPtr hMod, int dwThreadId);
+
+        [Interop.DllImport("user32.dll", EntryPoint = "UnhookWindowsHookEx", CharSet = Interop.CharSet.Auto, CallingConvention = Interop.CallingConvention.StdCall)]
+        public static extern bool UnhookWindowsHookEx(int hook);
+
+        [Interop.DllImport("user32.dll", EntryPoint = "CallNextHookEx", CharSet = Interop.CharSet.Auto, CallingConvention = Interop.CallingConvention.StdCall)]
+        public static extern int CallNextHookEx(int hook, int code, int wParam, IntPtr lParam);
+
+        [Interop.DllImport("kernel32.dll", EntryPoint = "GetModuleHandle", CharSet = Interop.CharSet.Auto, CallingConvention = Interop.CallingConvention.StdCall)]
+        public static extern IntPtr GetModuleHandle(string moduleName);
+
+        [Interop.DllImport("kernel32.dll", EntryPoint = "GetCurrentThreadId", ExactSpelling = true)]
+        public static extern int GetCurrentThreadId();
+
+        [Interop.DllImport("user32.dll", EntryPoint = "GetDoubleClickTime")]
+        public static extern int GetDoubleClickTime();
+    }
+}
