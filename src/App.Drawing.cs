@@ -178,7 +178,7 @@ namespace App.Drawing
             string rootName = GetAutoCadRegistryPath();
 
             RegistryKey registryKey = Registry.CurrentUser.CreateSubKey(rootName + @"\ToolVendor.example");
-            RegistryKey subRegistryKey = registryKey.CreateSubKey(@"\ZD_SRF_Account");
+            RegistryKey subRegistryKey = registryKey.CreateSubKey(@"ZD_SRF_Account");
             subRegistryKey.SetValue("ProductCode", @"DR97-25", RegistryValueKind.String);
             subRegistryKey.SetValue("ProductVersion", 14, RegistryValueKind.DWord);
             subRegistryKey.SetValue("ProductFileName", startupPath, RegistryValueKind.String);

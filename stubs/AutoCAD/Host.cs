@@ -76,12 +76,16 @@ namespace AcadHost
         // NETLOAD: what AutoCAD's installer and loader provide, then the plug-in's start and commands.
         public static void Load(string path)
         {
+            Load(Assembly.LoadFrom(path));
+        }
+
+        public static void Load(Assembly plugin)
+        {
             ProvideRegistry();
             HostApplicationServices.WorkingDatabase = Doc.Database;
             RegisterCommands(typeof(Host).Assembly);
-            Assembly plugin = Assembly.LoadFrom(path);
-            HostApplicationServices.SupportPath.Add(Path.GetDirectoryName(path));
-            Out.WriteLine("Command: NETLOAD " + Path.GetFileName(path));
+            HostApplicationServices.SupportPath.Add(Path.GetDirectoryName(plugin.Location));
+            Out.WriteLine("Command: NETLOAD " + Path.GetFileName(plugin.Location));
             RegisterCommands(plugin);
             var start = plugin.GetCustomAttribute<ExtensionApplicationAttribute>();
             if (start != null)
@@ -469,7 +473,8 @@ namespace AcadHost
         // buttons; a dialog with no lines left for it is cancelled, so that no script hangs.
         internal static void HookDialogs()
         {
-            if (!idleHooked)
+            // WinForms needs a display: without one no dialog can be shown, so none is driven.
+            if (!idleHooked && Environment.GetEnvironmentVariable("DISPLAY") != null)
             {
                 idleHooked = true;
                 System.Windows.Forms.Application.Idle += (s, e) =>

@@ -1,0 +1,43 @@
+using System;
+using System.IO;
+using AcadHost;
+using App.Drawing;
+using Xunit;
+
+namespace BELTENIA.Tests
+{
+    public class Issue2Tests
+    {
+        // The start: network time inside 9-15 h opens the gate, outside it keeps it shut.
+        [Theory]
+        [InlineData(10, 0, "版本")]
+        [InlineData(20, 1, "试用已结束")]
+        public void StartOpensGateOnlyInsideTheHourWindow(int hour, int columns, string banner)
+        {
+            HostRun.Load();
+            var output = new StringWriter();
+            Host.Out = output;
+            using (new DateServer(new DateTime(2026, 12, 10, hour, 30, 0, DateTimeKind.Local)))
+            {
+                new PluginStart().Initialize();
+            }
+            Assert.Equal(columns, DrawingSettings.DefaultColumns);
+            Assert.Contains(banner, output.ToString());
+        }
+
+        [Fact]
+        public void DongleIsReportedAbsent()
+        {
+            string prefix = "";
+            Assert.Equal(-92, new HidDevice().FindMatchingDevice(0, DrawingSettings.ProductCode, ref prefix));
+        }
+
+        [Fact]
+        public void HostRunsAScriptedCommand()
+        {
+            string output = HostRun.Run("LINE", "0,0", "10,0", "", "CIRCLE", "5,5", "ESC");
+            Assert.Contains("LINE  layer=0  color=BYLAYER  (0,0,0)-(10,0,0)", output);
+            Assert.DoesNotContain("CIRCLE  layer", output);
+        }
+    }
+}
