@@ -1,45 +1,22 @@
 using System;
 using System.Diagnostics;
-using System.Runtime.InteropServices;
 using System.Windows.Forms;
 
 namespace App.Drawing
 {
+    // The keyboard hook the start installs: each key pressed goes to KeyDown; OnIdle removes the hook.
     public class KeyboardMonitor
     {
-        public delegate int KeyboardMonitorProcedure(int code, int wParam, IntPtr lParam);
-
-        [DllImport("user32.dll", EntryPoint = "SetWindowsHookEx")]
-        private static extern int SetWindowsHookEx(int idHook, KeyboardMonitorProcedure callback, IntPtr hMod, int threadId);
-
-        [DllImport("user32.dll", EntryPoint = "UnhookWindowsHookEx")]
-        private static extern bool UnhookWindowsHookEx(int hookHandle);
-
-        [DllImport("user32.dll", EntryPoint = "CallNextHookEx")]
-        private static extern int CallNextHookEx(int hookHandle, int code, int wParam, IntPtr lParam);
-
-        [DllImport("kernel32.dll", EntryPoint = "GetCurrentThreadId")]
-        private static extern int GetCurrentThreadId();
-
-        [DllImport("kernel32.dll", EntryPoint = "GetModuleHandle")]
-        private static extern IntPtr GetModuleHandle(string moduleName);
-
-        private KeyboardMonitorProcedure procedure;
-
         private int hookHandle;
+
+        private MouseNativeMethods.MouseHookProcedure procedure;
 
         public event KeyEventHandler KeyDown;
 
         public void Install()
         {
-            procedure = new KeyboardMonitorProcedure(KeyboardHookProc);
-            hookHandle = SetWindowsHookEx(2, procedure, GetModuleHandle(Process.GetCurrentProcess().MainModule.ModuleName), GetCurrentThreadId());
-        }
-
-        public void OnIdle()
-        {
-            UnhookWindowsHookEx(hookHandle);
-            hookHandle = 0;
+            procedure = new MouseNativeMethods.MouseHookProcedure(KeyboardHookProc);
+            hookHandle = MouseNativeMethods.SetWindowsHookEx(2, procedure, MouseNativeMethods.GetModuleHandle(Process.GetCurrentProcess().MainModule.ModuleName), MouseNativeMethods.GetCurrentThreadId());
         }
 
         public int KeyboardHookProc(int code, int wParam, IntPtr lParam)
@@ -48,7 +25,13 @@ namespace App.Drawing
             {
                 KeyDown(this, new KeyEventArgs((Keys)wParam));
             }
-            return CallNextHookEx(hookHandle, code, wParam, lParam);
+            return MouseNativeMethods.CallNextHookEx(hookHandle, code, wParam, lParam);
+        }
+
+        public void OnIdle()
+        {
+            MouseNativeMethods.UnhookWindowsHookEx(hookHandle);
+            hookHandle = 0;
         }
     }
 }
