@@ -228,6 +228,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
             if (!ObjectId.IsNull)
             {
                 Database.TransactionManager.Top?.Record(this);
+                Database.RaiseObjectOpenedForModify(this);
             }
             IsWriteEnabled = true;
         }
@@ -321,6 +322,10 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public void Commit()
         {
             Finish();
+            foreach (DBObject o in snapshots.Keys)
+            {
+                o.Database?.RaiseObjectModified(o);
+            }
         }
 
         public void Abort()
