@@ -84,7 +84,7 @@ namespace App.Drawing
                     if (txtRes.Status == PromptStatus.Cancel) { editor.WriteMessage(StringTable.Get(2432)); return; }
                     firstCorner = txtRes.Value;
                     PromptResult promptResult = editor.Drag(this);
-                    if (promptResult.Status == PromptStatus.OK)
+                    if (promptResult.Status == PromptStatus.OK && outline.NumberOfVertices > 0)
                     {
                         EntityHelpers.AddToModelSpace(db, outline);
                     }
