@@ -516,8 +516,9 @@ namespace App.Drawing
                     y = System.Math.Min(y, ent.GeometricExtents.MinPoint.Y - 500);
                 }
                 Line sample = new Line(new Point3d(0, y, 0), new Point3d(2000, y, 0));
-                sample.ColorIndex = CadExtensions2.ParseIntOrZero(colour);
-                sample.LinetypeId = GetLinetypeId(db, tr, linetype);
+                sample.ColorIndex = (short)CadExtensions2.ParseIntOrZero(colour);
+                GetLinetypeId(db, tr, linetype);
+                sample.Linetype = linetype;
                 tr.Commit();
                 DBText label = new DBText();
                 label.TextString = colour + " " + linetype;
