@@ -233,8 +233,8 @@ namespace  App.Drawing
                 }
                 else
                 {
-                    double relativ_pos_P3 = RotatedCursorPoint.Y - PreviewRotatedDimension.XLine1Point.Y;
-                    double relativ_pos_P4 = RotatedCursorPoint.Y - PreviewRotatedDimension.XLine2Point.Y;
+                    double relativ_pos_P3 = RotatedCursorPoint.Y - RotatedFirstPoint.Y;
+                    double relativ_pos_P4 = RotatedCursorPoint.Y - RotatedSecondPoint.Y;
 
                     if (relativ_pos_P3 * relativ_pos_P4 < 0) PreviewRotatedDimension.Rotation = Math.PI / 2; else PreviewRotatedDimension.Rotation = 0.0;
                 }
