@@ -216,7 +216,7 @@ namespace App.Drawing
             for (int i1 = 0; i1 < DrawingSettings.PageItems.Count; i1++)
             {
                 dgPartFeature.Rows.Add(new DataGridViewRow());
-                dgPartFeature.Rows[i1].HeaderCell.Value = iIndex++;
+                dgPartFeature.Rows[i1].HeaderCell.Value = (iIndex++).ToString();
                 LayerInfo TmpSPF = DrawingSettings.PageItems[i1];
                 dgPartFeature.Rows[i1].Cells[0].Value = iIndex;
                 dgPartFeature.Rows[i1].Cells[1].Value = TmpSPF.Name;
@@ -318,7 +318,7 @@ namespace App.Drawing
 
             int i = dgPartFeature.Rows.Count;
             dgPartFeature.Rows.Add(new DataGridViewRow());
-            dgPartFeature.Rows[i].HeaderCell.Value = i + 1;
+            dgPartFeature.Rows[i].HeaderCell.Value = (i + 1).ToString();
             dgPartFeature.Rows[i].Cells[0].Value = i + 1;
             dgPartFeature.Rows[i].Cells[1].Value = frmasep.EntryName;
             dgPartFeature.Rows[i].Cells[2].Value = frmasep.ColorIndex;
