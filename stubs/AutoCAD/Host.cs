@@ -502,6 +502,10 @@ namespace AcadHost
                 Out.Write("  " + line);
                 if (line.StartsWith("click ", StringComparison.OrdinalIgnoreCase))
                 {
+                    if (ClickMenuItem(form, line.Substring(6).Trim()))
+                    {
+                        continue;
+                    }
                     Control c = Find(form, line.Substring(6).Trim());
                     if (c is Button b)
                     {

@@ -236,6 +236,8 @@ namespace Autodesk.AutoCAD.Windows
             var box = new TextBox { Name = boxName, Location = new Point(10, 10), Width = 240 };
             var ok = new Button { Name = "OK", Text = "OK", DialogResult = DialogResult.OK, Location = new Point(90, 45) };
             var cancel = new Button { Name = "Cancel", Text = "Cancel", DialogResult = DialogResult.Cancel, Location = new Point(175, 45) };
+            ok.Click += (s, e) => form.Close();
+            cancel.Click += (s, e) => form.Close();
             form.Controls.AddRange(new Control[] { box, ok, cancel });
             form.AcceptButton = ok;
             form.CancelButton = cancel;
@@ -279,6 +281,15 @@ namespace AcadHost
                 Pending.AddFirst(Queued[i]);
             }
             Queued.Clear();
+        }
+
+        // A dialog's menu item (of its context menus) with this name: clicked as the user clicks it.
+        private static bool ClickMenuItem(Form form, string name)
+        {
+            ToolStripItem item = form.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public)
+                .Select(f => f.GetValue(form)).OfType<ToolStripItem>().FirstOrDefault(i => i.Name == name);
+            item?.PerformClick();
+            return item != null;
         }
     }
 }

@@ -1,4 +1,5 @@
 using System.ComponentModel;
+using Autodesk.AutoCAD.ApplicationServices;
 using Autodesk.AutoCAD.Runtime;
 
 [assembly: ExtensionApplication(typeof(App.Drawing.PluginStart))]
@@ -21,10 +22,34 @@ namespace App.Drawing
             ToolkitHelpers.RegisterAppKeys();
             ToolkitHelpers.LoadConfigFile();
             ToolkitHelpers.LoadLayerTable();
+            CadCommands.RegisterDocumentEvents();
+            CadCommands.ShowKeyPalette();
+            if (DrawingSettings.SelectionMode == 1)
+            {
+                CadCommands.ShowMouseTool();
+            }
+            else if (DrawingSettings.SelectionMode == 2)
+            {
+                CadCommands.ShowMouseToolAlt();
+            }
         }
 
+        // Removes the handlers and hooks Initialize installed.
         public void Terminate()
         {
+            DocumentCollection documents = Application.DocumentManager;
+            Application.BeginDoubleClick -= DocumentEventHandlers.HandleBeginDoubleClick;
+            documents.DocumentLockModeChanged -= DocumentEventHandlers.HandleDocumentLockModeChanged;
+            documents.DocumentActivated -= DocumentEventHandlers.HandleDocumentCollectionCreated;
+            documents.MdiActiveDocument.CommandEnded -= DocumentEventHandlers.HandleCommandEnded;
+            documents.MdiActiveDocument.CommandCancelled -= DocumentEventHandlers.HandleCommandEnded;
+            documents.MdiActiveDocument.CommandFailed -= DocumentEventHandlers.HandleCommandEnded;
+            Application.BeginQuit -= DocumentEventHandlers.HandleApplicationIdle;
+            DrawingSettings.ViewSettings.OnIdle();
+            if (DrawingSettings.BlockReader != null)
+            {
+                DrawingSettings.BlockReader.OnIdle();
+            }
         }
     }
 }

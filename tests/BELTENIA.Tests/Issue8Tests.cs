@@ -1,0 +1,184 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using System.Windows.Forms;
+using App.Drawing;
+using Autodesk.AutoCAD.ApplicationServices;
+using Autodesk.AutoCAD.DatabaseServices;
+using Autodesk.AutoCAD.Geometry;
+using Xunit;
+using CoreApp = Autodesk.AutoCAD.ApplicationServices.Core.Application;
+
+namespace BELTENIA.Tests
+{
+    public class Issue8Tests
+    {
+        // Whether the input language was set since the last look (Mono lists one language, "US"; a set
+        // language is that very object, an unset one a copy of it), and forget it.
+        private static bool LanguageSet()
+        {
+            bool set = ReferenceEquals(InputLanguage.CurrentInputLanguage, InputLanguage.InstalledInputLanguages[0]);
+            typeof(InputLanguage).GetField("current_input", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+            return set;
+        }
+
+        // The settings files beside the plug-in, put back after the test.
+        private static void KeepingSettings(Action test)
+        {
+            string ini = Path.Combine(DrawingSettings.HeaderText, "Config.ini"), layers = Path.Combine(DrawingSettings.HeaderText, "Layers.txt");
+            byte[] iniBytes = File.ReadAllBytes(ini), layerBytes = File.ReadAllBytes(layers);
+            try
+            {
+                test();
+            }
+            finally
+            {
+                File.WriteAllBytes(ini, iniBytes);
+                File.WriteAllBytes(layers, layerBytes);
+                ToolkitHelpers.LoadConfigFile();
+                ToolkitHelpers.LoadLayerTable();
+            }
+        }
+
+        // EISHZH: the dialog's changes, saved with OK, are what the next start loads.
+        [Fact]
+        public void SettingsSavedWithOkAreLoadedByTheNextStart()
+        {
+            KeepingSettings(() =>
+            {
+                string output = HostRun.Run("EISHZH", "DIALOG rbFontThe=1", "DIALOG cbNewLayer=0", "DIALOG txEndTag=eiwz", "DIALOG click btnAdd",
+                    "DIALOG txPartHigh=250", "DIALOG click button1");
+                Assert.Contains("[dialog PaletteSettingsForm", output);
+                DrawingSettings.SelectionMode = 0;
+                DrawingSettings.RepeatCount = 1;
+                DrawingSettings.TagNames = new List<string>();
+                ToolkitHelpers.LoadConfigFile();
+                Assert.Equal(2, DrawingSettings.SelectionMode);
+                Assert.Equal(0, DrawingSettings.RepeatCount);
+                Assert.Equal(250, DrawingSettings.DpiValue);
+                Assert.Equal(new List<string> { "EIWZ" }, DrawingSettings.TagNames);
+            });
+        }
+
+        // EIJBSHZH: a layer added through LayerPropertiesForm, its colour and linetype picked in AutoCAD's
+        // dialogs, lands in the layer-table file.
+        [Fact]
+        public void LayerAddedInTheSettingsIsSaved()
+        {
+            KeepingSettings(() =>
+            {
+                HostRun.Run("EIJBSHZH", "DIALOG click 添加部件代码ToolStripMenuItem", "DIALOG textName=新层",
+                    "DIALOG click textColor", "DIALOG color=3", "DIALOG click OK",
+                    "DIALOG click textLinetype", "DIALOG linetype=Continuous", "DIALOG click OK",
+                    "DIALOG comboLineweight=030", "DIALOG click button1", "DIALOG click button1");
+                Assert.Contains("新层,Continuous,3,030,True,", File.ReadAllText(Path.Combine(DrawingSettings.HeaderText, "Layers.txt")));
+            });
+        }
+
+        // EIJZCD: the palette built from Palette.xml; a click on a button runs its command.
+        [Fact]
+        public void PaletteButtonRunsItsCommand()
+        {
+            string output = HostRun.Run("EIJZCD", "PALETTE click EISHZH", "DIALOG click button2");
+            Assert.Contains("面板已加载", output);
+            Assert.Contains("Command: EISHZH", output);
+            Assert.Contains("[dialog PaletteSettingsForm", output);
+        }
+
+        // The start's handlers: a command of the mode's lists switches to the secondary language as it
+        // starts (primary set to an index Mono does not have, so only a secondary switch shows), and its end
+        // switches back to the primary one.
+        [Theory]
+        [InlineData(1, "", "TEXT", true)]
+        [InlineData(2, "", "BLOCK", true)]
+        [InlineData(2, "", "LINE", false)]
+        [InlineData(0, "CIRCLE", "CIRCLE", true)]
+        [InlineData(0, "", "CIRCLE", false)]
+        public void CommandStartAndEndSwitchTheInputLanguage(int mode, string tags, string command, bool secondaryAtStart)
+        {
+            HostRun.Load();
+            DrawingSettings.SelectionMode = mode;
+            DrawingSettings.TagNames = new List<string> { tags };
+            DrawingSettings.SelectionCount = 0;
+            DrawingSettings.SelectionIndex = 1;
+            bool? atStart = null;
+            DocumentLockModeChangedEventHandler look = (s, e) =>
+            {
+                if (e.GlobalCommandName == command)
+                {
+                    atStart = LanguageSet();
+                    DrawingSettings.SelectionIndex = 0;
+                }
+            };
+            CoreApp.DocumentManager.DocumentLockModeChanged += look;
+            try
+            {
+                LanguageSet();
+                HostRun.RunOpen(command, "ESC");
+                Assert.Equal(secondaryAtStart, atStart);
+                Assert.Equal(command != "BLOCK", LanguageSet());
+            }
+            finally
+            {
+                CoreApp.DocumentManager.DocumentLockModeChanged -= look;
+                ToolkitHelpers.LoadConfigFile();
+            }
+        }
+
+        // The keyboard hook the start installs: Esc switches back to the primary language.
+        [Fact]
+        public void EscapeSwitchesBackToThePrimaryLanguage()
+        {
+            HostRun.Load();
+            DrawingSettings.DefaultColumns = 0;
+            LanguageSet();
+            DrawingSettings.ViewSettings.KeyboardHookProc(0, (int)Keys.Escape, IntPtr.Zero);
+            Assert.True(LanguageSet());
+        }
+
+        // A double-click on a text opens the plug-in's text editor; the edit lands in the drawing.
+        [Fact]
+        public void DoubleClickedTextIsEditedInTheTextForm()
+        {
+            HostRun.Load();
+            DrawingSettings.RepeatCount = 1;
+            string output = HostRun.RunOpen("TEXT", "10,10", "5", "0", "HELLO", "DBLCLICK 11,11", "DIALOG textBox1=WORLD", "DIALOG click button1");
+            Assert.Contains("[dialog MultilineTextForm", output);
+            Assert.Contains("\"WORLD\" at (10,10,0)", output);
+            Assert.Equal(new Point3d(11, 11, 0), DrawingSettings.AnchorPoint);
+        }
+
+        // A preset value opens ValuePickerForm, captioned with the text's height; a preset label replaces it.
+        [Fact]
+        public void DoubleClickedPresetTextIsPickedInTheValueForm()
+        {
+            HostRun.Load();
+            DrawingSettings.RepeatCount = 1;
+            string output = HostRun.RunOpen("TEXT", "10,10", "5", "0", "有", "DBLCLICK 11,11", "DIALOG click labelZ1");
+            Assert.Contains("[dialog ValuePickerForm \"字高:5 比例:", output);
+            Assert.Contains("\"√\" at (10,10,0)", output);
+        }
+
+        // A double-click on a dimension opens SuffixPickerForm; its text becomes the dimension's text.
+        [Fact]
+        public void DoubleClickedDimensionGetsTheSuffixFormText()
+        {
+            HostRun.Load();
+            DrawingSettings.RepeatCount = 1;
+            AcadHost.Host.NewDrawing();
+            using (Transaction tr = HostRun.Db.TransactionManager.StartTransaction())
+            {
+                var space = (BlockTableRecord)tr.GetObject(HostRun.Db.CurrentSpaceId, OpenMode.ForWrite);
+                var dimension = new AlignedDimension(new Point3d(0, 0, 0), new Point3d(100, 0, 0), new Point3d(50, 10, 0), "", HostRun.Db.Dimstyle);
+                space.AppendEntity(dimension);
+                tr.AddNewlyCreatedDBObject(dimension, true);
+                tr.Commit();
+            }
+            DrawingSettings.DefaultColumns = 0;
+            string output = HostRun.Continue("DBLCLICK 50,10", "DIALOG textBox1=100/2", "DIALOG click button1");
+            Assert.Contains("[dialog SuffixPickerForm", output);
+            Assert.Contains("text=100/2", output);
+        }
+    }
+}
