@@ -1,5 +1,6 @@
 // The few AutoCAD commands the stand-in host provides so that a script can set up a drawing:
-// LINE, PLINE, TEXT, CIRCLE and -LAYER (make a layer and set it current). Not Autodesk's code.
+// LINE, PLINE, TEXT, CIRCLE and -LAYER (make a layer and set it current, or unlock layers). Not Autodesk's code.
+using System.Linq;
 using Autodesk.AutoCAD.ApplicationServices.Core;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.EditorInput;
@@ -123,6 +124,20 @@ namespace AcadHost
             PromptResult name = Ed.GetString(new PromptStringOptions("Enter layer name to make current:"));
             if (name.Status != PromptStatus.OK || name.StringResult.Length == 0)
             {
+                return;
+            }
+            // The Unlock option: a name list (wildcards allowed) of layers to unlock.
+            if (name.StringResult.Equals("U", System.StringComparison.OrdinalIgnoreCase) || name.StringResult.Equals("Unlock", System.StringComparison.OrdinalIgnoreCase))
+            {
+                PromptResult list = Ed.GetString(new PromptStringOptions("Enter name list of layer(s) to unlock:"));
+                foreach (ObjectId id in (LayerTable)Db.LayerTableId.Target)
+                {
+                    var layer = (LayerTableRecord)id.Target;
+                    if (list.Status == PromptStatus.OK && list.StringResult.Split(',').Any(n => SelectionFilter.Wild(n, layer.Name)))
+                    {
+                        layer.IsLocked = false;
+                    }
+                }
                 return;
             }
             using (Transaction t = Db.TransactionManager.StartTransaction())

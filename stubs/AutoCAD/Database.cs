@@ -544,6 +544,10 @@ namespace Autodesk.AutoCAD.DatabaseServices
                 {
                     throw new AcException(ErrorStatus.DuplicateKey);
                 }
+                if (this is LayerTableRecord && !ObjectId.IsNull)
+                {
+                    Entity.RenameLayer(Database, name, value);
+                }
                 name = value;
             }
         }

@@ -1,9 +1,16 @@
 // Stand-in for the part of AutoCAD's DatabaseServices that the layer commands call for external references:
 // the drawing's xref graph (the host drawing and one node per xref block) and resolving xrefs.
 // The stand-in reads no DWG files, so a drawing holds no external references and there is nothing to resolve.
+// Entities follow their layer when it is renamed. Also the host commands BLOCK and -INSERT, with which a script makes block references for the layer commands.
 // Not Autodesk's code.
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using Autodesk.AutoCAD.ApplicationServices.Core;
+using Autodesk.AutoCAD.DatabaseServices;
+using Autodesk.AutoCAD.EditorInput;
+using Autodesk.AutoCAD.Geometry;
+using Autodesk.AutoCAD.Runtime;
 
 namespace Autodesk.AutoCAD.DatabaseServices
 {
@@ -34,6 +41,21 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public XrefGraphNode GetXrefNode(int index) => nodes[index];
     }
 
+    public abstract partial class Entity
+    {
+        // A layer keeps its entities when it is renamed: they refer to the layer, not to its old name.
+        internal static void RenameLayer(Database db, string oldName, string newName)
+        {
+            foreach (Entity e in db.Objects.Values.OfType<Entity>())
+            {
+                if (string.Equals(e.layer, oldName, System.StringComparison.OrdinalIgnoreCase))
+                {
+                    e.layer = newName;
+                }
+            }
+        }
+    }
+
     public partial class Database
     {
         // Node 0 is the host drawing (no block); then every block that refers to an external drawing.
@@ -54,6 +76,81 @@ namespace Autodesk.AutoCAD.DatabaseServices
         // Loads the drawings the xref blocks name; every block of the stand-in drawing is local.
         public void ResolveXrefs(bool useThreadEngine, bool doNewOnly)
         {
+        }
+    }
+}
+
+namespace AcadHost
+{
+    public static class BlockCommands
+    {
+        private static Editor Ed => Application.DocumentManager.MdiActiveDocument.Editor;
+
+        private static Database Db => Application.DocumentManager.MdiActiveDocument.Database;
+
+        // BLOCK: name, base point, objects; the objects move into the new block definition, relative to the base point.
+        [CommandMethod("BLOCK")]
+        public static void Block()
+        {
+            PromptResult name = Ed.GetString(new PromptStringOptions("Enter block name:"));
+            if (name.Status != PromptStatus.OK || name.StringResult.Length == 0)
+            {
+                return;
+            }
+            PromptPointResult basePoint = Ed.GetPoint(new PromptPointOptions("Specify insertion base point:"));
+            if (basePoint.Status != PromptStatus.OK)
+            {
+                return;
+            }
+            PromptSelectionResult objects = Ed.GetSelection();
+            if (objects.Status != PromptStatus.OK)
+            {
+                return;
+            }
+            using (Transaction t = Db.TransactionManager.StartTransaction())
+            {
+                var blocks = (BlockTable)t.GetObject(Db.BlockTableId, OpenMode.ForWrite);
+                var definition = new BlockTableRecord { Name = name.StringResult, Origin = basePoint.Value };
+                blocks.Add(definition);
+                Matrix3d toOrigin = Matrix3d.Displacement(Point3d.Origin - basePoint.Value);
+                foreach (ObjectId id in objects.Value.GetObjectIds())
+                {
+                    var e = (Entity)t.GetObject(id, OpenMode.ForWrite);
+                    definition.AppendEntity(e.GetTransformedCopy(toOrigin));
+                    e.Erase();
+                }
+                t.Commit();
+            }
+        }
+
+        // -INSERT: block name and insertion point; the reference goes on the current layer.
+        [CommandMethod("-INSERT")]
+        public static void Insert()
+        {
+            PromptResult name = Ed.GetString(new PromptStringOptions("Enter block name:"));
+            if (name.Status != PromptStatus.OK || name.StringResult.Length == 0)
+            {
+                return;
+            }
+            PromptPointResult point = Ed.GetPoint(new PromptPointOptions("Specify insertion point:"));
+            if (point.Status != PromptStatus.OK)
+            {
+                return;
+            }
+            using (Transaction t = Db.TransactionManager.StartTransaction())
+            {
+                var blocks = (BlockTable)t.GetObject(Db.BlockTableId, OpenMode.ForRead);
+                if (!blocks.Has(name.StringResult))
+                {
+                    Ed.WriteMessage("\nBlock \"" + name.StringResult + "\" not found.");
+                    return;
+                }
+                var ms = (BlockTableRecord)t.GetObject(Db.ModelSpaceId, OpenMode.ForWrite);
+                var reference = new BlockReference(point.Value, blocks[name.StringResult]);
+                ms.AppendEntity(reference);
+                t.AddNewlyCreatedDBObject(reference, true);
+                t.Commit();
+            }
         }
     }
 }

@@ -188,7 +188,7 @@ namespace App.Drawing
                 foreach (ObjectId id in LyrTbl)
                 {
                     LayerTableRecord ltr = (LayerTableRecord)trans.GetObject(id, OpenMode.ForWrite);
-                    if (ltr.Name == currentLay)
+                    if (ltr.Name == currentLay && prename != "")
                     {
                         ltr.Name = prename;
                         ed.WriteMessage("\n圖層:" + currentLay + " 已更改為:" + ltr.Name + "...");
