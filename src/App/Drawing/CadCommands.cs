@@ -85,13 +85,13 @@ namespace App.Drawing
                 PromptPointOptions PPO = new PromptPointOptions("\n请指定一个" + DrawingSettings.OutputFolderName + "点:"); 
                 PPO.AllowNone = true; //允许Enter
                 PromptPointResult PPR = ed.GetPoint(PPO); //获取第一个点
-                if (PPR.Status == PromptStatus.Cancel) return;
+                if (PPR.Status != PromptStatus.OK) return;
                 
                 Point3d startPoint = PPR.Value;
                 /// 设置第一个点的橡皮筋线的基点 ///   
               
-                PPO.SetMessageAndKeywords("\n请指定下一" + DrawingSettings.OutputFolderName + "点或[撤销(U)/闭合(C)/终止(E)]:" ,
-                "打断(D)");
+                PPO.SetMessageAndKeywords("\n请指定下一" + DrawingSettings.OutputFolderName + "点或[00/fddk/hsxfhch/zqwlxd/fwfg/fddk2/hsxgc/ddgd/hsgdjsl/fddddd/sdjzj/闭合(C)]:" ,
+                "00 fddk hsxfhch zqwlxd fwfg fddk2 hsxgc ddgd hsgdjsl fddddd sdjzj " + Config.StringTable.GetString(1668));
                 PPO.UseBasePoint = true;
                 PPO.BasePoint = startPoint;
                 PPR = ed.GetPoint(PPO); //获取第二个点
