@@ -33,7 +33,7 @@ namespace App.Drawing
 
         public static List<int> SplitToInts(this string str, char c) { List<int> i1List = new List<int>(); string[] str2 = str.Trim().Split(c); for (int i = 0; i < str2.Length; i++) i1List.Add((str2[i]).ParseIntOrZero()); return i1List; }
 
-        public static List<string> SplitToStrings(this string str, char c) { List<string> sList = new List<string>(); string[] str2 = str.Trim().Split(c); for (int i = 0; i < str2.Length; i++) sList.Add(str2[i]); return sList; }
+        public static List<string> SplitToStrings(this string str, char c) { List<string> sList = new List<string>(); string[] str2 = str.Trim() == "" ? new string[0] : str.Trim().Split(c); for (int i = 0; i < str2.Length; i++) sList.Add(str2[i]); return sList; }
 
         public static List<Point3d> ChainPolylineVertices(this List<Polyline> polys) { List<Autodesk.AutoCAD.DatabaseServices.Line> lines = new List<Autodesk.AutoCAD.DatabaseServices.Line>(); foreach (Polyline poly in polys) { int count = poly.NumberOfVertices; if (count == 2) { var pt1 = poly.GetPoint3dAt(0); var pt2 = poly.GetPoint3dAt(1); lines.Add(new Autodesk.AutoCAD.DatabaseServices.Line(pt1, pt2)); } else if (count > 2) { for (int j = 0; j < count - 1; j++) { var start = poly.GetPoint3dAt(j); var end = poly.GetPoint3dAt(j + 1); lines.Add(new Autodesk.AutoCAD.DatabaseServices.Line(start, end)); } } } var lines2 = ChainLinesToPoints(lines); return lines2; }
 

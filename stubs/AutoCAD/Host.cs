@@ -3,7 +3,8 @@
 // the command line as AutoCAD would, and at the end lists the drawing's layers and model-space entities.
 // Script lines: a command name runs it; while it runs each prompt takes the next line (x,y[,z] point,
 // number, keyword or string, empty line = Enter, ESC = cancel, a point on an entity picks it, ALL /
-// W x1,y1 x2,y2 / C x1,y1 x2,y2 select); DIALOG name=value and DIALOG click name drive a modal dialog;
+// W x1,y1 x2,y2 / C x1,y1 x2,y2 select); DIALOG name=value and DIALOG click name drive a modal dialog
+// (name=a,b on a grid adds the row a, b);
 // SELECT <selection> sets the pick-first set; DBLCLICK x,y double-clicks there.
 using System;
 using System.Collections.Generic;
@@ -527,6 +528,10 @@ namespace AcadHost
                 else if (target is NumericUpDown n)
                 {
                     n.Value = decimal.Parse(value, CultureInfo.InvariantCulture);
+                }
+                else if (target is DataGridView grid)
+                {
+                    grid.Rows.Add(value.Split(','));
                 }
                 else if (target != null)
                 {
