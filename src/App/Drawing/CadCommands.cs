@@ -285,6 +285,7 @@ namespace App.Drawing
                 if (editor.DataSaved == false)
                 {
                     ed.WriteMessage("消息:插入取消！");  
+                    return;
                 }
                 int len1 = Math.Min(DrawingSettings.GroupNames.Count, DrawingSettings.GroupTitles.Count);
                 if (len1 == 0)

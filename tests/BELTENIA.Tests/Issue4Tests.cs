@@ -1,0 +1,252 @@
+using App.Drawing;
+using Autodesk.AutoCAD.DatabaseServices;
+using Xunit;
+
+namespace BELTENIA.Tests
+{
+    // Layer commands: each job runs through the host on a drawing its script builds.
+    public class Issue4Tests
+    {
+        // Layers A (a line at y=0), B (a circle at 50,50) and C (a line at y=100); layer 0 current.
+        private static readonly string[] Drawing =
+        {
+            "-LAYER", "A", "LINE", "0,0", "100,0", "",
+            "-LAYER", "B", "CIRCLE", "50,50", "10",
+            "-LAYER", "C", "LINE", "0,100", "100,100", "",
+            "-LAYER", "0"
+        };
+
+        private static string Run(params string[] script)
+        {
+            var all = new string[Drawing.Length + script.Length];
+            Drawing.CopyTo(all, 0);
+            script.CopyTo(all, Drawing.Length);
+            return HostRun.RunOpen(all);
+        }
+
+        private static string Layer(string name, string state) => "  " + name + "  color=7  linetype=Continuous  lineweight=ByLineWeightDefault  " + state;
+
+        [Fact]
+        public void EiddxDrawsAChainedPolylineOnTheLayerOfTheKeyword()
+        {
+            string output = Run("EIDDX", "0,0", "100,0", "ddgd", "100,100", "200,100", "C");
+            Assert.Contains("LWPOLYLINE  layer=图层31  color=BYLAYER  closed (0,0) w=16/16 (100,0) w=16/16 (100,100) w=16/16 (200,100) w=16/16", output);
+        }
+
+        [Fact]
+        public void EiddxEndsOnEnterAtTheFirstPoint()
+        {
+            string output = Run("EIDDX", "", "LINE", "0,0", "5,5", "");
+            Assert.DoesNotContain("LWPOLYLINE", output);
+            Assert.Contains("LINE  layer=0  color=BYLAYER  (0,0,0)-(5,5,0)", output);
+        }
+
+        [Fact]
+        public void EitczhhDrawsTheLegendEnteredInTheDialog()
+        {
+            string output = Run("EITCZHH", "DIALOG groupsGrid=1,DASHED", "DIALOG saveConfigCheckBox=0", "DIALOG click button1");
+            Assert.Contains("插入图例成功：颜色：1 线型：DASHED", output);
+            Assert.Contains("TEXT  layer=0  color=BYLAYER  \"1 DASHED\" at (2200,-500,0)", output);
+            Assert.Contains("LINE  layer=0  color=1  (0,-500,0)-(2000,-500,0)", output);
+            Assert.Contains("图层28  color=1  linetype=DASHED", output);
+        }
+
+        [Fact]
+        public void EitczhhCancelledInsertsNothing()
+        {
+            string output = Run("EITCZHH", "DIALOG groupsGrid=1,DASHED", "DIALOG click button2");
+            Assert.Contains("消息:插入取消！", output);
+            Assert.DoesNotContain("插入图例成功", output);
+        }
+
+        [Fact]
+        public void EitcqkTurnsOnThawsAndUnlocksEveryLayer()
+        {
+            string output = Run("SELECT 50,0", "EIXCGB", "SELECT 40,50", "EIXCSD", "EITCQK");
+            Assert.Contains("消息:图层状态还原成功！", output);
+            Assert.Contains(Layer("A", "on\n"), output.Replace("\r", ""));
+            Assert.Contains(Layer("B", "on\n"), output.Replace("\r", ""));
+        }
+
+        [Fact]
+        public void EixcgbTurnsOffAndFreezesTheSelectedObjectsLayers()
+        {
+            string output = Run("-LAYER", "A", "SELECT 50,0", "EIXCGB");
+            Assert.Contains(Layer("A", "off  frozen"), output);
+            Assert.Contains(Layer("0", "on  (current)"), output);
+        }
+
+        [Fact]
+        public void PickFirstCommandsAskForASelectionWhenThereIsNone()
+        {
+            string output = Run("EIXCGB", "EIXCSD", "EIXCJS", "EIXCFS");
+            Assert.Equal(4, output.Split(new[] { "消息:请选择实体！" }, System.StringSplitOptions.None).Length - 1);
+            Assert.DoesNotContain("locked", output);
+        }
+
+        [Fact]
+        public void EixcxshIsolatesTheSelectedObjectsLayers()
+        {
+            string output = Run("SELECT 50,0", "EIXCXSH");
+            Assert.Contains(Layer("A", "on\n"), output.Replace("\r", ""));
+            Assert.Contains(Layer("B", "off"), output);
+            Assert.Contains(Layer("C", "off"), output);
+        }
+
+        [Fact]
+        public void EixcxshWithoutSelectionTurnsLayersBackOn()
+        {
+            string output = Run("SELECT 50,0", "EIXCXSH", "EIXCXSH");
+            Assert.Contains(Layer("B", "on\n"), output.Replace("\r", ""));
+        }
+
+        [Fact]
+        public void EixcsdAndEixcjsLockAndUnlockTheSelectedObjectsLayers()
+        {
+            string output = Run("SELECT 50,0", "EIXCSD", "SELECT 40,50", "EIXCSD", "SELECT 50,0", "EIXCJS");
+            Assert.Contains(Layer("A", "on\n"), output.Replace("\r", ""));
+            Assert.Contains(Layer("B", "on  locked"), output);
+        }
+
+        [Fact]
+        public void EixcfsLocksEveryOtherLayer()
+        {
+            string output = Run("SELECT 40,50", "EIXCFS");
+            Assert.Contains(Layer("A", "on  locked"), output);
+            Assert.Contains(Layer("B", "on\n"), output.Replace("\r", ""));
+            Assert.Contains(Layer("0", "on  locked  (current)"), output);
+        }
+
+        [Fact]
+        public void EixcdqMakesTheSelectedObjectsLayerCurrent()
+        {
+            Assert.Contains(Layer("B", "on  (current)"), Run("SELECT 40,50", "EIXCDQ"));
+            Assert.Contains(Layer("0", "on  (current)"), Run("-LAYER", "A", "EIXCDQ"));
+        }
+
+        [Fact]
+        public void EixcshchUnlocksTheLayersAndErasesWhatStandsOnThem()
+        {
+            string output = Run("SELECT 50,0", "EIXCSD", "SELECT 50,0", "EIXCSHCH");
+            Assert.DoesNotContain("layer=A", output);
+            Assert.Contains("CIRCLE  layer=B", output);
+            Assert.Contains(Layer("A", "on\n"), output.Replace("\r", ""));
+        }
+
+        [Fact]
+        public void EixcshchErasesOnTheLayersInsideBlocksToo()
+        {
+            Run("BLOCK", "BLK", "0,100", "C 0,90 100,110", "-LAYER", "C", "LINE", "0,200", "9,200", "", "SELECT 0,200", "EIXCSHCH");
+            using (Transaction tr = HostRun.Db.TransactionManager.StartTransaction())
+            {
+                var blocks = (BlockTable)tr.GetObject(HostRun.Db.BlockTableId, OpenMode.ForRead);
+                Assert.Empty((BlockTableRecord)tr.GetObject(blocks["BLK"], OpenMode.ForRead));
+                tr.Commit();
+            }
+        }
+
+        [Fact]
+        public void EixcshchWithoutSelectionErasesNothing()
+        {
+            string output = Run("EIXCSHCH");
+            Assert.Contains("未選取任何物件~", output);
+            Assert.Contains("CIRCLE  layer=B", output);
+        }
+
+        [Fact]
+        public void EitcgmRenamesThePickedObjectsLayer()
+        {
+            string output = Run("EITCGM", "50,0", "WALL");
+            Assert.Contains("圖層:A 已更改為:WALL...", output);
+            Assert.Contains("LINE  layer=WALL  color=BYLAYER  (0,0,0)-(100,0,0)", output);
+        }
+
+        [Fact]
+        public void EitcgmEndsCleanlyOnEscOrEnter()
+        {
+            string output = Run("EITCGM", "ESC", "EITCGM", "50,0", "");
+            Assert.Contains("未找到現行圖層...", output);
+            Assert.Contains("LINE  layer=A  color=BYLAYER  (0,0,0)-(100,0,0)", output);
+        }
+
+        [Fact]
+        public void EitcqzhAndEitchzhAddAPrefixAndASuffix()
+        {
+            string output = Run("EITCQZH", "50,0", "X-", "EITCHZH", "40,50", "-Z");
+            Assert.Contains("LINE  layer=X-A", output);
+            Assert.Contains("CIRCLE  layer=B-Z", output);
+        }
+
+        [Fact]
+        public void EitchbMovesTheSelectionToThePickedObjectsLayer()
+        {
+            string output = Run("EITCHB", "50,0", "C 0,40 100,110");
+            Assert.Contains("CIRCLE  layer=A", output);
+            Assert.Contains("LINE  layer=A  color=BYLAYER  (0,100,0)-(100,100,0)", output);
+        }
+
+        [Fact]
+        public void Eixftc1RemovesASuffixOrAPrefixAndMergesIntoAnExistingLayer()
+        {
+            string output = Run("-LAYER", "墙。旧", "LINE", "0,10", "9,10", "", "-LAYER", "X^A", "LINE", "0,20", "9,20", "", "-LAYER", "0",
+                "EIXFTC1", "字尾", "EIXFTC1", "字首");
+            Assert.Contains("墙。旧 ---> 墙", output);
+            Assert.Contains("LINE  layer=墙  color=BYLAYER  (0,10,0)", output);
+            Assert.Contains("LINE  layer=A  color=BYLAYER  (0,20,0)", output);
+            Assert.DoesNotContain("X^A  color", output);
+        }
+
+        [Fact]
+        public void EiczhtcMovesBlockReferencesToLayersNamedAfterTheBlockOrTo0()
+        {
+            string[] blocks = { "BLOCK", "BLK", "0,100", "C 0,90 100,110", "-LAYER", "C", "-INSERT", "BLK", "300,300", "-LAYER", "0" };
+            Assert.Contains("INSERT  layer=B|BLK", Run(Concat(blocks, "EICZHTC", "所有圖層(A)")));
+            Assert.Contains("INSERT  layer=0", Run(Concat(blocks, "EICZHTC", "")));
+        }
+
+        [Fact]
+        public void EixfczhtcMergesBlockLayersAfterCreatingTheStandardLayers()
+        {
+            string output = Run("-LAYER", "B|窗", "LINE", "0,10", "9,10", "", "-LAYER", "0", "EIXFCZHTC", "-LAYER", "B|门", "LINE", "0,20", "9,20", "", "-LAYER", "0", "EIXFCZHTC2");
+            Assert.Contains("LINE  layer=窗  color=BYLAYER  (0,10,0)", output);
+            Assert.Contains("LINE  layer=门  color=BYLAYER  (0,20,0)", output);
+            Assert.DoesNotContain("B|", output.Substring(output.IndexOf("Layers:")));
+            Assert.Contains("  图层34  color=55  linetype=Continuous  lineweight=LineWeight000", output);
+            Assert.Contains("  中心线  color=230  linetype=CENTER", output);
+        }
+
+        [Fact]
+        public void EixfbdtcMergesDimensionLayersIntoTheirLastName()
+        {
+            string output = Run("-LAYER", "D|A$标注", "LINE", "0,10", "9,10", "", "-LAYER", "标注", "EIXFBDTC");
+            Assert.Contains("LINE  layer=标注  color=BYLAYER  (0,10,0)", output);
+            Assert.Contains("  标注  color=7  linetype=Continuous  lineweight=ByLineWeightDefault  on  (current)", output);
+        }
+
+        [Fact]
+        public void EishkCommandsSendTheirCommandStrings()
+        {
+            string output = Run("EISHK1", "EISHK2");
+            Assert.Contains("Command: ZOOM", output);
+            Assert.Contains("Command: QSAVE", output);
+        }
+
+        [Fact]
+        public void LayerCommandsStayClosedBehindTheGate()
+        {
+            HostRun.Load();
+            DrawingSettings.DefaultColumns = 1;
+            string output = HostRun.Run("EITCGM", "EIXCDQ");
+            Assert.DoesNotContain("目前圖層", output);
+            Assert.Equal(2, output.Split(new[] { DrawingSettings.TitleText }, System.StringSplitOptions.None).Length - 1);
+        }
+
+        private static string[] Concat(string[] a, params string[] b)
+        {
+            var all = new string[a.Length + b.Length];
+            a.CopyTo(all, 0);
+            b.CopyTo(all, a.Length);
+            return all;
+        }
+    }
+}
