@@ -43,6 +43,7 @@ namespace App.Drawing
         private void OkButton_Click(object sender, EventArgs e)
         {
             DrawingSettings.LastMessage = this.textBox.Text;
+            DrawingSettings.IsDirty = true;
             if ((ModifierKeys & Keys.Control) == Keys.Control)
             {
                 ContinueRequested = true;
@@ -59,6 +60,7 @@ namespace App.Drawing
             if (e.KeyCode == Keys.Return)
             {
                 DrawingSettings.LastMessage = this.textBox.Text;
+                DrawingSettings.IsDirty = true;
                 this.Close();
             }
             if (e.KeyCode == Keys.Return && (Control.ModifierKeys & Keys.Control) == Keys.Control)

@@ -14,7 +14,7 @@ namespace App.Drawing
     using System.ComponentModel;
 
     [LicenseProvider(typeof(App.Licensing.TrialLicenseProvider))]
-    public static class CadCommands
+    public static partial class CadCommands
     {
         [DllImport("user32.dll", EntryPoint = "GetForegroundWindow", ExactSpelling = true, CharSet = CharSet.Auto)]
         public static extern nint GetForegroundWindow();
@@ -40,6 +40,7 @@ namespace App.Drawing
                 dlg.StartPosition = FormStartPosition.CenterScreen;
 
                 dlg.Text = Config.StringTable.GetString(2156);
+                DrawingSettings.IsDirty = false;
                 dlg.ShowDialog();
 
                 if (DrawingSettings.IsDirty)

@@ -6,6 +6,7 @@ using Autodesk.AutoCAD.Geometry;
 using System.Collections.Generic;
 using Autodesk.AutoCAD.Colors;
 using Autodesk.AutoCAD.GraphicsInterface;
+using Polyline = Autodesk.AutoCAD.DatabaseServices.Polyline;
 
 namespace App.Drawing
 {
@@ -26,12 +27,12 @@ namespace App.Drawing
             }
             else
             {
-                PromptEntityOptions peo = new PromptEntityOptions(Encryption.Decrypt("eEpLRQ0HXQ=="));
-                peo.SetRejectMessage(Encryption.Decrypt("eEJNSg9cWw5LCA=="));
+                PromptEntityOptions peo = new PromptEntityOptions("\n选择源对象:");
+                peo.SetRejectMessage("\n不支持的对象类型!");
                 peo.AddAllowedClass(typeof(DBText), true);
                 peo.AddAllowedClass(typeof(Polyline), true);
                 peo.AddAllowedClass(typeof(Arc), true);
-                peo.AddAllowedClass(typeof(Dimension), true);
+                peo.AddAllowedClass(typeof(Dimension), false);
                 peo.AddAllowedClass(typeof(Hatch), true);
 
                 PromptEntityResult per = ed.GetEntity(peo);
@@ -223,7 +224,7 @@ namespace App.Drawing
                 }
                 else
                 {
-                    ed.WriteMessage(Encryption.Decrypt("eDdbH0FAVEVZQABWTQ=="));
+                    ed.WriteMessage("\n请先选择要隐藏的对象!");
                 }
             }
         }
@@ -291,7 +292,7 @@ namespace App.Drawing
                     }
                     tr.Commit();
                 }
-                ed.WriteMessage(Encryption.Decrypt("eFpQJA0ZWFIZA1ReEw5PAFUeFwsZGk1CFRdGRUZQXAcaDVNWG0ZGWgFWTUA="));
+                ed.WriteMessage("\n所有对象的线型比例已设为1。");
             }
         }
 
@@ -313,10 +314,10 @@ namespace App.Drawing
                 ApplyLayerScales();
                 ApplyLayerSizes();
 
-                doc.SendStringToExecute(Encryption.Decrypt("BxU8fy8sJRsgIQcBJj0kMxJ2Wkk="), false, false, false);
-                doc.SendStringToExecute("(setvar \"" + Encryption.Decrypt("SkwaDQU=") + "\" \"" + Encryption.Decrypt("HRJGQ") + "\") ", false, false, false);
+                doc.SendStringToExecute("_.REGEN ", false, false, false);
+                doc.SendStringToExecute("(setvar \"" + "CLAYER" + "\" \"" + "0" + "\") ", false, false, false);
 
-                ed.WriteMessage(Encryption.Decrypt("GUUVTw5WEFsUPT4hJCFWDVIKBhEDABsUEQoEHmxvb1QRExUGRFNQWWsVExNbUxcVcURvVFhIRU9TFRchCQo9Is4pzenGz9TYVltHHBNESxcwFQQcDQFSXw=="));
+                ed.WriteMessage("\n图层、标注样式、文字样式已标准化。");
             }
         }
 
