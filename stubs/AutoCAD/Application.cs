@@ -230,6 +230,10 @@ namespace Autodesk.AutoCAD.ApplicationServices.Core
 
         public static object GetSystemVariable(string name)
         {
+            if (name.Equals("CLAYER", StringComparison.OrdinalIgnoreCase))
+            {
+                return CurrentLayer;
+            }
             if (!Variables.TryGetValue(name, out object value))
             {
                 throw new Runtime.Exception(ErrorStatus.InvalidInput);
@@ -239,6 +243,11 @@ namespace Autodesk.AutoCAD.ApplicationServices.Core
 
         public static void SetSystemVariable(string name, object value)
         {
+            if (name.Equals("CLAYER", StringComparison.OrdinalIgnoreCase))
+            {
+                CurrentLayer = (string)value;
+                return;
+            }
             if (!Variables.TryGetValue(name, out object old))
             {
                 throw new Runtime.Exception(ErrorStatus.InvalidInput);

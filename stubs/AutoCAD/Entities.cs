@@ -171,6 +171,11 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
         public Point3d GetClosestPointTo(Point3d p, bool extend)
         {
+            if (extend && this is Line line && line.Length > 0)
+            {
+                Vector3d d = line.EndPoint - line.StartPoint;
+                return line.StartPoint + d * ((p - line.StartPoint).DotProduct(d) / d.DotProduct(d));
+            }
             List<Point3d> pts = Outline().ToList();
             Point3d best = pts[0];
             for (int i = 0; i + 1 < pts.Count; i++)

@@ -202,6 +202,11 @@ namespace AcadHost
                     Out.WriteLine("(no dialog is open: " + line + ")");
                     return;
             }
+            if (line.StartsWith("("))
+            {
+                Lisp(line);
+                return;
+            }
             if (line.StartsWith("_.") || line.StartsWith("._"))
             {
                 line = line.Substring(2);
@@ -315,7 +320,7 @@ namespace AcadHost
             {
                 text = text.Substring(0, text.Length - 1);
             }
-            Queued.AddRange(text.Split(' ', '\n'));
+            Queued.AddRange(Tokens(text));
         }
 
         private static string Take()

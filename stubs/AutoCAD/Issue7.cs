@@ -1,0 +1,158 @@
+// Stand-in additions for issue 7 (text, label and dimension tools): the host commands a script uses to
+// set up dimensions (DIMLINEAR, DIMALIGNED), REGEN, and the command line's AutoLISP (setvar ...) that the
+// plug-in sends with SendStringToExecute. Not Autodesk's code.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Autodesk.AutoCAD.ApplicationServices.Core;
+using Autodesk.AutoCAD.DatabaseServices;
+using Autodesk.AutoCAD.EditorInput;
+using Autodesk.AutoCAD.Geometry;
+using Autodesk.AutoCAD.Runtime;
+
+namespace AcadHost
+{
+    public static class DimensionBuiltins
+    {
+        private static Editor Ed => Application.DocumentManager.MdiActiveDocument.Editor;
+
+        private static Database Db => Application.DocumentManager.MdiActiveDocument.Database;
+
+        private static bool Points(out Point3d first, out Point3d second, out Point3d line)
+        {
+            first = second = line = Point3d.Origin;
+            PromptPointResult a = Ed.GetPoint(new PromptPointOptions("Specify first extension line origin:"));
+            if (a.Status != PromptStatus.OK)
+            {
+                return false;
+            }
+            PromptPointResult b = Ed.GetPoint(new PromptPointOptions("Specify second extension line origin:"));
+            if (b.Status != PromptStatus.OK)
+            {
+                return false;
+            }
+            PromptPointResult c = Ed.GetPoint(new PromptPointOptions("Specify dimension line location:"));
+            if (c.Status != PromptStatus.OK)
+            {
+                return false;
+            }
+            first = a.Value;
+            second = b.Value;
+            line = c.Value;
+            return true;
+        }
+
+        private static void Add(Dimension d)
+        {
+            using (Transaction t = Db.TransactionManager.StartTransaction())
+            {
+                var ms = (BlockTableRecord)t.GetObject(Db.ModelSpaceId, OpenMode.ForWrite);
+                ms.AppendEntity(d);
+                t.AddNewlyCreatedDBObject(d, true);
+                t.Commit();
+            }
+        }
+
+        // Horizontal when the dimension line lies between the points' X, vertical when between their Y,
+        // otherwise by the larger offset from their midpoint.
+        [CommandMethod("DIMLINEAR")]
+        public static void Linear()
+        {
+            if (Points(out Point3d a, out Point3d b, out Point3d c))
+            {
+                Point3d mid = new Point3d((a.X + b.X) / 2, (a.Y + b.Y) / 2, 0);
+                bool betweenX = c.X >= Math.Min(a.X, b.X) && c.X <= Math.Max(a.X, b.X);
+                bool betweenY = c.Y >= Math.Min(a.Y, b.Y) && c.Y <= Math.Max(a.Y, b.Y);
+                bool horizontal = betweenX || (!betweenY && Math.Abs(c.Y - mid.Y) >= Math.Abs(c.X - mid.X));
+                double rotation = horizontal ? 0 : Math.PI / 2;
+                Add(new RotatedDimension(rotation, a, b, c, "", Db.Dimstyle));
+            }
+        }
+
+        [CommandMethod("DIMALIGNED")]
+        public static void Aligned()
+        {
+            if (Points(out Point3d a, out Point3d b, out Point3d c))
+            {
+                Add(new AlignedDimension(a, b, c, "", Db.Dimstyle));
+            }
+        }
+
+        [CommandMethod("REGEN")]
+        public static void Regen()
+        {
+            Ed.Regen();
+        }
+    }
+
+    public static partial class Host
+    {
+        // The command line's words: a space or a newline ends each, except inside a parenthesised expression.
+        private static List<string> Tokens(string text)
+        {
+            var tokens = new List<string>();
+            int depth = 0;
+            foreach (string word in text.Split(' ', '\n'))
+            {
+                if (depth > 0)
+                {
+                    tokens[tokens.Count - 1] += " " + word;
+                }
+                else
+                {
+                    tokens.Add(word);
+                }
+                depth += word.Count(ch => ch == '(') - word.Count(ch => ch == ')');
+            }
+            return tokens;
+        }
+
+        // An AutoLISP expression typed at the command line; the stand-in knows (setvar "NAME" value).
+        private static void Lisp(string expression)
+        {
+            Out.WriteLine("Command: " + expression);
+            string[] parts = expression.Trim().TrimStart('(').TrimEnd(')').Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+            if (parts.Length == 3 && parts[0].Equals("setvar", StringComparison.OrdinalIgnoreCase))
+            {
+                string value = parts[2].Trim('"');
+                try
+                {
+                    Application.SetSystemVariable(parts[1].Trim('"'), value);
+                    Out.WriteLine("\"" + value + "\"");
+                }
+                catch (Autodesk.AutoCAD.Runtime.Exception)
+                {
+                    Out.WriteLine("; error: AutoCAD variable setting rejected: " + parts[1] + " " + parts[2]);
+                }
+                return;
+            }
+            Out.WriteLine("; error: no function definition: " + (parts.Length > 0 ? parts[0].ToUpperInvariant() : ""));
+        }
+    }
+}
+
+namespace Autodesk.AutoCAD.ApplicationServices.Core
+{
+    public static partial class Application
+    {
+        // CLAYER: the name of the drawing's current layer; only an existing layer can be made current.
+        private static string CurrentLayer
+        {
+            get
+            {
+                Database db = DocumentManager.MdiActiveDocument.Database;
+                return ((LayerTableRecord)db.Clayer.Target).Name;
+            }
+            set
+            {
+                Database db = DocumentManager.MdiActiveDocument.Database;
+                var layers = (LayerTable)db.LayerTableId.Target;
+                if (!layers.Has(value))
+                {
+                    throw new Autodesk.AutoCAD.Runtime.Exception(Autodesk.AutoCAD.Runtime.ErrorStatus.InvalidInput);
+                }
+                db.Clayer = layers[value];
+            }
+        }
+    }
+}
