@@ -729,7 +729,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
             var ms = (BlockTableRecord)db.ModelSpaceId.Target;
             foreach (Entity e in ms.Entities)
             {
-                yield return "  [" + e.Handle + "] " + e.DxfName + "  layer=" + e.Layer + "  color=" + e.Color + (e.Visible ? "" : "  hidden") + "  " + e.Describe();
+                yield return "  [" + e.Handle + "] " + e.DxfName + "  layer=" + e.Layer + "  color=" + e.Color + (e.Visible ? "" : "  hidden") + (e.LinetypeScale != 1.0 ? "  ltscale=" + Num.F(e.LinetypeScale) : "") + "  " + e.Describe();
             }
         }
     }

@@ -659,7 +659,7 @@ namespace Autodesk.AutoCAD.EditorInput
 
         public PromptSelectionResult SelectAll(SelectionFilter filter)
         {
-            ObjectId[] ids = Filter(Host.Select(document.Database, "ALL"), filter);
+            ObjectId[] ids = Filter(Host.SelectAllObjects(document.Database), filter);
             return new PromptSelectionResult(ids.Length > 0 ? PromptStatus.OK : PromptStatus.Error, ids.Length > 0 ? SelectionSet.FromObjectIds(ids) : null);
         }
 

@@ -87,6 +87,14 @@ namespace AcadHost
 
     public static partial class Host
     {
+        // Editor.SelectAll: every entity of model space on a thawed layer, hidden ones (Visible false) and
+        // those on layers that are off included.
+        internal static IEnumerable<Entity> SelectAllObjects(Database db)
+        {
+            var layers = (LayerTable)db.LayerTableId.Target;
+            return ModelSpace(db).Where(e => layers.Records.Cast<LayerTableRecord>().Any(l => l.Name.Equals(e.Layer, StringComparison.OrdinalIgnoreCase) && !l.IsFrozen)).ToList();
+        }
+
         // The command line's words: a space or a newline ends each, except inside a parenthesised expression.
         private static List<string> Tokens(string text)
         {

@@ -13,7 +13,6 @@ namespace App.Drawing
     using System.Windows.Forms;
     using System.ComponentModel;
 
-    [LicenseProvider(typeof(App.Licensing.TrialLicenseProvider))]
     public static partial class CadCommands
     {
         [DllImport("user32.dll", EntryPoint = "GetForegroundWindow", ExactSpelling = true, CharSet = CharSet.Auto)]
