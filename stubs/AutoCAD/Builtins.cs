@@ -8,13 +8,13 @@ using Autodesk.AutoCAD.Runtime;
 
 namespace AcadHost
 {
-    public static class Builtins
+    public static partial class Builtins
     {
         private static Editor Ed => Application.DocumentManager.MdiActiveDocument.Editor;
 
         private static Database Db => Application.DocumentManager.MdiActiveDocument.Database;
 
-        private static void Add(Entity e)
+        internal static void Add(Entity e)
         {
             using (Transaction t = Db.TransactionManager.StartTransaction())
             {

@@ -12,12 +12,8 @@ using Autodesk.AutoCAD.Runtime;
 
 namespace AcadHost
 {
-    public static class DimensionBuiltins
+    public static partial class Builtins
     {
-        private static Editor Ed => Application.DocumentManager.MdiActiveDocument.Editor;
-
-        private static Database Db => Application.DocumentManager.MdiActiveDocument.Database;
-
         private static bool Points(out Point3d first, out Point3d second, out Point3d line)
         {
             first = second = line = Point3d.Origin;
@@ -40,17 +36,6 @@ namespace AcadHost
             second = b.Value;
             line = c.Value;
             return true;
-        }
-
-        private static void Add(Dimension d)
-        {
-            using (Transaction t = Db.TransactionManager.StartTransaction())
-            {
-                var ms = (BlockTableRecord)t.GetObject(Db.ModelSpaceId, OpenMode.ForWrite);
-                ms.AppendEntity(d);
-                t.AddNewlyCreatedDBObject(d, true);
-                t.Commit();
-            }
         }
 
         // Horizontal when the dimension line lies between the points' X, vertical when between their Y,
