@@ -190,5 +190,17 @@ namespace BELTENIA.Tests
             Assert.Contains("所有对象的线型比例已设为1。", output);
             Assert.DoesNotContain("ltscale", output);
         }
+
+        // Standard layers and styles, then REGEN and (setvar "CLAYER" "0") from the command line.
+        [Fact]
+        public void EibzhhStandardisesTheDrawing()
+        {
+            string output = HostRun.RunOpen("-LAYER", "A", "EIBZHH");
+            Assert.Contains("Command: REGEN", output);
+            Assert.Contains("Command: (setvar \"CLAYER\" \"0\")", output);
+            Assert.Contains("  0  color=7  linetype=Continuous  lineweight=ByLineWeightDefault  on  (current)", output);
+            Assert.Contains("  标注  color=3", output);
+            Assert.Contains("已标准化", output);
+        }
     }
 }
