@@ -98,6 +98,7 @@ namespace BELTENIA.Tests
         {
             string output = Run("SELECT 50,0", "EIXCXSH", "EIXCXSH");
             Assert.Contains(Layer("B", "on\n"), output.Replace("\r", ""));
+            Assert.Contains(Layer("0", "on  (current)"), output);
         }
 
         [Fact]

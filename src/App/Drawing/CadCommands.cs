@@ -514,7 +514,7 @@ namespace App.Drawing
                         LayerTableRecord ltr = (LayerTableRecord)ltrId.GetObject(OpenMode.ForWrite);
                         try
                         {
-                            if (ltrId != db.Clayer) ltr.IsOff = false;
+                            ltr.IsOff = false;
                         }
                         catch (System.Exception e)
                         {
