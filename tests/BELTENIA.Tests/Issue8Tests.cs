@@ -117,7 +117,7 @@ namespace BELTENIA.Tests
                 LanguageSet();
                 HostRun.RunOpen(command, "ESC");
                 Assert.Equal(secondaryAtStart, atStart);
-                Assert.Equal(command != "BLOCK", LanguageSet());
+                Assert.True(LanguageSet());
             }
             finally
             {
