@@ -26,10 +26,12 @@ namespace BELTENIA.Tests
             Assert.Single(output.Split('\n'), l => l.Contains("DIMENSION"));
         }
 
+        // A pick on anything but a linear or aligned dimension is refused.
         [Fact]
         public void EibzhdkSplitsADimensionAtEachPoint()
         {
-            string output = HostRun.RunOpen("DIMLINEAR", "0,0", "300,0", "150,-20", "EIBZHDK", "150,0", "100,-20", "200,-20", "");
+            string output = HostRun.RunOpen("LINE", "0,100", "300,100", "", "DIMLINEAR", "0,0", "300,0", "150,-20", "EIBZHDK", "150,100", "150,0", "100,-20", "200,-20", "");
+            Assert.Contains("选择要打断的标注: 150,100\n只能选择线性/对齐标注!", output);
             Assert.Contains("(200,0,0)-(100,0,0)", output);
             Assert.Contains("(100,0,0)-(0,0,0)", output);
             Assert.Contains("(300,0,0)-(200,0,0)", output);
