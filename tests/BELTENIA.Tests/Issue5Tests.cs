@@ -13,15 +13,23 @@ namespace BELTENIA.Tests
             return HostRun.RunOpen(script);
         }
 
+        private static void Listed(string output, params string[] lines)
+        {
+            foreach (string line in lines)
+            {
+                Assert.Contains(line, output);
+            }
+        }
+
         [Fact]
         public void EiyxDrawsAClosedCloudOutwardAroundTheCorners()
         {
-            string output = Run(100, "EIYX", "0,0", "1000,600");
-            Assert.Contains("LWPOLYLINE  layer=注释  color=BYLAYER  closed ", output);
-            Assert.Contains("(1000,600) b=-0.6 w=0/45", output);
-            Assert.Contains("(1000,0) b=-0.6 w=", output);
-            Assert.Contains("(0,0) b=-0.6 w=", output);
-            Assert.Contains("(0,600) b=-0.6 w=", output);
+            Listed(Run(100, "EIYX", "0,0", "1000,600"),
+                "LWPOLYLINE  layer=注释  color=BYLAYER  closed ",
+                "(1000,600) b=-0.6 w=0/45",
+                "(1000,0) b=-0.6 w=",
+                "(0,0) b=-0.6 w=",
+                "(0,600) b=-0.6 w=");
         }
 
         [Fact]
@@ -33,62 +41,60 @@ namespace BELTENIA.Tests
         [Fact]
         public void EiychbjPlacesOneSlashPerClickUntilEnter()
         {
-            string output = Run(100, "EIYCHBJ", "100,100", "200,200", "");
-            Assert.Contains("  标注  color=3  linetype=Continuous  lineweight=LineWeight015  on", output);
-            Assert.Contains("LWPOLYLINE  layer=标注  color=BYLAYER  (32,32) w=32/32 (168,168) w=32/32", output);
-            Assert.Contains("LWPOLYLINE  layer=标注  color=BYLAYER  (132,132) w=32/32 (268,268) w=32/32", output);
+            Listed(Run(100, "EIYCHBJ", "100,100", "200,200", ""),
+                "  标注  color=3  linetype=Continuous  lineweight=LineWeight015  on",
+                "LWPOLYLINE  layer=标注  color=BYLAYER  (32,32) w=32/32 (168,168) w=32/32",
+                "LWPOLYLINE  layer=标注  color=BYLAYER  (132,132) w=32/32 (268,268) w=32/32");
         }
 
         [Fact]
         public void EidhDrawsACheckMarkAtThePoint()
         {
-            string output = Run(100, "EIDH", "1000,1000");
-            Assert.Contains("LWPOLYLINE  layer=注释  color=BYLAYER  (750,1250) w=25/25 (1000,1000) w=25/25 (1500,1600) w=25/25", output);
+            Listed(Run(100, "EIDH", "1000,1000"), "LWPOLYLINE  layer=注释  color=BYLAYER  (750,1250) w=25/25 (1000,1000) w=25/25 (1500,1600) w=25/25");
         }
 
         [Fact]
         public void EijtDrawsALeaderWithAnArrowheadAtTheLastPoint()
         {
-            string output = Run(100, "EIJT", "0,0", "1000,0", "1000,1000", "");
-            Assert.Contains("  符号  color=4  linetype=Continuous  lineweight=LineWeight015  on", output);
-            Assert.Contains("LWPOLYLINE  layer=符号  color=BYLAYER  (0,0) (1000,0) (1000,700) w=80/0 (1000,1000)", output);
+            Listed(Run(100, "EIJT", "0,0", "1000,0", "1000,1000", ""),
+                "  符号  color=4  linetype=Continuous  lineweight=LineWeight015  on",
+                "LWPOLYLINE  layer=符号  color=BYLAYER  (0,0) (1000,0) (1000,700) w=80/0 (1000,1000)");
         }
 
         [Fact]
         public void EidchxDrawsTheLineWithTwoTicksNearEachEnd()
         {
-            string output = Run(100, "EIDCHX", "0,0", "2000,0", "");
-            Assert.Contains("LINE  layer=中心线  color=BYLAYER  (0,0,0)-(2000,0,0)", output);
-            Assert.Contains("LINE  layer=符号  color=BYLAYER  (200,150,0)-(200,-150,0)", output);
-            Assert.Contains("LINE  layer=符号  color=BYLAYER  (300,150,0)-(300,-150,0)", output);
-            Assert.Contains("LINE  layer=符号  color=BYLAYER  (1800,-150,0)-(1800,150,0)", output);
-            Assert.Contains("LINE  layer=符号  color=BYLAYER  (1700,-150,0)-(1700,150,0)", output);
+            Listed(Run(100, "EIDCHX", "0,0", "2000,0", ""),
+                "LINE  layer=中心线  color=BYLAYER  (0,0,0)-(2000,0,0)",
+                "LINE  layer=符号  color=BYLAYER  (200,150,0)-(200,-150,0)",
+                "LINE  layer=符号  color=BYLAYER  (300,150,0)-(300,-150,0)",
+                "LINE  layer=符号  color=BYLAYER  (1800,-150,0)-(1800,150,0)",
+                "LINE  layer=符号  color=BYLAYER  (1700,-150,0)-(1700,150,0)");
         }
 
         [Fact]
         public void EipdxDrawsABreakLine()
         {
-            string output = Run(100, "EIPDX", "0,5000", "2000,5000", "");
-            Assert.Contains("LWPOLYLINE  layer=符号  color=BYLAYER  (-70,5000) (966,5000) (983,5055) (1017,4945) (1034,5000) (2070,5000)", output);
+            Listed(Run(100, "EIPDX", "0,5000", "2000,5000", ""), "LWPOLYLINE  layer=符号  color=BYLAYER  (-70,5000) (966,5000) (983,5055) (1017,4945) (1034,5000) (2070,5000)");
         }
 
         [Fact]
         public void EipqxDrawsTheSectionMarksAndTheirLabels()
         {
             string output = Run(100, "EIPQX", "0,8000", "3000,8000", "");
-            Assert.Contains("  图名  color=1  linetype=Continuous  lineweight=LineWeight050  on", output);
-            Assert.Contains("LWPOLYLINE  layer=图名  color=BYLAYER  (-200,8000) w=30/30 (200,8000) w=30/30", output);
-            Assert.Contains("LWPOLYLINE  layer=图名  color=BYLAYER  (3200,8000) w=30/30 (2800,8000) w=30/30", output);
-            Assert.Contains("TEXT  layer=图名  color=BYLAYER  \"##.#\" at (-100,8100,0) align=(-100,8100,0) BottomLeft h=450 rot=0 wf=0.7", output);
-            Assert.Contains("TEXT  layer=图名  color=BYLAYER  \"##.#\" at (2900,8100,0) align=(2900,8100,0) BottomLeft h=450 rot=0 wf=0.7", output);
-            Assert.DoesNotContain("LINE  layer", output.Replace("LWPOLYLINE  layer", ""));
+            Listed(output,
+                "  图名  color=1  linetype=Continuous  lineweight=LineWeight050  on",
+                "LWPOLYLINE  layer=图名  color=BYLAYER  (-200,8000) w=30/30 (200,8000) w=30/30",
+                "LWPOLYLINE  layer=图名  color=BYLAYER  (3200,8000) w=30/30 (2800,8000) w=30/30",
+                "TEXT  layer=图名  color=BYLAYER  \"##.#\" at (-100,8100,0) align=(-100,8100,0) BottomLeft h=450 rot=0 wf=0.7",
+                "TEXT  layer=图名  color=BYLAYER  \"##.#\" at (2900,8100,0) align=(2900,8100,0) BottomLeft h=450 rot=0 wf=0.7");
+            Assert.DoesNotContain("] LINE  ", output);
         }
 
         [Fact]
         public void EidqbzhDrawsAnAlignedDimension()
         {
-            string output = Run(100, "EIDQBZH", "0,0", "1000,0", "500,300");
-            Assert.Contains("DIMENSION  layer=标注  color=BYLAYER  aligned (0,0,0)-(1000,0,0) line=(500,300,0) text=1000", output);
+            Listed(Run(100, "EIDQBZH", "0,0", "1000,0", "500,300"), "DIMENSION  layer=标注  color=BYLAYER  aligned (0,0,0)-(1000,0,0) line=(500,300,0) text=1000");
         }
 
         // The cursor between the two points' heights gives a vertical dimension, else a horizontal one.
@@ -97,48 +103,45 @@ namespace BELTENIA.Tests
         [InlineData("2000,200", "rotated 90 (0,0,0)-(1000,500,0) line=(2000,200,0) text=500")]
         public void EixxbzhDrawsAHorizontalOrVerticalDimensionByTheCursor(string cursor, string dimension)
         {
-            string output = Run(100, "EIXXBZH", "0,0", "1000,500", cursor);
-            Assert.Contains("DIMENSION  layer=标注  color=BYLAYER  " + dimension, output);
+            Listed(Run(100, "EIXXBZH", "0,0", "1000,500", cursor), "DIMENSION  layer=标注  color=BYLAYER  " + dimension);
         }
 
         [Fact]
         public void EijdbzhMeasuresTheAngleBetweenTwoLines()
         {
-            string output = Run(100, "LINE", "0,0", "1000,0", "", "LINE", "0,0", "0,1000", "", "EIJDBZH", "500,0", "0,500", "300,300");
-            Assert.Contains("angular (0,0,0)-(500,0,0) / (0,0,0)-(0,500,0) arc=(300,300,0) angle=90", output);
+            Listed(Run(100, "LINE", "0,0", "1000,0", "", "LINE", "0,0", "0,1000", "", "EIJDBZH", "500,0", "0,500", "300,300"), "angular (0,0,0)-(500,0,0) / (0,0,0)-(0,500,0) arc=(300,300,0) angle=90");
         }
 
         // A polyline counts with the segment under the pick.
         [Fact]
         public void EijdbzhTakesThePickedPolylineSegment()
         {
-            string output = Run(100, "PLINE", "2000,0", "3000,0", "3000,1000", "", "LINE", "2500,200", "4500,200", "", "EIJDBZH", "3000,700", "4000,200", "3200,400");
-            Assert.Contains("angular (3000,200,0)-(3000,700,0) / (3000,200,0)-(3500,200,0) arc=(3200,400,0) angle=90", output);
+            Listed(Run(100, "PLINE", "2000,0", "3000,0", "3000,1000", "", "LINE", "2500,200", "4500,200", "", "EIJDBZH", "3000,700", "4000,200", "3200,400"), "angular (3000,200,0)-(3000,700,0) / (3000,200,0)-(3500,200,0) arc=(3200,400,0) angle=90");
         }
 
         [Fact]
         public void EibzhqqMovesTheSelectedDimensionLinesThroughThePoint()
         {
-            string output = Run(100, "EIDQBZH", "0,0", "1000,0", "500,300", "EIXXBZH", "0,0", "1000,500", "500,1000", "EIBZHQQ", "ALL", "5000,5000");
-            Assert.Contains("aligned (0,0,0)-(1000,0,0) line=(5000,5000,0) text=1000", output);
-            Assert.Contains("rotated 0 (0,0,0)-(1000,500,0) line=(5000,5000,0) text=1000", output);
+            Listed(Run(100, "EIDQBZH", "0,0", "1000,0", "500,300", "EIXXBZH", "0,0", "1000,500", "500,1000", "EIBZHQQ", "ALL", "5000,5000"),
+                "aligned (0,0,0)-(1000,0,0) line=(5000,5000,0) text=1000",
+                "rotated 0 (0,0,0)-(1000,500,0) line=(5000,5000,0) text=1000");
         }
 
         // The typed text is placed at the picked point and scaled by the drawing scale.
         [Fact]
         public void EiwzPlacesTheTypedTextScaledByThePageWidth()
         {
-            string output = Run(50, "EIWZ", "DIALOG textBox1=你好", "DIALOG click button1", "1000,2000");
-            Assert.Contains("  文字  color=7  linetype=Continuous  lineweight=LineWeight020  on", output);
-            Assert.Contains("TEXT  layer=文字  color=BYLAYER  \"你好\" at (1000,2000,0) align=(1000,2000,0) BottomLeft h=150 rot=0 wf=0.7", output);
+            Listed(Run(50, "EIWZ", "DIALOG textBox1=你好", "DIALOG click button1", "1000,2000"),
+                "  文字  color=7  linetype=Continuous  lineweight=LineWeight020  on",
+                "TEXT  layer=文字  color=BYLAYER  \"你好\" at (1000,2000,0) align=(1000,2000,0) BottomLeft h=150 rot=0 wf=0.7");
         }
 
         [Fact]
         public void EizhshwzPlacesTheTypedTextOnTheAnnotationLayer()
         {
-            string output = Run(100, "EIZHSHWZ", "DIALOG textBox1=注释X", "DIALOG click button1", "3000,2000");
-            Assert.Contains("  注释  color=44  linetype=Continuous  lineweight=LineWeight025  on", output);
-            Assert.Contains("TEXT  layer=注释  color=BYLAYER  \"注释X\" at (3000,2000,0) align=(3000,2000,0) BottomLeft h=300 rot=0 wf=0.7", output);
+            Listed(Run(100, "EIZHSHWZ", "DIALOG textBox1=注释X", "DIALOG click button1", "3000,2000"),
+                "  注释  color=44  linetype=Continuous  lineweight=LineWeight025  on",
+                "TEXT  layer=注释  color=BYLAYER  \"注释X\" at (3000,2000,0) align=(3000,2000,0) BottomLeft h=300 rot=0 wf=0.7");
         }
 
         // ESC at the first prompt (for the text jigs, at the jig after the dialog) ends the command and draws nothing.
