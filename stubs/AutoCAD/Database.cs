@@ -549,6 +549,10 @@ namespace Autodesk.AutoCAD.DatabaseServices
                 {
                     throw new AcException(ErrorStatus.DuplicateKey);
                 }
+                if (this is LayerTableRecord && !ObjectId.IsNull)
+                {
+                    Entity.RenameLayer(Database, name, value);
+                }
                 name = value;
             }
         }
@@ -729,7 +733,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
             var ms = (BlockTableRecord)db.ModelSpaceId.Target;
             foreach (Entity e in ms.Entities)
             {
-                yield return "  [" + e.Handle + "] " + e.DxfName + "  layer=" + e.Layer + "  color=" + e.Color + (e.Visible ? "" : "  hidden") + "  " + e.Describe();
+                yield return "  [" + e.Handle + "] " + e.DxfName + "  layer=" + e.Layer + "  color=" + e.Color + (e.Visible ? "" : "  hidden") + (e.LinetypeScale != 1.0 ? "  ltscale=" + Num.F(e.LinetypeScale) : "") + "  " + e.Describe();
             }
         }
     }
