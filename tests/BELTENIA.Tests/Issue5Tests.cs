@@ -9,8 +9,11 @@ namespace BELTENIA.Tests
         private static string Run(double pageWidth, params string[] script)
         {
             HostRun.Load();
+            double before = DrawingSettings.PageWidth;
             DrawingSettings.PageWidth = pageWidth;
-            return HostRun.RunOpen(script);
+            string output = HostRun.RunOpen(script);
+            DrawingSettings.PageWidth = before;
+            return output;
         }
 
         private static void Listed(string output, params string[] lines)
