@@ -374,7 +374,7 @@ namespace App.Drawing
                             }
                             else
                             {
-                                ln.TransformBy(Matrix3d.Displacement(ptStart.GetVectorTo(ptEnd)));
+                                ln.TransformBy(Matrix3d.Displacement(ln.StartPoint.GetVectorTo(lnVoid.StartPoint)));
                             }
                         }
                     }
@@ -1203,7 +1203,7 @@ namespace App.Drawing
             if (DrawingSettings.TotalPages == 1)
             {
                 PromptSelectionResult psr;
-                if (DrawingSettings.SeparatorText == "All")
+                if (DrawingSettings.SeparatorText == Config.StringTable.bmp(1960))
                     psr = ed.SelectAll();
                 else
                     psr = ed.GetSelection();

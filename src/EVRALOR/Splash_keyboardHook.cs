@@ -8,6 +8,8 @@ using IWshRuntimeLibrary;
 
 namespace App.Drawing
 {
+    public delegate int KeyboardHookProcedure(int code, int wParam, IntPtr lParam);
+
     [System.ComponentModel.LicenseProvider(typeof(App.Licensing.TrialLicenseProvider))]
     public partial class KeyboardHook
     {

@@ -25,6 +25,10 @@ namespace App.Drawing
         private TextBox skipTextBox;
         private CheckBox skipCheckBox;
 
+        public TextOptionsForm()
+        {
+            InitializeComponent();
+        }
 
         private void CancelButton_Click(object sender, EventArgs e)
         {
