@@ -378,7 +378,8 @@ namespace AcadHost
             }
             if (TryParsePoint(answer, out Point3d p))
             {
-                return new PromptPointResult(PromptStatus.OK, "", p);
+                // A picked point carries no string (the result of an empty keyword is "").
+                return new PromptPointResult(PromptStatus.OK, null, p);
             }
             return arbitrary ? new PromptPointResult(PromptStatus.Keyword, answer, Point3d.Origin) : null;
         }

@@ -463,19 +463,17 @@ namespace App.Drawing
         }
 
         /// <summary>
-        /// Open polyline through <paramref name="points"/>; with <paramref name="applyWidth"/> every segment gets <paramref name="width"/>.
+        /// Polyline through <paramref name="points"/>, <paramref name="width"/> wide, closed when <paramref name="closed"/>
+        /// (EIDDXQF splits a closed polyline into two closed ones with it).
         /// </summary>
-        public static ObjectId CreateLength(Database db, string layer, Point2dCollection points, double width, bool applyWidth)
+        public static ObjectId CreateLength(Database db, string layer, Point2dCollection points, double width, bool closed)
         {
             Polyline pl = new Polyline();
             for (int i = 0; i < points.Count; i++)
             {
-                pl.AddVertexAt(i, points[i], 0, 0, 0);
+                pl.AddVertexAt(i, points[i], 0, width, width);
             }
-            if (applyWidth)
-            {
-                pl.ConstantWidth = width;
-            }
+            pl.Closed = closed;
             return AddOnLayer(db, layer, pl);
         }
 
