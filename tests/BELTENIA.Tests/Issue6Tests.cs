@@ -1,0 +1,119 @@
+using System;
+using System.Windows.Forms;
+using App.Drawing;
+using Application = Autodesk.AutoCAD.ApplicationServices.Core.Application;
+using Autodesk.AutoCAD.EditorInput;
+using Xunit;
+
+namespace BELTENIA.Tests
+{
+    // The editing commands (Modify.cs) and the other commands of src/CadCommands.cs, run from scripts.
+    public class Issue6Tests
+    {
+        private static readonly string[] Square = { "PLINE", "0,0", "1000,0", "1000,500", "0,500", "C" };
+
+        private static string Run(string[] drawing, params string[] script)
+        {
+            string[] all = new string[drawing.Length + script.Length];
+            drawing.CopyTo(all, 0);
+            script.CopyTo(all, drawing.Length);
+            return HostRun.RunOpen(all);
+        }
+
+        // Copies placed from the base point, the next round from the copies; F rotates the copies +90°.
+        [Fact]
+        public void EichjfzhPlacesChainedCopiesAndRotatesByKeyword()
+        {
+            string output = HostRun.RunOpen("LINE", "0,0", "100,0", "", "EICHJFZH", "W -10,-10 110,10", "0,0", "200,0", "F", "300,0", "");
+            Assert.Contains("(0,0,0)-(100,0,0)", output);
+            Assert.Contains("(200,0,0)-(300,0,0)", output);
+            Assert.Contains("(300,0,0)-(300,100,0)", output);
+            Assert.Contains("Command: ESC", output);
+        }
+
+        // A key named by a jig keyword is typed as that keyword and Enter; other keys pass on.
+        [Fact]
+        public void KeyboardHookTypesTheKeywordOfItsKey()
+        {
+            HostRun.Load();
+            Assert.Equal(1, new KeyboardHook().KeyboardHookProc(0, (int)Keys.F, IntPtr.Zero));
+            Assert.Equal(0, new KeyboardHook().KeyboardHookProc(0, (int)Keys.Q, IntPtr.Zero));
+            PromptResult typed = Application.DocumentManager.MdiActiveDocument.Editor.GetString("?");
+            Assert.Equal("f", typed.StringResult);
+        }
+
+        [Theory]
+        [InlineData(new[] { "PLINE", "0,0", "1000,0", "1000,500", "0,500", "C" }, "1000,250", "1110,260", "closed (0,0) (1100,0) (1100,500) (0,500)")]
+        [InlineData(new[] { "LINE", "0,0", "1000,0", "" }, "500,0", "510,60", "(0,50,0)-(1000,50,0)")]
+        [InlineData(new[] { "TEXT", "0,0", "100", "0", "ABC" }, "0,0", "300,100", "\"ABC\" at (300,100,0)")]
+        [InlineData(new[] { "DIMLINEAR", "0,0", "1000,0", "500,300" }, "500,300", "520,400", "(0,0,0)-(1000,0,0) line=(500,400,0)")]
+        public void EichlshDragsEachKindOfEntity(string[] drawing, string pick, string to, string expected)
+        {
+            Assert.Contains(expected, Run(drawing, "EICHJLSH", pick, to));
+        }
+
+        [Fact]
+        public void EizjddInsertsAVertexAndDragsIt()
+        {
+            Assert.Contains("closed (0,0) (500,-200) (1000,0) (1000,500) (0,500)", Run(Square, "EIZJDD", "500,0", "500,-200"));
+        }
+
+        [Fact]
+        public void EixbddxRebuildsLinesAsPolylines()
+        {
+            string output = HostRun.RunOpen("LINE", "0,0", "100,0", "100,50", "", "EIXBDDX", "W -10,-10 110,60");
+            Assert.Contains("LWPOLYLINE  layer=0  color=BYLAYER  (0,0) (100,0)", output);
+            Assert.Contains("LWPOLYLINE  layer=0  color=BYLAYER  (100,0) (100,50)", output);
+            Assert.DoesNotContain(" LINE ", output);
+        }
+
+        [Fact]
+        public void EishchddRemovesTheVertexNearestThePick()
+        {
+            Assert.Contains("closed (0,0) (1000,500) (0,500)", Run(Square, "EISHCHDD", "1000,100"));
+        }
+
+        [Theory]
+        [InlineData("0,0")]
+        [InlineData("")]
+        public void EiddxbhClosesAPolyline(string end)
+        {
+            Assert.Contains("closed (0,0) (1000,0) (1000,500) (0,500)", HostRun.RunOpen("PLINE", "0,0", "1000,0", "1000,500", "0,500", end, "", "EIDDXBH", "500,0"));
+        }
+
+        [Fact]
+        public void EiddxqfSplitsAClosedPolylineInTwo()
+        {
+            string output = Run(Square, "EIDDXQF", "500,0", "500,0", "500,500");
+            Assert.Contains("closed (500,0) (1000,0) (1000,500) (500,500)", output);
+            Assert.Contains("closed (0,0) (500,0) (500,500) (0,500)", output);
+        }
+
+        // All texts, or a selection of them, clamped to a minimum and coloured.
+        [Theory]
+        [InlineData("allRadioButton=1", "", "\"15.0\"", "\"17.5\"")]
+        [InlineData("skipCheckBox=1", "W -10,-10 100,50", "\"0.0\"", "\"7.5\"")]
+        public void EishzjjAddsTheValueToNumericTexts(string mode, string selection, string first, string second)
+        {
+            string output = HostRun.RunOpen("TEXT", "0,0", "10", "0", "5", "TEXT", "0,100", "10", "0", "7.5", "TEXT", "0,200", "10", "0", "abc",
+                "EISHZJJ", "DIALOG textBox1=" + (mode.StartsWith("all") ? "10" : "-20"), "DIALOG " + mode, "DIALOG perRowTextBox=1", "DIALOG click button1", selection);
+            Assert.Contains(first + " at (0,0,0)", output);
+            Assert.Contains(second + " at (0,100,0)", output);
+            Assert.Contains("\"abc\" at (0,200,0)", output);
+        }
+
+        [Fact]
+        public void EishzjjCancelledChangesNothing()
+        {
+            Assert.Contains("放弃修改！", HostRun.RunOpen("TEXT", "0,0", "10", "0", "5", "EISHZJJ", "DIALOG click button2"));
+        }
+
+        [Fact]
+        public void EidxljJoinsPolylinesAndLinesIntoOneWidePolyline()
+        {
+            string output = HostRun.RunOpen("PLINE", "0,0", "100,0", "100,100", "", "PEDIT", "50,0", "W", "5", "LINE", "100,100", "0,100", "0,5", "", "EIDXLJ", "W -10,-10 110,110");
+            Assert.Contains("LWPOLYLINE  layer=0  color=BYLAYER  (100,0) w=5/5 (0,0) w=5/5 (0,100) w=5/5 (100,100) w=5/5 (100,0) w=5/5", output);
+            Assert.DoesNotContain(" LINE ", output);
+        }
+    }
+}
