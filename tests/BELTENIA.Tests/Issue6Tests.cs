@@ -1,6 +1,9 @@
 using System;
+using System.IO;
 using System.Windows.Forms;
 using App.Drawing;
+using Autodesk.AutoCAD.DatabaseServices;
+using Microsoft.Win32;
 using Application = Autodesk.AutoCAD.ApplicationServices.Core.Application;
 using Autodesk.AutoCAD.EditorInput;
 using Xunit;
@@ -114,6 +117,99 @@ namespace BELTENIA.Tests
             string output = HostRun.RunOpen("PLINE", "0,0", "100,0", "100,100", "", "PEDIT", "50,0", "W", "5", "LINE", "100,100", "0,100", "0,5", "", "EIDXLJ", "W -10,-10 110,110");
             Assert.Contains("LWPOLYLINE  layer=0  color=BYLAYER  (100,0) w=5/5 (0,0) w=5/5 (0,100) w=5/5 (100,100) w=5/5 (100,0) w=5/5", output);
             Assert.DoesNotContain(" LINE ", output);
+        }
+        [Fact]
+        public void EishchdxErasesShortLinesAndTwoVertexPolylines()
+        {
+            string output = HostRun.RunOpen("LINE", "0,0", "5,0", "", "LINE", "0,100", "100,100", "", "PLINE", "0,200", "3,200", "", "EISHCHDX", "");
+            Assert.Contains("共删除2条长度小于10的短线。", output);
+            Assert.Contains("(0,100,0)-(100,100,0)", output);
+            Assert.DoesNotContain("(0,0,0)-(5,0,0)", output);
+            Assert.DoesNotContain("LWPOLYLINE", output);
+        }
+
+        // A short line on a locked layer is erased too.
+        [Fact]
+        public void EishchdxErasesOnALockedLayer()
+        {
+            string output = HostRun.RunOpen("LINE", "0,0", "5,0", "", "SELECT 2,0", "EIXCSD", "EISHCHDX", "");
+            Assert.Contains("共删除1条", output);
+            Assert.DoesNotContain("(0,0,0)-(5,0,0)", output);
+        }
+
+        [Fact]
+        public void EishzfzSortsNumericTextsOntoRangeLayers()
+        {
+            string output = HostRun.RunOpen("TEXT", "0,0", "10", "0", "5", "TEXT", "0,100", "10", "0", "15", "TEXT", "0,200", "10", "0", "30", "EISHZFZ", "10,20");
+            Assert.Contains("TEXT  layer=0[5-10]  color=BYLAYER  \"5\"", output);
+            Assert.Contains("TEXT  layer=0[10-20]  color=BYLAYER  \"15\"", output);
+        }
+
+        [Fact]
+        public void EidxlkOutlinesAWidePolyline()
+        {
+            string output = HostRun.RunOpen("PLINE", "0,0", "1000,0", "", "PEDIT", "500,0", "W", "100", "EIDXLK", "W -10,-100 1010,100");
+            Assert.Contains("layer=注释  color=BYLAYER  closed (1000,-50) (0,-50) (0,50) (1000,50)", output);
+        }
+
+        // EIHTBL, EIXZCHX, t12 and t11 run with the gate shut; the gated commands do not.
+        [Fact]
+        public void UngatedCommandsRunWithTheGateShut()
+        {
+            HostRun.Load();
+            DrawingSettings.DefaultColumns = 1;
+            string output = HostRun.Run("EIHTBL", "50", "LINE", "0,0", "5,0", "", "EISHCHDX");
+            double scale = DrawingSettings.PageWidth;
+            DrawingSettings.PageWidth = 100;
+            Assert.Equal(50, scale);
+            Assert.Contains("绘图比例已设置为:50", output);
+            Assert.Contains("(0,0,0)-(5,0,0)", output);
+        }
+
+        [Fact]
+        public void EixzchxRemovesTheRegistryKeyAndPrintsTheVersion()
+        {
+            HostRun.Load();
+            ToolkitHelpers.RegisterAppKeys();
+            string key = ToolkitHelpers.GetAutoCadRegistryPath() + @"\ToolVendor.example\ZD_SRF_Account";
+            string output = HostRun.Run("EIXZCHX");
+            Assert.Null(Registry.CurrentUser.OpenSubKey(key));
+            Assert.Contains("程序注册信息已清除。日期:" + DrawingSettings.LicenseStartStamp + " 版本:" + DrawingSettings.BuildId, output);
+        }
+
+        [Fact]
+        public void EiddddddReportsModifiedObjects()
+        {
+            string output = HostRun.RunOpen("LINE", "0,0", "100,0", "", "EIdddddd", "EICHJLSH", "50,0", "60,100");
+            Assert.Contains("数据库事件已注册", output);
+            Assert.Contains("对象已修改", output.Substring(output.IndexOf("EICHJLSH")));
+        }
+
+        [Fact]
+        public void T12PrintsTheHostAndItsSupportPath()
+        {
+            string output = HostRun.Run("t12");
+            Assert.Contains("HostApplicationServices", output);
+            Assert.Contains(AppDomain.CurrentDomain.BaseDirectory.TrimEnd('/'), output);
+        }
+
+        // A font file found on the support path is given with its folder; one not found is marked.
+        [Fact]
+        public void T11ListsTextStylesAndTheirFontFiles()
+        {
+            string font = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "issue6.shx");
+            File.WriteAllText(font, "");
+            HostRun.Run();
+            using (Transaction t = HostRun.Db.TransactionManager.StartTransaction())
+            {
+                var styles = (TextStyleTable)t.GetObject(HostRun.Db.TextStyleTableId, OpenMode.ForWrite);
+                styles.Add(new TextStyleTableRecord { Name = "HZ", FileName = "issue6.shx" });
+                t.Commit();
+            }
+            string output = HostRun.Continue("t11");
+            File.Delete(font);
+            Assert.Contains("Standard: txt.shx (未找到) ;", output);
+            Assert.Contains("HZ: " + font + " ;", output);
         }
     }
 }
