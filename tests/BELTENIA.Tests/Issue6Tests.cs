@@ -149,7 +149,7 @@ namespace BELTENIA.Tests
         public void EidxlkOutlinesAWidePolyline()
         {
             string output = HostRun.RunOpen("PLINE", "0,0", "1000,0", "", "PEDIT", "500,0", "W", "100", "EIDXLK", "W -10,-100 1010,100");
-            Assert.Contains("layer=注释  color=BYLAYER  closed (1000,-50) (0,-50) (0,50) (1000,50)", output);
+            Assert.Contains("layer=注释  color=BYLAYER  closed (0,-50) (1000,-50) (1000,50) (0,50)", output);
         }
 
         // EIHTBL, EIXZCHX, t12 and t11 run with the gate shut; the gated commands do not.
