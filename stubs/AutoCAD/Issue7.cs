@@ -119,6 +119,12 @@ namespace AcadHost
                 }
                 return;
             }
+            if (parts.Length > 0 && parts[0].Equals("princ", StringComparison.OrdinalIgnoreCase))
+            {
+                // (princ) prints nothing (EISHCHDX ends with it); (princ "text") prints the text.
+                Out.WriteLine(string.Join(" ", parts.Skip(1)).Trim('"'));
+                return;
+            }
             Out.WriteLine("; error: no function definition: " + (parts.Length > 0 ? parts[0].ToUpperInvariant() : ""));
         }
     }
