@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
+using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using App.Drawing;
 using Autodesk.AutoCAD.ApplicationServices;
@@ -21,6 +22,19 @@ namespace BELTENIA.Tests
             bool set = ReferenceEquals(InputLanguage.CurrentInputLanguage, InputLanguage.InstalledInputLanguages[0]);
             typeof(InputLanguage).GetField("current_input", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
             return set;
+        }
+
+        // A new drawing holding this entity, the licence gate open.
+        private static void InNewDrawing(Entity entity)
+        {
+            AcadHost.Host.NewDrawing();
+            DrawingSettings.DefaultColumns = 0;
+            using (Transaction tr = HostRun.Db.TransactionManager.StartTransaction())
+            {
+                ((BlockTableRecord)tr.GetObject(HostRun.Db.CurrentSpaceId, OpenMode.ForWrite)).AppendEntity(entity);
+                tr.AddNewlyCreatedDBObject(entity, true);
+                tr.Commit();
+            }
         }
 
         // The settings files beside the plug-in, put back after the test.
@@ -137,6 +151,32 @@ namespace BELTENIA.Tests
             Assert.True(LanguageSet());
         }
 
+        // The mouse hook the start installs in mode 1: a left double-click (two button-downs as Windows
+        // reports them) on a picked MText switches to the secondary language.
+        [Fact]
+        public void HookedDoubleClickOnMTextSwitchesToTheSecondaryLanguage()
+        {
+            HostRun.Load();
+            DrawingSettings.SelectionMode = 1;
+            InNewDrawing(new MText { Contents = "abc", Location = new Point3d(10, 10, 0) });
+            HostRun.Continue("SELECT ALL");
+            LanguageSet();
+            IntPtr hookStruct = Marshal.AllocHGlobal(Marshal.SizeOf(typeof(MouseNativeMethods.MouseHookStruct)));
+            try
+            {
+                Marshal.StructureToPtr(new MouseNativeMethods.MouseHookStruct(), hookStruct, false);
+                DrawingSettings.BlockReader.MouseHookProc(0, 513, hookStruct);
+                DrawingSettings.BlockReader.MouseHookProc(0, 513, hookStruct);
+                Assert.True(LanguageSet());
+                Assert.True(DrawingSettings.HasSelection);
+            }
+            finally
+            {
+                Marshal.FreeHGlobal(hookStruct);
+                DrawingSettings.HasSelection = false;
+            }
+        }
+
         // A double-click on a text opens the plug-in's text editor; the edit lands in the drawing.
         [Fact]
         public void DoubleClickedTextIsEditedInTheTextForm()
@@ -166,16 +206,7 @@ namespace BELTENIA.Tests
         {
             HostRun.Load();
             DrawingSettings.RepeatCount = 1;
-            AcadHost.Host.NewDrawing();
-            using (Transaction tr = HostRun.Db.TransactionManager.StartTransaction())
-            {
-                var space = (BlockTableRecord)tr.GetObject(HostRun.Db.CurrentSpaceId, OpenMode.ForWrite);
-                var dimension = new AlignedDimension(new Point3d(0, 0, 0), new Point3d(100, 0, 0), new Point3d(50, 10, 0), "", HostRun.Db.Dimstyle);
-                space.AppendEntity(dimension);
-                tr.AddNewlyCreatedDBObject(dimension, true);
-                tr.Commit();
-            }
-            DrawingSettings.DefaultColumns = 0;
+            InNewDrawing(new AlignedDimension(new Point3d(0, 0, 0), new Point3d(100, 0, 0), new Point3d(50, 10, 0), "", ObjectId.Null));
             string output = HostRun.Continue("DBLCLICK 50,10", "DIALOG textBox1=100/2", "DIALOG click button1");
             Assert.Contains("[dialog SuffixPickerForm", output);
             Assert.Contains("text=100/2", output);
