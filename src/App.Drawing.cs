@@ -217,6 +217,7 @@ namespace App.Drawing
                 ck.WriteInt(@"RibbonTab", Config.StringTable.getLang(624), DrawingSettings.OffsetY);
                 ck.WriteInt(@"RibbonTab", Config.StringTable.getLang(628), DrawingSettings.OffsetZ);
                 ck.WriteInt(@"RibbonTab", Config.StringTable.getLang(632), DrawingSettings.DpiValue);
+                ck.WriteInt(@"RibbonTab", Config.StringTable.getLang(704), (int)DrawingSettings.PageWidth);
                 ck.WriteString(@"RibbonTab", Config.StringTable.getLang(636), DrawingSettings.LineSpacing.ToString(Config.StringTable.getLang(640)));
 
                 ck.WriteInt(@"RibbonPanel", Config.StringTable.getLang(648), DrawingSettings.SelectionMode);

@@ -246,7 +246,7 @@ namespace App.Drawing
                         if (CadExtensions2.IsNumeric(text))
                         {
                             int num = CadExtensions2.ParseIntOrZero(text);
-                            if (num < max && num >= min)
+                            if ((num < max || ii == intList.Count - 2) && num >= min)
                             {
                                 string nlayer = (dbtext.Layer) + Config.StringTable.Get(3264)
                                     + min.ToString() + Config.StringTable.Get(492) + max.ToString() + Config.StringTable.Get(2080);
@@ -349,7 +349,7 @@ namespace App.Drawing
 
             int dh = PromptInput.PromptInt(Config.StringTable.Get(3276) + DrawingSettings.PageWidth.ToString()
                  + Config.StringTable.Get(2228), 100, false, false);
-            DrawingSettings.PageWidth = dh;
+            if (dh != -1111) DrawingSettings.PageWidth = dh;
 
             ed.WriteMessage(Config.StringTable.Get(3280) + DrawingSettings.PageWidth.ToString());
         }
@@ -597,10 +597,9 @@ namespace App.Drawing
 
                 MultilineTextForm interactform = new MultilineTextForm();
                 interactform.StartPosition = FormStartPosition.CenterParent;
+                interactform.Text = string.Format(Config.StringTable.Get(4836), DrawingSettings.LicenseStartStamp) + Config.StringTable.Get(4840);
                 Application.ShowModalDialog(interactform);
                 interactform.ActiveControl = null;
-
-                interactform.Text = string.Format(Config.StringTable.Get(4836), DrawingSettings.LicenseStartStamp) + Config.StringTable.Get(4840);
 
                 using (Transaction Trans = db.TransactionManager.StartTransaction())
                 {
@@ -702,10 +701,9 @@ namespace App.Drawing
 
                 MultilineTextForm interactform = new MultilineTextForm();
                 interactform.StartPosition = FormStartPosition.CenterParent;
+                interactform.Text = string.Format(Config.StringTable.Get(4848), DrawingSettings.LicenseStartStamp) + Config.StringTable.Get(4840);
                 Application.ShowModalDialog(interactform);
                 interactform.ActiveControl = null;
-
-                interactform.Text = string.Format(Config.StringTable.Get(4848), DrawingSettings.LicenseStartStamp) + Config.StringTable.Get(4840);
 
                 using (Transaction Trans = db.TransactionManager.StartTransaction())
                 {

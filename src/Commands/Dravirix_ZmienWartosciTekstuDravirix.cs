@@ -333,6 +333,7 @@ namespace App.Drawing
             if (DrawingSettings.DefaultColumns == 1) { ed.WriteMessage(DrawingSettings.TitleText); return; }
 
             double spacing = PromptInput.PromptDouble(Config.StringTable.GetString(2460), 300, false, false);
+            if (spacing == -1111) { return; }
 
             using (Transaction trans = db.TransactionManager.StartTransaction())
             {

@@ -143,11 +143,13 @@ namespace App.Drawing
                     }
                     if (DrawingSettings.KeepAspect)
                     {
-                        DrawingSettings.RowHeight = PromptInput.PromptDouble("\n输入缩放比例:", 2, false, false);
+                        double scale = PromptInput.PromptDouble("\n输入缩放比例:", 2, false, false);
+                        if (scale != -1111) DrawingSettings.RowHeight = scale;
                     }
                     if (DrawingSettings.ReverseOrder)
                     {
-                        DrawingSettings.MarginSize = PromptInput.PromptDouble("\n输入旋转角度:", 0, true, false) / 180 * Math.PI;
+                        double angle = PromptInput.PromptDouble("\n输入旋转角度:", 0, true, false);
+                        if (angle != -1111) DrawingSettings.MarginSize = angle / 180 * Math.PI;
                     }
 
                     using (Transaction ts = db.TransactionManager.StartTransaction())
@@ -1352,6 +1354,7 @@ namespace App.Drawing
                 //坐标堆叠后生成图元
                 foreach (Point3d pt in ptCollection) ply.AddVertexAt(0, CadExtensions.ToPoint2d(pt), 0, width, width);
 
+                ply.Layer = layer;
                 EntityHelpers.AddEntityToDbDefalutLayer(db, ply);
 
                 //删除原图元

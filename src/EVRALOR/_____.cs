@@ -442,6 +442,7 @@ namespace App.Drawing
                 else if (point3_2.DistanceTo(point3_12) < alength)
                     dimension.XLine2Point = dimension2.XLine2Point;
                 else if (point3_2.DistanceTo(point3_22) < alength) dimension.XLine2Point = dimension2.XLine1Point;
+                else return dimension;
 
                 // 删除双余的标注
                 dimension2.Erase();
@@ -488,6 +489,7 @@ namespace App.Drawing
                 else if (point3D2.DistanceTo(point3D3) < alength)
                     dimension.XLine2Point = point3D4;
                 else if (point3D2.DistanceTo(point3D4) < alength) dimension.XLine2Point = point3D3;
+                else return dimension;
 
                 // 删除双余的标注
                 dimension2.Erase();

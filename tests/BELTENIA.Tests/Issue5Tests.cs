@@ -135,6 +135,7 @@ namespace BELTENIA.Tests
         public void EiwzPlacesTheTypedTextScaledByThePageWidth()
         {
             Listed(Run(50, "EIWZ", "DIALOG textBox1=你好", "DIALOG click button1", "1000,2000"),
+                "[dialog MultilineTextForm \"文字 ",
                 "  文字  color=7  linetype=Continuous  lineweight=LineWeight020  on",
                 "TEXT  layer=文字  color=BYLAYER  \"你好\" at (1000,2000,0) align=(1000,2000,0) BottomLeft h=150 rot=0 wf=0.7");
         }
@@ -143,6 +144,7 @@ namespace BELTENIA.Tests
         public void EizhshwzPlacesTheTypedTextOnTheAnnotationLayer()
         {
             Listed(Run(100, "EIZHSHWZ", "DIALOG textBox1=注释X", "DIALOG click button1", "3000,2000"),
+                "[dialog MultilineTextForm \"注释文字 ",
                 "  注释  color=44  linetype=Continuous  lineweight=LineWeight025  on",
                 "TEXT  layer=注释  color=BYLAYER  \"注释X\" at (3000,2000,0) align=(3000,2000,0) BottomLeft h=300 rot=0 wf=0.7");
         }

@@ -34,6 +34,16 @@ namespace BELTENIA.Tests
             Assert.Contains("Command: ESC", output);
         }
 
+        // Esc at the scale (D) or angle (R) prompt leaves the copy as it is.
+        [Theory]
+        [InlineData("D")]
+        [InlineData("R")]
+        public void EichjfzhEscAtTheScaleOrAnglePromptSkipsThatStep(string keyword)
+        {
+            string output = HostRun.RunOpen("LINE", "0,0", "100,0", "", "EICHJFZH", "W -10,-10 110,10", "0,0", keyword, "ESC", "200,0", "");
+            Assert.Contains("(200,0,0)-(300,0,0)", output);
+        }
+
         // A key named by a jig keyword is typed as that keyword and Enter; other keys pass on.
         [Fact]
         public void KeyboardHookTypesTheKeywordOfItsKey()
@@ -118,6 +128,14 @@ namespace BELTENIA.Tests
             Assert.Contains("LWPOLYLINE  layer=0  color=BYLAYER  (100,0) w=5/5 (0,0) w=5/5 (0,100) w=5/5 (100,100) w=5/5 (100,0) w=5/5", output);
             Assert.DoesNotContain(" LINE ", output);
         }
+
+        // Lines alone are joined on their layer, not the current one.
+        [Fact]
+        public void EidxljJoinsLinesOnTheirLayer()
+        {
+            string output = HostRun.RunOpen("-LAYER", "线", "LINE", "0,0", "100,0", "100,100", "", "-LAYER", "0", "EIDXLJ", "W -10,-10 110,110");
+            Assert.Contains("LWPOLYLINE  layer=线", output);
+        }
         [Fact]
         public void EishchdxErasesShortLinesAndTwoVertexPolylines()
         {
@@ -143,6 +161,7 @@ namespace BELTENIA.Tests
             string output = HostRun.RunOpen("TEXT", "0,0", "10", "0", "5", "TEXT", "0,100", "10", "0", "15", "TEXT", "0,200", "10", "0", "30", "EISHZFZ", "10,20");
             Assert.Contains("TEXT  layer=0[5-10]  color=BYLAYER  \"5\"", output);
             Assert.Contains("TEXT  layer=0[10-20]  color=BYLAYER  \"15\"", output);
+            Assert.Contains("TEXT  layer=0[20-30]  color=BYLAYER  \"30\"", output);
         }
 
         [Fact]
@@ -164,6 +183,18 @@ namespace BELTENIA.Tests
             Assert.Equal(50, scale);
             Assert.Contains("绘图比例已设置为:50", output);
             Assert.Contains("(0,0,0)-(5,0,0)", output);
+        }
+
+        [Fact]
+        public void EihtblEscKeepsTheScale()
+        {
+            HostRun.Load();
+            DrawingSettings.PageWidth = 100;
+            string output = HostRun.Run("EIHTBL", "ESC");
+            double scale = DrawingSettings.PageWidth;
+            DrawingSettings.PageWidth = 100;
+            Assert.Equal(100, scale);
+            Assert.Contains("绘图比例已设置为:100", output);
         }
 
         [Fact]

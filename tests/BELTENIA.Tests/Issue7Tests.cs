@@ -26,6 +26,15 @@ namespace BELTENIA.Tests
             Assert.Single(output.Split('\n'), l => l.Contains("DIMENSION"));
         }
 
+        // A dimension that does not adjoin the merged one is kept.
+        [Fact]
+        public void EibzhhbKeepsADimensionThatDoesNotAdjoin()
+        {
+            string output = HostRun.RunOpen("DIMLINEAR", "0,0", "100,0", "50,-20", "DIMLINEAR", "500,0", "600,0", "550,-20", "EIBZHHB", "ALL");
+            Assert.Contains("rotated 0 (0,0,0)-(100,0,0)", output);
+            Assert.Contains("rotated 0 (500,0,0)-(600,0,0)", output);
+        }
+
         // A pick on anything but a linear or aligned dimension is refused.
         [Fact]
         public void EibzhdkSplitsADimensionAtEachPoint()
@@ -135,6 +144,17 @@ namespace BELTENIA.Tests
             Assert.Contains("LWPOLYLINE  layer=图名  color=BYLAYER  (990,960) w=30/30", output);
             Assert.Contains("\"平面图\" at (1000,620,0)", output);
             Assert.Contains("\"1:100\"", output);
+        }
+
+        // Enter at EIYCHZHSH's second point, Esc at EITM's insertion point: the command ends, drawing nothing.
+        [Theory]
+        [InlineData("EIYCHZHSH", "0,500", "")]
+        [InlineData("EITM", "DIALOG click button1", "ESC")]
+        public void UnansweredPointEndsTheCommand(string command, string first, string point)
+        {
+            string output = HostRun.RunOpen(command, first, point);
+            Assert.DoesNotContain("; error", output);
+            Assert.EndsWith("Model space:", output.TrimEnd());
         }
 
         // A keyword switches the category; at the end every line drawn goes to the last category's layer.

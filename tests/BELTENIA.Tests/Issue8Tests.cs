@@ -62,12 +62,14 @@ namespace BELTENIA.Tests
             KeepingSettings(() =>
             {
                 string output = HostRun.Run("EISHZH", "DIALOG rbFontThe=1", "DIALOG cbNewLayer=0", "DIALOG txEndTag=eiwz", "DIALOG click btnAdd",
-                    "DIALOG txPartHigh=250", "DIALOG click button1");
+                    "DIALOG txPartHigh=250", "DIALOG txSpecHigh=50", "DIALOG click button1");
                 Assert.Contains("[dialog PaletteSettingsForm", output);
                 DrawingSettings.SelectionMode = 0;
                 DrawingSettings.RepeatCount = 1;
                 DrawingSettings.TagNames = new List<string>();
+                DrawingSettings.PageWidth = 100;
                 ToolkitHelpers.LoadConfigFile();
+                Assert.Equal(50, DrawingSettings.PageWidth);
                 Assert.Equal(2, DrawingSettings.SelectionMode);
                 Assert.Equal(0, DrawingSettings.RepeatCount);
                 Assert.Equal(250, DrawingSettings.DpiValue);
@@ -87,6 +89,21 @@ namespace BELTENIA.Tests
                     "DIALOG click textLinetype", "DIALOG linetype=Continuous", "DIALOG click OK",
                     "DIALOG comboLineweight=030", "DIALOG click button1", "DIALOG click button1");
                 Assert.Contains("新层,Continuous,3,030,True,", File.ReadAllText(Path.Combine(DrawingSettings.HeaderText, "Layers.txt")));
+            });
+        }
+
+        // Cancel in LayerPropertiesForm, on Add or on Modify, leaves the layer-table file as it was.
+        [Theory]
+        [InlineData("添加部件代码ToolStripMenuItem")]
+        [InlineData("修改部件代码ToolStripMenuItem")]
+        public void LayerDialogCancelledChangesNoLayer(string menuItem)
+        {
+            KeepingSettings(() =>
+            {
+                string layers = Path.Combine(DrawingSettings.HeaderText, "Layers.txt");
+                string[] before = File.ReadAllLines(layers);
+                HostRun.Run("EIJBSHZH", "DIALOG click " + menuItem, "DIALOG click button2", "DIALOG click button1");
+                Assert.Equal(before, File.ReadAllLines(layers));
             });
         }
 

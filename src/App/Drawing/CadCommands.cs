@@ -347,7 +347,7 @@ namespace App.Drawing
                     return;
                 }
                 doc.SendStringToExecute("(vl-cmdf \"-xref\" \"bind\" \"*\" \"n\") ", false, false, false);
-                doc.SendStringToExecute("(princ \"消息:底图已转换静态！\"", false, false, true);    
+                doc.SendStringToExecute("(princ \"消息:底图已转换静态！\")", false, false, true);    
             }
         }
 
@@ -533,7 +533,7 @@ namespace App.Drawing
                 }
             }
             doc.SendStringToExecute("(vl-cmdf \"-xref\" \"bind\" \"*\" \"n\") ", false, false, false);
-            doc.SendStringToExecute("(princ \"消息:底图已转换静态！\"", false, false, true);
+            doc.SendStringToExecute("(princ \"消息:底图已转换静态！\")", false, false, true);
         }
         /// <summary>
         /// 图层加锁命令

@@ -203,7 +203,7 @@ namespace App.Drawing
 
                     pPtOpts.BasePoint = pts[i];
                     pPtRes2 = doc.Editor.GetPoint(pPtOpts);
-                    if (pPtRes2.Status == PromptStatus.Cancel) return;
+                    if (pPtRes2.Status != PromptStatus.OK) return;
 
                     while (pPtRes2.Status == PromptStatus.OK || pPtRes2.Status == PromptStatus.None || (pPtRes2.Status == PromptStatus.Keyword))
                     {
@@ -274,6 +274,7 @@ namespace App.Drawing
                     dlg.ShowDialog();
                     PromptPointOptions pPtOpts = new PromptPointOptions(Config.StringTable.GetString(2160));
                     PromptPointResult pPtRes = doc.Editor.GetPoint(pPtOpts);
+                    if (pPtRes.Status != PromptStatus.OK) return;
                     var insertionPoint = pPtRes.Value;
 
                     ObjectId txtId = EntityHelpers.AddText(db, DrawingSettings.LastMessage, Config.StringTable.GetString(140), ((DrawingSettings.PageWidth / 100) * 600), AttachmentPoint.BottomLeft, 0, 0, insertionPoint, Config.StringTable.GetString(64), 0.7);

@@ -315,6 +315,7 @@ namespace App.Drawing
             frmasep.StartPosition = FormStartPosition.CenterScreen;
             frmasep.SetDefaultValues();
             Autodesk.AutoCAD.ApplicationServices.Application.ShowModalDialog(frmasep);
+            if (frmasep.EntryName == null) return;
 
             int i = dgPartFeature.Rows.Count;
             dgPartFeature.Rows.Add(new DataGridViewRow());
@@ -350,6 +351,7 @@ namespace App.Drawing
             frmasep.StartPosition = FormStartPosition.CenterScreen;
             frmasep.LoadValues(strPartCode, strTextHigh, strTextWid, strDimStyle, iTextSize, strAlign);
             Autodesk.AutoCAD.ApplicationServices.Application.ShowModalDialog(frmasep);
+            if (frmasep.EntryName == null) return;
 
             dgPartFeature.Rows[iSelectDGVPF].Cells[1].Value = frmasep.EntryName;
             dgPartFeature.Rows[iSelectDGVPF].Cells[2].Value = frmasep.ColorIndex;
