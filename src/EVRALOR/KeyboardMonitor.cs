@@ -9,14 +9,14 @@ namespace App.Drawing
     {
         private int hookHandle;
 
-        private MouseNativeMethods.MouseHookProcedure procedure;
+        private KeyboardHookProcedure procedure;
 
         public event KeyEventHandler KeyDown;
 
         public void Install()
         {
-            procedure = new MouseNativeMethods.MouseHookProcedure(KeyboardHookProc);
-            hookHandle = MouseNativeMethods.SetWindowsHookEx(2, procedure, MouseNativeMethods.GetModuleHandle(Process.GetCurrentProcess().MainModule.ModuleName), MouseNativeMethods.GetCurrentThreadId());
+            procedure = new KeyboardHookProcedure(KeyboardHookProc);
+            hookHandle = KeyboardHook.SetWindowsHookEx(2, procedure, KeyboardHook.GetModuleHandle(Process.GetCurrentProcess().MainModule.ModuleName), KeyboardHook.GetCurrentThreadId());
         }
 
         public int KeyboardHookProc(int code, int wParam, IntPtr lParam)
@@ -25,12 +25,12 @@ namespace App.Drawing
             {
                 KeyDown(this, new KeyEventArgs((Keys)wParam));
             }
-            return MouseNativeMethods.CallNextHookEx(hookHandle, code, wParam, lParam);
+            return KeyboardHook.CallNextHookEx(hookHandle, code, wParam, lParam);
         }
 
         public void OnIdle()
         {
-            MouseNativeMethods.UnhookWindowsHookEx(hookHandle);
+            KeyboardHook.UnhookWindowsHookEx(hookHandle);
             hookHandle = 0;
         }
     }

@@ -8,7 +8,7 @@ namespace App.Drawing
         public delegate int MessageHookProcedure(int code, int wParam, System.Windows.Interop.MSG lParam);
     }
 
-    // The user32/kernel32 functions of the mouse hook DoubleClickMonitor installs.
+    // The user32/kernel32 functions of the mouse hook DoubleClickMonitor installs; those KeyboardHook imports already are passed on to it.
     public static class MouseNativeMethods
     {
         public delegate int MouseHookProcedure(int code, int wParam, IntPtr lParam);
@@ -32,17 +32,20 @@ namespace App.Drawing
         [Interop.DllImport("user32.dll", EntryPoint = "SetWindowsHookEx", CharSet = Interop.CharSet.Auto, CallingConvention = Interop.CallingConvention.StdCall)]
         public static extern int SetWindowsHookEx(int idHook, MouseHookProcedure callback, IntPtr hMod, int dwThreadId);
 
-        [Interop.DllImport("user32.dll", EntryPoint = "UnhookWindowsHookEx", CharSet = Interop.CharSet.Auto, CallingConvention = Interop.CallingConvention.StdCall)]
-        public static extern bool UnhookWindowsHookEx(int hook);
+        public static bool UnhookWindowsHookEx(int hook)
+        {
+            return KeyboardHook.UnhookWindowsHookEx(hook);
+        }
 
-        [Interop.DllImport("user32.dll", EntryPoint = "CallNextHookEx", CharSet = Interop.CharSet.Auto, CallingConvention = Interop.CallingConvention.StdCall)]
-        public static extern int CallNextHookEx(int hook, int code, int wParam, IntPtr lParam);
+        public static int CallNextHookEx(int hook, int code, int wParam, IntPtr lParam)
+        {
+            return KeyboardHook.CallNextHookEx(hook, code, wParam, lParam);
+        }
 
-        [Interop.DllImport("kernel32.dll", EntryPoint = "GetModuleHandle", CharSet = Interop.CharSet.Auto, CallingConvention = Interop.CallingConvention.StdCall)]
-        public static extern IntPtr GetModuleHandle(string moduleName);
-
-        [Interop.DllImport("kernel32.dll", EntryPoint = "GetCurrentThreadId", ExactSpelling = true)]
-        public static extern int GetCurrentThreadId();
+        public static IntPtr GetModuleHandle(string moduleName)
+        {
+            return KeyboardHook.GetModuleHandle(moduleName);
+        }
 
         [Interop.DllImport("user32.dll", EntryPoint = "GetDoubleClickTime")]
         public static extern int GetDoubleClickTime();

@@ -100,17 +100,6 @@ namespace App.Drawing
             return ltt[name];
         }
 
-        public static bool Exist_Layer(Database db, string name)
-        {
-            using (Transaction tr = db.TransactionManager.StartTransaction())
-            {
-                LayerTable lt = (LayerTable)tr.GetObject(db.LayerTableId, OpenMode.ForRead);
-                bool has = lt.Has(name);
-                tr.Commit();
-                return has;
-            }
-        }
-
         public static bool IsLayerLocked(Database db, string name)
         {
             using (Transaction tr = db.TransactionManager.StartTransaction())
@@ -176,16 +165,18 @@ namespace App.Drawing
         /// </summary>
         public static void Set_FreezeLayer(Database db, string oldName, string newName)
         {
-            if (Exist_Layer(db, newName))
-            {
-                Set_EntityLayer(db, newName, oldName, true, true, true, true);
-                return;
-            }
             using (Transaction tr = db.TransactionManager.StartTransaction())
             {
                 LayerTable lt = (LayerTable)tr.GetObject(db.LayerTableId, OpenMode.ForRead);
-                LayerTableRecord ltr = (LayerTableRecord)tr.GetObject(lt[oldName], OpenMode.ForWrite);
-                ltr.Name = newName;
+                if (lt.Has(newName))
+                {
+                    Set_EntityLayer(db, newName, oldName, true, true, true, true);
+                }
+                else
+                {
+                    LayerTableRecord ltr = (LayerTableRecord)tr.GetObject(lt[oldName], OpenMode.ForWrite);
+                    ltr.Name = newName;
+                }
                 tr.Commit();
             }
         }
@@ -256,26 +247,31 @@ namespace App.Drawing
         }
 
         /// <summary>
+        /// Record <paramref name="name"/> of the symbol table <paramref name="tableId"/>, opened for write; added to the table when missing.
+        /// </summary>
+        static T OpenOrAddRecord<T>(Transaction tr, ObjectId tableId, string name) where T : SymbolTableRecord, new()
+        {
+            SymbolTable table = (SymbolTable)tr.GetObject(tableId, OpenMode.ForRead);
+            if (table.Has(name))
+            {
+                return (T)tr.GetObject(table[name], OpenMode.ForWrite);
+            }
+            T record = new T();
+            record.Name = name;
+            table.UpgradeOpen();
+            table.Add(record);
+            tr.AddNewlyCreatedDBObject(record, true);
+            return record;
+        }
+
+        /// <summary>
         /// Creates text style <paramref name="style"/> if missing and gives it the font file and width factor.
         /// </summary>
         public static ObjectId ApplyScale(Database db, string style, string font, double widthFactor)
         {
             using (Transaction tr = db.TransactionManager.StartTransaction())
             {
-                TextStyleTable tst = (TextStyleTable)tr.GetObject(db.TextStyleTableId, OpenMode.ForRead);
-                TextStyleTableRecord tstr;
-                if (tst.Has(style))
-                {
-                    tstr = (TextStyleTableRecord)tr.GetObject(tst[style], OpenMode.ForWrite);
-                }
-                else
-                {
-                    tstr = new TextStyleTableRecord();
-                    tstr.Name = style;
-                    tst.UpgradeOpen();
-                    tst.Add(tstr);
-                    tr.AddNewlyCreatedDBObject(tstr, true);
-                }
+                TextStyleTableRecord tstr = OpenOrAddRecord<TextStyleTableRecord>(tr, db.TextStyleTableId, style);
                 tstr.FileName = font;
                 tstr.XScale = widthFactor;
                 tr.Commit();
@@ -298,20 +294,7 @@ namespace App.Drawing
         {
             using (Transaction tr = db.TransactionManager.StartTransaction())
             {
-                DimStyleTable dst = (DimStyleTable)tr.GetObject(db.DimStyleTableId, OpenMode.ForRead);
-                DimStyleTableRecord dstr;
-                if (dst.Has(name))
-                {
-                    dstr = (DimStyleTableRecord)tr.GetObject(dst[name], OpenMode.ForWrite);
-                }
-                else
-                {
-                    dstr = new DimStyleTableRecord();
-                    dstr.Name = name;
-                    dst.UpgradeOpen();
-                    dst.Add(dstr);
-                    tr.AddNewlyCreatedDBObject(dstr, true);
-                }
+                DimStyleTableRecord dstr = OpenOrAddRecord<DimStyleTableRecord>(tr, db.DimStyleTableId, name);
                 dstr.Dimscale = size;
                 tr.Commit();
                 return dstr.ObjectId;
