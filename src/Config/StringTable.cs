@@ -12,10 +12,6 @@ namespace Config
 
         private static readonly Dictionary<int, string> Flags = ReadTable("Config.FlagTable.txt");
 
-        static StringTable()
-        {
-        }
-
         public static string Get(int index)
         {
             return Strings[index];

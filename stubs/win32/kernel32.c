@@ -378,20 +378,13 @@ int TerminateProcess(intptr_t process, unsigned int code)
     _exit((int)code);
 }
 
-/* GetModuleHandle(name): the lowest address at which a file of that name (the program itself for a
-   null name) is mapped into this process, as /proc/self/maps lists it; Mono names the main module of
-   a managed program after its .exe, which it maps there too. */
+/* GetModuleHandle(name): the lowest address at which a file of that name is mapped into this process,
+   as /proc/self/maps lists it; Mono names the main module of a managed program after its .exe, which
+   it maps there too. */
 intptr_t GetModuleHandle(const char *name)
 {
-    char executable[PATH_MAX];
     char line[PATH_MAX + 128];
     unsigned long start = 0;
-    if (name == NULL)
-    {
-        ssize_t length = readlink("/proc/self/exe", executable, sizeof(executable) - 1);
-        executable[length < 0 ? 0 : length] = '\0';
-        name = strrchr(executable, '/') == NULL ? executable : strrchr(executable, '/') + 1;
-    }
     FILE *maps = fopen("/proc/self/maps", "r");
     while (maps != NULL && start == 0 && fgets(line, sizeof(line), maps) != NULL)
     {

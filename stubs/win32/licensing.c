@@ -1,43 +1,20 @@
 /* Stand-in for the kernel32 function the licence layer imports besides those of kernel32.c:
-   GetModuleFileName, the path of a module of this process. */
+   GetModuleFileName, the path of the program file of this process. */
 #include <limits.h>
-#include <stdio.h>
-#include <stdlib.h>
 #include <string.h>
 #include <unistd.h>
 #include "win32stub.h"
 
 #define ERROR_INSUFFICIENT_BUFFER 122
 
-/* GetModuleFileName(module, fileName, size): the program file for a null module, else the file mapped
-   into this process at the module's address (as /proc/self/maps lists it); copies at most size - 1
-   characters and gives the length copied (size, with ERROR_INSUFFICIENT_BUFFER, when cut). */
+/* GetModuleFileName(module, fileName, size): the program file (the plug-in asks only for the null
+   module, the program itself); copies at most size - 1 characters and gives the length copied (size,
+   with ERROR_INSUFFICIENT_BUFFER, when cut). */
 unsigned int GetModuleFileName(intptr_t module, char *fileName, int size)
 {
     char path[PATH_MAX] = "";
-    char line[PATH_MAX + 128];
-    if (module == 0)
-    {
-        ssize_t length = readlink("/proc/self/exe", path, sizeof(path) - 1);
-        path[length < 0 ? 0 : length] = '\0';
-    }
-    else
-    {
-        FILE *maps = fopen("/proc/self/maps", "r");
-        while (maps != NULL && path[0] == '\0' && fgets(line, sizeof(line), maps) != NULL)
-        {
-            char *file = strchr(line, '/');
-            if (file != NULL && (intptr_t)strtoul(line, NULL, 16) == module)
-            {
-                file[strcspn(file, "\n")] = '\0';
-                strcpy(path, file);
-            }
-        }
-        if (maps != NULL)
-        {
-            fclose(maps);
-        }
-    }
+    ssize_t linked = readlink("/proc/self/exe", path, sizeof(path) - 1);
+    path[linked < 0 ? 0 : linked] = '\0';
     if (path[0] == '\0' || size <= 0)
     {
         win32_set_last_error(path[0] == '\0' ? ERROR_MOD_NOT_FOUND : ERROR_INSUFFICIENT_BUFFER);

@@ -66,7 +66,7 @@ namespace App.Drawing
             }
             if (this.saveConfigCheckBox.Checked)
             {
-                ToolkitHelpers.SaveConfigFile();
+                SettingsFile.SaveConfig();
             }
 
             this.Close();

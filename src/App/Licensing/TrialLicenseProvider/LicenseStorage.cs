@@ -46,8 +46,6 @@ namespace App.Licensing
 
         internal struct NativeLinkRecord
         {
-            public IntPtr Next;
-            public IntPtr Previous;
         }
 
         internal static class LicenseDefaults
