@@ -21,25 +21,15 @@ namespace Autodesk.AutoCAD.EditorInput
         None = 5000,
         Error = -5001,
         Keyword = -5005,
-        OK = 5100,
-        Modeless = 5027,
-        Other = 5028
+        OK = 5100
     }
 
     [Flags]
     public enum UserInputControls
     {
         Accept3dCoordinates = 0x80,
-        AcceptMouseUpAsPoint = 0x100,
-        AnyBlankTerminatesInput = 0x200,
-        InitialBlankTerminatesInput = 0x400,
         NullResponseAccepted = 0x1,
-        NoZeroResponseAccepted = 0x2,
-        NoNegativeResponseAccepted = 0x4,
-        DoNotEchoCancelForCtrlC = 0x8,
-        GovernedByUCSDetect = 0x2000,
-        NoDwgLimitsChecking = 0x10,
-        NoZDirectionOrtho = 0x40
+        NoNegativeResponseAccepted = 0x4
     }
 
     public partial class Keyword
@@ -71,8 +61,6 @@ namespace Autodesk.AutoCAD.EditorInput
         public int Count => items.Count;
 
         public void Add(string globalName) => Add(globalName, globalName, globalName);
-
-        public void Add(string globalName, string localName) => Add(globalName, localName, localName);
 
         public void Add(string globalName, string localName, string displayName) => items.Add(new Keyword(globalName, localName, displayName));
 
@@ -119,8 +107,6 @@ namespace Autodesk.AutoCAD.EditorInput
 
         public bool AppendKeywordsToMessage { get; set; } = true;
 
-        public bool IsReadOnly => false;
-
         // "Message [A/B]" with the global names: the names become keywords.
         public void SetMessageAndKeywords(string messageAndKeywords, string globalKeywords)
         {
@@ -161,19 +147,6 @@ namespace Autodesk.AutoCAD.EditorInput
         public bool UseBasePoint { get; set; }
 
         public Point3d BasePoint { get; set; }
-
-        public bool UseDashedLine { get; set; }
-
-        public bool AllowArbitraryInput { get; set; }
-    }
-
-    public partial class PromptCornerOptions : PromptPointOptions
-    {
-        public PromptCornerOptions(string message, Point3d basePoint) : base(message)
-        {
-            BasePoint = basePoint;
-            UseBasePoint = true;
-        }
     }
 
     public partial class PromptEntityOptions : PromptOptions
@@ -183,8 +156,6 @@ namespace Autodesk.AutoCAD.EditorInput
         public PromptEntityOptions(string message) : base(message)
         {
         }
-
-        public bool AllowNone { get; set; }
 
         public bool AllowObjectOnLockedLayer { get; set; }
 
@@ -200,24 +171,11 @@ namespace Autodesk.AutoCAD.EditorInput
         internal bool Allows(Entity e) => allowed.Count == 0 || allowed.Any(a => a.exact ? e.GetType() == a.type : a.type.IsInstanceOfType(e));
     }
 
-    public partial class PromptNestedEntityOptions : PromptEntityOptions
-    {
-        public PromptNestedEntityOptions(string message) : base(message)
-        {
-        }
-    }
-
     public partial class PromptSelectionOptions
     {
         public string MessageForAdding { get; set; } = "Select objects:";
 
-        public string MessageForRemoval { get; set; } = "Remove objects:";
-
         public bool SingleOnly { get; set; }
-
-        public bool SinglePickInSpace { get; set; }
-
-        public bool AllowDuplicates { get; set; }
 
         public bool RejectObjectsOnLockedLayers { get; set; }
 
@@ -236,8 +194,6 @@ namespace Autodesk.AutoCAD.EditorInput
         }
 
         public bool AllowNone { get; set; }
-
-        public bool AllowArbitraryInput { get; set; }
     }
 
     public partial class PromptStringOptions : PromptOptions
@@ -249,8 +205,6 @@ namespace Autodesk.AutoCAD.EditorInput
         public bool AllowSpaces { get; set; }
 
         public string DefaultValue { get; set; } = "";
-
-        public bool UseDefaultValue { get; set; }
     }
 
     public abstract partial class PromptNumericalOptions : PromptOptions
@@ -258,8 +212,6 @@ namespace Autodesk.AutoCAD.EditorInput
         protected PromptNumericalOptions(string message) : base(message)
         {
         }
-
-        public bool AllowNone { get; set; }
 
         public bool AllowZero { get; set; } = true;
 
@@ -285,10 +237,6 @@ namespace Autodesk.AutoCAD.EditorInput
                 UseDefaultValue = true;
             }
         }
-
-        public int LowerLimit { get; set; } = int.MinValue;
-
-        public int UpperLimit { get; set; } = int.MaxValue;
     }
 
     public partial class PromptDoubleOptions : PromptNumericalOptions
@@ -310,17 +258,6 @@ namespace Autodesk.AutoCAD.EditorInput
         }
     }
 
-    public partial class PromptDistanceOptions : PromptDoubleOptions
-    {
-        public PromptDistanceOptions(string message) : base(message)
-        {
-        }
-
-        public bool UseBasePoint { get; set; }
-
-        public Point3d BasePoint { get; set; }
-    }
-
     public partial class PromptResult
     {
         internal PromptResult(PromptStatus status, string stringResult)
@@ -332,8 +269,6 @@ namespace Autodesk.AutoCAD.EditorInput
         public PromptStatus Status { get; }
 
         public string StringResult { get; }
-
-        public override string ToString() => "(" + Status + "," + StringResult + ")";
     }
 
     public partial class PromptPointResult : PromptResult
@@ -389,17 +324,7 @@ namespace Autodesk.AutoCAD.EditorInput
         public int Value { get; }
     }
 
-    public partial class SelectedObject
-    {
-        internal SelectedObject(ObjectId id)
-        {
-            ObjectId = id;
-        }
-
-        public ObjectId ObjectId { get; }
-    }
-
-    public partial class SelectionSet : IEnumerable
+    public partial class SelectionSet
     {
         private readonly ObjectId[] ids;
 
@@ -410,13 +335,7 @@ namespace Autodesk.AutoCAD.EditorInput
 
         public static SelectionSet FromObjectIds(ObjectId[] ids) => new SelectionSet(ids);
 
-        public int Count => ids.Length;
-
-        public SelectedObject this[int i] => new SelectedObject(ids[i]);
-
         public ObjectId[] GetObjectIds() => (ObjectId[])ids.Clone();
-
-        public IEnumerator GetEnumerator() => ids.Select(i => new SelectedObject(i)).GetEnumerator();
     }
 
     // A DXF filter: type names (code 0, comma lists and * wildcards), layer (8), block name (2), text (1),
@@ -430,38 +349,11 @@ namespace Autodesk.AutoCAD.EditorInput
             this.values = values;
         }
 
-        public TypedValue[] GetFilter() => values;
-
+        // The whole filter is one group whose parts must all hold.
         internal bool Accepts(Entity e)
         {
             int i = 0;
-            return All(e, ref i, null);
-        }
-
-        private bool All(Entity e, ref int i, string closing)
-        {
-            bool result = true;
-            while (i < values.Length)
-            {
-                TypedValue v = values[i++];
-                if (v.TypeCode == -4)
-                {
-                    string op = v.Value.ToString().ToLowerInvariant();
-                    if (op == closing)
-                    {
-                        return result;
-                    }
-                    if (op == "<or" || op == "<and" || op == "<not" || op == "<xor")
-                    {
-                        List<bool> parts = Group(e, ref i, op.Substring(1) + ">");
-                        bool r = op == "<or" ? parts.Any(p => p) : op == "<and" ? parts.All(p => p) : op == "<not" ? !parts.All(p => p) : parts.Count(p => p) == 1;
-                        result &= r;
-                    }
-                    continue;
-                }
-                result &= Test(e, v);
-            }
-            return result;
+            return Group(e, ref i, null).All(p => p);
         }
 
         private List<bool> Group(Entity e, ref int i, string closing)
@@ -537,21 +429,11 @@ namespace Autodesk.AutoCAD.EditorInput
             this.document = document;
         }
 
-        public Document Document => document;
-
         public Matrix3d CurrentUserCoordinateSystem { get; set; } = Matrix3d.Identity;
 
         public void WriteMessage(string message) => Host.Write(message);
 
         public void WriteMessage(string format, params object[] args) => Host.Write(string.Format(format, args));
-
-        public void Regen()
-        {
-        }
-
-        public void UpdateScreen()
-        {
-        }
 
         public PromptPointResult GetPoint(string message) => GetPoint(new PromptPointOptions(message));
 
@@ -560,7 +442,7 @@ namespace Autodesk.AutoCAD.EditorInput
             while (true)
             {
                 string answer = Host.Ask(options.FullMessage);
-                PromptPointResult r = Host.ParsePointAnswer(answer, options.Keywords, options.AllowNone, options.AllowArbitraryInput);
+                PromptPointResult r = Host.ParsePointAnswer(answer, options.Keywords);
                 if (r != null)
                 {
                     return r;
@@ -576,7 +458,7 @@ namespace Autodesk.AutoCAD.EditorInput
             while (true)
             {
                 string answer = Host.Ask(options.FullMessage);
-                PromptStatus? s = Host.Status(answer, options.Keywords, options.AllowNone, out string keyword);
+                PromptStatus? s = Host.Status(answer, options.Keywords, out string keyword);
                 if (s.HasValue)
                 {
                     return new PromptEntityResult(s.Value, keyword, ObjectId.Null, Point3d.Origin);
@@ -601,15 +483,7 @@ namespace Autodesk.AutoCAD.EditorInput
             }
         }
 
-        public PromptNestedEntityResult GetNestedEntity(PromptNestedEntityOptions options)
-        {
-            PromptEntityResult r = GetEntity(options);
-            return new PromptNestedEntityResult(r.Status, r.StringResult, r.ObjectId, r.PickedPoint);
-        }
-
         public PromptSelectionResult GetSelection() => GetSelection(new PromptSelectionOptions(), null);
-
-        public PromptSelectionResult GetSelection(SelectionFilter filter) => GetSelection(new PromptSelectionOptions(), filter);
 
         public PromptSelectionResult GetSelection(PromptSelectionOptions options) => GetSelection(options, null);
 
@@ -622,13 +496,13 @@ namespace Autodesk.AutoCAD.EditorInput
                 ObjectId[] picked = Filter(PickFirst.Where(i => !i.IsErased).Select(i => (Entity)i.Target), filter);
                 if (picked.Length > 0)
                 {
-                    return new PromptSelectionResult(PromptStatus.OK, SelectionSet.FromObjectIds(picked));
+                    return Selected(picked);
                 }
             }
             while (true)
             {
                 string answer = Host.Ask(options.MessageForAdding);
-                PromptStatus? s = Host.Status(answer, options.Keywords, true, out string keyword);
+                PromptStatus? s = Host.Status(answer, options.Keywords, out string keyword);
                 if (s == PromptStatus.None)
                 {
                     return new PromptSelectionResult(PromptStatus.Error, null);
@@ -645,13 +519,12 @@ namespace Autodesk.AutoCAD.EditorInput
                 }
                 ObjectId[] ids = Filter(found, filter);
                 Host.Write("\n" + ids.Length + " found");
-                if (ids.Length == 0)
-                {
-                    return new PromptSelectionResult(PromptStatus.Error, null);
-                }
-                return new PromptSelectionResult(PromptStatus.OK, SelectionSet.FromObjectIds(ids));
+                return Selected(ids);
             }
         }
+
+        // The objects as a selection set; none found is an error.
+        private static PromptSelectionResult Selected(ObjectId[] ids) => new PromptSelectionResult(ids.Length > 0 ? PromptStatus.OK : PromptStatus.Error, ids.Length > 0 ? SelectionSet.FromObjectIds(ids) : null);
 
         private static ObjectId[] Filter(IEnumerable<Entity> entities, SelectionFilter filter) => entities.Where(e => filter == null || filter.Accepts(e)).Select(e => e.ObjectId).ToArray();
 
@@ -659,35 +532,16 @@ namespace Autodesk.AutoCAD.EditorInput
 
         public PromptSelectionResult SelectAll(SelectionFilter filter)
         {
-            ObjectId[] ids = Filter(Host.SelectAllObjects(document.Database), filter);
-            return new PromptSelectionResult(ids.Length > 0 ? PromptStatus.OK : PromptStatus.Error, ids.Length > 0 ? SelectionSet.FromObjectIds(ids) : null);
+            return Selected(Filter(Host.SelectAllObjects(document.Database), filter));
         }
 
-        public PromptSelectionResult SelectImplied()
-        {
-            ObjectId[] ids = PickFirst.Where(i => !i.IsErased).ToArray();
-            return new PromptSelectionResult(ids.Length > 0 ? PromptStatus.OK : PromptStatus.Error, ids.Length > 0 ? SelectionSet.FromObjectIds(ids) : null);
-        }
+        public PromptSelectionResult SelectImplied() => Selected(PickFirst.Where(i => !i.IsErased).ToArray());
 
-        public PromptSelectionResult SelectLast()
-        {
-            Entity last = Host.Select(document.Database, "ALL").LastOrDefault();
-            return last == null ? new PromptSelectionResult(PromptStatus.Error, null) : new PromptSelectionResult(PromptStatus.OK, SelectionSet.FromObjectIds(new[] { last.ObjectId }));
-        }
+        public PromptSelectionResult SelectLast() => Selected(Host.Select(document.Database, "ALL").Select(e => e.ObjectId).Reverse().Take(1).ToArray());
 
         public void SetImpliedSelection(ObjectId[] ids) => PickFirst = ids ?? new ObjectId[0];
 
         public void SetImpliedSelection(SelectionSet set) => PickFirst = set == null ? new ObjectId[0] : set.GetObjectIds();
-
-        public PromptResult GetKeywords(string message, params string[] globalKeywords)
-        {
-            var o = new PromptKeywordOptions(message);
-            foreach (string k in globalKeywords)
-            {
-                o.Keywords.Add(k);
-            }
-            return GetKeywords(o);
-        }
 
         public PromptResult GetKeywords(PromptKeywordOptions options)
         {
@@ -698,7 +552,7 @@ namespace Autodesk.AutoCAD.EditorInput
                 {
                     return new PromptResult(PromptStatus.OK, options.Keywords.Default);
                 }
-                PromptStatus? s = Host.Status(answer, options.Keywords, options.AllowNone, out string keyword);
+                PromptStatus? s = Host.Status(answer, options.Keywords, out string keyword);
                 if (s == PromptStatus.Keyword)
                 {
                     return new PromptResult(PromptStatus.OK, keyword);
@@ -706,10 +560,6 @@ namespace Autodesk.AutoCAD.EditorInput
                 if (s.HasValue)
                 {
                     return new PromptResult(s.Value, "");
-                }
-                if (options.AllowArbitraryInput)
-                {
-                    return new PromptResult(PromptStatus.OK, answer);
                 }
                 Host.Write("\nInvalid option keyword.");
             }
@@ -720,92 +570,64 @@ namespace Autodesk.AutoCAD.EditorInput
         public PromptResult GetString(PromptStringOptions options)
         {
             string answer = Host.Ask(options.FullMessage);
-            if (answer == null || answer == "ESC")
-            {
-                return new PromptResult(PromptStatus.Cancel, "");
-            }
-            if (answer == "" && options.UseDefaultValue)
-            {
-                return new PromptResult(PromptStatus.OK, options.DefaultValue);
-            }
-            return new PromptResult(PromptStatus.OK, answer);
+            return Host.Status(answer, options.Keywords, out _) == PromptStatus.Cancel ? new PromptResult(PromptStatus.Cancel, "") : new PromptResult(PromptStatus.OK, answer);
         }
-
-        public PromptIntegerResult GetInteger(string message) => GetInteger(new PromptIntegerOptions(message));
 
         public PromptIntegerResult GetInteger(PromptIntegerOptions options)
         {
-            while (true)
-            {
-                string answer = Host.Ask(options.FullMessage);
-                if (answer == "" && options.UseDefaultValue)
-                {
-                    return new PromptIntegerResult(PromptStatus.OK, "", options.DefaultValue);
-                }
-                PromptStatus? s = Host.Status(answer, options.Keywords, options.AllowNone, out string keyword);
-                if (s.HasValue)
-                {
-                    return new PromptIntegerResult(s.Value, keyword, 0);
-                }
-                if (int.TryParse(answer, NumberStyles.Integer, CultureInfo.InvariantCulture, out int v) && Host.NumberAllowed(v, options) && v >= options.LowerLimit && v <= options.UpperLimit)
-                {
-                    return new PromptIntegerResult(PromptStatus.OK, "", v);
-                }
-                Host.Write("\nRequires an integer value.");
-            }
+            PromptStatus s = GetNumber(options, options.DefaultValue, a => int.TryParse(a, NumberStyles.Integer, CultureInfo.InvariantCulture, out int v) ? v : (double?)null, "\nRequires an integer value.", out double value, out string keyword);
+            return new PromptIntegerResult(s, keyword, (int)value);
         }
 
-        public PromptDoubleResult GetDouble(string message) => GetDouble(new PromptDoubleOptions(message));
-
         public PromptDoubleResult GetDouble(PromptDoubleOptions options)
+        {
+            PromptStatus s = GetNumber(options, options.DefaultValue, a => double.TryParse(a, NumberStyles.Float, CultureInfo.InvariantCulture, out double v) ? v : (double?)null, "\nRequires a number" + (options.AllowNegative ? "" : " greater than zero") + ".", out double value, out string keyword);
+            return new PromptDoubleResult(s, keyword, value);
+        }
+
+        // Enter takes the default, if any; a keyword or ESC ends the prompt; else the answer must parse as a
+        // number the options allow, or the prompt asks again.
+        private static PromptStatus GetNumber(PromptNumericalOptions options, double defaultValue, Func<string, double?> parse, string invalid, out double value, out string keyword)
         {
             while (true)
             {
                 string answer = Host.Ask(options.FullMessage);
+                value = 0;
+                keyword = "";
                 if (answer == "" && options.UseDefaultValue)
                 {
-                    return new PromptDoubleResult(PromptStatus.OK, "", options.DefaultValue);
+                    value = defaultValue;
+                    return PromptStatus.OK;
                 }
-                PromptStatus? s = Host.Status(answer, options.Keywords, options.AllowNone, out string keyword);
+                PromptStatus? s = Host.Status(answer, options.Keywords, out keyword);
                 if (s.HasValue)
                 {
-                    return new PromptDoubleResult(s.Value, keyword, 0);
+                    return s.Value;
                 }
-                if (double.TryParse(answer, NumberStyles.Float, CultureInfo.InvariantCulture, out double v) && Host.NumberAllowed(v, options))
+                double? parsed = parse(answer);
+                if (parsed.HasValue && Host.NumberAllowed(parsed.Value, options))
                 {
-                    return new PromptDoubleResult(PromptStatus.OK, "", v);
+                    value = parsed.Value;
+                    return PromptStatus.OK;
                 }
-                Host.Write("\nRequires a number" + (options.AllowNegative ? "" : " greater than zero") + ".");
+                Host.Write(invalid);
             }
         }
 
-        public PromptDoubleResult GetDistance(string message) => GetDistance(new PromptDistanceOptions(message));
-
-        public PromptDoubleResult GetDistance(PromptDistanceOptions options) => GetDouble(options);
-
         // One script line per sample: the Sampler acquires it, WorldDraw previews, and the answer's
         // status ends the drag.
-        public PromptResult Drag(Jig jig)
+        public PromptResult Drag(DrawJig jig)
         {
             string answer = Host.Ask(null);
             var prompts = new JigPrompts(answer);
             SamplerStatus sampled = jig.CallSampler(prompts);
-            PromptResult result = prompts.Result ?? Host.ParsePointAnswer(answer, new KeywordCollection(), true, false) ?? new PromptPointResult(PromptStatus.Error, answer, Point3d.Origin);
+            PromptResult result = prompts.Result ?? Host.ParsePointAnswer(answer, new KeywordCollection()) ?? new PromptPointResult(PromptStatus.Error, answer, Point3d.Origin);
             if (sampled != SamplerStatus.Cancel && result.Status != PromptStatus.Cancel)
             {
                 jig.CallUpdate();
             }
             return result;
         }
-    }
-
-    public partial class PromptNestedEntityResult : PromptEntityResult
-    {
-        internal PromptNestedEntityResult(PromptStatus status, string stringResult, ObjectId id, Point3d picked) : base(status, stringResult, id, picked)
-        {
-        }
-
-        public ObjectId[] GetContainers() => new ObjectId[0];
     }
 
     public enum SamplerStatus
@@ -815,13 +637,9 @@ namespace Autodesk.AutoCAD.EditorInput
         Cancel = 2
     }
 
-    public abstract partial class JigPromptOptions
+    public partial class JigPromptPointOptions
     {
-        protected JigPromptOptions()
-        {
-        }
-
-        protected JigPromptOptions(string message)
+        public JigPromptPointOptions(string message)
         {
             Message = message;
         }
@@ -832,43 +650,9 @@ namespace Autodesk.AutoCAD.EditorInput
 
         public UserInputControls UserInputControls { get; set; }
 
-        public void SetMessageAndKeywords(string messageAndKeywords, string globalKeywords)
-        {
-            var o = new PromptKeywordOptions(messageAndKeywords, globalKeywords);
-            Message = messageAndKeywords;
-            Keywords.Clear();
-            foreach (Keyword k in o.Keywords)
-            {
-                Keywords.Add(k.GlobalName, k.LocalName, k.DisplayName, k.Visible, k.Enabled);
-            }
-        }
-    }
-
-    public partial class JigPromptPointOptions : JigPromptOptions
-    {
-        public JigPromptPointOptions()
-        {
-        }
-
-        public JigPromptPointOptions(string message) : base(message)
-        {
-        }
-
-        public JigPromptPointOptions(string messageAndKeywords, string globalKeywords)
-        {
-            SetMessageAndKeywords(messageAndKeywords, globalKeywords);
-        }
-
         public bool UseBasePoint { get; set; }
 
         public Point3d BasePoint { get; set; }
-    }
-
-    public partial class JigPromptDistanceOptions : JigPromptPointOptions
-    {
-        public JigPromptDistanceOptions(string message) : base(message)
-        {
-        }
     }
 
     public partial class JigPrompts
@@ -885,74 +669,21 @@ namespace Autodesk.AutoCAD.EditorInput
         public PromptPointResult AcquirePoint(JigPromptPointOptions options)
         {
             Host.Echo(options.Message, answer);
-            bool allowNone = (options.UserInputControls & UserInputControls.NullResponseAccepted) != 0;
-            PromptPointResult r = Host.ParsePointAnswer(answer, options.Keywords, allowNone, false) ?? new PromptPointResult(PromptStatus.Error, answer, Point3d.Origin);
-            Result = r;
-            return r;
-        }
-
-        public PromptDoubleResult AcquireDistance(JigPromptDistanceOptions options)
-        {
-            Host.Echo(options.Message, answer);
-            PromptDoubleResult r;
-            if (double.TryParse(answer, NumberStyles.Float, CultureInfo.InvariantCulture, out double v))
-            {
-                r = new PromptDoubleResult(PromptStatus.OK, "", v);
-            }
-            else if (Host.TryParsePoint(answer, out Point3d p))
-            {
-                r = new PromptDoubleResult(PromptStatus.OK, "", options.BasePoint.DistanceTo(p));
-            }
-            else
-            {
-                PromptStatus s = Host.Status(answer, options.Keywords, true, out string keyword) ?? PromptStatus.Error;
-                r = new PromptDoubleResult(s, keyword, 0);
-            }
+            PromptPointResult r = Host.ParsePointAnswer(answer, options.Keywords) ?? new PromptPointResult(PromptStatus.Error, answer, Point3d.Origin);
             Result = r;
             return r;
         }
     }
 
-    public abstract partial class Jig
+    public abstract partial class DrawJig
     {
-        internal abstract SamplerStatus CallSampler(JigPrompts prompts);
-
-        internal abstract void CallUpdate();
-    }
-
-    public abstract partial class DrawJig : Jig
-    {
-        protected DrawJig()
-        {
-        }
-
         protected abstract SamplerStatus Sampler(JigPrompts prompts);
 
         protected abstract bool WorldDraw(WorldDraw draw);
 
-        internal override SamplerStatus CallSampler(JigPrompts prompts) => Sampler(prompts);
+        internal SamplerStatus CallSampler(JigPrompts prompts) => Sampler(prompts);
 
-        internal override void CallUpdate() => WorldDraw(new WorldDraw());
-    }
-
-    public abstract partial class EntityJig : Jig
-    {
-        protected EntityJig(Entity entity)
-        {
-            Entity = entity;
-        }
-
-        protected Entity Entity { get; }
-
-        public Entity GetEntity() => Entity;
-
-        protected abstract SamplerStatus Sampler(JigPrompts prompts);
-
-        protected abstract bool Update();
-
-        internal override SamplerStatus CallSampler(JigPrompts prompts) => Sampler(prompts);
-
-        internal override void CallUpdate() => Update();
+        internal void CallUpdate() => WorldDraw(new WorldDraw());
     }
 }
 
@@ -978,27 +709,10 @@ namespace Autodesk.AutoCAD.GraphicsInterface
             Drawn.Add(points);
             return true;
         }
-
-        public bool WorldLine(Point3d start, Point3d end)
-        {
-            Drawn.Add(new Point3dCollection(new[] { start, end }));
-            return true;
-        }
-    }
-
-    public partial class SubEntityTraits
-    {
-        public short Color { get; set; }
     }
 
     public partial class WorldDraw
     {
         public WorldGeometry Geometry { get; } = new WorldGeometry();
-
-        public SubEntityTraits SubEntityTraits { get; } = new SubEntityTraits();
-
-        public bool RegenAbort => false;
-
-        public bool IsDragging => true;
     }
 }

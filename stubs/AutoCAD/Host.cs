@@ -264,7 +264,6 @@ namespace AcadHost
             Document doc = Doc;
             doc.CommandInProgress = c.Name.ToUpperInvariant();
             CommandUsesPickSet = (c.Flags & CommandFlags.UsePickSet) != 0;
-            doc.RaiseCommandWillStart(doc.CommandInProgress);
             bool failed = false;
             try
             {
@@ -288,21 +287,10 @@ namespace AcadHost
             doc.CommandInProgress = "";
             CommandUsesPickSet = false;
             doc.Editor.PickFirst = new ObjectId[0];
-            if (failed)
-            {
-                doc.RaiseCommandFailed(c.Name.ToUpperInvariant());
-            }
-            else
-            {
-                doc.RaiseCommandEnded(c.Name.ToUpperInvariant());
-            }
+            doc.RaiseCommandEnded(failed);
             CoreApp.DocumentManager.RaiseLockModeChanged(c.Name.ToUpperInvariant(), false);
             Out.WriteLine();
-            for (int i = Queued.Count - 1; i >= 0; i--)
-            {
-                Pending.AddFirst(Queued[i]);
-            }
-            Queued.Clear();
+            RunQueued();
         }
 
         private static System.Exception Inner(System.Exception e)
@@ -323,6 +311,16 @@ namespace AcadHost
                 text = text.Substring(0, text.Length - 1);
             }
             Queued.AddRange(Tokens(text));
+        }
+
+        // What SendStringToExecute queued runs next, as AutoCAD runs it when idle.
+        internal static void RunQueued()
+        {
+            for (int i = Queued.Count - 1; i >= 0; i--)
+            {
+                Pending.AddFirst(Queued[i]);
+            }
+            Queued.Clear();
         }
 
         private static string Take()
@@ -356,7 +354,7 @@ namespace AcadHost
         }
 
         // ESC or the end of the script cancels; Enter answers None; a keyword answers Keyword.
-        internal static PromptStatus? Status(string answer, KeywordCollection keywords, bool allowNone, out string keyword)
+        internal static PromptStatus? Status(string answer, KeywordCollection keywords, out string keyword)
         {
             keyword = "";
             if (answer == null || answer.Trim().Equals("ESC", StringComparison.OrdinalIgnoreCase))
@@ -376,9 +374,10 @@ namespace AcadHost
             return null;
         }
 
-        internal static PromptPointResult ParsePointAnswer(string answer, KeywordCollection keywords, bool allowNone, bool arbitrary)
+        // A status, a keyword or a point; null for an answer that is none of these.
+        internal static PromptPointResult ParsePointAnswer(string answer, KeywordCollection keywords)
         {
-            PromptStatus? s = Status(answer, keywords, allowNone, out string keyword);
+            PromptStatus? s = Status(answer, keywords, out string keyword);
             if (s.HasValue)
             {
                 return new PromptPointResult(s.Value, keyword, Point3d.Origin);
@@ -388,7 +387,7 @@ namespace AcadHost
                 // A picked point carries no string (the result of an empty keyword is "").
                 return new PromptPointResult(PromptStatus.OK, null, p);
             }
-            return arbitrary ? new PromptPointResult(PromptStatus.Keyword, answer, Point3d.Origin) : null;
+            return null;
         }
 
         internal static bool TryParsePoint(string text, out Point3d p)

@@ -6,7 +6,6 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using Autodesk.AutoCAD.ApplicationServices.Core;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.EditorInput;
 using Autodesk.AutoCAD.Geometry;
@@ -82,12 +81,8 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
 namespace AcadHost
 {
-    public static class BlockCommands
+    public static partial class Builtins
     {
-        private static Editor Ed => Application.DocumentManager.MdiActiveDocument.Editor;
-
-        private static Database Db => Application.DocumentManager.MdiActiveDocument.Database;
-
         // BLOCK: name, base point, objects; the objects move into the new block definition, relative to the base point.
         [CommandMethod("BLOCK")]
         public static void Block()
@@ -137,20 +132,13 @@ namespace AcadHost
             {
                 return;
             }
-            using (Transaction t = Db.TransactionManager.StartTransaction())
+            var blocks = (BlockTable)Db.BlockTableId.Target;
+            if (!blocks.Has(name.StringResult))
             {
-                var blocks = (BlockTable)t.GetObject(Db.BlockTableId, OpenMode.ForRead);
-                if (!blocks.Has(name.StringResult))
-                {
-                    Ed.WriteMessage("\nBlock \"" + name.StringResult + "\" not found.");
-                    return;
-                }
-                var ms = (BlockTableRecord)t.GetObject(Db.ModelSpaceId, OpenMode.ForWrite);
-                var reference = new BlockReference(point.Value, blocks[name.StringResult]);
-                ms.AppendEntity(reference);
-                t.AddNewlyCreatedDBObject(reference, true);
-                t.Commit();
+                Ed.WriteMessage("\nBlock \"" + name.StringResult + "\" not found.");
+                return;
             }
+            Add(new BlockReference(point.Value, blocks[name.StringResult]));
         }
     }
 }

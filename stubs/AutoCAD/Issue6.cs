@@ -2,18 +2,19 @@
 // commands call, and the host's keyboard, where keys sent by the Windows Script Host stand-in
 // (WshShell.SendKeys) are typed at the command line. Not Autodesk's code.
 using System.Collections.Generic;
+using Autodesk.AutoCAD.DatabaseServices;
+using Autodesk.AutoCAD.EditorInput;
+using Autodesk.AutoCAD.Runtime;
 
 namespace Autodesk.AutoCAD.EditorInput
 {
     public enum CursorType
     {
-        NoSpecialCursor = 0,
-        Crosshair = 1,
         RectangleCursor = 2,
         RubberBand = 3
     }
 
-    public abstract partial class JigPromptOptions
+    public partial class JigPromptPointOptions
     {
         public CursorType Cursor { get; set; }
     }
@@ -72,45 +73,40 @@ namespace AcadHost
             lastTyped = lastTyped != null && lastTyped.List == Pending ? Pending.AddAfter(lastTyped, answer) : Pending.AddFirst(answer);
         }
     }
-}
 
-namespace AcadHost
-{
     // PEDIT with its Width option, so that a script can make the wide polylines the editing commands take;
     // ESC typed at the command prompt (as WshShell.SendKeys types it) cancels nothing.
-    public static class EditBuiltins
+    public static partial class Builtins
     {
-        [Autodesk.AutoCAD.Runtime.CommandMethod("ESC")]
+        [CommandMethod("ESC")]
         public static void Escape()
         {
             Host.Write("*Cancel*");
         }
 
-        [Autodesk.AutoCAD.Runtime.CommandMethod("PEDIT")]
+        [CommandMethod("PEDIT")]
         public static void Pedit()
         {
-            var ed = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument.Editor;
-            var db = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument.Database;
-            var pick = new Autodesk.AutoCAD.EditorInput.PromptEntityOptions("Select polyline:");
-            pick.AddAllowedClass(typeof(Autodesk.AutoCAD.DatabaseServices.Polyline), true);
-            var picked = ed.GetEntity(pick);
-            if (picked.Status != Autodesk.AutoCAD.EditorInput.PromptStatus.OK)
+            var pick = new PromptEntityOptions("Select polyline:");
+            pick.AddAllowedClass(typeof(Polyline), true);
+            PromptEntityResult picked = Ed.GetEntity(pick);
+            if (picked.Status != PromptStatus.OK)
             {
                 return;
             }
-            var option = ed.GetKeywords(new Autodesk.AutoCAD.EditorInput.PromptKeywordOptions("Enter an option [Width]:", "Width"));
-            if (option.Status != Autodesk.AutoCAD.EditorInput.PromptStatus.OK)
+            PromptResult option = Ed.GetKeywords(new PromptKeywordOptions("Enter an option [Width]:", "Width"));
+            if (option.Status != PromptStatus.OK)
             {
                 return;
             }
-            var width = ed.GetDouble(new Autodesk.AutoCAD.EditorInput.PromptDoubleOptions("Specify new width for all segments:") { AllowNegative = false });
-            if (width.Status != Autodesk.AutoCAD.EditorInput.PromptStatus.OK)
+            PromptDoubleResult width = Ed.GetDouble(new PromptDoubleOptions("Specify new width for all segments:") { AllowNegative = false });
+            if (width.Status != PromptStatus.OK)
             {
                 return;
             }
-            using (var t = db.TransactionManager.StartTransaction())
+            using (Transaction t = Db.TransactionManager.StartTransaction())
             {
-                var pl = (Autodesk.AutoCAD.DatabaseServices.Polyline)t.GetObject(picked.ObjectId, Autodesk.AutoCAD.DatabaseServices.OpenMode.ForWrite);
+                var pl = (Polyline)t.GetObject(picked.ObjectId, OpenMode.ForWrite);
                 pl.ConstantWidth = width.Value;
                 t.Commit();
             }

@@ -63,10 +63,10 @@ namespace AcadHost
             }
         }
 
+        // The stand-in keeps no display, so there is nothing to regenerate.
         [CommandMethod("REGEN")]
         public static void Regen()
         {
-            Ed.Regen();
         }
     }
 

@@ -17,9 +17,6 @@ namespace Autodesk.AutoCAD.ApplicationServices
 {
     public partial class DocumentActivationChangedEventArgs : EventArgs
     {
-        internal DocumentActivationChangedEventArgs()
-        {
-        }
     }
 }
 
@@ -27,21 +24,13 @@ namespace Autodesk.AutoCAD.DatabaseServices
 {
     public partial class ObjectEventArgs : EventArgs
     {
-        internal ObjectEventArgs(DBObject dbObject)
-        {
-            DBObject = dbObject;
-        }
-
-        public DBObject DBObject { get; }
+        public DBObject DBObject { get; internal set; }
     }
 
     public delegate void ObjectEventHandler(object sender, ObjectEventArgs e);
 
     public partial class WblockNoticeEventArgs : EventArgs
     {
-        internal WblockNoticeEventArgs()
-        {
-        }
     }
 
     public delegate void WblockNoticeEventHandler(object sender, WblockNoticeEventArgs e);
@@ -54,9 +43,9 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
         public event WblockNoticeEventHandler WblockNotice;
 
-        internal void RaiseObjectOpenedForModify(DBObject o) => ObjectOpenedForModify?.Invoke(this, new ObjectEventArgs(o));
+        internal void RaiseObjectOpenedForModify(DBObject o) => ObjectOpenedForModify?.Invoke(this, new ObjectEventArgs { DBObject = o });
 
-        internal void RaiseObjectModified(DBObject o) => ObjectModified?.Invoke(this, new ObjectEventArgs(o));
+        internal void RaiseObjectModified(DBObject o) => ObjectModified?.Invoke(this, new ObjectEventArgs { DBObject = o });
     }
 }
 
@@ -88,9 +77,6 @@ namespace Autodesk.AutoCAD.Windows
 
     public partial class PaletteSetStateEventArgs : EventArgs
     {
-        internal PaletteSetStateEventArgs()
-        {
-        }
     }
 
     public delegate void PaletteSetStateEventHandler(object sender, PaletteSetStateEventArgs e);
@@ -273,16 +259,6 @@ namespace AcadHost
 {
     public static partial class Host
     {
-        // What SendStringToExecute queued outside a command runs next, as AutoCAD runs it when idle.
-        internal static void RunQueued()
-        {
-            for (int i = Queued.Count - 1; i >= 0; i--)
-            {
-                Pending.AddFirst(Queued[i]);
-            }
-            Queued.Clear();
-        }
-
         // A dialog's menu item (of its context menus) with this name: clicked as the user clicks it.
         private static bool ClickMenuItem(Form form, string name)
         {
