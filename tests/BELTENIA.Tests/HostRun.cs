@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
@@ -47,6 +48,20 @@ namespace BELTENIA.Tests
         {
             Load();
             DrawingSettings.DefaultColumns = 0;
+            return Run(script);
+        }
+
+        // The drawing's script, then the script, with the licence gate open.
+        public static string RunOpen(string[] drawing, params string[] script)
+        {
+            return RunOpen(drawing.Concat(script).ToArray());
+        }
+
+        // The script with the licence gate shut, the state a failed start-up check leaves.
+        public static string RunShut(params string[] script)
+        {
+            Load();
+            DrawingSettings.DefaultColumns = 1;
             return Run(script);
         }
 

@@ -1,3 +1,4 @@
+using System.Linq;
 using App.Drawing;
 using Autodesk.AutoCAD.DatabaseServices;
 using Xunit;
@@ -16,13 +17,7 @@ namespace BELTENIA.Tests
             "-LAYER", "0"
         };
 
-        private static string Run(params string[] script)
-        {
-            var all = new string[Drawing.Length + script.Length];
-            Drawing.CopyTo(all, 0);
-            script.CopyTo(all, Drawing.Length);
-            return HostRun.RunOpen(all);
-        }
+        private static string Run(params string[] script) => HostRun.RunOpen(Drawing, script);
 
         private static string Layer(string name, string state) => "  " + name + "  color=7  linetype=Continuous  lineweight=ByLineWeightDefault  " + state;
 
@@ -200,9 +195,9 @@ namespace BELTENIA.Tests
         [Fact]
         public void EiczhtcMovesBlockReferencesToLayersNamedAfterTheBlockOrTo0()
         {
-            string[] blocks = { "BLOCK", "BLK", "0,100", "C 0,90 100,110", "-LAYER", "C", "-INSERT", "BLK", "300,300", "-LAYER", "0" };
-            Assert.Contains("INSERT  layer=B|BLK", Run(Concat(blocks, "EICZHTC", "所有圖層(A)")));
-            Assert.Contains("INSERT  layer=0", Run(Concat(blocks, "EICZHTC", "")));
+            string[] blocks = Drawing.Concat(new[] { "BLOCK", "BLK", "0,100", "C 0,90 100,110", "-LAYER", "C", "-INSERT", "BLK", "300,300", "-LAYER", "0" }).ToArray();
+            Assert.Contains("INSERT  layer=B|BLK", HostRun.RunOpen(blocks, "EICZHTC", "所有圖層(A)"));
+            Assert.Contains("INSERT  layer=0", HostRun.RunOpen(blocks, "EICZHTC", ""));
         }
 
         [Fact]
@@ -235,19 +230,9 @@ namespace BELTENIA.Tests
         [Fact]
         public void LayerCommandsStayClosedBehindTheGate()
         {
-            HostRun.Load();
-            DrawingSettings.DefaultColumns = 1;
-            string output = HostRun.Run("EITCGM", "EIXCDQ");
+            string output = HostRun.RunShut("EITCGM", "EIXCDQ");
             Assert.DoesNotContain("目前圖層", output);
             Assert.Equal(2, output.Split(new[] { DrawingSettings.TitleText }, System.StringSplitOptions.None).Length - 1);
-        }
-
-        private static string[] Concat(string[] a, params string[] b)
-        {
-            var all = new string[a.Length + b.Length];
-            a.CopyTo(all, 0);
-            b.CopyTo(all, a.Length);
-            return all;
         }
     }
 }

@@ -15,14 +15,6 @@ namespace BELTENIA.Tests
     {
         private static readonly string[] Square = { "PLINE", "0,0", "1000,0", "1000,500", "0,500", "C" };
 
-        private static string Run(string[] drawing, params string[] script)
-        {
-            string[] all = new string[drawing.Length + script.Length];
-            drawing.CopyTo(all, 0);
-            script.CopyTo(all, drawing.Length);
-            return HostRun.RunOpen(all);
-        }
-
         // Copies placed from the base point, the next round from the copies; F rotates the copies +90°.
         [Fact]
         public void EichjfzhPlacesChainedCopiesAndRotatesByKeyword()
@@ -62,13 +54,13 @@ namespace BELTENIA.Tests
         [InlineData(new[] { "DIMLINEAR", "0,0", "1000,0", "500,300" }, "500,300", "520,400", "(0,0,0)-(1000,0,0) line=(500,400,0)")]
         public void EichlshDragsEachKindOfEntity(string[] drawing, string pick, string to, string expected)
         {
-            Assert.Contains(expected, Run(drawing, "EICHJLSH", pick, to));
+            Assert.Contains(expected, HostRun.RunOpen(drawing, "EICHJLSH", pick, to));
         }
 
         [Fact]
         public void EizjddInsertsAVertexAndDragsIt()
         {
-            Assert.Contains("closed (0,0) (500,-200) (1000,0) (1000,500) (0,500)", Run(Square, "EIZJDD", "500,0", "500,-200"));
+            Assert.Contains("closed (0,0) (500,-200) (1000,0) (1000,500) (0,500)", HostRun.RunOpen(Square, "EIZJDD", "500,0", "500,-200"));
         }
 
         [Fact]
@@ -83,7 +75,7 @@ namespace BELTENIA.Tests
         [Fact]
         public void EishchddRemovesTheVertexNearestThePick()
         {
-            Assert.Contains("closed (0,0) (1000,500) (0,500)", Run(Square, "EISHCHDD", "1000,100"));
+            Assert.Contains("closed (0,0) (1000,500) (0,500)", HostRun.RunOpen(Square, "EISHCHDD", "1000,100"));
         }
 
         [Theory]
@@ -97,7 +89,7 @@ namespace BELTENIA.Tests
         [Fact]
         public void EiddxqfSplitsAClosedPolylineInTwo()
         {
-            string output = Run(Square, "EIDDXQF", "500,0", "500,0", "500,500");
+            string output = HostRun.RunOpen(Square, "EIDDXQF", "500,0", "500,0", "500,500");
             Assert.Contains("closed (500,0) (1000,0) (1000,500) (500,500)", output);
             Assert.Contains("closed (0,0) (500,0) (500,500) (0,500)", output);
         }
@@ -175,9 +167,7 @@ namespace BELTENIA.Tests
         [Fact]
         public void UngatedCommandsRunWithTheGateShut()
         {
-            HostRun.Load();
-            DrawingSettings.DefaultColumns = 1;
-            string output = HostRun.Run("EIHTBL", "50", "LINE", "0,0", "5,0", "", "EISHCHDX");
+            string output = HostRun.RunShut("EIHTBL", "50", "LINE", "0,0", "5,0", "", "EISHCHDX");
             double scale = DrawingSettings.PageWidth;
             DrawingSettings.PageWidth = 100;
             Assert.Equal(50, scale);

@@ -9,11 +9,6 @@ namespace BELTENIA.Tests
     {
         private static readonly string[] ThreeTexts = { "TEXT", "0,0", "10", "0", "AAA", "TEXT", "3,100", "10", "30", "BBB", "TEXT", "200,4", "10", "0", "CCC" };
 
-        private static string Run(string[] drawing, params string[] script)
-        {
-            return HostRun.RunOpen(drawing.Concat(script).ToArray());
-        }
-
         // Adjoining dimensions fold into one, whichever the axis of the rotated dimensions.
         [Theory]
         [InlineData("DIMLINEAR", "0,0", "100,0", "50,-20", "100,0", "250,0", "150,-20", "rotated 0 (0,0,0)-(250,0,0)")]
@@ -50,7 +45,7 @@ namespace BELTENIA.Tests
         [Fact]
         public void EiwzdqSnapsTextsToTheReferenceOnTheNearerAxis()
         {
-            string output = Run(ThreeTexts, "EIWZDQ", "1,1");
+            string output = HostRun.RunOpen(ThreeTexts, "EIWZDQ", "1,1");
             Assert.Contains("\"BBB\" at (0,100,0)", output);
             Assert.Contains("\"CCC\" at (200,0,0)", output);
         }
@@ -58,14 +53,14 @@ namespace BELTENIA.Tests
         [Fact]
         public void EiwzyzhGivesTextsThePickedRotation()
         {
-            string output = Run(ThreeTexts, "EIWZYZH", "4,102");
+            string output = HostRun.RunOpen(ThreeTexts, "EIWZYZH", "4,102");
             Assert.Equal(3, output.Split('\n').Count(l => l.Contains("h=10 rot=30")));
         }
 
         [Fact]
         public void EiwzxchErasesDuplicateTexts()
         {
-            string output = Run(ThreeTexts, "TEXT", "210,8", "10", "0", "CCC", "TEXT", "230,8", "10", "0", "CCC", "EIWZXCH");
+            string output = HostRun.RunOpen(ThreeTexts, "TEXT", "210,8", "10", "0", "CCC", "TEXT", "230,8", "10", "0", "CCC", "EIWZXCH");
             Assert.Contains("已删除1个重复文字。", output);
             Assert.DoesNotContain("at (210,8,0)", output);
             Assert.Contains("at (230,8,0)", output);
@@ -74,7 +69,7 @@ namespace BELTENIA.Tests
         [Fact]
         public void EiwzhjRespacesTextsDownFromTheTopOne()
         {
-            string output = Run(ThreeTexts, "EIWZHJ", "40");
+            string output = HostRun.RunOpen(ThreeTexts, "EIWZHJ", "40");
             Assert.Contains("\"BBB\" at (3,100,0)", output);
             Assert.Contains("\"CCC\" at (200,60,0)", output);
             Assert.Contains("\"AAA\" at (0,20,0)", output);
@@ -103,7 +98,7 @@ namespace BELTENIA.Tests
         [Fact]
         public void EishwzCopiesThePickedString()
         {
-            string output = Run(ThreeTexts, "EISHWZ", "201,5");
+            string output = HostRun.RunOpen(ThreeTexts, "EISHWZ", "201,5");
             Assert.Equal(3, output.Split('\n').Count(l => l.Contains("\"CCC\"")));
         }
 
@@ -199,7 +194,7 @@ namespace BELTENIA.Tests
         [Fact]
         public void EixxblSetsLinetypeScaleOne()
         {
-            string drawn = HostRun.RunOpen("LINE", "0,0", "100,0", "");
+            HostRun.RunOpen("LINE", "0,0", "100,0", "");
             using (Transaction t = HostRun.Db.TransactionManager.StartTransaction())
             {
                 var blocks = (BlockTable)t.GetObject(HostRun.Db.BlockTableId, OpenMode.ForRead);

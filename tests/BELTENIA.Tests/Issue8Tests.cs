@@ -27,8 +27,7 @@ namespace BELTENIA.Tests
         // A new drawing holding this entity, the licence gate open.
         private static void InNewDrawing(Entity entity)
         {
-            AcadHost.Host.NewDrawing();
-            DrawingSettings.DefaultColumns = 0;
+            HostRun.RunOpen();
             using (Transaction tr = HostRun.Db.TransactionManager.StartTransaction())
             {
                 ((BlockTableRecord)tr.GetObject(HostRun.Db.CurrentSpaceId, OpenMode.ForWrite)).AppendEntity(entity);
