@@ -132,11 +132,8 @@ namespace Autodesk.AutoCAD.ApplicationServices.Core
         private static readonly Dictionary<string, object> Variables = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase)
         {
             { "CMDECHO", (short)1 },
-            { "FILEDIA", (short)1 },
             { "ACADPREFIX", AppDomain.CurrentDomain.BaseDirectory },
-            { "HPNAME", "ANSI31" },
-            { "LTSCALE", 1.0 },
-            { "PICKFIRST", (short)1 }
+            { "HPNAME", "ANSI31" }
         };
 
         public static object GetSystemVariable(string name)
@@ -149,7 +146,7 @@ namespace Autodesk.AutoCAD.ApplicationServices.Core
             {
                 throw new Runtime.Exception(ErrorStatus.InvalidInput);
             }
-            return name.Equals("LTSCALE", StringComparison.OrdinalIgnoreCase) ? DocumentManager.MdiActiveDocument.Database.Ltscale : value;
+            return value;
         }
 
         public static void SetSystemVariable(string name, object value)
@@ -164,10 +161,6 @@ namespace Autodesk.AutoCAD.ApplicationServices.Core
                 throw new Runtime.Exception(ErrorStatus.InvalidInput);
             }
             Variables[name] = Convert.ChangeType(value, old.GetType());
-            if (name.Equals("LTSCALE", StringComparison.OrdinalIgnoreCase))
-            {
-                DocumentManager.MdiActiveDocument.Database.Ltscale = (double)Variables[name];
-            }
         }
 
         public static DialogResult ShowModalDialog(Form form) => form.ShowDialog();
