@@ -178,7 +178,7 @@ namespace AcadHost
             }
         }
 
-        // The command line: a command, a double-click, a pick-first selection or a palette click.
+        // The command line: a command, a double-click, a pick-first selection, a palette click or ESC.
         private static void Step(string line)
         {
             string word = line.Split(' ')[0];
@@ -202,6 +202,12 @@ namespace AcadHost
                     return;
                 case "DIALOG":
                     Out.WriteLine("(no dialog is open: " + line + ")");
+                    return;
+                case "ESC":
+                    // ESC at the command prompt (as WshShell.SendKeys types it) cancels nothing but the pick-first set.
+                    Out.WriteLine("Command: ESC");
+                    Out.WriteLine("*Cancel*");
+                    Doc.Editor.PickFirst = new ObjectId[0];
                     return;
             }
             if (line.StartsWith("("))

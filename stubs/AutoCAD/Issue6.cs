@@ -74,16 +74,9 @@ namespace AcadHost
         }
     }
 
-    // PEDIT with its Width option, so that a script can make the wide polylines the editing commands take;
-    // ESC typed at the command prompt (as WshShell.SendKeys types it) cancels nothing.
+    // PEDIT with its Width option, so that a script can make the wide polylines the editing commands take.
     public static partial class Builtins
     {
-        [CommandMethod("ESC")]
-        public static void Escape()
-        {
-            Host.Write("*Cancel*");
-        }
-
         [CommandMethod("PEDIT")]
         public static void Pedit()
         {
