@@ -12,9 +12,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
 {
     public enum Intersect
     {
-        OnBothOperands = 0,
-        ExtendThis = 1,
-        ExtendArgument = 2,
         ExtendBoth = 3
     }
 
@@ -23,8 +20,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public bool IsResident => IsValid;
 
         public bool IsEffectivelyErased => IsErased || (IsValid && !Target.OwnerId.IsNull && Target.OwnerId.IsErased);
-
-        public RXClass ObjectClass => RXClass.GetClass(Target.GetType());
     }
 
     public partial class RXClass
@@ -33,22 +28,15 @@ namespace Autodesk.AutoCAD.DatabaseServices
         {
             { typeof(LayerTableRecord), "LAYER" },
             { typeof(BlockTableRecord), "BLOCK_RECORD" },
-            { typeof(TextStyleTableRecord), "STYLE" },
-            { typeof(LinetypeTableRecord), "LTYPE" },
-            { typeof(RegAppTableRecord), "APPID" }
+            { typeof(TextStyleTableRecord), "STYLE" }
         };
 
         private RXClass(Type type)
         {
-            Name = "AcDb" + type.Name;
-            DxfName = Names.TryGetValue(type, out string n) ? n
-                : typeof(Entity).IsAssignableFrom(type) && !type.IsAbstract ? ((Entity)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(type)).DxfName
-                : type.Name.ToUpperInvariant();
+            DxfName = Names[type];
         }
 
         public static RXClass GetClass(Type type) => new RXClass(type);
-
-        public string Name { get; }
 
         public string DxfName { get; }
     }
@@ -68,7 +56,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public ObjectId RegAppTableId => regAppTableId.IsNull ? (regAppTableId = Add(new RegAppTable())) : regAppTableId;
 
         // Loads the named linetypes (a * wildcard matches several) from a .lin file found on the support path:
-        // "*NAME,description" lines, each followed by its "A,dash,gap,..." pattern line.
+        // each "*NAME,description" line adds one.
         public void LoadLineTypeFile(string name, string fileName)
         {
             string path = HostApplicationServices.Current.FindFile(fileName, this, FindFileHint.Default);
@@ -92,8 +80,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
                 {
                     continue;
                 }
-                double length = i + 1 < lines.Length ? lines[i + 1].Split(',').Skip(1).Sum(v => double.TryParse(v, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out double d) ? Math.Abs(d) : 0) : 0;
-                table.Add(new LinetypeTableRecord { Name = ltName, AsciiDescription = comma > 0 ? lines[i].Substring(comma + 1) : "", PatternLength = length });
+                table.Add(new LinetypeTableRecord { Name = ltName });
             }
             if (!found)
             {
@@ -132,18 +119,12 @@ namespace Autodesk.AutoCAD.DatabaseServices
     {
         public ObjectId Id => ObjectId;
 
-        public ObjectId LinetypeId
-        {
-            get => Database == null ? ObjectId.Null : ((LinetypeTable)Database.LinetypeTableId.Target)[Linetype];
-            set => Linetype = ((LinetypeTableRecord)value.Target).Name;
-        }
-
-        // Intersections of the outlines, in the XY plane; lines are extended as the option asks.
+        // Intersections of the outlines, in the XY plane; lines are extended when the option asks.
         public void IntersectWith(Entity other, Intersect option, Point3dCollection points, IntPtr thisGraphicSystemMarker, IntPtr otherGraphicSystemMarker)
         {
             List<Point3d> a = Outline().ToList(), b = other.Outline().ToList();
-            bool extendThis = this is Line && (option == Intersect.ExtendThis || option == Intersect.ExtendBoth);
-            bool extendOther = other is Line && (option == Intersect.ExtendArgument || option == Intersect.ExtendBoth);
+            bool extendThis = this is Line && option == Intersect.ExtendBoth;
+            bool extendOther = other is Line && option == Intersect.ExtendBoth;
             for (int i = 0; i + 1 < a.Count; i++)
             {
                 for (int k = 0; k + 1 < b.Count; k++)
@@ -221,24 +202,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
         }
     }
 
-    public partial class Arc
-    {
-        public override DBObjectCollection GetOffsetCurves(double distance)
-        {
-            var copy = (Arc)Clone();
-            copy.Radius = Radius + distance;
-            var result = new DBObjectCollection();
-            result.Add(copy);
-            return result;
-        }
-
-        public override Vector3d GetFirstDerivative(Point3d p)
-        {
-            Vector3d r = p - Center;
-            return new Vector3d(-r.Y, r.X, 0).GetNormal() * Radius;
-        }
-    }
-
     public partial class Polyline
     {
         // Each straight segment moves sideways; neighbouring segments are joined where their lines meet.
@@ -279,10 +242,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
     public partial class Ellipse : Curve
     {
-        public Ellipse()
-        {
-        }
-
         public Ellipse(Point3d center, Vector3d unitNormal, Vector3d majorAxis, double radiusRatio, double startAngle, double endAngle)
         {
             Center = center;
@@ -352,7 +311,5 @@ namespace Autodesk.AutoCAD.Geometry
     public partial class LineSegment3d
     {
         public bool IsPerpendicularTo(LineSegment3d other, Tolerance tolerance) => Math.Abs(Direction.DotProduct(other.Direction)) <= tolerance.EqualVector;
-
-        public bool IsParallelTo(LineSegment3d other, Tolerance tolerance) => Direction.CrossProduct(other.Direction).Length <= tolerance.EqualVector;
     }
 }

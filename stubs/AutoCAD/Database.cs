@@ -17,25 +17,18 @@ namespace Autodesk.AutoCAD.DatabaseServices
     public enum OpenMode
     {
         ForRead = 0,
-        ForWrite = 1,
-        ForNotify = 2
+        ForWrite = 1
     }
 
     public enum DwgVersion
     {
-        AC1015 = 23,
-        AC1021 = 27,
-        AC1024 = 29,
-        AC1027 = 31,
-        Current = 31
+        AC1024 = 29
     }
 
     public enum FindFileHint
     {
         Default = 0,
-        FontFile = 1,
-        CompiledShapeFile = 2,
-        TrueTypeFontFile = 3
+        FontFile = 1
     }
 
     public enum LineWeight
@@ -57,15 +50,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
         LineWeight070 = 70,
         LineWeight080 = 80,
         LineWeight090 = 90,
-        LineWeight100 = 100,
-        LineWeight106 = 106,
-        LineWeight120 = 120,
-        LineWeight140 = 140,
-        LineWeight158 = 158,
-        LineWeight200 = 200,
-        LineWeight211 = 211,
-        ByLayer = -1,
-        ByBlock = -2,
         ByLineWeightDefault = -3
     }
 
@@ -163,10 +147,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
             return items.Count - 1;
         }
 
-        public void Remove(ObjectId id) => items.Remove(id);
-
-        public bool Contains(ObjectId id) => items.Contains(id);
-
         public void Clear() => items.Clear();
 
         public IEnumerator<ObjectId> GetEnumerator() => items.GetEnumerator();
@@ -207,10 +187,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
         public bool IsErased { get; private set; }
 
-        public bool IsWriteEnabled { get; private set; }
-
-        public bool IsReadEnabled => true;
-
         public bool IsNewObject => ObjectId.IsNull;
 
         public ResultBuffer XData { get; set; }
@@ -227,15 +203,13 @@ namespace Autodesk.AutoCAD.DatabaseServices
         {
             if (!ObjectId.IsNull)
             {
-                Database.TransactionManager.Top?.Record(this);
+                Database.TransactionManager.TopTransaction?.Record(this);
                 Database.RaiseObjectOpenedForModify(this);
             }
-            IsWriteEnabled = true;
         }
 
         public void DowngradeOpen()
         {
-            IsWriteEnabled = false;
         }
 
         public void Erase() => Erase(true);
@@ -309,8 +283,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
             return o;
         }
 
-        public DBObject GetObject(ObjectId id, OpenMode mode, bool openErased, bool forceOpenOnLockedLayer) => GetObject(id, mode, openErased);
-
         public void AddNewlyCreatedDBObject(DBObject o, bool add)
         {
             if (add)
@@ -348,7 +320,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
                 ended = true;
                 manager.Pop(this);
                 // An outer transaction now owns what this one changed.
-                Transaction outer = manager.Top;
+                Transaction outer = manager.TopTransaction;
                 if (outer != null)
                 {
                     foreach (KeyValuePair<DBObject, object> s in snapshots)
@@ -372,22 +344,11 @@ namespace Autodesk.AutoCAD.DatabaseServices
         }
     }
 
-    public partial class OpenCloseTransaction : Transaction
-    {
-        internal OpenCloseTransaction(TransactionManager manager) : base(manager)
-        {
-        }
-    }
-
     public partial class TransactionManager
     {
         private readonly List<Transaction> stack = new List<Transaction>();
 
-        internal Transaction Top => stack.Count == 0 ? null : stack[stack.Count - 1];
-
-        public Transaction TopTransaction => Top;
-
-        public int NumberOfActiveTransactions => stack.Count;
+        public Transaction TopTransaction => stack.Count == 0 ? null : stack[stack.Count - 1];
 
         public Transaction StartTransaction()
         {
@@ -396,26 +357,11 @@ namespace Autodesk.AutoCAD.DatabaseServices
             return t;
         }
 
-        public OpenCloseTransaction StartOpenCloseTransaction()
-        {
-            var t = new OpenCloseTransaction(this);
-            stack.Add(t);
-            return t;
-        }
-
         internal void Pop(Transaction t) => stack.Remove(t);
 
-        public DBObject GetObject(ObjectId id, OpenMode mode) => Top != null ? Top.GetObject(id, mode) : id.GetObject(mode);
-
-        public DBObject GetObject(ObjectId id, OpenMode mode, bool openErased) => Top != null ? Top.GetObject(id, mode, openErased) : id.GetObject(mode, openErased);
-
-        public void AddNewlyCreatedDBObject(DBObject o, bool add) => Top?.AddNewlyCreatedDBObject(o, add);
+        public void AddNewlyCreatedDBObject(DBObject o, bool add) => TopTransaction?.AddNewlyCreatedDBObject(o, add);
 
         public void QueueForGraphicsFlush()
-        {
-        }
-
-        public void FlushGraphics()
         {
         }
     }
@@ -446,9 +392,9 @@ namespace Autodesk.AutoCAD.DatabaseServices
                 var linetypes = (LinetypeTable)LinetypeTableId.Target;
                 linetypes.Add(new LinetypeTableRecord { Name = "ByBlock" });
                 linetypes.Add(new LinetypeTableRecord { Name = "ByLayer" });
-                ContinuousLinetype = linetypes.Add(new LinetypeTableRecord { Name = "Continuous", AsciiDescription = "Solid line" });
+                linetypes.Add(new LinetypeTableRecord { Name = "Continuous" });
                 var layers = (LayerTable)LayerTableId.Target;
-                Clayer = LayerZero = layers.Add(new LayerTableRecord { Name = "0" });
+                Clayer = layers.Add(new LayerTableRecord { Name = "0" });
                 Textstyle = ((TextStyleTable)TextStyleTableId.Target).Add(new TextStyleTableRecord { Name = "Standard", FileName = "txt.shx" });
                 Dimstyle = ((DimStyleTable)DimStyleTableId.Target).Add(new DimStyleTableRecord { Name = "Standard" });
             }
@@ -466,21 +412,11 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
         public ObjectId DimStyleTableId { get; }
 
-        public ObjectId LayerZero { get; }
-
-        public ObjectId ContinuousLinetype { get; }
-
         public ObjectId Clayer { get; set; }
 
         public ObjectId Textstyle { get; set; }
 
         public ObjectId Dimstyle { get; set; }
-
-        public double Ltscale { get; set; } = 1.0;
-
-        public double Dimscale { get; set; } = 1.0;
-
-        public double Textsize { get; set; } = 2.5;
 
         public string Filename { get; private set; } = "";
 
@@ -493,8 +429,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
             long h = nextHandle++;
             o.ObjectId = new ObjectId(this, h);
             Objects[h] = o;
-            Transaction t = TransactionManager.Top;
-            t?.AddNewlyCreatedDBObject(o, true);
+            TransactionManager.AddNewlyCreatedDBObject(o, true);
             return o.ObjectId;
         }
 
@@ -556,8 +491,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
                 name = value;
             }
         }
-
-        public bool IsDependent => name.Contains("|");
     }
 
     public abstract partial class SymbolTable : DBObject, IEnumerable<ObjectId>, IOwner
@@ -567,8 +500,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
         internal IEnumerable<SymbolTableRecord> Records => records.Select(r => (SymbolTableRecord)r.Target).Where(r => !r.IsErased);
 
         public bool Has(string name) => Records.Any(r => string.Equals(r.Name, name, StringComparison.OrdinalIgnoreCase));
-
-        public bool Has(ObjectId id) => records.Contains(id) && !id.IsErased;
 
         public ObjectId this[string name]
         {
@@ -634,8 +565,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
         public bool IsLayout => Name.StartsWith("*Model_Space", StringComparison.OrdinalIgnoreCase) || Name.StartsWith("*Paper_Space", StringComparison.OrdinalIgnoreCase);
 
-        public bool IsAnonymous => Name.StartsWith("*") && !IsLayout;
-
         public bool IsFromExternalReference => false;
 
         public ObjectId AppendEntity(Entity entity)
@@ -692,29 +621,17 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
         public string BigFontFileName { get; set; } = "";
 
-        public double TextSize { get; set; }
-
         public double XScale { get; set; } = 1.0;
-
-        public double ObliquingAngle { get; set; }
     }
 
     public partial class LinetypeTableRecord : SymbolTableRecord
     {
-        public string AsciiDescription { get; set; } = "";
-
-        public double PatternLength { get; set; }
     }
 
     public partial class DimStyleTableRecord : SymbolTableRecord
     {
         public double Dimscale { get; set; } = 1.0;
 
-        public double Dimtxt { get; set; } = 2.5;
-
-        public double Dimasz { get; set; } = 2.5;
-
-        public ObjectId Dimtxsty { get; set; }
     }
 
     // The drawing listing the host prints at the end and SaveAs writes: layers, then model space.

@@ -3,7 +3,6 @@
 // plug-in calls (transforms, extents, closest points, lengths, measurements). Not Autodesk's code.
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.Linq;
 using Autodesk.AutoCAD.Colors;
 using Autodesk.AutoCAD.Geometry;
@@ -15,47 +14,9 @@ namespace Autodesk.AutoCAD.DatabaseServices
     public enum AttachmentPoint
     {
         TopLeft = 1,
-        TopCenter = 2,
-        TopRight = 3,
-        MiddleLeft = 4,
-        MiddleCenter = 5,
-        MiddleRight = 6,
         BottomLeft = 7,
-        BottomCenter = 8,
         BottomRight = 9,
-        BaseLeft = 10,
-        BaseCenter = 11,
-        BaseRight = 12,
-        BaseAlign = 13,
-        BottomAlign = 14,
-        MiddleAlign = 15,
-        TopAlign = 16,
-        BaseFit = 17,
-        BottomFit = 18,
-        MiddleFit = 19,
-        TopFit = 20,
-        BaseMid = 21,
-        BottomMid = 22,
-        MiddleMid = 23,
-        TopMid = 24
-    }
-
-    public enum TextHorizontalMode
-    {
-        TextLeft = 0,
-        TextCenter = 1,
-        TextRight = 2,
-        TextAlign = 3,
-        TextMid = 4,
-        TextFit = 5
-    }
-
-    public enum TextVerticalMode
-    {
-        TextBase = 0,
-        TextBottom = 1,
-        TextVerticalMid = 2,
-        TextTop = 3
+        BaseLeft = 10
     }
 
     public abstract partial class Entity : DBObject
@@ -92,8 +53,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public string Linetype { get; set; } = "ByLayer";
 
         public double LinetypeScale { get; set; } = 1.0;
-
-        public LineWeight LineWeight { get; set; } = LineWeight.ByLayer;
 
         public bool Visible { get; set; } = true;
 
@@ -159,6 +118,9 @@ namespace Autodesk.AutoCAD.DatabaseServices
         internal static string F(double v) => Num.F(v);
 
         internal static string Deg(double radians) => Num.F(radians * 180 / Math.PI);
+
+        // The angle of a direction in the XY plane once the direction is transformed by m.
+        internal static double TransformAngle(double angle, Matrix3d m) => new Vector3d(Math.Cos(angle), Math.Sin(angle), 0).TransformBy(m).AngleOnPlane(new Plane());
     }
 
     public abstract partial class Curve : Entity
@@ -188,8 +150,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
             }
             return best;
         }
-
-        public Point3d GetClosestPointTo(Point3d p, Vector3d direction, bool extend) => GetClosestPointTo(p, extend);
     }
 
     public partial class Line : Curve
@@ -216,8 +176,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
         public double Angle => Delta.AngleOnPlane(new Plane());
 
-        public Vector3d Normal => Vector3d.ZAxis;
-
         public override void TransformBy(Matrix3d m)
         {
             StartPoint = StartPoint.TransformBy(m);
@@ -241,14 +199,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
         private List<Vertex> vertices = new List<Vertex>();
 
-        public Polyline()
-        {
-        }
-
-        public Polyline(int vertices)
-        {
-        }
-
         public override string DxfName => "LWPOLYLINE";
 
         public override object Clone()
@@ -261,10 +211,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public int NumberOfVertices => vertices.Count;
 
         public double Elevation { get; set; }
-
-        public Vector3d Normal => Vector3d.ZAxis;
-
-        public bool HasBulges => vertices.Any(v => v.Bulge != 0);
 
         public double ConstantWidth
         {
@@ -291,10 +237,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
         public void SetPointAt(int index, Point2d point) => vertices[index].Point = point;
 
-        public double GetBulgeAt(int index) => vertices[index].Bulge;
-
-        public void SetBulgeAt(int index, double bulge) => vertices[index].Bulge = bulge;
-
         public double GetStartWidthAt(int index) => vertices[index].StartWidth;
 
         public double GetEndWidthAt(int index) => vertices[index].EndWidth;
@@ -317,8 +259,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
         private int SegmentCount => Closed ? vertices.Count : vertices.Count - 1;
 
-        public LineSegment3d GetLineSegmentAt(int index) => new LineSegment3d(GetPoint3dAt(index), GetPoint3dAt((index + 1) % vertices.Count));
-
         public double Length
         {
             get
@@ -340,20 +280,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
                     }
                 }
                 return sum;
-            }
-        }
-
-        public double Area
-        {
-            get
-            {
-                double a = 0;
-                for (int i = 0; i < vertices.Count; i++)
-                {
-                    Point2d p = vertices[i].Point, q = vertices[(i + 1) % vertices.Count].Point;
-                    a += p.X * q.Y - q.X * p.Y;
-                }
-                return Math.Abs(a) / 2;
             }
         }
 
@@ -417,10 +343,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
     public partial class Circle : Curve
     {
-        public Circle()
-        {
-        }
-
         public Circle(Point3d center, Vector3d normal, double radius)
         {
             Center = center;
@@ -432,12 +354,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public Point3d Center { get; set; }
 
         public double Radius { get; set; }
-
-        public double Diameter => 2 * Radius;
-
-        public double Circumference => 2 * Math.PI * Radius;
-
-        public Vector3d Normal => Vector3d.ZAxis;
 
         public override Point3d StartPoint
         {
@@ -475,18 +391,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
     public partial class Arc : Curve
     {
-        public Arc()
-        {
-        }
-
-        public Arc(Point3d center, double radius, double startAngle, double endAngle)
-        {
-            Center = center;
-            Radius = radius;
-            StartAngle = startAngle;
-            EndAngle = endAngle;
-        }
-
         public override string DxfName => "ARC";
 
         public Point3d Center { get; set; }
@@ -505,8 +409,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
                 return a < 0 ? a + 2 * Math.PI : a;
             }
         }
-
-        public double Length => Radius * TotalAngle;
 
         public override Point3d StartPoint
         {
@@ -569,98 +471,20 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
         public string TextStyleName => TextStyleId.IsValid ? ((TextStyleTableRecord)TextStyleId.Target).Name : "Standard";
 
-        public TextHorizontalMode HorizontalMode { get; set; }
+        public AttachmentPoint Justify { get; set; } = AttachmentPoint.BaseLeft;
 
-        public TextVerticalMode VerticalMode { get; set; }
+        // Width of a string in text heights: an approximation with no font metrics (wide CJK characters
+        // count one height, others 0.7 of it).
+        internal static double Heights(string text) => text.Sum(c => c > 0x2E80 ? 1.0 : 0.7);
 
-        public bool IsMirroredInX { get; set; }
-
-        public AttachmentPoint Justify
-        {
-            get
-            {
-                if (HorizontalMode == TextHorizontalMode.TextLeft && VerticalMode == TextVerticalMode.TextBase)
-                {
-                    return AttachmentPoint.BaseLeft;
-                }
-                return (AttachmentPoint)Array.IndexOf(JustifyTable, (HorizontalMode, VerticalMode));
-            }
-            set
-            {
-                int i = (int)value;
-                if (i > 0 && i < JustifyTable.Length && i != 10 && i < 25)
-                {
-                    (HorizontalMode, VerticalMode) = JustifyTable[i];
-                }
-                else
-                {
-                    HorizontalMode = TextHorizontalMode.TextLeft;
-                    VerticalMode = TextVerticalMode.TextBase;
-                }
-            }
-        }
-
-        private static readonly (TextHorizontalMode, TextVerticalMode)[] JustifyTable =
-        {
-            (TextHorizontalMode.TextLeft, TextVerticalMode.TextBase),
-            (TextHorizontalMode.TextLeft, TextVerticalMode.TextTop),
-            (TextHorizontalMode.TextCenter, TextVerticalMode.TextTop),
-            (TextHorizontalMode.TextRight, TextVerticalMode.TextTop),
-            (TextHorizontalMode.TextLeft, TextVerticalMode.TextVerticalMid),
-            (TextHorizontalMode.TextCenter, TextVerticalMode.TextVerticalMid),
-            (TextHorizontalMode.TextRight, TextVerticalMode.TextVerticalMid),
-            (TextHorizontalMode.TextLeft, TextVerticalMode.TextBottom),
-            (TextHorizontalMode.TextCenter, TextVerticalMode.TextBottom),
-            (TextHorizontalMode.TextRight, TextVerticalMode.TextBottom),
-            (TextHorizontalMode.TextLeft, TextVerticalMode.TextBase),
-            (TextHorizontalMode.TextCenter, TextVerticalMode.TextBase),
-            (TextHorizontalMode.TextRight, TextVerticalMode.TextBase),
-            (TextHorizontalMode.TextAlign, TextVerticalMode.TextBase),
-            (TextHorizontalMode.TextAlign, TextVerticalMode.TextBottom),
-            (TextHorizontalMode.TextAlign, TextVerticalMode.TextVerticalMid),
-            (TextHorizontalMode.TextAlign, TextVerticalMode.TextTop),
-            (TextHorizontalMode.TextFit, TextVerticalMode.TextBase),
-            (TextHorizontalMode.TextFit, TextVerticalMode.TextBottom),
-            (TextHorizontalMode.TextFit, TextVerticalMode.TextVerticalMid),
-            (TextHorizontalMode.TextFit, TextVerticalMode.TextTop),
-            (TextHorizontalMode.TextMid, TextVerticalMode.TextBase),
-            (TextHorizontalMode.TextMid, TextVerticalMode.TextBottom),
-            (TextHorizontalMode.TextMid, TextVerticalMode.TextVerticalMid),
-            (TextHorizontalMode.TextMid, TextVerticalMode.TextTop)
-        };
-
-        private bool IsLeftBase => HorizontalMode == TextHorizontalMode.TextLeft && VerticalMode == TextVerticalMode.TextBase;
-
-        // Width of the string: an approximation with no font metrics (wide CJK characters count one
-        // height, others 0.7 of it).
-        internal double TextWidth => TextString.Sum(c => c > 0x2E80 ? 1.0 : 0.7) * Height * WidthFactor;
-
-        // Moves Position from AlignmentPoint for the justification, as AutoCAD does on commit.
-        public void AdjustAlignment(Database db)
-        {
-            if (IsLeftBase)
-            {
-                return;
-            }
-            double w = TextWidth;
-            double dx = HorizontalMode == TextHorizontalMode.TextCenter || HorizontalMode == TextHorizontalMode.TextMid ? -w / 2 : HorizontalMode == TextHorizontalMode.TextRight ? -w : 0;
-            double dy = VerticalMode == TextVerticalMode.TextTop ? -Height : VerticalMode == TextVerticalMode.TextVerticalMid ? -Height / 2 : 0;
-            Vector3d along = new Vector3d(Math.Cos(Rotation), Math.Sin(Rotation), 0);
-            Vector3d up = new Vector3d(-Math.Sin(Rotation), Math.Cos(Rotation), 0);
-            Position = AlignmentPoint + along * dx + up * dy;
-        }
+        internal double TextWidth => Heights(TextString) * Height * WidthFactor;
 
         public override void TransformBy(Matrix3d m)
         {
-            Vector3d dir = new Vector3d(Math.Cos(Rotation), Math.Sin(Rotation), 0).TransformBy(m);
             Position = Position.TransformBy(m);
             AlignmentPoint = AlignmentPoint.TransformBy(m);
             Height *= m.ScaleFactor;
-            Rotation = dir.AngleOnPlane(new Plane());
-            if (m.IsMirroring)
-            {
-                IsMirroredInX = !IsMirroredInX;
-            }
+            Rotation = TransformAngle(Rotation, m);
         }
 
         internal override IEnumerable<Point3d> Outline()
@@ -679,7 +503,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
             return u >= 0 && u <= TextWidth && v >= 0 && v <= Height ? 0 : base.DistanceTo(p);
         }
 
-        internal override string Describe() => "\"" + TextString + "\" at " + Position + (IsLeftBase ? "" : " align=" + AlignmentPoint + " " + Justify)
+        internal override string Describe() => "\"" + TextString + "\" at " + Position + (Justify == AttachmentPoint.BaseLeft ? "" : " align=" + AlignmentPoint + " " + Justify)
             + " h=" + F(Height) + " rot=" + Deg(Rotation) + (WidthFactor != 1 ? " wf=" + F(WidthFactor) : "") + " style=" + TextStyleName;
     }
 
@@ -695,26 +519,21 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
         public double TextHeight { get; set; } = 2.5;
 
-        public double Width { get; set; }
-
         public double Rotation { get; set; }
 
         public AttachmentPoint Attachment { get; set; } = AttachmentPoint.TopLeft;
-
-        public ObjectId TextStyleId { get; set; }
 
         private string[] Lines => Text.Split('\n');
 
         public double ActualHeight => Lines.Length * TextHeight * 1.667 - TextHeight * 0.667;
 
-        public double ActualWidth => Lines.Max(l => l.Sum(c => c > 0x2E80 ? 1.0 : 0.7)) * TextHeight;
+        public double ActualWidth => Lines.Max(DBText.Heights) * TextHeight;
 
         public override void TransformBy(Matrix3d m)
         {
-            Vector3d dir = new Vector3d(Math.Cos(Rotation), Math.Sin(Rotation), 0).TransformBy(m);
             Location = Location.TransformBy(m);
             TextHeight *= m.ScaleFactor;
-            Rotation = dir.AngleOnPlane(new Plane());
+            Rotation = TransformAngle(Rotation, m);
         }
 
         internal override IEnumerable<Point3d> Outline()
@@ -749,9 +568,8 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
         public override void TransformBy(Matrix3d m)
         {
-            Vector3d dir = new Vector3d(Math.Cos(Rotation), Math.Sin(Rotation), 0).TransformBy(m);
             Position = Position.TransformBy(m);
-            Rotation = dir.AngleOnPlane(new Plane());
+            Rotation = TransformAngle(Rotation, m);
             ScaleFactors = new Scale3d(ScaleFactors.X * m.ScaleFactor);
         }
 
@@ -779,110 +597,91 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
         public Point3d TextPosition { get; set; }
 
-        public double TextRotation { get; set; }
-
-        public double Dimscale { get; set; } = 1.0;
-
         public abstract double Measurement { get; }
 
         internal string Shown => DimensionText == "" || DimensionText == "<>" ? F(Measurement) : DimensionText.Replace("<>", F(Measurement));
     }
 
-    public partial class AlignedDimension : Dimension
+    // What the aligned and the rotated dimension share: the two extension-line points and a point on
+    // the dimension line.
+    public abstract partial class TwoPointDimension : Dimension
+    {
+        protected TwoPointDimension()
+        {
+        }
+
+        protected TwoPointDimension(Point3d xLine1Point, Point3d xLine2Point, Point3d dimLinePoint, string dimensionText, ObjectId dimensionStyle)
+        {
+            XLine1Point = xLine1Point;
+            XLine2Point = xLine2Point;
+            DimLinePoint = dimLinePoint;
+            DimensionText = dimensionText;
+            DimensionStyle = dimensionStyle;
+        }
+
+        public Point3d XLine1Point { get; set; }
+
+        public Point3d XLine2Point { get; set; }
+
+        public Point3d DimLinePoint { get; set; }
+
+        public override void TransformBy(Matrix3d m)
+        {
+            XLine1Point = XLine1Point.TransformBy(m);
+            XLine2Point = XLine2Point.TransformBy(m);
+            DimLinePoint = DimLinePoint.TransformBy(m);
+            TextPosition = TextPosition.TransformBy(m);
+        }
+
+        internal override IEnumerable<Point3d> Outline() => new[] { XLine1Point, XLine2Point, DimLinePoint };
+
+        internal string Points => XLine1Point + "-" + XLine2Point + " line=" + DimLinePoint + " text=" + Shown;
+    }
+
+    public partial class AlignedDimension : TwoPointDimension
     {
         public AlignedDimension()
         {
         }
 
         public AlignedDimension(Point3d xLine1Point, Point3d xLine2Point, Point3d dimLinePoint, string dimensionText, ObjectId dimensionStyle)
+            : base(xLine1Point, xLine2Point, dimLinePoint, dimensionText, dimensionStyle)
         {
-            XLine1Point = xLine1Point;
-            XLine2Point = xLine2Point;
-            DimLinePoint = dimLinePoint;
-            DimensionText = dimensionText;
-            DimensionStyle = dimensionStyle;
         }
-
-        public Point3d XLine1Point { get; set; }
-
-        public Point3d XLine2Point { get; set; }
-
-        public Point3d DimLinePoint { get; set; }
 
         public override double Measurement => XLine1Point.DistanceTo(XLine2Point);
 
-        public override void TransformBy(Matrix3d m)
-        {
-            XLine1Point = XLine1Point.TransformBy(m);
-            XLine2Point = XLine2Point.TransformBy(m);
-            DimLinePoint = DimLinePoint.TransformBy(m);
-            TextPosition = TextPosition.TransformBy(m);
-        }
-
-        internal override IEnumerable<Point3d> Outline() => new[] { XLine1Point, XLine2Point, DimLinePoint };
-
-        internal override string Describe() => "aligned " + XLine1Point + "-" + XLine2Point + " line=" + DimLinePoint + " text=" + Shown;
+        internal override string Describe() => "aligned " + Points;
     }
 
-    public partial class RotatedDimension : Dimension
+    public partial class RotatedDimension : TwoPointDimension
     {
         public RotatedDimension()
         {
         }
 
         public RotatedDimension(double rotation, Point3d xLine1Point, Point3d xLine2Point, Point3d dimLinePoint, string dimensionText, ObjectId dimensionStyle)
+            : base(xLine1Point, xLine2Point, dimLinePoint, dimensionText, dimensionStyle)
         {
             Rotation = rotation;
-            XLine1Point = xLine1Point;
-            XLine2Point = xLine2Point;
-            DimLinePoint = dimLinePoint;
-            DimensionText = dimensionText;
-            DimensionStyle = dimensionStyle;
         }
 
         public double Rotation { get; set; }
-
-        public Point3d XLine1Point { get; set; }
-
-        public Point3d XLine2Point { get; set; }
-
-        public Point3d DimLinePoint { get; set; }
 
         // The distance between the extension points measured along the dimension's direction.
         public override double Measurement => Math.Abs((XLine2Point - XLine1Point).DotProduct(new Vector3d(Math.Cos(Rotation), Math.Sin(Rotation), 0)));
 
         public override void TransformBy(Matrix3d m)
         {
-            Vector3d dir = new Vector3d(Math.Cos(Rotation), Math.Sin(Rotation), 0).TransformBy(m);
-            XLine1Point = XLine1Point.TransformBy(m);
-            XLine2Point = XLine2Point.TransformBy(m);
-            DimLinePoint = DimLinePoint.TransformBy(m);
-            TextPosition = TextPosition.TransformBy(m);
-            Rotation = dir.AngleOnPlane(new Plane());
+            base.TransformBy(m);
+            Rotation = TransformAngle(Rotation, m);
         }
 
-        internal override IEnumerable<Point3d> Outline() => new[] { XLine1Point, XLine2Point, DimLinePoint };
-
-        internal override string Describe() => "rotated " + Deg(Rotation) + " " + XLine1Point + "-" + XLine2Point + " line=" + DimLinePoint + " text=" + Shown;
+        internal override string Describe() => "rotated " + Deg(Rotation) + " " + Points;
     }
 
     public partial class LineAngularDimension2 : Dimension
     {
-        public LineAngularDimension2()
-        {
-        }
-
-        public LineAngularDimension2(Point3d xLine1Start, Point3d xLine1End, Point3d xLine2Start, Point3d xLine2End, Point3d arcPoint, string dimensionText, ObjectId dimensionStyle)
-        {
-            XLine1Start = xLine1Start;
-            XLine1End = xLine1End;
-            XLine2Start = xLine2Start;
-            XLine2End = xLine2End;
-            ArcPoint = arcPoint;
-            DimensionText = dimensionText;
-            DimensionStyle = dimensionStyle;
-        }
-
         public Point3d XLine1Start { get; set; }
 
         public Point3d XLine1End { get; set; }

@@ -9,17 +9,12 @@ namespace Autodesk.AutoCAD.Geometry
 {
     public partial class Tolerance
     {
-        public static Tolerance Global = new Tolerance(1e-10, 1e-10);
-
         public Tolerance(double equalVector, double equalPoint)
         {
             EqualVector = equalVector;
-            EqualPoint = equalPoint;
         }
 
         public double EqualVector { get; }
-
-        public double EqualPoint { get; }
     }
 
     public partial struct Point2d
@@ -34,23 +29,7 @@ namespace Autodesk.AutoCAD.Geometry
 
         public double Y { get; }
 
-        public static Point2d Origin => new Point2d(0, 0);
-
-        public double this[int i] => i == 0 ? X : Y;
-
         public double GetDistanceTo(Point2d p) => (p - this).Length;
-
-        public Vector2d GetVectorTo(Point2d p) => p - this;
-
-        public Point2d Add(Vector2d v) => this + v;
-
-        public Point3d Convert3d() => new Point3d(X, Y, 0);
-
-        public bool IsEqualTo(Point2d p) => GetDistanceTo(p) <= Tolerance.Global.EqualPoint;
-
-        public static Point2d operator +(Point2d p, Vector2d v) => new Point2d(p.X + v.X, p.Y + v.Y);
-
-        public static Point2d operator -(Point2d p, Vector2d v) => new Point2d(p.X - v.X, p.Y - v.Y);
 
         public static Vector2d operator -(Point2d a, Point2d b) => new Vector2d(a.X - b.X, a.Y - b.Y);
 
@@ -77,34 +56,7 @@ namespace Autodesk.AutoCAD.Geometry
 
         public double Y { get; }
 
-        public static Vector2d XAxis => new Vector2d(1, 0);
-
         public double Length => Math.Sqrt(X * X + Y * Y);
-
-        public double Angle
-        {
-            get
-            {
-                double a = Math.Atan2(Y, X);
-                return a < 0 ? a + 2 * Math.PI : a;
-            }
-        }
-
-        public Vector2d GetNormal() => this / Length;
-
-        public double DotProduct(Vector2d v) => X * v.X + Y * v.Y;
-
-        public double GetAngleTo(Vector2d v) => Math.Acos(Math.Max(-1, Math.Min(1, DotProduct(v) / (Length * v.Length))));
-
-        public static Vector2d operator *(Vector2d v, double s) => new Vector2d(v.X * s, v.Y * s);
-
-        public static Vector2d operator *(double s, Vector2d v) => v * s;
-
-        public static Vector2d operator /(Vector2d v, double s) => new Vector2d(v.X / s, v.Y / s);
-
-        public static Vector2d operator +(Vector2d a, Vector2d b) => new Vector2d(a.X + b.X, a.Y + b.Y);
-
-        public static Vector2d operator -(Vector2d a, Vector2d b) => new Vector2d(a.X - b.X, a.Y - b.Y);
 
         public override string ToString() => "(" + Num.F(X) + "," + Num.F(Y) + ")";
     }
@@ -116,10 +68,6 @@ namespace Autodesk.AutoCAD.Geometry
             X = x;
             Y = y;
             Z = z;
-        }
-
-        public Point3d(double[] xyz) : this(xyz[0], xyz[1], xyz.Length > 2 ? xyz[2] : 0)
-        {
         }
 
         public double X { get; }
@@ -136,33 +84,15 @@ namespace Autodesk.AutoCAD.Geometry
 
         public Vector3d GetVectorTo(Point3d p) => p - this;
 
-        public Point3d Add(Vector3d v) => this + v;
-
-        public Point3d Subtract(Vector3d v) => this - v;
-
         public Vector3d GetAsVector() => new Vector3d(X, Y, Z);
 
-        public Point3d MultiplyBy(double s) => new Point3d(X * s, Y * s, Z * s);
-
-        public Point3d DivideBy(double s) => new Point3d(X / s, Y / s, Z / s);
-
-        public Point2d Convert2d(Plane plane) => new Point2d(X, Y);
-
-        public bool IsEqualTo(Point3d p) => IsEqualTo(p, Tolerance.Global);
-
-        public bool IsEqualTo(Point3d p, Tolerance tol) => DistanceTo(p) <= tol.EqualPoint;
-
         public Point3d TransformBy(Matrix3d m) => m.Apply(this);
-
-        public double[] ToArray() => new[] { X, Y, Z };
 
         public static Point3d operator +(Point3d p, Vector3d v) => new Point3d(p.X + v.X, p.Y + v.Y, p.Z + v.Z);
 
         public static Point3d operator -(Point3d p, Vector3d v) => new Point3d(p.X - v.X, p.Y - v.Y, p.Z - v.Z);
 
         public static Vector3d operator -(Point3d a, Point3d b) => new Vector3d(a.X - b.X, a.Y - b.Y, a.Z - b.Z);
-
-        public static Point3d operator *(Matrix3d m, Point3d p) => m.Apply(p);
 
         public static bool operator ==(Point3d a, Point3d b) => a.X == b.X && a.Y == b.Y && a.Z == b.Z;
 
@@ -192,31 +122,17 @@ namespace Autodesk.AutoCAD.Geometry
 
         public static Vector3d XAxis => new Vector3d(1, 0, 0);
 
-        public static Vector3d YAxis => new Vector3d(0, 1, 0);
-
         public static Vector3d ZAxis => new Vector3d(0, 0, 1);
 
         public double Length => Math.Sqrt(X * X + Y * Y + Z * Z);
 
         public Vector3d GetNormal() => Length == 0 ? this : this / Length;
 
-        public Vector3d Negate() => this * -1;
-
         public double DotProduct(Vector3d v) => X * v.X + Y * v.Y + Z * v.Z;
 
         public Vector3d CrossProduct(Vector3d v) => new Vector3d(Y * v.Z - Z * v.Y, Z * v.X - X * v.Z, X * v.Y - Y * v.X);
 
-        public Vector3d MultiplyBy(double s) => this * s;
-
-        public Vector3d GetPerpendicularVector() => Math.Abs(X) < 1e-12 && Math.Abs(Y) < 1e-12 ? XAxis : new Vector3d(-Y, X, 0).GetNormal();
-
         public double GetAngleTo(Vector3d v) => Math.Acos(Math.Max(-1, Math.Min(1, DotProduct(v) / (Length * v.Length))));
-
-        public double GetAngleTo(Vector3d v, Vector3d reference)
-        {
-            double a = GetAngleTo(v);
-            return CrossProduct(v).DotProduct(reference) < 0 ? 2 * Math.PI - a : a;
-        }
 
         public double AngleOnPlane(Plane plane)
         {
@@ -224,23 +140,11 @@ namespace Autodesk.AutoCAD.Geometry
             return a < 0 ? a + 2 * Math.PI : a;
         }
 
-        public bool IsParallelTo(Vector3d v) => CrossProduct(v).Length <= 1e-10 * Length * v.Length;
-
-        public Vector3d RotateBy(double angle, Vector3d axis) => Matrix3d.Rotation(angle, axis, Point3d.Origin).Apply(this);
-
         public Vector3d TransformBy(Matrix3d m) => m.Apply(this);
-
-        public Vector2d Convert2d(Plane plane) => new Vector2d(X, Y);
 
         public static Vector3d operator *(Vector3d v, double s) => new Vector3d(v.X * s, v.Y * s, v.Z * s);
 
-        public static Vector3d operator *(double s, Vector3d v) => v * s;
-
         public static Vector3d operator /(Vector3d v, double s) => new Vector3d(v.X / s, v.Y / s, v.Z / s);
-
-        public static Vector3d operator +(Vector3d a, Vector3d b) => new Vector3d(a.X + b.X, a.Y + b.Y, a.Z + b.Z);
-
-        public static Vector3d operator -(Vector3d a, Vector3d b) => new Vector3d(a.X - b.X, a.Y - b.Y, a.Z - b.Z);
 
         public static Vector3d operator -(Vector3d a) => a * -1;
 
@@ -259,14 +163,10 @@ namespace Autodesk.AutoCAD.Geometry
     {
         public Scale3d(double factor)
         {
-            X = Y = Z = factor;
+            X = factor;
         }
 
         public double X { get; }
-
-        public double Y { get; }
-
-        public double Z { get; }
     }
 
     // A 4x4 affine matrix, row-major; points are column vectors.
@@ -280,8 +180,6 @@ namespace Autodesk.AutoCAD.Geometry
         }
 
         private double[] M => m ?? new double[] { 1, 0, 0, 0, 0, 1, 0, 0, 0, 0, 1, 0, 0, 0, 0, 1 };
-
-        public double this[int row, int column] => M[row * 4 + column];
 
         public static Matrix3d Identity => new Matrix3d(null);
 
@@ -303,8 +201,6 @@ namespace Autodesk.AutoCAD.Geometry
             Vector3d o = center.GetAsVector();
             return Displacement(o) * r * Displacement(-o);
         }
-
-        public static Matrix3d Mirroring(Point3d p) => Scaling(-1, p);
 
         public static Matrix3d Mirroring(Line3d line)
         {
@@ -342,10 +238,6 @@ namespace Autodesk.AutoCAD.Geometry
             }
             return new Matrix3d(r);
         }
-
-        public Matrix3d PreMultiplyBy(Matrix3d left) => left * this;
-
-        public Matrix3d PostMultiplyBy(Matrix3d right) => this * right;
 
         // Inverse of an affine matrix: invert the 3x3 part, then the translation.
         public Matrix3d Inverse()
@@ -430,12 +322,6 @@ namespace Autodesk.AutoCAD.Geometry
             MaxPoint = new Point3d(Math.Max(MaxPoint.X, p.X), Math.Max(MaxPoint.Y, p.Y), Math.Max(MaxPoint.Z, p.Z));
         }
 
-        public void AddExtents(Extents3d e)
-        {
-            AddPoint(e.MinPoint);
-            AddPoint(e.MaxPoint);
-        }
-
         internal static Extents3d Of(IEnumerable<Point3d> points)
         {
             Extents3d e = default(Extents3d);
@@ -469,16 +355,6 @@ namespace Autodesk.AutoCAD.Geometry
         public Vector3d Direction { get; }
     }
 
-    public partial class PointOnCurve3d
-    {
-        internal PointOnCurve3d(Point3d p)
-        {
-            Point = p;
-        }
-
-        public Point3d Point { get; }
-    }
-
     public partial class LineSegment3d
     {
         public LineSegment3d(Point3d start, Point3d end)
@@ -491,21 +367,7 @@ namespace Autodesk.AutoCAD.Geometry
 
         public Point3d EndPoint { get; }
 
-        public Point3d MidPoint => StartPoint + (EndPoint - StartPoint) * 0.5;
-
-        public double Length => StartPoint.DistanceTo(EndPoint);
-
         public Vector3d Direction => (EndPoint - StartPoint).GetNormal();
-
-        public PointOnCurve3d GetClosestPointTo(Point3d p) => new PointOnCurve3d(Closest(StartPoint, EndPoint, p));
-
-        public bool IsOn(Point3d p) => Closest(StartPoint, EndPoint, p).DistanceTo(p) <= 1e-9;
-
-        public Point3d[] IntersectWith(LineSegment3d other)
-        {
-            Point3d? x = Intersect(StartPoint, EndPoint, other.StartPoint, other.EndPoint, false);
-            return x.HasValue ? new[] { x.Value } : null;
-        }
 
         internal static Point3d Closest(Point3d a, Point3d b, Point3d p)
         {
@@ -541,15 +403,6 @@ namespace Autodesk.AutoCAD.Geometry
     {
         private readonly List<Point3d> items = new List<Point3d>();
 
-        public Point3dCollection()
-        {
-        }
-
-        public Point3dCollection(Point3d[] points)
-        {
-            items.AddRange(points);
-        }
-
         public int Count => items.Count;
 
         public Point3d this[int i]
@@ -563,16 +416,6 @@ namespace Autodesk.AutoCAD.Geometry
             items.Add(p);
             return items.Count - 1;
         }
-
-        public void Insert(int i, Point3d p) => items.Insert(i, p);
-
-        public void RemoveAt(int i) => items.RemoveAt(i);
-
-        public void Clear() => items.Clear();
-
-        public bool Contains(Point3d p) => items.Contains(p);
-
-        public int IndexOf(Point3d p) => items.IndexOf(p);
 
         public IEnumerator<Point3d> GetEnumerator() => items.GetEnumerator();
 

@@ -1,6 +1,5 @@
-// Stand-in for AutoCAD's hatch entity: pattern or gradient settings and boundary loops. Not Autodesk's code.
+// Stand-in for AutoCAD's hatch entity: pattern or gradient settings. Not Autodesk's code.
 using System.Collections.Generic;
-using System.Linq;
 using Autodesk.AutoCAD.Colors;
 using Autodesk.AutoCAD.Geometry;
 
@@ -8,35 +7,21 @@ namespace Autodesk.AutoCAD.DatabaseServices
 {
     public enum HatchPatternType
     {
-        UserDefined = 0,
-        PreDefined = 1,
-        CustomDefined = 2
+        PreDefined = 1
     }
 
     public enum HatchObjectType
     {
-        HatchObject = 0,
         GradientObject = 1
     }
 
     public enum GradientPatternType
     {
-        PreDefinedGradient = 0,
-        UserDefinedGradient = 1
+        PreDefinedGradient = 0
     }
 
     public enum HatchStyle
     {
-        Normal = 0,
-        Outer = 1,
-        Ignore = 2
-    }
-
-    public enum HatchLoopTypes
-    {
-        Default = 0,
-        External = 1,
-        Outermost = 16
     }
 
     public partial struct GradientColor
@@ -54,8 +39,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
     public partial class Hatch : Entity
     {
-        private readonly List<ObjectId> loops = new List<ObjectId>();
-
         public override string DxfName => "HATCH";
 
         public HatchPatternType PatternType { get; private set; } = HatchPatternType.PreDefined;
@@ -78,8 +61,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
         public bool Associative { get; set; }
 
-        public int NumberOfLoops => loops.Count;
-
         public void SetHatchPattern(HatchPatternType type, string name)
         {
             PatternType = type;
@@ -90,20 +71,14 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
         public void SetGradientColors(GradientColor[] colors) => GradientColors = colors;
 
-        public void AppendLoop(HatchLoopTypes type, ObjectIdCollection ids) => loops.AddRange(ids);
-
-        public void EvaluateHatch(bool underEstimateNumLines)
-        {
-        }
-
         public override void TransformBy(Matrix3d m)
         {
             PatternScale *= m.ScaleFactor;
         }
 
-        internal override IEnumerable<Point3d> Outline() => loops.Where(l => l.IsValid).SelectMany(l => ((Entity)l.Target).Outline()).ToList();
+        internal override IEnumerable<Point3d> Outline() => new Point3d[0];
 
-        internal override string Describe() => (HatchObjectType == HatchObjectType.GradientObject ? "gradient " + GradientName : PatternName + " scale=" + F(PatternScale) + " angle=" + Deg(PatternAngle)) + " loops=" + loops.Count;
+        internal override string Describe() => HatchObjectType == HatchObjectType.GradientObject ? "gradient " + GradientName : PatternName + " scale=" + F(PatternScale) + " angle=" + Deg(PatternAngle);
     }
 }
 

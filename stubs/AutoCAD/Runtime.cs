@@ -9,13 +9,7 @@ namespace Autodesk.AutoCAD.Runtime
     public enum CommandFlags
     {
         Modal = 0,
-        Transparent = 1,
         UsePickSet = 2,
-        Redraw = 4,
-        NoPerspective = 8,
-        NoMultiple = 16,
-        NoTileMode = 32,
-        NoPaperSpace = 64,
         Session = 0x200000
     }
 
@@ -32,14 +26,7 @@ namespace Autodesk.AutoCAD.Runtime
             Flags = flags;
         }
 
-        public CommandMethodAttribute(string groupName, string globalName, CommandFlags flags) : this(globalName, flags)
-        {
-            GroupName = groupName;
-        }
-
         public string GlobalName { get; }
-
-        public string GroupName { get; }
 
         public CommandFlags Flags { get; }
     }
@@ -64,15 +51,11 @@ namespace Autodesk.AutoCAD.Runtime
 
     public enum ErrorStatus
     {
-        OK = 0,
-        NotImplementedYet = 3,
         InvalidInput = 5,
         KeyNotFound = 20,
         DuplicateKey = 40,
         WasErased = 64,
-        NotOpenForWrite = 77,
         FileNotFound = 84,
-        BadDwgHeader = 106,
         NotApplicable = 163,
         CannotBeErasedByCaller = 251,
         NullObjectId = 74
@@ -82,10 +65,7 @@ namespace Autodesk.AutoCAD.Runtime
     {
         public Exception(ErrorStatus status) : base(status.ToString())
         {
-            ErrorStatus = status;
         }
-
-        public ErrorStatus ErrorStatus { get; }
     }
 }
 
@@ -96,11 +76,10 @@ namespace Autodesk.AutoCAD.Colors
         ByBlock = 0xC0,
         ByLayer = 0xC1,
         ByColor = 0xC2,
-        ByAci = 0xC3,
-        None = 0xC8
+        ByAci = 0xC3
     }
 
-    // An entity colour: by layer, by block, an ACI index, or true colour.
+    // An entity colour: by layer, by block or an ACI index.
     public sealed partial class Color
     {
         private Color(ColorMethod method, short index, System.Drawing.Color rgb)
@@ -115,18 +94,6 @@ namespace Autodesk.AutoCAD.Colors
         public short ColorIndex { get; }
 
         internal System.Drawing.Color Rgb { get; }
-
-        public byte Red => Rgb.R;
-
-        public byte Green => Rgb.G;
-
-        public byte Blue => Rgb.B;
-
-        public bool IsByLayer => ColorMethod == ColorMethod.ByLayer;
-
-        public bool IsByBlock => ColorMethod == ColorMethod.ByBlock;
-
-        public bool IsByAci => ColorMethod == ColorMethod.ByAci;
 
         public System.Drawing.Color ColorValue => Rgb;
 
@@ -143,16 +110,6 @@ namespace Autodesk.AutoCAD.Colors
             return new Color(ColorMethod.ByAci, index, System.Drawing.Color.Empty);
         }
 
-        public static Color FromRgb(byte red, byte green, byte blue)
-        {
-            return new Color(ColorMethod.ByColor, -1, System.Drawing.Color.FromArgb(red, green, blue));
-        }
-
-        public static Color FromColor(System.Drawing.Color color)
-        {
-            return FromRgb(color.R, color.G, color.B);
-        }
-
         public override string ToString()
         {
             switch (ColorMethod)
@@ -161,8 +118,6 @@ namespace Autodesk.AutoCAD.Colors
                     return "BYLAYER";
                 case ColorMethod.ByBlock:
                     return "BYBLOCK";
-                case ColorMethod.ByColor:
-                    return Red + "," + Green + "," + Blue;
                 default:
                     return ColorIndex.ToString();
             }

@@ -11,7 +11,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
 {
     public enum DxfCode
     {
-        Invalid = -9999,
         Operator = -4,
         Start = 0,
         Text = 1,
@@ -24,23 +23,14 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
     public enum LispDataType
     {
-        None = 5000,
         Double = 5001,
         Point2d = 5002,
         Int16 = 5003,
-        Angle = 5004,
         Text = 5005,
         ObjectId = 5006,
         SelectionSet = 5007,
-        Orientation = 5008,
         Point3d = 5009,
-        Int32 = 5010,
-        Void = 5014,
-        ListBegin = 5016,
-        ListEnd = 5017,
-        DottedPair = 5018,
-        Nil = 5019,
-        T_atom = 5021
+        Int32 = 5010
     }
 
     public partial struct TypedValue
@@ -49,10 +39,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
         {
             TypeCode = (short)typeCode;
             Value = value;
-        }
-
-        public TypedValue(int typeCode) : this(typeCode, null)
-        {
         }
 
         public short TypeCode { get; }
@@ -96,10 +82,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public static HostApplicationServices Current { get; } = new HostApplicationServices();
 
         public static Database WorkingDatabase { get; set; }
-
-        public string UserRegistryProductRootKey => @"Software\Autodesk\AutoCAD\R19.1\ACAD-D001:804";
-
-        public string MachineRegistryProductRootKey => UserRegistryProductRootKey;
 
         // The support path: the host's folder, then the folders of the loaded plug-ins, then the current folder.
         internal static readonly List<string> SupportPath = new List<string> { AppDomain.CurrentDomain.BaseDirectory };
