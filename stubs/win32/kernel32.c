@@ -259,14 +259,10 @@ static void release_semaphore_reference(struct semaphore *semaphore)
     pthread_mutex_unlock(&table_lock);
 }
 
-/* WaitForSingleObject(handle, milliseconds): takes one count of a semaphore, waiting at most the given
-   time; a file handle is always signalled. */
+/* WaitForSingleObject(handle, milliseconds): takes one count of a semaphore (the only handles the
+   plug-in waits on), waiting at most the given time. */
 unsigned int WaitForSingleObject(intptr_t handle, unsigned int milliseconds)
 {
-    if (win32_handle_kind(handle) == HANDLE_FILE)
-    {
-        return WAIT_OBJECT_0;
-    }
     struct semaphore *semaphore = win32_handle_get(handle, HANDLE_SEMAPHORE);
     if (semaphore == NULL)
     {

@@ -3,8 +3,7 @@
    ends at once with ERROR_NO_MORE_ITEMS and no interface of it has details. */
 #include "win32stub.h"
 
-#include <stdlib.h>
-#include <string.h>
+#include <stddef.h>
 
 struct device_interface_data
 {
@@ -14,26 +13,16 @@ struct device_interface_data
     intptr_t reserved;
 };
 
-struct device_info_set
-{
-    unsigned char class_guid[16];
-    int flags;
-};
+/* What every set holds: the number of its devices, 0. */
+static int no_devices;
 
 /* SetupDiGetClassDevsA(class guid, enumerator, parent window, flags): a new set holding the devices
    of the class: none. */
 intptr_t SetupDiGetClassDevsA(const unsigned char *class_guid, int enumerator, int parent, int flags)
 {
-    struct device_info_set *set = calloc(1, sizeof(struct device_info_set));
-    if (class_guid != NULL)
-    {
-        memcpy(set->class_guid, class_guid, sizeof(set->class_guid));
-    }
-    set->flags = flags;
-    intptr_t handle = win32_handle_add(HANDLE_DEVICE_INFO_SET, set);
+    intptr_t handle = win32_handle_add(HANDLE_DEVICE_INFO_SET, &no_devices);
     if (handle == 0)
     {
-        free(set);
         win32_set_last_error(ERROR_NOT_ENOUGH_MEMORY);
         return INVALID_HANDLE_VALUE;
     }
@@ -77,12 +66,10 @@ int SetupDiGetDeviceInterfaceDetailA(intptr_t handle, const struct device_interf
 
 int SetupDiDestroyDeviceInfoList(intptr_t handle)
 {
-    struct device_info_set *set = win32_handle_remove(handle, HANDLE_DEVICE_INFO_SET);
-    if (set == NULL)
+    if (win32_handle_remove(handle, HANDLE_DEVICE_INFO_SET) == NULL)
     {
         win32_set_last_error(ERROR_INVALID_HANDLE);
         return 0;
     }
-    free(set);
     return 1;
 }

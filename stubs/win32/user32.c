@@ -4,20 +4,12 @@
 #include "win32stub.h"
 
 #include <stdio.h>
-#include <stdlib.h>
 
 #define WH_MIN (-1)
 #define WH_MAX 14
 
-struct hook
-{
-    int type;
-    void *procedure;
-    intptr_t module;
-    int thread_id;
-};
-
-/* SetWindowsHookEx(type, procedure, module, thread id): installs a hook and returns its handle. */
+/* SetWindowsHookEx(type, procedure, module, thread id): installs a hook (the handle table keeps its
+   procedure) and returns its handle. */
 int SetWindowsHookEx(int type, void *procedure, intptr_t module, int thread_id)
 {
     if (type < WH_MIN || type > WH_MAX)
@@ -30,15 +22,9 @@ int SetWindowsHookEx(int type, void *procedure, intptr_t module, int thread_id)
         win32_set_last_error(ERROR_INVALID_FILTER_PROC);
         return 0;
     }
-    struct hook *hook = malloc(sizeof(struct hook));
-    hook->type = type;
-    hook->procedure = procedure;
-    hook->module = module;
-    hook->thread_id = thread_id;
-    intptr_t handle = win32_handle_add(HANDLE_HOOK, hook);
+    intptr_t handle = win32_handle_add(HANDLE_HOOK, procedure);
     if (handle == 0)
     {
-        free(hook);
         win32_set_last_error(ERROR_NOT_ENOUGH_MEMORY);
         return 0;
     }
@@ -48,13 +34,11 @@ int SetWindowsHookEx(int type, void *procedure, intptr_t module, int thread_id)
 
 int UnhookWindowsHookEx(int handle)
 {
-    struct hook *hook = win32_handle_remove(handle, HANDLE_HOOK);
-    if (hook == NULL)
+    if (win32_handle_remove(handle, HANDLE_HOOK) == NULL)
     {
         win32_set_last_error(ERROR_INVALID_HOOK_HANDLE);
         return 0;
     }
-    free(hook);
     return 1;
 }
 
