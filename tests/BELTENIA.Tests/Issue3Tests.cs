@@ -27,7 +27,8 @@ namespace BELTENIA.Tests
             string first = StartHost(home, script);
             string written = File.ReadAllText(state);
             string second = StartHost(home, script);
-            Assert.Contains("=================", first);
+            Assert.Contains("Model space:", first);
+            Assert.DoesNotContain("Initialize failed", first + second);
             Assert.DoesNotContain("No licence", first + second);
             Assert.Equal(written, File.ReadAllText(state));
             Directory.Delete(home, true);
