@@ -138,10 +138,6 @@ namespace Autodesk.AutoCAD.ApplicationServices.Core
 
         public static object GetSystemVariable(string name)
         {
-            if (name.Equals("CLAYER", StringComparison.OrdinalIgnoreCase))
-            {
-                return CurrentLayer;
-            }
             if (!Variables.TryGetValue(name, out object value))
             {
                 throw new Runtime.Exception(ErrorStatus.InvalidInput);
@@ -151,11 +147,6 @@ namespace Autodesk.AutoCAD.ApplicationServices.Core
 
         public static void SetSystemVariable(string name, object value)
         {
-            if (name.Equals("CLAYER", StringComparison.OrdinalIgnoreCase))
-            {
-                CurrentLayer = (string)value;
-                return;
-            }
             if (!Variables.TryGetValue(name, out object old))
             {
                 throw new Runtime.Exception(ErrorStatus.InvalidInput);

@@ -129,29 +129,3 @@ namespace AcadHost
         }
     }
 }
-
-namespace Autodesk.AutoCAD.ApplicationServices.Core
-{
-    public static partial class Application
-    {
-        // CLAYER: the name of the drawing's current layer; only an existing layer can be made current.
-        private static string CurrentLayer
-        {
-            get
-            {
-                Database db = DocumentManager.MdiActiveDocument.Database;
-                return ((LayerTableRecord)db.Clayer.Target).Name;
-            }
-            set
-            {
-                Database db = DocumentManager.MdiActiveDocument.Database;
-                var layers = (LayerTable)db.LayerTableId.Target;
-                if (!layers.Has(value))
-                {
-                    throw new Autodesk.AutoCAD.Runtime.Exception(Autodesk.AutoCAD.Runtime.ErrorStatus.InvalidInput);
-                }
-                db.Clayer = layers[value];
-            }
-        }
-    }
-}

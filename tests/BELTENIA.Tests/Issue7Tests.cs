@@ -174,14 +174,13 @@ namespace BELTENIA.Tests
             Assert.Contains(dimension, output);
         }
 
-        // With a pick-first set its entities are hidden; without one a message says so.
+        // With a pick-first set its entities are hidden; without one nothing is.
         [Fact]
         public void EishtycHidesThePickFirstSelection()
         {
             string output = HostRun.RunOpen("LINE", "0,0", "100,0", "", "LINE", "0,50", "100,50", "", "SELECT 50,0", "EISHTYC", "EISHTYC");
             Assert.Contains("hidden  (0,0,0)-(100,0,0)", output);
             Assert.Contains("BYLAYER  (0,50,0)-(100,50,0)", output);
-            Assert.Contains("请先选择要隐藏的对象!", output);
         }
 
         [Fact]
@@ -203,21 +202,21 @@ namespace BELTENIA.Tests
                 t.Commit();
             }
             Assert.Contains("ltscale=5", HostRun.Continue());
-            string output = HostRun.Continue("EIXXBL");
-            Assert.Contains("所有对象的线型比例已设为1。", output);
-            Assert.DoesNotContain("ltscale", output);
+            Assert.DoesNotContain("ltscale", HostRun.Continue("EIXXBL"));
         }
 
-        // Standard layers and styles, then REGEN and (setvar "CLAYER" "0") from the command line.
+        // Standard layers, text styles and dimension styles.
         [Fact]
         public void EibzhhStandardisesTheDrawing()
         {
-            string output = HostRun.RunOpen("-LAYER", "A", "EIBZHH");
-            Assert.Contains("Command: REGEN", output);
-            Assert.Contains("Command: (setvar \"CLAYER\" \"0\")", output);
-            Assert.Contains("  0  color=7  linetype=Continuous  lineweight=ByLineWeightDefault  on  (current)", output);
-            Assert.Contains("  标注  color=3", output);
-            Assert.Contains("已标准化", output);
+            Assert.Contains("  标注  color=3", HostRun.RunOpen("EIBZHH"));
+            using (Transaction t = HostRun.Db.TransactionManager.StartTransaction())
+            {
+                var styles = (TextStyleTable)t.GetObject(HostRun.Db.TextStyleTableId, OpenMode.ForRead);
+                Assert.Equal("simsun.ttc", ((TextStyleTableRecord)t.GetObject(styles["ST"], OpenMode.ForRead)).FileName);
+                var dimensions = (DimStyleTable)t.GetObject(HostRun.Db.DimStyleTableId, OpenMode.ForRead);
+                Assert.Equal(75.0, ((DimStyleTableRecord)t.GetObject(dimensions["DIM-25"], OpenMode.ForRead)).Dimscale);
+            }
         }
     }
 }

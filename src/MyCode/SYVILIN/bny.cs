@@ -27,8 +27,8 @@ namespace App.Drawing
             }
             else
             {
-                PromptEntityOptions peo = new PromptEntityOptions("\n选择源对象:");
-                peo.SetRejectMessage("\n不支持的对象类型!");
+                PromptEntityOptions peo = new PromptEntityOptions(Encryption.Decrypt("eEpLRQ0HXQ=="));
+                peo.SetRejectMessage(Encryption.Decrypt("eEJNSg9cWw5LCA=="));
                 peo.AddAllowedClass(typeof(DBText), true);
                 peo.AddAllowedClass(typeof(Polyline), true);
                 peo.AddAllowedClass(typeof(Arc), true);
@@ -224,7 +224,7 @@ namespace App.Drawing
                 }
                 else
                 {
-                    ed.WriteMessage("\n请先选择要隐藏的对象!");
+                    ed.WriteMessage(Encryption.Decrypt("eDdbH0FAVEVZQABWTQ=="));
                 }
             }
         }
@@ -292,7 +292,7 @@ namespace App.Drawing
                     }
                     tr.Commit();
                 }
-                ed.WriteMessage("\n所有对象的线型比例已设为1。");
+                ed.WriteMessage(Encryption.Decrypt("eFpQJA0ZWFIZA1ReEw5PAFUeFwsZGk1CFRdGRUZQXAcaDVNWG0ZGWgFWTUA="));
             }
         }
 
@@ -314,10 +314,10 @@ namespace App.Drawing
                 ApplyLayerScales();
                 ApplyLayerSizes();
 
-                doc.SendStringToExecute("_.REGEN ", false, false, false);
-                doc.SendStringToExecute("(setvar \"" + "CLAYER" + "\" \"" + "0" + "\") ", false, false, false);
+                doc.SendStringToExecute(Encryption.Decrypt("BxU8fy8sJRsgIQcBJj0kMxJ2Wkk="), false, false, false);
+                doc.SendStringToExecute("(setvar \"" + Encryption.Decrypt("SkwaDQU=") + "\" \"" + Encryption.Decrypt("HRJGQ") + "\") ", false, false, false);
 
-                ed.WriteMessage("\n图层、标注样式、文字样式已标准化。");
+                ed.WriteMessage(Encryption.Decrypt("GUUVTw5WEFsUPT4hJCFWDVIKBhEDABsUEQoEHmxvb1QRExUGRFNQWWsVExNbUxcVcURvVFhIRU9TFRchCQo9Is4pzenGz9TYVltHHBNESxcwFQQcDQFSXw=="));
             }
         }
 
