@@ -6,7 +6,7 @@ using Xunit;
 namespace BELTENIA.Tests
 {
     // Layer commands: each job runs through the host on a drawing its script builds.
-    public class Issue4Tests
+    public class LayerCommandTests
     {
         // Layers A (a line at y=0), B (a circle at 50,50) and C (a line at y=100); layer 0 current.
         private static readonly string[] Drawing =

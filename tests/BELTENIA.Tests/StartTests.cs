@@ -6,7 +6,7 @@ using Xunit;
 
 namespace BELTENIA.Tests
 {
-    public class Issue2Tests
+    public class StartTests
     {
         // The start: network time inside 9-15 h opens the gate, outside it keeps it shut.
         [Theory]

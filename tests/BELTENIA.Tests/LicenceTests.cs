@@ -12,7 +12,7 @@ using Xunit;
 
 namespace BELTENIA.Tests
 {
-    public class Issue3Tests
+    public class LicenceTests
     {
         // A fresh machine (an empty home) is granted: the start's licensed classes print the banner; the
         // state the first start writes is found on the next one, which leaves it as it is.
@@ -53,8 +53,8 @@ namespace BELTENIA.Tests
         private static string RefusedState(string serverUrl, string serviceUrl)
         {
             TrialLicenseProvider provider = new TrialLicenseProvider();
-            provider.GetLicense(null, typeof(Issue3Tests), null, true);
-            LicenseException refusal = Assert.Throws<LicenseException>(() => provider.InvokeCommand(null, typeof(Issue3Tests), null, true, true, false, true, serverUrl, serviceUrl, null, false, true, false));
+            provider.GetLicense(null, typeof(LicenceTests), null, true);
+            LicenseException refusal = Assert.Throws<LicenseException>(() => provider.InvokeCommand(null, typeof(LicenceTests), null, true, true, false, true, serverUrl, serviceUrl, null, false, true, false));
             return refusal.Message.Substring(refusal.Message.LastIndexOf(' ') + 1);
         }
 

@@ -1,4 +1,4 @@
-// Stand-in for AutoCAD (issue 6 part): the jig cursor, the selection and block members the editing
+// Stand-in for AutoCAD: the jig cursor, the selection and block members the editing
 // commands call, and the host's keyboard, where keys sent by the Windows Script Host stand-in
 // (WshShell.SendKeys) are typed at the command line. Not Autodesk's code.
 using System.Collections.Generic;

@@ -1,6 +1,6 @@
-// Stand-in additions for issue 7 (text, label and dimension tools): the host commands a script uses to
-// set up dimensions (DIMLINEAR, DIMALIGNED), REGEN, and the command line's AutoLISP (setvar ...) that the
-// plug-in sends with SendStringToExecute. Not Autodesk's code.
+// Stand-in additions for the text, label and dimension tools: the host commands a script uses to set up
+// dimensions (DIMLINEAR, DIMALIGNED), REGEN, and the command line's AutoLISP ((setvar ...), (princ ...),
+// (vl-cmdf ...)) that the plug-in sends with SendStringToExecute. Not Autodesk's code.
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -4,7 +4,7 @@ using Xunit;
 namespace BELTENIA.Tests
 {
     // The drawing jigs, each run from a script through the host (one script line per jig sample).
-    public class Issue5Tests
+    public class JigTests
     {
         private static string Run(double pageWidth, params string[] script)
         {

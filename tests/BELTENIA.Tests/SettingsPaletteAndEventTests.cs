@@ -13,7 +13,7 @@ using CoreApp = Autodesk.AutoCAD.ApplicationServices.Core.Application;
 
 namespace BELTENIA.Tests
 {
-    public class Issue8Tests
+    public class SettingsPaletteAndEventTests
     {
         // Whether the input language was set since the last look (Mono lists one language, "US"; a set
         // language is that very object, an unset one a copy of it), and forget it.
