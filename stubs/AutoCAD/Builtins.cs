@@ -1,5 +1,7 @@
 // The few AutoCAD commands the stand-in host provides so that a script can set up a drawing:
-// LINE, PLINE, TEXT, CIRCLE and -LAYER (make a layer and set it current, or unlock layers). Not Autodesk's code.
+// LINE, PLINE, TEXT, CIRCLE and -LAYER (make a layer and set it current, or unlock layers);
+// and ZOOM Extents and QSAVE, which the plug-in sends. Not Autodesk's code.
+using System.IO;
 using System.Linq;
 using Autodesk.AutoCAD.ApplicationServices.Core;
 using Autodesk.AutoCAD.DatabaseServices;
@@ -146,6 +148,34 @@ namespace AcadHost
                 Db.Clayer = layers.Has(name.StringResult) ? layers[name.StringResult] : layers.Add(new LayerTableRecord { Name = name.StringResult });
                 t.Commit();
             }
+        }
+
+        // The stand-in has no view: Extents reports the extents of the drawing's model space.
+        [CommandMethod("ZOOM")]
+        public static void Zoom()
+        {
+            PromptResult option = Ed.GetKeywords(new PromptKeywordOptions("Enter an option [Extents]:", "Extents"));
+            if (option.Status != PromptStatus.OK)
+            {
+                return;
+            }
+            var entities = ((BlockTableRecord)Db.ModelSpaceId.Target).Entities.ToList();
+            if (entities.Count == 0)
+            {
+                Ed.WriteMessage("\nThe drawing is empty.");
+                return;
+            }
+            Extents3d extents = Extents3d.Of(entities.SelectMany(e => new[] { e.GeometricExtents.MinPoint, e.GeometricExtents.MaxPoint }));
+            Ed.WriteMessage("\nExtents: " + extents.MinPoint + "-" + extents.MaxPoint);
+        }
+
+        // Saves the drawing under its file name; a drawing that has none is Drawing1.dwg in the current folder.
+        [CommandMethod("QSAVE")]
+        public static void Qsave()
+        {
+            string file = Path.GetFullPath(Db.Filename.Length > 0 ? Db.Filename : "Drawing1.dwg");
+            Db.SaveAs(file, DwgVersion.AC1024);
+            Ed.WriteMessage("\nSaved " + file);
         }
     }
 }

@@ -100,7 +100,7 @@ namespace AcadHost
             return tokens;
         }
 
-        // An AutoLISP expression typed at the command line; the stand-in knows (setvar "NAME" value).
+        // An AutoLISP expression typed at the command line; the stand-in knows (setvar "NAME" value), (vl-cmdf ...) and (princ ...).
         private static void Lisp(string expression)
         {
             Out.WriteLine("Command: " + expression);
@@ -116,6 +116,15 @@ namespace AcadHost
                 catch (Autodesk.AutoCAD.Runtime.Exception)
                 {
                     Out.WriteLine("; error: AutoCAD variable setting rejected: " + parts[1] + " " + parts[2]);
+                }
+                return;
+            }
+            if (parts.Length > 0 && parts[0].Equals("vl-cmdf", StringComparison.OrdinalIgnoreCase))
+            {
+                // The string arguments are typed at the command line next, a word each.
+                for (int i = parts.Length - 1; i > 0; i--)
+                {
+                    Pending.AddFirst(parts[i].Trim('"'));
                 }
                 return;
             }

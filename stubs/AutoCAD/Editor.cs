@@ -75,18 +75,21 @@ namespace Autodesk.AutoCAD.EditorInput
 
         public string GetDisplayString(bool showNoDefault) => items.Count == 0 ? "" : "[" + string.Join("/", items.Where(k => k.Visible).Select(k => k.DisplayName)) + "]";
 
-        // A typed answer matches a keyword by its local or global name, or by an unambiguous start of one.
+        // A typed answer matches a keyword by its local or global name, or by an unambiguous start of one;
+        // with "_" before it, by the global name or its start alone.
         internal string Match(string answer)
         {
+            bool global = answer.StartsWith("_");
+            answer = global ? answer.Substring(1) : answer;
             foreach (Keyword k in items)
             {
-                if (k.Enabled && (string.Equals(k.LocalName, answer, StringComparison.OrdinalIgnoreCase) || string.Equals(k.GlobalName, answer, StringComparison.OrdinalIgnoreCase)))
+                if (k.Enabled && ((!global && string.Equals(k.LocalName, answer, StringComparison.OrdinalIgnoreCase)) || string.Equals(k.GlobalName, answer, StringComparison.OrdinalIgnoreCase)))
                 {
                     return k.GlobalName;
                 }
             }
-            List<Keyword> starts = items.Where(k => k.Enabled && answer.Length > 0 && k.LocalName.StartsWith(answer, StringComparison.OrdinalIgnoreCase)).ToList();
-            return starts.Count == 1 ? starts[0].GlobalName : null;
+            List<string> starts = items.Where(k => k.Enabled && answer.Length > 0 && (global ? k.GlobalName : k.LocalName).StartsWith(answer, StringComparison.OrdinalIgnoreCase)).Select(k => k.GlobalName).Distinct().ToList();
+            return starts.Count == 1 ? starts[0] : null;
         }
 
         public IEnumerator<Keyword> GetEnumerator() => items.GetEnumerator();

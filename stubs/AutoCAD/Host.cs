@@ -88,6 +88,8 @@ namespace AcadHost
             HostApplicationServices.SupportPath.Add(Path.GetDirectoryName(plugin.Location));
             Out.WriteLine("Command: NETLOAD " + Path.GetFileName(plugin.Location));
             RegisterCommands(plugin);
+            // The dialogs and message boxes of the start are answered too.
+            HookDialogs();
             var start = plugin.GetCustomAttribute<ExtensionApplicationAttribute>();
             if (start != null)
             {

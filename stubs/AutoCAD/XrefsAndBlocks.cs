@@ -1,7 +1,8 @@
 // Stand-in for the part of AutoCAD's DatabaseServices that the layer commands call for external references:
 // the drawing's xref graph (the host drawing and one node per xref block) and resolving xrefs.
 // The stand-in reads no DWG files, so a drawing holds no external references and there is nothing to resolve.
-// Entities follow their layer when it is renamed. Also the host commands BLOCK and -INSERT, with which a script makes block references for the layer commands.
+// Entities follow their layer when it is renamed. Also the host commands BLOCK and -INSERT, with which a script makes block references for the layer commands,
+// and -XREF Bind, which the plug-in sends.
 // Not Autodesk's code.
 using System.Collections.Generic;
 using System.IO;
@@ -116,6 +117,25 @@ namespace AcadHost
                 }
                 t.Commit();
             }
+        }
+
+        // -XREF Bind: the xrefs of the drawing whose names match the pattern; the stand-in reads no DWG, so it finds none.
+        [CommandMethod("-XREF")]
+        public static void Xref()
+        {
+            PromptResult option = Ed.GetKeywords(new PromptKeywordOptions("Enter an option [Bind]:", "Bind"));
+            if (option.Status != PromptStatus.OK)
+            {
+                return;
+            }
+            PromptResult names = Ed.GetString(new PromptStringOptions("Enter xref name(s) to bind:"));
+            if (names.Status != PromptStatus.OK)
+            {
+                return;
+            }
+            XrefGraph graph = Db.GetHostDwgXrefGraph(true);
+            int found = Enumerable.Range(1, graph.NumNodes - 1).Count(i => SelectionFilter.Wild(names.StringResult, graph.GetXrefNode(i).Name));
+            Ed.WriteMessage("\nXrefs matching \"" + names.StringResult + "\": " + found);
         }
 
         // -INSERT: block name and insertion point; the reference goes on the current layer.

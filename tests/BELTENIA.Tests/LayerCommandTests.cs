@@ -92,6 +92,8 @@ namespace BELTENIA.Tests
         public void EixcxshWithoutSelectionTurnsLayersBackOn()
         {
             string output = Run("SELECT 50,0", "EIXCXSH", "EIXCXSH");
+            Assert.DoesNotContain("; error:", output);
+            Assert.Contains("底图已转换静态", output);
             Assert.Contains(Layer("B", "on\n"), output.Replace("\r", ""));
             Assert.Contains(Layer("0", "on  (current)"), output);
         }
@@ -220,11 +222,21 @@ namespace BELTENIA.Tests
         }
 
         [Fact]
-        public void EishkCommandsSendTheirCommandStrings()
+        public void Eishk1ZoomsToTheExtentsOfTheDrawing()
         {
-            string output = Run("EISHK1", "EISHK2");
-            Assert.Contains("Command: ZOOM", output);
-            Assert.Contains("Command: QSAVE", output);
+            string output = HostRun.RunOpen("LINE", "0,0", "100,0", "", "CIRCLE", "50,50", "10", "EISHK1");
+            Assert.Contains("Extents: (0,0,0)-(100,60,0)", output);
+        }
+
+        [Fact]
+        public void Eishk2SavesTheDrawing()
+        {
+            string file = System.IO.Path.GetFullPath("Drawing1.dwg");
+            System.IO.File.Delete(file);
+            string output = Run("EISHK2");
+            Assert.Contains("Saved " + file, output);
+            Assert.Contains("CIRCLE  layer=B", System.IO.File.ReadAllText(file));
+            System.IO.File.Delete(file);
         }
 
         [Fact]
