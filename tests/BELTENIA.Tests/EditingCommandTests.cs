@@ -154,6 +154,7 @@ namespace BELTENIA.Tests
             Assert.Contains("TEXT  layer=0[5-10]  color=BYLAYER  \"5\"", output);
             Assert.Contains("TEXT  layer=0[10-20]  color=BYLAYER  \"15\"", output);
             Assert.Contains("TEXT  layer=0[20-30]  color=BYLAYER  \"30\"", output);
+            Assert.Contains("  0[10-20]  color=1  linetype=Continuous  lineweight=LineWeight015", output);
         }
 
         [Fact]

@@ -21,11 +21,13 @@ namespace BELTENIA.Tests
 
         private static string Layer(string name, string state) => "  " + name + "  color=7  linetype=Continuous  lineweight=ByLineWeightDefault  " + state;
 
+        // The later of two keywords in a row gives the layer; Enter after a keyword ends the polyline.
         [Fact]
         public void EiddxDrawsAChainedPolylineOnTheLayerOfTheKeyword()
         {
-            string output = Run("EIDDX", "0,0", "100,0", "ddgd", "100,100", "200,100", "C");
+            string output = Run("EIDDX", "0,0", "100,0", "fddk", "ddgd", "100,100", "200,100", "C", "EIDDX", "0,500", "100,500", "fddk", "");
             Assert.Contains("LWPOLYLINE  layer=图层31  color=BYLAYER  closed (0,0) w=16/16 (100,0) w=16/16 (100,100) w=16/16 (200,100) w=16/16", output);
+            Assert.EndsWith("(100,500)", output.Split('\n').Single(l => l.Contains("(0,500)")).Replace(" w=16/16", "").Trim());
         }
 
         [Fact]

@@ -187,6 +187,7 @@ namespace App.Drawing
                         {
                             return;
                         }
+                        if (PPR.Status != PromptStatus.OK) continue;
                         sPoint = PPR.Value;
                         if (index == 2)
                         {

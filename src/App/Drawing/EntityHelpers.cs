@@ -32,30 +32,29 @@ namespace App.Drawing
         #region Layers
 
         /// <summary>
-        /// Returns the id of layer <paramref name="name"/>, creating it with the given properties when it does not exist.
+        /// Returns the id of layer <paramref name="name"/>, creating it with the given properties when it does not exist;
+        /// with <paramref name="update"/> an existing layer is given them too.
         /// </summary>
-        public static ObjectId EnsureLayer(Database db, string name, string linetype, short colorIndex, LineWeight lineWeight, bool plottable, string description)
+        public static ObjectId EnsureLayer(Database db, string name, string linetype, short colorIndex, LineWeight lineWeight, bool plottable, string description, bool update = false)
         {
             using (Transaction tr = db.TransactionManager.StartTransaction())
             {
                 LayerTable lt = (LayerTable)tr.GetObject(db.LayerTableId, OpenMode.ForRead);
-                ObjectId id;
-                if (lt.Has(name))
+                ObjectId id = lt.Has(name) ? lt[name] : ObjectId.Null;
+                if (id.IsNull || update)
                 {
-                    id = lt[name];
-                }
-                else
-                {
-                    LayerTableRecord ltr = new LayerTableRecord();
-                    ltr.Name = name;
+                    LayerTableRecord ltr = id.IsNull ? new LayerTableRecord { Name = name } : (LayerTableRecord)tr.GetObject(id, OpenMode.ForWrite);
                     ltr.Color = Color.FromColorIndex(ColorMethod.ByAci, colorIndex);
                     ltr.LinetypeObjectId = GetLinetypeId(db, tr, linetype);
                     ltr.LineWeight = lineWeight;
                     ltr.IsPlottable = plottable;
                     ltr.Description = description;
-                    lt.UpgradeOpen();
-                    id = lt.Add(ltr);
-                    tr.AddNewlyCreatedDBObject(ltr, true);
+                    if (id.IsNull)
+                    {
+                        lt.UpgradeOpen();
+                        id = lt.Add(ltr);
+                        tr.AddNewlyCreatedDBObject(ltr, true);
+                    }
                 }
                 tr.Commit();
                 return id;
@@ -79,7 +78,7 @@ namespace App.Drawing
 
         public static ObjectId AddLayer(Database db, string name, string linetype, short colorIndex, LineWeight lineWeight, bool plottable, string description)
         {
-            return EnsureLayer(db, name, linetype, colorIndex, lineWeight, plottable, description);
+            return EnsureLayer(db, name, linetype, colorIndex, lineWeight, plottable, description, true);
         }
 
         public static ObjectId setLayer(Database db, string name, string linetype, short colorIndex, LineWeight lineWeight, bool plottable, string description)
