@@ -121,11 +121,9 @@ namespace AcadHost
             }
             if (parts.Length > 0 && parts[0].Equals("vl-cmdf", StringComparison.OrdinalIgnoreCase))
             {
-                // The string arguments are typed at the command line next, a word each.
-                for (int i = parts.Length - 1; i > 0; i--)
-                {
-                    Pending.AddFirst(parts[i].Trim('"'));
-                }
+                // The string arguments go to the command line next, as SendStringToExecute queues them.
+                Queue(string.Join(" ", parts.Skip(1).Select(p => p.Trim('"'))));
+                RunQueued();
                 return;
             }
             if (parts.Length > 0 && parts[0].Equals("princ", StringComparison.OrdinalIgnoreCase))

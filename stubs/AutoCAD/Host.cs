@@ -164,7 +164,6 @@ namespace AcadHost
 
         public static void Run(IEnumerable<string> script)
         {
-            HookDialogs();
             foreach (string line in script)
             {
                 Pending.AddLast(line);
