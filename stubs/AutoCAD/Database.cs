@@ -203,6 +203,11 @@ namespace Autodesk.AutoCAD.DatabaseServices
         {
             if (!ObjectId.IsNull)
             {
+                // As AutoCAD does, an entity on a locked layer is not opened for write.
+                if (this is Entity e && ((LayerTableRecord)e.LayerId.Target).IsLocked)
+                {
+                    throw new AcException(ErrorStatus.OnLockedLayer);
+                }
                 Database.TransactionManager.TopTransaction?.Record(this);
                 Database.RaiseObjectOpenedForModify(this);
             }

@@ -58,7 +58,8 @@ namespace Autodesk.AutoCAD.Runtime
         FileNotFound = 84,
         NotApplicable = 163,
         CannotBeErasedByCaller = 251,
-        NullObjectId = 74
+        NullObjectId = 74,
+        OnLockedLayer = 62
     }
 
     public partial class Exception : System.Exception
