@@ -1,6 +1,7 @@
 // Stand-in for AutoCAD's Autodesk.AutoCAD.ApplicationServices namespace: the application, its one
 // document and their events, system variables and modal dialogs. Not Autodesk's code.
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using AcadHost;
@@ -70,14 +71,24 @@ namespace Autodesk.AutoCAD.ApplicationServices
         public void SendStringToExecute(string command, bool activate, bool wrapUpInactiveDoc, bool echoCommand) => Host.Queue(command);
     }
 
-    public partial class DocumentCollection
+    public partial class DocumentCollection : IEnumerable
     {
         internal DocumentCollection()
         {
             MdiActiveDocument = new Document();
         }
 
-        public Document MdiActiveDocument { get; }
+        // Null once the drawing is closed, as in AutoCAD with no drawing open.
+        public Document MdiActiveDocument { get; internal set; }
+
+        // The open documents: the one document while it is open.
+        public IEnumerator GetEnumerator()
+        {
+            if (MdiActiveDocument != null)
+            {
+                yield return MdiActiveDocument;
+            }
+        }
 
         public event DocumentLockModeChangedEventHandler DocumentLockModeChanged;
 

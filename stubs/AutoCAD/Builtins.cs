@@ -1,6 +1,6 @@
 // The few AutoCAD commands the stand-in host provides so that a script can set up a drawing:
 // LINE, PLINE, TEXT, CIRCLE and -LAYER (make a layer and set it current, or unlock layers);
-// and ZOOM Extents and QSAVE, which the plug-in sends. Not Autodesk's code.
+// and ZOOM Extents and QSAVE, which the plug-in sends; CLOSE closes the drawing. Not Autodesk's code.
 using System.IO;
 using System.Linq;
 using Autodesk.AutoCAD.ApplicationServices.Core;
@@ -176,6 +176,13 @@ namespace AcadHost
             string file = Path.GetFullPath(Db.Filename.Length > 0 ? Db.Filename : "Drawing1.dwg");
             Db.SaveAs(file, DwgVersion.AC1024);
             Ed.WriteMessage("\nSaved " + file);
+        }
+
+        // Closes the drawing without saving; AutoCAD is then left with no drawing open.
+        [CommandMethod("CLOSE")]
+        public static void Close()
+        {
+            Application.DocumentManager.MdiActiveDocument = null;
         }
     }
 }

@@ -57,9 +57,16 @@ namespace AcadHost
             IEnumerable<string> script = args.Length > 1 ? File.ReadAllLines(args[1]) : ReadAll(Console.In);
             Run(script);
             Quit();
-            foreach (string line in Listing.Of(Doc.Database))
+            if (Doc == null)
             {
-                Out.WriteLine(line);
+                Out.WriteLine("No drawing is open.");
+            }
+            else
+            {
+                foreach (string line in Listing.Of(Doc.Database))
+                {
+                    Out.WriteLine(line);
+                }
             }
             Out.Flush();
             return 0;

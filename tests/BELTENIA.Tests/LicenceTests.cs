@@ -34,7 +34,7 @@ namespace BELTENIA.Tests
             Directory.Delete(home, true);
         }
 
-        private static string StartHost(string home, string script)
+        internal static string StartHost(string home, string script)
         {
             string folder = AppDomain.CurrentDomain.BaseDirectory;
             ProcessStartInfo start = new ProcessStartInfo("mono", "\"" + Path.Combine(folder, "acad.exe") + "\" \"" + Path.Combine(folder, "BELTENIA.dll") + "\" \"" + script + "\"");

@@ -32,6 +32,20 @@ namespace BELTENIA.Tests
             Assert.Equal(-92, new HidDevice().FindMatchingDevice(0, DrawingSettings.ProductCode, ref prefix));
         }
 
+        // Quitting after the drawing is closed: the plug-in's end runs with no active document and the host ends.
+        [Fact]
+        public void QuitWithNoDrawingOpenEndsThePlugIn()
+        {
+            string home = Path.Combine(Path.GetTempPath(), "beltenia-home-" + Guid.NewGuid().ToString("N"));
+            string script = Path.Combine(home, "script.txt");
+            Directory.CreateDirectory(home);
+            File.WriteAllText(script, "CLOSE\n");
+            string transcript = LicenceTests.StartHost(home, script);
+            Directory.Delete(home, true);
+            Assert.Contains("Command: CLOSE", transcript);
+            Assert.Contains("No drawing is open.", transcript);
+        }
+
         [Fact]
         public void HostRunsAScriptedCommand()
         {

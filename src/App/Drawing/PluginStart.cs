@@ -41,9 +41,12 @@ namespace App.Drawing
             Application.BeginDoubleClick -= DocumentEventHandlers.HandleBeginDoubleClick;
             documents.DocumentLockModeChanged -= DocumentEventHandlers.HandleDocumentLockModeChanged;
             documents.DocumentActivated -= DocumentEventHandlers.HandleDocumentCollectionCreated;
-            documents.MdiActiveDocument.CommandEnded -= DocumentEventHandlers.HandleCommandEnded;
-            documents.MdiActiveDocument.CommandCancelled -= DocumentEventHandlers.HandleCommandEnded;
-            documents.MdiActiveDocument.CommandFailed -= DocumentEventHandlers.HandleCommandEnded;
+            foreach (Document document in documents)
+            {
+                document.CommandEnded -= DocumentEventHandlers.HandleCommandEnded;
+                document.CommandCancelled -= DocumentEventHandlers.HandleCommandEnded;
+                document.CommandFailed -= DocumentEventHandlers.HandleCommandEnded;
+            }
             Application.BeginQuit -= DocumentEventHandlers.HandleApplicationIdle;
             DrawingSettings.ViewSettings.OnIdle();
             if (DrawingSettings.BlockReader != null)
