@@ -185,6 +185,8 @@ namespace App.Drawing
             subRegistryKey.SetValue("Unserialized", 1, RegistryValueKind.DWord);
             subRegistryKey.SetValue("LocalMacAddress", GetAppDirectory(), RegistryValueKind.String);
             subRegistryKey.SetValue("Username", Config.StringTable.getLang(600) + DrawingSettings.LicenseStartStamp.ToString(), RegistryValueKind.String);
+            subRegistryKey.Close();
+            registryKey.Close();
         }
         public static void RemoveRegistryKeys()
         {
@@ -199,7 +201,7 @@ namespace App.Drawing
             {
                 RegistryKey skk = rkk.OpenSubKey(reg, true);
                 rkk.DeleteSubKey(reg, true);
-                rkk.Close();
+                skk.Close();
 
                 ed.WriteMessage(Config.StringTable.getLang(608));
             }
@@ -1086,6 +1088,7 @@ namespace App.Drawing
 
             }
             d.SaveAs(sFileName, DwgVersion.AC1024);
+            d.Dispose();
 
             //saveas the file
             var nDb = new Database();
@@ -1094,6 +1097,7 @@ namespace App.Drawing
                 nDb.ReadDwgFile(sFileName, FileShare.ReadWrite, true, null);
                 nDb.SaveAs(sFileName, DwgVersion.AC1024);
             }
+            nDb.Dispose();
         }
 
         public static void OpenFolder(string aPath)

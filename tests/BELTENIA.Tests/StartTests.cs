@@ -32,6 +32,36 @@ namespace BELTENIA.Tests
             Assert.Equal(-92, new HidDevice().FindMatchingDevice(0, DrawingSettings.ProductCode, ref prefix));
         }
 
+        [Fact]
+        public void DongleFileWriteOfAMissingFileGivesTheOpenFileError()
+        {
+            string missing = Path.Combine(Path.GetTempPath(), "beltenia-missing-" + Guid.NewGuid().ToString("N") + ".bin");
+            Assert.Equal(-8017, new HidDevice().WriteFileBlock(false, missing, ""));
+        }
+
+        [Fact]
+        public void DongleCountWithoutADeviceGivesTheTransferError()
+        {
+            int count = -1;
+            Assert.Equal(-92, new HidDevice().ReadDeviceCount(ref count, ""));
+        }
+
+        // The encrypted command header is handed back to the caller, as eight bytes in hex.
+        [Fact]
+        public void DongleHeaderMethodsGiveTheEncryptedHex()
+        {
+            string word = "";
+            string flag = "";
+            string header = "";
+            HidDevice device = new HidDevice();
+            device.ReadWordCommand(1, 2, "password", ref word);
+            device.ReadFlagCommand(true, 3, 4, "password", ref flag);
+            device.ReadHeaderCommand(2021, 2, 24, 2022, 2, 24, 5, "password", ref header);
+            Assert.Matches("^[0-9A-F]{16}$", word);
+            Assert.Matches("^[0-9A-F]{16}$", flag);
+            Assert.Matches("^[0-9A-F]{16}$", header);
+        }
+
         // Quitting after the drawing is closed: the plug-in's end runs with no active document and the host ends.
         [Fact]
         public void QuitWithNoDrawingOpenEndsThePlugIn()

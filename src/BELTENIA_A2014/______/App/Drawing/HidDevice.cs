@@ -966,7 +966,7 @@ namespace App.Drawing
                     {
                         ReleaseSemaphore(semaphore, 1, 0);
                         CloseHandle(semaphore);
-                        return this.WriteBytesFallback(data, address, length, password1, password2, path);
+                        return this.WriteBytesFallback(data, address - head, length + head, password1, password2, path);
                     }
                 }
                 if ((length - (chunk * index)) > 0)
@@ -976,7 +976,7 @@ namespace App.Drawing
                     {
                         ReleaseSemaphore(semaphore, 1, 0);
                         CloseHandle(semaphore);
-                        return this.WriteBytesFallback(data, address, length, password1, password2, path);
+                        return this.WriteBytesFallback(data, address - head, length + head, password1, password2, path);
                     }
                 }
             }
@@ -2906,7 +2906,7 @@ namespace App.Drawing
         public int WriteFileBlock(bool flag, string fileName, string path)
         {
             FileInfo info = new FileInfo(fileName);
-            byte[] buffer = new byte[info.Length];
+            byte[] buffer;
             BinaryReader reader;
             try
             {
@@ -2922,6 +2922,7 @@ namespace App.Drawing
             }
             catch (IOException)
             {
+                reader.Close();
                 return -8026;
             }
             reader.Close();
@@ -3124,11 +3125,11 @@ namespace App.Drawing
             lastLength = response[2];
             if (lastLength > 0)
             {
-                Array.Copy(response, 3, data, 0, lastLength);
+                Array.Copy(response, 3, data, offset, lastLength);
             }
             else
             {
-                Array.Copy(response, 3, data, 0, 0xfb);
+                Array.Copy(response, 3, data, offset, 0xfb);
             }
             return result;
         }
@@ -3367,8 +3368,13 @@ namespace App.Drawing
             byte[] request = new byte[0xff];
             byte[] response = new byte[0xff];
             request[1] = 140;
-            this.Transfer(request, 1, response, 2, path);
+            int result = this.Transfer(request, 1, response, 2, path);
             count = response[1];
+            // A transfer that went through gives the reply's first word (status, count), else its error.
+            if (result != BitConverter.ToInt16(response, 0))
+            {
+                return result;
+            }
             if (response[0] == 0)
             {
                 return 0;
@@ -3618,21 +3624,21 @@ namespace App.Drawing
             }
         }
 
-        public void ReadFlagCommand(bool flag, byte value, ushort word, string password, string hex)
+        public void ReadFlagCommand(bool flag, byte value, ushort word, string password, ref string hex)
         {
             byte[] header = new byte[8];
             this.BuildFlagHeader(flag, value, word, header);
             this.EncryptHeader(header, password, ref hex);
         }
 
-        public void ReadWordCommand(ushort first, ushort second, string password, string hex)
+        public void ReadWordCommand(ushort first, ushort second, string password, ref string hex)
         {
             byte[] header = new byte[8];
             this.BuildWordHeader(first, second, header);
             this.EncryptHeader(header, password, ref hex);
         }
 
-        public void ReadHeaderCommand(ushort startYear, byte startMonth, byte startDay, ushort endYear, byte endMonth, byte endDay, ushort value, string password, string hex)
+        public void ReadHeaderCommand(ushort startYear, byte startMonth, byte startDay, ushort endYear, byte endMonth, byte endDay, ushort value, string password, ref string hex)
         {
             byte[] header = new byte[8];
             this.BuildHeader(startYear, startMonth, startDay, endYear, endMonth, endDay, value, header);
