@@ -97,6 +97,7 @@ namespace App.Drawing
                                     suffixForm.HighlightEntry();
                                     suffixForm.StartPosition = FormStartPosition.CenterScreen;
                                     suffixForm.ShowDialog();
+                                    suffixForm.Dispose();
                                 }
                                 else
                                 {
@@ -104,6 +105,7 @@ namespace App.Drawing
                                     SuffixPickerForm suffixForm = new SuffixPickerForm();
                                     suffixForm.StartPosition = FormStartPosition.CenterScreen;
                                     suffixForm.ShowDialog();
+                                    suffixForm.Dispose();
                                 }
                                 if (DrawingSettings.LabelFormat != "" && DrawingSettings.LabelFormat != measuredText)
                                 {
@@ -165,8 +167,8 @@ namespace App.Drawing
                             transaction.Commit();
                         }
 
-                        selectionSet.Dispose();
                         editor.SetImpliedSelection(selectionSet);
+                        selectionSet.Dispose();
                     }
                     else
                     {

@@ -329,7 +329,7 @@ namespace Autodesk.AutoCAD.EditorInput
 
     public partial class SelectionSet
     {
-        private readonly ObjectId[] ids;
+        private ObjectId[] ids;
 
         private SelectionSet(ObjectId[] ids)
         {

@@ -51,11 +51,12 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
 namespace Autodesk.AutoCAD.EditorInput
 {
-    // Nothing native to release here.
+    // Disposing releases the set, as AutoCAD frees its native selection set: it holds nothing afterwards.
     public partial class SelectionSet : IDisposable
     {
         public void Dispose()
         {
+            ids = new ObjectId[0];
         }
     }
 }
