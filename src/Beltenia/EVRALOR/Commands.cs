@@ -41,6 +41,7 @@ namespace App.Drawing
                 dlg.Text = Config.StringTable.GetString(2156);
                 DrawingSettings.IsDirty = false;
                 dlg.ShowDialog();
+                dlg.Dispose();
 
                 if (DrawingSettings.IsDirty)
                 {

@@ -173,14 +173,16 @@ namespace App.Drawing
                 cmAfKBInSet.Items.Add(i.ToString() + Config.StringTable.GetMessageString(492) + language.LayoutName);
                 i++;
             }
-            cmBefKBInSet.SelectedIndex = DrawingSettings.SelectionCount;
-            cmAfKBInSet.SelectedIndex = DrawingSettings.SelectionIndex;
+            cmBefKBInSet.SelectedIndex = DrawingSettings.SelectionCount < i ? DrawingSettings.SelectionCount : -1;
+            cmAfKBInSet.SelectedIndex = DrawingSettings.SelectionIndex < i ? DrawingSettings.SelectionIndex : -1;
             if (DrawingSettings.RepeatCount == 1) cbNewLayer.Checked = true;
             else cbNewLayer.Checked = false;
             if (DrawingSettings.StartIndex == 1) cbtxSame.Checked = true;
             else cbtxSame.Checked = false;
             if (DrawingSettings.StepSize == 1) cbtxAlign.Checked = true;
             else cbtxAlign.Checked = false;
+            if (DrawingSettings.ActiveIndex == 1) cbFormatActive.Checked = true;
+            else cbFormatActive.Checked = false;
             if (DrawingSettings.SelectionMode == 0)
             {
                 rbFontOne.Checked = true;
@@ -337,6 +339,7 @@ namespace App.Drawing
         }
         private void 修改部件代码ToolStripMenuItem_Click(System.Object sender, EventArgs e)
         {
+            if (iSelectDGVPF >= dgPartFeature.Rows.Count) return;
             String strPartCode = dgPartFeature.Rows[iSelectDGVPF].Cells[1].Value.ToString();
             int iTextSize = CadExtensions2.ParseIntOrZero(dgPartFeature.Rows[iSelectDGVPF].Cells[2].Value.ToString());
             String strTextHigh = dgPartFeature.Rows[iSelectDGVPF].Cells[3].Value.ToString();
@@ -367,7 +370,7 @@ namespace App.Drawing
                 + frmasep.Description;
             for (int i = 0; i < DrawingSettings.PageTitles.Count; i++)
             {
-                if (DrawingSettings.PageTitles[i].StartsWith(strPartCode))
+                if (DrawingSettings.PageTitles[i].StartsWith(strPartCode + Config.StringTable.GetMessageString(3712)))
                 {
                     DrawingSettings.PageTitles[i] = strbuf;
                     i = DrawingSettings.PageTitles.Count + 1;
@@ -376,10 +379,11 @@ namespace App.Drawing
         }
         private void 删除部件代码ToolStripMenuItem_Click(System.Object sender, EventArgs e)
         {
+            if (iSelectDGVPF >= dgPartFeature.Rows.Count) return;
             String strPartCode = dgPartFeature.Rows[iSelectDGVPF].Cells[1].Value.ToString();
             for (int i = 0; i < DrawingSettings.PageTitles.Count; i++)
             {
-                if (DrawingSettings.PageTitles[i].StartsWith(strPartCode))
+                if (DrawingSettings.PageTitles[i].StartsWith(strPartCode + Config.StringTable.GetMessageString(3712)))
                 {
                     DrawingSettings.PageTitles.RemoveAt(i);
                     i = DrawingSettings.PageTitles.Count + 1;
@@ -887,6 +891,7 @@ namespace App.Drawing
             this.dgPartFeature.Size = new System.Drawing.Size(682, 414);
             this.dgPartFeature.TabIndex = 0;
             this.dgPartFeature.CellMouseUp += new System.Windows.Forms.DataGridViewCellMouseEventHandler(this.dgPartFeature_CellMouseUp);
+            this.dgPartFeature.ContextMenuStrip = this.cmPartFeature;
             // 
             // colIndex
             // 
