@@ -82,6 +82,7 @@ namespace App.Drawing
                 }
                 catch (System.Exception)
                 {
+                    throw;
                 }
             }
         }

@@ -5,7 +5,7 @@ namespace App.Drawing
 {
     public partial class NativeMethods
     {
-        public delegate int MessageHookProcedure(int code, int wParam, System.Windows.Interop.MSG lParam);
+        public delegate int MessageHookProcedure(int code, int wParam, ref CallWndProcInfo lParam);
     }
 
     // The user32/kernel32 functions of the mouse hook DoubleClickMonitor installs; those KeyboardHook imports already are passed on to it.

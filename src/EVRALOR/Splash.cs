@@ -132,7 +132,7 @@ namespace App.Drawing
                             break;
 
                     }
-                    if (buttons == MouseButtons.Left)
+                    if (buttons == MouseButtons.Right)
                     {
                         TimeSpan time_diferent = DateTime.Now - LastClickTime;
                         LastClickTime = DateTime.Now;

@@ -59,7 +59,7 @@ namespace App.Drawing
             NativeMethods.UnhookWindowsHookEx(HookHandle);//卸载钩子
         }
 
-        public int MessageHookProc(int code, int wParam, System.Windows.Interop.MSG lParam)//Windows消息钩子回调函数HookProc
+        public int MessageHookProc(int code, int wParam, ref NativeMethods.CallWndProcInfo lParam)//Windows消息钩子回调函数HookProc
         {
 
             Editor editor = default(Editor);
@@ -71,7 +71,7 @@ namespace App.Drawing
             else
             {
 
-                if (code >= 0)
+                if (code >= 0 && Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument != null)
                 {
                     switch (lParam.message)
                     {

@@ -53,7 +53,7 @@ namespace App.Drawing
         [Interop.DllImport("user32.dll", EntryPoint = "UnhookWindowsHookEx", CharSet = Interop.CharSet.Auto, CallingConvention = Interop.CallingConvention.StdCall)]
         public static extern bool UnhookWindowsHookEx(int p0);
         [Interop.DllImport("user32.dll", EntryPoint = "CallNextHookEx", CharSet = Interop.CharSet.Auto, CallingConvention = Interop.CallingConvention.StdCall)]
-        public static extern int CallNextHookEx(int p0, int p1, int p2, ref System.Windows.Interop.MSG p3);
+        public static extern int CallNextHookEx(int p0, int p1, int p2, ref CallWndProcInfo p3);
 
         [Interop.DllImport("kernel32.dll", EntryPoint = "GetModuleHandle", CharSet = Interop.CharSet.Auto, CallingConvention = Interop.CallingConvention.StdCall)]
         public static extern IntPtr GetModuleHandle(string p0);
@@ -75,6 +75,16 @@ namespace App.Drawing
         static NativeMethods()
         {
             System.ComponentModel.LicenseManager.Validate(typeof(NativeMethods));
+        }
+
+        // What a WH_CALLWNDPROC (4) hook's lParam points to: the message sent to the window (CWPSTRUCT).
+        [Interop.StructLayout(Interop.LayoutKind.Sequential)]
+        public struct CallWndProcInfo
+        {
+            public IntPtr lParam;
+            public IntPtr wParam;
+            public int message;
+            public IntPtr hwnd;
         }
 
         [Interop.StructLayout(Interop.LayoutKind.Sequential)]

@@ -228,7 +228,7 @@ namespace App.Drawing
 
 		public void ClearItems()
 		{
-			for (int num = Controls.Count - 1; num >= 0; num--)
+			for (int num = Controls.Count - 1; num >= 2; num--)
 			{
 				Controls.RemoveAt(num);
 			}
@@ -553,11 +553,13 @@ namespace App.Drawing
 					{
 						SolidBrush solidBrush = new SolidBrush(checkedFill);
 						e.Graphics.FillRectangle(solidBrush, e.ClipRectangle);
+						solidBrush.Dispose();
 					}
 					else if (!isChecked)
 					{
 						SolidBrush solidBrush = new SolidBrush(normalFill);
 						e.Graphics.FillRectangle(solidBrush, e.ClipRectangle);
+						solidBrush.Dispose();
 					}
 					Pen pen;
 					Pen pen2;
