@@ -226,6 +226,119 @@ namespace BELTENIA.Tests
             string output = HostRun.Continue("DBLCLICK 50,10", "DIALOG textBox1=100/2", "DIALOG click button1");
             Assert.Contains("[dialog SuffixPickerForm", output);
             Assert.Contains("text=100/2", output);
+            Assert.Equal(Autodesk.AutoCAD.EditorInput.PromptStatus.OK, CoreApp.DocumentManager.MdiActiveDocument.Editor.SelectImplied().Status);
+        }
+
+        // EISHZH: the format option ticked and saved is ticked when the dialog opens again, and OK keeps it.
+        [Fact]
+        public void FormatOptionStaysOnWhenTheSettingsAreSavedAgain()
+        {
+            KeepingSettings(() =>
+            {
+                HostRun.Run("EISHZH", "DIALOG cbFormatActive=1", "DIALOG click button1", "EISHZH", "DIALOG click button1");
+                Assert.Equal(1, DrawingSettings.ActiveIndex);
+                DrawingSettings.ActiveIndex = 0;
+            });
+        }
+
+        // EISHZH: a saved input-language index beyond the installed languages still lets the dialog open and save.
+        [Fact]
+        public void SettingsOpenWhenTheSavedLanguageIsNoLongerInstalled()
+        {
+            KeepingSettings(() =>
+            {
+                DrawingSettings.SelectionIndex = InputLanguage.InstalledInputLanguages.Count;
+                DrawingSettings.RepeatCount = 1;
+                string output = HostRun.Run("EISHZH", "DIALOG cbNewLayer=0", "DIALOG click button1");
+                Assert.Contains("[dialog PaletteSettingsForm", output);
+                Assert.Equal(0, DrawingSettings.RepeatCount);
+            });
+        }
+
+        // The mouse hook: two right button-downs are a right double-click (mode 2); a single left one, with
+        // both double-clicks watched, is none, and two left ones are a left double-click (mode 1).
+        [Fact]
+        public void HookedRightAndLeftDoubleClicksAreCountedApart()
+        {
+            HostRun.Load();
+            var monitor = new DoubleClickMonitor();
+            int left = 0, right = 0;
+            monitor.LeftDoubleClick += (s, e) => left++;
+            monitor.RightDoubleClick += (s, e) => right++;
+            IntPtr hookStruct = Marshal.AllocHGlobal(Marshal.SizeOf(typeof(MouseNativeMethods.MouseHookStruct)));
+            try
+            {
+                Marshal.StructureToPtr(new MouseNativeMethods.MouseHookStruct(), hookStruct, false);
+                DrawingSettings.SelectionMode = 2;
+                foreach (int message in new[] { 512, 516, 516, 512, 513 })
+                {
+                    monitor.MouseHookProc(0, message, hookStruct);
+                }
+                Assert.Equal(1, right);
+                DrawingSettings.SelectionMode = 1;
+                foreach (int message in new[] { 512, 513, 513 })
+                {
+                    monitor.MouseHookProc(0, message, hookStruct);
+                }
+                Assert.Equal(1, left);
+            }
+            finally
+            {
+                Marshal.FreeHGlobal(hookStruct);
+                ToolkitHelpers.LoadConfigFile();
+            }
+        }
+
+        // The message hook (WH_CALLWNDPROC, 4): a WM_COMMAND sent to a window, handed to the hook as Windows
+        // hands it (a pointer to the CWPSTRUCT lParam, wParam, message, hwnd), is written on the command line.
+        [Fact]
+        public void HookedCommandMessageIsWrittenOnTheCommandLine()
+        {
+            HostRun.Run();
+            var hook = new MessageHook();
+            hook.HookProcedure = new NativeMethods.MessageHookProcedure(hook.MessageHookProc);
+            IntPtr message = Marshal.AllocHGlobal(4 * IntPtr.Size);
+            var output = new StringWriter();
+            try
+            {
+                Marshal.WriteIntPtr(message, 0, (IntPtr)5);
+                Marshal.WriteIntPtr(message, IntPtr.Size, (IntPtr)6);
+                Marshal.WriteInt32(message, 2 * IntPtr.Size, 273);
+                Marshal.WriteIntPtr(message, 3 * IntPtr.Size, (IntPtr)7);
+                AcadHost.Host.Out = output;
+                var call = new System.Reflection.Emit.DynamicMethod("CallHook", typeof(int), new[] { typeof(IntPtr), typeof(int), typeof(int), typeof(IntPtr) }, typeof(SettingsPaletteAndEventTests).Module);
+                System.Reflection.Emit.ILGenerator il = call.GetILGenerator();
+                il.Emit(System.Reflection.Emit.OpCodes.Ldarg_1);
+                il.Emit(System.Reflection.Emit.OpCodes.Ldarg_2);
+                il.Emit(System.Reflection.Emit.OpCodes.Ldarg_3);
+                il.Emit(System.Reflection.Emit.OpCodes.Ldarg_0);
+                il.EmitCalli(System.Reflection.Emit.OpCodes.Calli, CallingConvention.StdCall, typeof(int), new[] { typeof(int), typeof(int), typeof(IntPtr) });
+                il.Emit(System.Reflection.Emit.OpCodes.Ret);
+                call.Invoke(null, new object[] { Marshal.GetFunctionPointerForDelegate(hook.HookProcedure), 0, 1, message });
+            }
+            finally
+            {
+                Marshal.FreeHGlobal(message);
+                GC.KeepAlive(hook.HookProcedure);
+            }
+            Assert.Contains("WM_COMMAND[", output.ToString());
+            Assert.Contains("hwnd=7 lParam=5 wParam=6 msg=273]", output.ToString());
+        }
+
+        // A palette section emptied with ClearItems keeps its header and lays new items out under it.
+        [Fact]
+        public void ClearedPaletteSectionLaysOutNewItemsUnderItsHeader()
+        {
+            HostRun.Load();
+            var fresh = new AccordionSection("", null, null, null, false);
+            int firstTop = fresh.AddItem("A", "A", null).Top, secondTop = fresh.AddItem("B", "B", null).Top;
+            var section = new AccordionSection("", null, null, null, false);
+            section.AddItem("X", "X", null);
+            AccordionItem header = section.GetHeader();
+            section.ClearItems();
+            AccordionItem first = section.AddItem("A", "A", null), second = section.AddItem("B", "B", null);
+            Assert.False(header.IsDisposed);
+            Assert.Equal(new[] { firstTop, secondTop }, new[] { first.Top, second.Top });
         }
     }
 }
