@@ -361,7 +361,11 @@ namespace App.Drawing
                     {
                         polyline = m_entity as Polyline;
                         polylineVoid = m_entity.Clone() as Polyline;
-                        ed.Drag(this);
+                        if (ed.Drag(this).Status != PromptStatus.OK)
+                        {
+                            ts.Abort();
+                            return;
+                        }
                     }
                     else if (m_entity.GetType() == typeof(Line))
                     {
@@ -791,9 +795,9 @@ namespace App.Drawing
                     {
                         polyline = m_entity as Polyline;
 
-                        for (int i = 0; i < polyline.NumberOfVertices - 1; i++)
+                        for (int i = 0; i < polyline.NumberOfVertices - (polyline.Closed ? 0 : 1); i++)
                         {
-                            if (Point3dExtensions.IsOnLine(ptStart, new Line(polyline.GetPoint3dAt(i), polyline.GetPoint3dAt(i + 1)), 1.0))
+                            if (Point3dExtensions.IsOnLine(polyline.GetClosestPointTo(ptStart, false), new Line(polyline.GetPoint3dAt(i), polyline.GetPoint3dAt((i + 1) % polyline.NumberOfVertices)), 1.0))
                             {
                                 index1 = i;
                                 index2 = i + 1;
@@ -1116,6 +1120,8 @@ namespace App.Drawing
                     Polyline ply = ent as Polyline;
                     int count = ply.NumberOfVertices;
                     List<Point2d> plypts = new List<Point2d>();
+                    currentClosePt = CadExtensions.ToPoint2d(ply.GetClosestPointTo(new Point3d(currentClosePt.X, currentClosePt.Y, ply.Elevation), false));
+                    currentClosePt2 = CadExtensions.ToPoint2d(ply.GetClosestPointTo(new Point3d(currentClosePt2.X, currentClosePt2.Y, ply.Elevation), false));
 
                     for (int i = 0; i < count; i++)
                     {

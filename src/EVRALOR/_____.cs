@@ -109,7 +109,7 @@ namespace App.Drawing
                     double side2 = (getValue.Y - aDimensionList[b].XLine1Point.Y) *
                                    (getValue.Y - aDimensionList[b].XLine2Point.Y);
 
-                    if (side1 < 0 && side2 < 0)
+                    if (side1 + side2 < 0)
                     {
                         minnum = b;
                         flag = true;
@@ -805,14 +805,14 @@ namespace App.Drawing
         {
             if (aEntity.IsNewObject)
             {
-                Vector3d vector3D = _PointTo.GetVectorTo(_PointFrom);
+                Vector3d vector3D = _PointFrom.GetVectorTo(_PointTo);
                 Matrix3d matrix3D = Matrix3d.Displacement(vector3D);
                 aEntity.TransformBy(matrix3D);
             }
             else
             {
                 // 变更实体的位置
-                EntityExtensions.MoveEntity(aEntity.ObjectId, _PointFrom, _PointTo);
+                EntityExtensions.MoveEntity(aEntity.ObjectId, _PointTo, _PointFrom);
             }
         }
 

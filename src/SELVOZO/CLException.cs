@@ -26,6 +26,7 @@ namespace App.Drawing
             while (remaining > step)
             {
                 double factor = ToolkitHelpers.RandomInt(minPercent, maxPercent) * 0.01;
+                if (factor * step >= remaining) break;
                 Point3d next = current.MoveTowards(end, factor * step, true);
                 remaining = next.DistanceTo(end);
 
@@ -71,9 +72,11 @@ namespace App.Drawing
         {
             Line forward = new Line(start, end);
             Line backward = new Line(end, start);
+            double angle = Math.Min(forward.Angle, backward.Angle);
+            forward.Dispose();
+            backward.Dispose();
 
-
-            return Math.Min(forward.Angle, backward.Angle);
+            return angle;
         }
 
         public static Point3d MoveTowards(this Point3d from, Point3d to, double distance, bool normalized = true)

@@ -82,8 +82,9 @@ namespace App.Drawing
             Line new_line = new Line(line_2.EndPoint, line_2.StartPoint);
             
 
-            double angle_pre = Math.Abs(line_1.Angle - line_2.Angle) * 180 / Math.PI;
-            double angle_pre_ = Math.Abs(line_1.Angle - new_line.Angle) * 180 / Math.PI;
+            double angle_pre = Math.Abs(Math.IEEERemainder(line_1.Angle - line_2.Angle, 2 * Math.PI)) * 180 / Math.PI;
+            double angle_pre_ = Math.Abs(Math.IEEERemainder(line_1.Angle - new_line.Angle, 2 * Math.PI)) * 180 / Math.PI;
+            new_line.Dispose();
 
             if (angle_pre < tolerance || angle_pre_ < tolerance) return true;
             else return false;
@@ -131,7 +132,7 @@ namespace App.Drawing
             Point3d tmp_2_1 = new Point3d();
             Point3d tmp_2_2 = new Point3d();
 
-            if (line_1.IsNearlyParallel(line_2))
+            if (line_1.IsNearlyParallel(line_2) && line_1.GetParallelOffset(line_2) <= tolerance)
             {
                 tmp_1_1 = line_1.StartPoint;
                 tmp_1_2 = line_1.EndPoint;
@@ -207,7 +208,7 @@ namespace App.Drawing
                 }
                 catch (System.Exception)
                 {
-
+                    throw;
                 }
 
 

@@ -63,6 +63,13 @@ namespace BELTENIA.Tests
             Assert.Contains("closed (0,0) (500,-200) (1000,0) (1000,500) (0,500)", HostRun.RunOpen(Square, "EIZJDD", "500,0", "500,-200"));
         }
 
+        // A pick on the closing segment after a pick on another segment inserts the vertex in the closing segment.
+        [Fact]
+        public void EizjddInsertsInTheClosingSegmentOfAClosedPolyline()
+        {
+            Assert.Contains("closed (0,0) (500,-200) (1000,0) (1000,500) (0,500) (-200,250)", HostRun.RunOpen(Square, "EIZJDD", "500,0", "500,-200", "EIZJDD", "0,250", "-200,250"));
+        }
+
         [Fact]
         public void EixbddxRebuildsLinesAsPolylines()
         {
@@ -92,6 +99,15 @@ namespace BELTENIA.Tests
             string output = HostRun.RunOpen(Square, "EIDDXQF", "500,0", "500,0", "500,500");
             Assert.Contains("closed (500,0) (1000,0) (1000,500) (500,500)", output);
             Assert.Contains("closed (0,0) (500,0) (500,500) (0,500)", output);
+        }
+
+        // Points picked a little off the outline are taken at the nearest point of it.
+        [Fact]
+        public void EiddxqfSplitsAtPointsPickedBesideTheOutline()
+        {
+            string output = HostRun.RunOpen(Square, "EIDDXQF", "500,0", "50,4", "50,496");
+            Assert.Contains("closed (50,0) (1000,0) (1000,500) (50,500)", output);
+            Assert.Contains("closed (0,0) (50,0) (50,500) (0,500)", output);
         }
 
         // All texts, or a selection of them, clamped to a minimum and coloured.

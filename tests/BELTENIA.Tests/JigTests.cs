@@ -1,3 +1,6 @@
+using System.Globalization;
+using System.Linq;
+using System.Text.RegularExpressions;
 using App.Drawing;
 using Xunit;
 
@@ -120,6 +123,34 @@ namespace BELTENIA.Tests
         public void EijdbzhTakesThePickedPolylineSegment()
         {
             Listed(Run(100, "PLINE", "2000,0", "3000,0", "3000,1000", "", "LINE", "2500,200", "4500,200", "", "EIJDBZH", "3000,700", "4000,200", "3200,400"), "angular (3000,200,0)-(3000,700,0) / (3000,200,0)-(3500,200,0) arc=(3200,400,0) angle=90");
+        }
+
+        // A side only a little longer than the cloud's step is not overshot: no vertex lies outside the corners.
+        [Fact]
+        public void EiyxPlacesNoVertexBeyondTheCorners()
+        {
+            string output = Run(100, Enumerable.Repeat(new[] { "EIYX", "0,0", "404,404" }, 20).SelectMany(a => a).ToArray());
+            foreach (Match m in Regex.Matches(output, @"\((-?[\d.]+),(-?[\d.]+)\) b="))
+            {
+                Assert.InRange(double.Parse(m.Groups[1].Value, CultureInfo.InvariantCulture), 0, 404);
+                Assert.InRange(double.Parse(m.Groups[2].Value, CultureInfo.InvariantCulture), 0, 404);
+            }
+        }
+
+        // The closing segment of a closed polyline counts as a line too.
+        [Fact]
+        public void EijdbzhTakesTheClosingSegmentOfAClosedPolyline()
+        {
+            Listed(Run(100, "PLINE", "0,0", "1000,0", "1000,1000", "0,1000", "C", "LINE", "100,200", "900,200", "", "EIJDBZH", "0,700", "500,200", "200,400"), "angular (0,200,0)-(0,700,0) / (0,200,0)-(500,200,0) arc=(200,400,0) angle=90");
+        }
+
+        // Enter at the selection prompt (nothing selected) ends the command cleanly.
+        [Fact]
+        public void EibzhqqWithNothingSelectedEndsCleanly()
+        {
+            string output = Run(100, "EIBZHQQ", "");
+            Assert.DoesNotContain("; error", output);
+            Assert.EndsWith("Model space:", output.TrimEnd());
         }
 
         [Fact]

@@ -42,6 +42,15 @@ namespace BELTENIA.Tests
             Assert.Contains("完成。", output);
         }
 
+        // A horizontal aligned dimension is split at a point between its ends, not extended.
+        [Fact]
+        public void EibzhdkSplitsAHorizontalAlignedDimension()
+        {
+            string output = HostRun.RunOpen("DIMALIGNED", "0,0", "1000,0", "500,300", "EIBZHDK", "500,300", "400,0", "");
+            Assert.Contains("aligned (0,0,0)-(400,0,0) line=(500,300,0) text=400", output);
+            Assert.Contains("aligned (400,0,0)-(1000,0,0) line=(500,300,0) text=600", output);
+        }
+
         [Fact]
         public void EiwzdqSnapsTextsToTheReferenceOnTheNearerAxis()
         {

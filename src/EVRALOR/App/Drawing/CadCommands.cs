@@ -311,10 +311,10 @@ namespace  App.Drawing
                         Autodesk.AutoCAD.DatabaseServices.Polyline pl = line_entity as Autodesk.AutoCAD.DatabaseServices.Polyline;
                         Autodesk.AutoCAD.Geometry.Point3d cp = pl.GetClosestPointTo(pt1, false);
 
-                        for (int i = 0; i < pl.NumberOfVertices - 1; i++)
+                        for (int i = 0; i < pl.NumberOfVertices - (pl.Closed ? 0 : 1); i++)
                         {
                             Autodesk.AutoCAD.Geometry.Point3d pa = pl.GetPoint3dAt(i);
-                            Autodesk.AutoCAD.Geometry.Point3d pb = pl.GetPoint3dAt(i + 1);
+                            Autodesk.AutoCAD.Geometry.Point3d pb = pl.GetPoint3dAt((i + 1) % pl.NumberOfVertices);
 
                             if (Point3dExtensions.IsOnLine(cp, new Autodesk.AutoCAD.DatabaseServices.Line(pa, pb), 1.0))
                             {
@@ -348,10 +348,10 @@ namespace  App.Drawing
                         Autodesk.AutoCAD.DatabaseServices.Polyline pl = line_entity as Autodesk.AutoCAD.DatabaseServices.Polyline;
                         Autodesk.AutoCAD.Geometry.Point3d cp = pl.GetClosestPointTo(pt2, false);
 
-                        for (int i = 0; i < pl.NumberOfVertices - 1; i++)
+                        for (int i = 0; i < pl.NumberOfVertices - (pl.Closed ? 0 : 1); i++)
                         {
                             Autodesk.AutoCAD.Geometry.Point3d pa = pl.GetPoint3dAt(i);
-                            Autodesk.AutoCAD.Geometry.Point3d pb = pl.GetPoint3dAt(i + 1);
+                            Autodesk.AutoCAD.Geometry.Point3d pb = pl.GetPoint3dAt((i + 1) % pl.NumberOfVertices);
 
                             if (Point3dExtensions.IsOnLine(cp, new Autodesk.AutoCAD.DatabaseServices.Line(pa, pb), 1.0))
                             {
@@ -474,7 +474,7 @@ namespace  App.Drawing
                 prso.MessageForAdding = Language.Select_aligned_dimensions;
                 Autodesk.AutoCAD.EditorInput.PromptSelectionResult prsr = ed.GetSelection(prso);
 
-                if (prsr.Status == Autodesk.AutoCAD.EditorInput.PromptStatus.Cancel)
+                if (prsr.Status != Autodesk.AutoCAD.EditorInput.PromptStatus.OK)
                     return;
                 else
                     SelectedEntities = prsr.Value;
@@ -483,7 +483,7 @@ namespace  App.Drawing
                 {
                     foreach (Autodesk.AutoCAD.DatabaseServices.ObjectId oId in SelectedEntities.GetObjectIds())
                     {
-                        Autodesk.AutoCAD.DatabaseServices.Entity en = tr.GetObject(oId, Autodesk.AutoCAD.DatabaseServices.OpenMode.ForWrite, true) as Autodesk.AutoCAD.DatabaseServices.Entity;
+                        Autodesk.AutoCAD.DatabaseServices.Entity en = tr.GetObject(oId, Autodesk.AutoCAD.DatabaseServices.OpenMode.ForRead, true) as Autodesk.AutoCAD.DatabaseServices.Entity;
 
                         if (en.GetType() == typeof(Autodesk.AutoCAD.DatabaseServices.AlignedDimension))
                         {
