@@ -191,15 +191,28 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
         public ResultBuffer XData { get; set; }
 
+        // Open for write by a transaction, until DowngradeOpen or the transaction's end.
+        internal bool WriteEnabled { get; set; }
+
         internal void Open(OpenMode mode)
         {
             if (mode == OpenMode.ForWrite)
             {
-                UpgradeOpen();
+                OpenForWrite();
             }
         }
 
+        // As AutoCAD does, an object already open for write is not upgraded again (eWasOpenForWrite).
         public void UpgradeOpen()
+        {
+            if (WriteEnabled)
+            {
+                throw new AcException(ErrorStatus.WasOpenForWrite);
+            }
+            OpenForWrite();
+        }
+
+        internal void OpenForWrite()
         {
             if (!ObjectId.IsNull)
             {
@@ -208,20 +221,23 @@ namespace Autodesk.AutoCAD.DatabaseServices
                 {
                     throw new AcException(ErrorStatus.OnLockedLayer);
                 }
-                Database.TransactionManager.TopTransaction?.Record(this);
+                Transaction top = Database.TransactionManager.TopTransaction;
+                top?.Record(this);
+                WriteEnabled = top != null;
                 Database.RaiseObjectOpenedForModify(this);
             }
         }
 
         public void DowngradeOpen()
         {
+            WriteEnabled = false;
         }
 
         public void Erase() => Erase(true);
 
         public virtual void Erase(bool erasing)
         {
-            UpgradeOpen();
+            OpenForWrite();
             IsErased = erasing;
         }
 
@@ -231,6 +247,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
             copy.ObjectId = ObjectId.Null;
             copy.OwnerId = ObjectId.Null;
             copy.IsErased = false;
+            copy.WriteEnabled = false;
             return copy;
         }
 
@@ -283,7 +300,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
             if (mode == OpenMode.ForWrite)
             {
                 Record(o);
-                o.UpgradeOpen();
+                o.OpenForWrite();
             }
             return o;
         }
@@ -324,6 +341,10 @@ namespace Autodesk.AutoCAD.DatabaseServices
             {
                 ended = true;
                 manager.Pop(this);
+                foreach (DBObject o in snapshots.Keys.Concat(added))
+                {
+                    o.WriteEnabled = false;
+                }
                 // An outer transaction now owns what this one changed.
                 Transaction outer = manager.TopTransaction;
                 if (outer != null)

@@ -59,6 +59,7 @@ namespace Autodesk.AutoCAD.Runtime
         NotApplicable = 163,
         CannotBeErasedByCaller = 251,
         NullObjectId = 74,
+        WasOpenForWrite = 80,
         OnLockedLayer = 62
     }
 
