@@ -51,7 +51,7 @@ namespace App.Drawing
                     ltr.Description = description;
                     if (id.IsNull)
                     {
-                        lt.UpgradeOpen();
+                        tr.GetObject(db.LayerTableId, OpenMode.ForWrite);
                         id = lt.Add(ltr);
                         tr.AddNewlyCreatedDBObject(ltr, true);
                     }
@@ -257,7 +257,7 @@ namespace App.Drawing
             }
             T record = new T();
             record.Name = name;
-            table.UpgradeOpen();
+            tr.GetObject(tableId, OpenMode.ForWrite);
             table.Add(record);
             tr.AddNewlyCreatedDBObject(record, true);
             return record;
