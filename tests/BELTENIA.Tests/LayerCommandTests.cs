@@ -241,6 +241,23 @@ namespace BELTENIA.Tests
             System.IO.File.Delete(file);
         }
 
+        // Another layer locked: what stands on the given layer is erased, the locked layer's objects stay.
+        [Fact]
+        public void DeleteEntitiesOnLayerErasesWhileAnotherLayerIsLocked()
+        {
+            Run("SELECT 40,50", "EIXCSD");
+            ObjectId layerA;
+            using (Transaction tr = HostRun.Db.TransactionManager.StartTransaction())
+            {
+                layerA = ((LayerTable)tr.GetObject(HostRun.Db.LayerTableId, OpenMode.ForRead))["A"];
+                tr.Commit();
+            }
+            EntityExtensions.DeleteEntitiesOnLayer(layerA);
+            string output = HostRun.Continue();
+            Assert.DoesNotContain("LINE  layer=A", output);
+            Assert.Contains("CIRCLE  layer=B", output);
+        }
+
         [Fact]
         public void LayerCommandsStayClosedBehindTheGate()
         {

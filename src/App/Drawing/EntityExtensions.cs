@@ -446,10 +446,11 @@ namespace App.Drawing
 
                     foreach (ObjectId entId in block)
                     {
-                        var entity = tr.GetObject(entId, OpenMode.ForWrite) as Entity;
+                        var entity = tr.GetObject(entId, OpenMode.ForRead) as Entity;
                         if (entity != null)
                             if (entity.LayerId == xref)
                             {
+                                entity.UpgradeOpen();
                                 entity.Erase();
                             }
                     }
@@ -467,14 +468,18 @@ namespace App.Drawing
                 {
                     if (btrId.GetObject(OpenMode.ForRead).GetType() == typeof(BlockReference))
                     {
-                        var blockRef = btrId.GetObject(OpenMode.ForWrite) as BlockReference;
+                        var blockRef = btrId.GetObject(OpenMode.ForRead) as BlockReference;
                         var modelSpaceInBlock = (BlockTableRecord)tr.GetObject(blockRef.BlockTableRecord, OpenMode.ForRead);
 
                         foreach (ObjectId blockEntity in modelSpaceInBlock)
                         {
-                            var entityToCheckLayer = tr.GetObject(blockEntity, OpenMode.ForWrite) as Entity;
+                            var entityToCheckLayer = tr.GetObject(blockEntity, OpenMode.ForRead) as Entity;
                             if (entityToCheckLayer != null)
-                                if (entityToCheckLayer.LayerId == xref) entityToCheckLayer.Erase();
+                                if (entityToCheckLayer.LayerId == xref)
+                                {
+                                    entityToCheckLayer.UpgradeOpen();
+                                    entityToCheckLayer.Erase();
+                                }
                         }
                     }
                 }
