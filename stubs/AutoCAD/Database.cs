@@ -600,7 +600,21 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
         public bool IsOff { get; set; }
 
-        public bool IsFrozen { get; set; }
+        private bool isFrozen;
+
+        // As AutoCAD does, the current layer is not frozen.
+        public bool IsFrozen
+        {
+            get => isFrozen;
+            set
+            {
+                if (value && !ObjectId.IsNull && Database.Clayer == ObjectId)
+                {
+                    throw new AcException(ErrorStatus.InvalidLayer);
+                }
+                isFrozen = value;
+            }
+        }
 
         public bool IsLocked { get; set; }
 

@@ -59,7 +59,8 @@ namespace Autodesk.AutoCAD.Runtime
         NotApplicable = 163,
         CannotBeErasedByCaller = 251,
         NullObjectId = 74,
-        OnLockedLayer = 62
+        OnLockedLayer = 62,
+        InvalidLayer = 137
     }
 
     public partial class Exception : System.Exception

@@ -73,6 +73,15 @@ namespace BELTENIA.Tests
             Assert.Contains(Layer("0", "on  (current)"), output);
         }
 
+        // An object on layer 0 while 0 is current: the layer is turned off; the current layer cannot be frozen.
+        [Fact]
+        public void EixcgbOnTheCurrentLayer0TurnsItOff()
+        {
+            string output = Run("LINE", "0,200", "100,200", "", "SELECT 50,200", "EIXCGB");
+            Assert.DoesNotContain("; error", output);
+            Assert.Contains(Layer("0", "off  (current)"), output);
+        }
+
         [Fact]
         public void PickFirstCommandsAskForASelectionWhenThereIsNone()
         {

@@ -427,7 +427,7 @@ namespace App.Drawing
                                             EntityHelpers.SetCurrentLayer(db, "0");
                                         }
                                         ltr.IsOff = true;
-                                        ltr.IsFrozen = true;
+                                        if (ltrId != db.Clayer) ltr.IsFrozen = true;
                                     }
                                 }   
                             
