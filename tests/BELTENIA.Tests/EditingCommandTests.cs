@@ -164,6 +164,14 @@ namespace BELTENIA.Tests
             Assert.Contains("layer=注释  color=BYLAYER  closed (0,-50) (1000,-50) (1000,50) (0,50)", output);
         }
 
+        // Two segments in a line: the outline's corner there is the offset vertex.
+        [Fact]
+        public void EidxlkOutlinesAWidePolylineWithSegmentsInALine()
+        {
+            string output = HostRun.RunOpen("PLINE", "0,0", "500,0", "1000,0", "", "PEDIT", "500,0", "W", "100", "EIDXLK", "W -10,-100 1010,100");
+            Assert.Contains("layer=注释  color=BYLAYER  closed (0,-50) (500,-50) (1000,-50) (1000,50) (500,50) (0,50)", output);
+        }
+
         // EIHTBL, EIXZCHX, t12 and t11 run with the gate shut; the gated commands do not.
         [Fact]
         public void UngatedCommandsRunWithTheGateShut()

@@ -106,7 +106,7 @@ namespace App.Drawing
 
                     line1.IntersectWith(line2, Autodesk.AutoCAD.DatabaseServices.Intersect.ExtendBoth, intersectP3d,
                           System.IntPtr.Zero, System.IntPtr.Zero);
-                    outP3dCollection.Add(intersectP3d[0]);
+                    outP3dCollection.Add(intersectP3d.Count > 0 ? intersectP3d[0] : p3dOuter[i + 1]);
                 }
                 outP3dCollection.Add(p3dOuter[(p3dOuter.Count - 1)]);
             }
