@@ -165,7 +165,7 @@ namespace AcadHost
                 Ed.WriteMessage("\nThe drawing is empty.");
                 return;
             }
-            Extents3d extents = Extents3d.Of(entities.SelectMany(e => new[] { e.GeometricExtents.MinPoint, e.GeometricExtents.MaxPoint }));
+            Extents3d extents = Extents3d.Of(entities.Where(e => e.Bounds.HasValue).SelectMany(e => new[] { e.GeometricExtents.MinPoint, e.GeometricExtents.MaxPoint }));
             Ed.WriteMessage("\nExtents: " + extents.MinPoint + "-" + extents.MaxPoint);
         }
 

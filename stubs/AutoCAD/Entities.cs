@@ -60,6 +60,11 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
         public virtual Extents3d GeometricExtents => Extents3d.Of(Outline());
 
+        // The extents, or null for an entity that has none (an empty text), whose GeometricExtents throws.
+        public Extents3d? Bounds => HasExtents ? GeometricExtents : (Extents3d?)null;
+
+        internal virtual bool HasExtents => true;
+
         public void SetDatabaseDefaults()
         {
             Database db = HostApplicationServices.WorkingDatabase;
@@ -478,6 +483,11 @@ namespace Autodesk.AutoCAD.DatabaseServices
         internal static double Heights(string text) => text.Sum(c => c > 0x2E80 ? 1.0 : 0.7);
 
         internal double TextWidth => Heights(TextString) * Height * WidthFactor;
+
+        // As in AutoCAD, an empty text has no extents.
+        internal override bool HasExtents => TextString.Length > 0;
+
+        public override Extents3d GeometricExtents => HasExtents ? base.GeometricExtents : throw new AcException(ErrorStatus.NullExtents);
 
         public override void TransformBy(Matrix3d m)
         {

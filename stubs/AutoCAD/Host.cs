@@ -445,7 +445,7 @@ namespace AcadHost
             {
                 double x1 = Math.Min(a.X, b.X), x2 = Math.Max(a.X, b.X), y1 = Math.Min(a.Y, b.Y), y2 = Math.Max(a.Y, b.Y);
                 bool window = parts[0].Equals("W", StringComparison.OrdinalIgnoreCase);
-                return Visible(db).Where(e =>
+                return Visible(db).Where(e => e.Bounds.HasValue).Where(e =>
                 {
                     Extents3d x = e.GeometricExtents;
                     bool inside = x.MinPoint.X >= x1 && x.MaxPoint.X <= x2 && x.MinPoint.Y >= y1 && x.MaxPoint.Y <= y2;

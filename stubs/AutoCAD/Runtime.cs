@@ -60,7 +60,8 @@ namespace Autodesk.AutoCAD.Runtime
         CannotBeErasedByCaller = 251,
         NullObjectId = 74,
         OnLockedLayer = 62,
-        InvalidLayer = 137
+        InvalidLayer = 137,
+        NullExtents = 99
     }
 
     public partial class Exception : System.Exception

@@ -48,6 +48,16 @@ namespace BELTENIA.Tests
             Assert.Contains("图层28  color=1  linetype=DASHED", output);
         }
 
+        // An empty text (EIWZ with nothing typed) has no extents: the legend is drawn below the rest.
+        [Fact]
+        public void EitczhhDrawsTheLegendBesideAnEmptyText()
+        {
+            string output = HostRun.RunOpen("EIWZ", "DIALOG textBox1=", "DIALOG click button1", "1000,-2000",
+                "EITCZHH", "DIALOG groupsGrid=1,DASHED", "DIALOG saveConfigCheckBox=0", "DIALOG click button1");
+            Assert.Contains("插入图例成功：颜色：1 线型：DASHED", output);
+            Assert.Contains("LINE  layer=0  color=1  (0,0,0)-(2000,0,0)", output);
+        }
+
         [Fact]
         public void EitczhhCancelledInsertsNothing()
         {

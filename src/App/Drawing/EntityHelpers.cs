@@ -493,7 +493,7 @@ namespace App.Drawing
                 foreach (ObjectId id in ms)
                 {
                     Entity ent = (Entity)tr.GetObject(id, OpenMode.ForRead);
-                    y = System.Math.Min(y, ent.GeometricExtents.MinPoint.Y - 500);
+                    y = ent.Bounds.HasValue ? System.Math.Min(y, ent.Bounds.Value.MinPoint.Y - 500) : y;
                 }
                 Line sample = new Line(new Point3d(0, y, 0), new Point3d(2000, y, 0));
                 sample.ColorIndex = (short)CadExtensions2.ParseIntOrZero(colour);
