@@ -36,6 +36,26 @@ namespace BELTENIA.Tests
             Assert.Contains("(200,0,0)-(300,0,0)", output);
         }
 
+        // Keywords answered while dragging leave no keyboard hook of the jig installed: two new hooks take the same handles
+        // after the command as before it.
+        [Fact]
+        public void EichjfzhKeywordsLeaveNoKeyboardHookInstalled()
+        {
+            HostRun.Load();
+            KeyboardHookProcedure procedure = (code, wParam, lParam) => 0;
+            Func<string> twoHooks = () =>
+            {
+                int first = KeyboardHook.SetWindowsHookEx(2, procedure, IntPtr.Zero, 0);
+                int second = KeyboardHook.SetWindowsHookEx(2, procedure, IntPtr.Zero, 0);
+                KeyboardHook.UnhookWindowsHookEx(first);
+                KeyboardHook.UnhookWindowsHookEx(second);
+                return first + " " + second;
+            };
+            string before = twoHooks();
+            HostRun.RunOpen("LINE", "0,0", "100,0", "", "EICHJFZH", "W -10,-10 110,10", "0,0", "Z", "S", "200,0", "");
+            Assert.Equal(before, twoHooks());
+        }
+
         // A key named by a jig keyword is typed as that keyword and Enter; other keys pass on.
         [Fact]
         public void KeyboardHookTypesTheKeywordOfItsKey()

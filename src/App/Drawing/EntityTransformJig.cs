@@ -76,21 +76,25 @@ namespace App.Drawing
             if (presult.StringResult == Config.StringTable.bmp(1960))
             {
                 DrawingSettings.MarginSize -= Math.PI / 2;
+                xdata.Uninstall();
                 return SamplerStatus.OK;
             }
             else if (presult.StringResult == Config.StringTable.bmp(1980))
             {
                 DrawingSettings.MarginSize += Math.PI / 2;
+                xdata.Uninstall();
                 return SamplerStatus.OK;
             }
             else if (presult.StringResult == Config.StringTable.bmp(32))
             {
                 DrawingSettings.ShowLegend = !DrawingSettings.ShowLegend;
+                xdata.Uninstall();
                 return SamplerStatus.OK;
             }
             else if (presult.StringResult == Config.StringTable.bmp(2116))
             {
                 DrawingSettings.AutoNumber = !DrawingSettings.AutoNumber;
+                xdata.Uninstall();
                 return SamplerStatus.OK;
             }
             else if (presult.StringResult == Config.StringTable.bmp(2140))
@@ -104,21 +108,25 @@ namespace App.Drawing
                 DrawingSettings.MarginSize = 0;
                 DrawingSettings.KeepAspect = false;
                 DrawingSettings.RowHeight = 1.0;
+                xdata.Uninstall();
                 return SamplerStatus.OK;
             }
             else if (presult.StringResult == Config.StringTable.bmp(2132))
             {
                 DrawingSettings.ReverseOrder = true;
+                xdata.Uninstall();
                 return SamplerStatus.OK;
             }
             else if (presult.StringResult == Config.StringTable.bmp(1972))
             {
                 DrawingSettings.KeepAspect = true;
+                xdata.Uninstall();
                 return SamplerStatus.OK;
             }
             else if (presult.StringResult == "")
             {
                 DrawingSettings.ShowLabels = false;
+                xdata.Uninstall();
                 return SamplerStatus.OK;
             }
 
