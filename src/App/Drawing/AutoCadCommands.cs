@@ -110,7 +110,7 @@ namespace App.Drawing
         }
         static public bool GetFlagEnabled()
         {
-            return (int)Autodesk.AutoCAD.ApplicationServices.Core.Application.GetSystemVariable(Config.StringTable.GetString(1768)) == 1;
+            return Convert.ToInt32(Autodesk.AutoCAD.ApplicationServices.Core.Application.GetSystemVariable(Config.StringTable.GetString(1768))) == 1;
         }
         static public void SetFlagEnabled(bool value)
         {
@@ -207,7 +207,10 @@ namespace App.Drawing
             {
                 AddTypedValue(ref rb, o);
             }
-            return EvaluateBuffer(rb);
+            using (rb)
+            {
+                return EvaluateBuffer(rb);
+            }
         }
         static internal ResultBuffer GetSymbolBuffer(string p)
         {

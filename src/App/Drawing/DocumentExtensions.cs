@@ -110,6 +110,7 @@ namespace App.Drawing
                         Line.SetDatabaseDefaults();
                         DBObjectCollection EntitySet = Line.GetOffsetCurves(length);
                         DBObjectCollection EntitySet1 = Line.GetOffsetCurves(width);
+                        Line.Dispose();
                         List<Autodesk.AutoCAD.DatabaseServices.Curve> LineCollection = new List<Autodesk.AutoCAD.DatabaseServices.Curve>();
                         if (type == true)
                         {
@@ -117,11 +118,13 @@ namespace App.Drawing
                             {
                                 LineCollection.Add((Autodesk.AutoCAD.DatabaseServices.Curve)item);
                                 CreatedID = blkrcd.AppendEntity((Entity)(Autodesk.AutoCAD.DatabaseServices.Curve)item);
+                                trans.AddNewlyCreatedDBObject((DBObject)(Autodesk.AutoCAD.DatabaseServices.Curve)item, true);
                             }
                             foreach (var item in EntitySet1)
                             {
                                 LineCollection.Add((Autodesk.AutoCAD.DatabaseServices.Curve)item);
                                 CreatedID1 = blkrcd.AppendEntity((Entity)(Autodesk.AutoCAD.DatabaseServices.Curve)item);
+                                trans.AddNewlyCreatedDBObject((DBObject)(Autodesk.AutoCAD.DatabaseServices.Curve)item, true);
                             }
 
                             Autodesk.AutoCAD.DatabaseServices.Polyline poly = new Autodesk.AutoCAD.DatabaseServices.Polyline();

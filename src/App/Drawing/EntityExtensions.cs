@@ -42,7 +42,7 @@ namespace App.Drawing
             var db = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument.Database;
             using (Transaction tr = O.Database.TransactionManager.StartTransaction())
             {
-                var ent = tr.GetObject(O, OpenMode.ForRead) as Circle;
+                var ent = (tr.GetObject(O, OpenMode.ForRead) as Circle)?.Clone() as Circle;
                 tr.Commit();
 
                 return ent;
@@ -528,6 +528,10 @@ namespace App.Drawing
             var obj2Del = entity.GetObject(OpenMode.ForWrite);
 
             var rb3 = (SelectionFilterList)obj2Del.GetXDataForApplication(regAppName);
+            if (rb3 == null)
+            {
+                return;
+            }
 
             for (int i = 0; i < rb3.Count; i++)
             {

@@ -12,7 +12,7 @@ namespace App.Drawing
         {
             // attempt to get the first element...
             IEnumerator<TValue> enumerator = source.GetEnumerator();
-            if (!enumerator.MoveNext()) throw new ArgumentNullException();
+            if (!enumerator.MoveNext()) throw new InvalidOperationException();
 
             TValue best = enumerator.Current;
             TKey bestKey = selector(best);
@@ -37,7 +37,7 @@ namespace App.Drawing
         {
             // attempt to get the first element...
             IEnumerator<TValue> enumerator = source.GetEnumerator();
-            if (!enumerator.MoveNext()) throw new ArgumentNullException();
+            if (!enumerator.MoveNext()) throw new InvalidOperationException();
 
             TValue best = enumerator.Current;
             TKey bestKey = selector(best);
@@ -62,7 +62,7 @@ namespace App.Drawing
         public static TValue Max<TValue>(this IEnumerable<TValue> source, Comparison<TValue> comparison) {
             IEnumerator<TValue> enumerator = source.GetEnumerator();
             // attempt to get the first element...
-            if (!enumerator.MoveNext()) throw new ArgumentNullException();
+            if (!enumerator.MoveNext()) throw new InvalidOperationException();
 
             TValue best = enumerator.Current;
             while (enumerator.MoveNext()) {
@@ -78,7 +78,7 @@ namespace App.Drawing
         {
             // attempt to get the first element...
             IEnumerator<TValue> enumerator = source.GetEnumerator();
-            if (!enumerator.MoveNext()) throw new ArgumentNullException();
+            if (!enumerator.MoveNext()) throw new InvalidOperationException();
 
             TValue best = enumerator.Current;
             TKey bestKey = selector(best);
@@ -104,7 +104,7 @@ namespace App.Drawing
         {
             // attempt to get the first element...
             IEnumerator<TValue> enumerator = source.GetEnumerator();
-            if (!enumerator.MoveNext()) throw new ArgumentNullException();
+            if (!enumerator.MoveNext()) throw new InvalidOperationException();
 
             TValue best = enumerator.Current;
             TKey bestKey = selector(best);
@@ -129,7 +129,7 @@ namespace App.Drawing
             IEnumerator<TValue> enumerator = source.GetEnumerator();
 
             // attempt to get the first element...
-            if (!enumerator.MoveNext()) throw new ArgumentNullException();
+            if (!enumerator.MoveNext()) throw new InvalidOperationException();
             TValue best = enumerator.Current;
             while (enumerator.MoveNext()) {
                 if (comparison(enumerator.Current, best) < 0)
@@ -143,7 +143,7 @@ namespace App.Drawing
         public static TValue[] MinMaxBy<TValue, TKey>(this IEnumerable<TValue> source, Func<TValue, TKey> selector) where TKey : IComparable<TKey> {
             // attempt to get the first element...
             IEnumerator<TValue> enumerator = source.GetEnumerator();
-            if (!enumerator.MoveNext()) throw new ArgumentNullException();
+            if (!enumerator.MoveNext()) throw new InvalidOperationException();
 
             TValue[] result = new TValue[2];
             result[0] = result[1] = enumerator.Current;
@@ -172,7 +172,7 @@ namespace App.Drawing
 
         public static TValue[] MinMax<TValue>(this IEnumerable<TValue> source, Comparison<TValue> comparison) {
             IEnumerator<TValue> enumerator = source.GetEnumerator();
-            if (!enumerator.MoveNext()) throw new ArgumentNullException();
+            if (!enumerator.MoveNext()) throw new InvalidOperationException();
 
             TValue[] result = new TValue[2];
             result[1] = result[0] = enumerator.Current;
@@ -188,7 +188,7 @@ namespace App.Drawing
 
         public static TKey[] MinMaxKeys<TValue, TKey>(this IEnumerable<TValue> source, Func<TValue, TKey> selector) where TKey : IComparable<TKey> {
             IEnumerator<TValue> enumerator = source.GetEnumerator();
-            if (!enumerator.MoveNext()) throw new ArgumentNullException();
+            if (!enumerator.MoveNext()) throw new InvalidOperationException();
 
             TKey[] result = new TKey[2];
             result[0] = result[1] = selector(enumerator.Current);
