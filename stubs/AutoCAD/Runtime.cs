@@ -60,7 +60,9 @@ namespace Autodesk.AutoCAD.Runtime
         CannotBeErasedByCaller = 251,
         NullObjectId = 74,
         WasOpenForWrite = 80,
-        OnLockedLayer = 62
+        OnLockedLayer = 62,
+        InvalidLayer = 137,
+        NullExtents = 99
     }
 
     public partial class Exception : System.Exception

@@ -48,6 +48,16 @@ namespace BELTENIA.Tests
             Assert.Contains("图层28  color=1  linetype=DASHED", output);
         }
 
+        // An empty text (EIWZ with nothing typed) has no extents: the legend is drawn below the rest.
+        [Fact]
+        public void EitczhhDrawsTheLegendBesideAnEmptyText()
+        {
+            string output = HostRun.RunOpen("EIWZ", "DIALOG textBox1=", "DIALOG click button1", "1000,-2000",
+                "EITCZHH", "DIALOG groupsGrid=1,DASHED", "DIALOG saveConfigCheckBox=0", "DIALOG click button1");
+            Assert.Contains("插入图例成功：颜色：1 线型：DASHED", output);
+            Assert.Contains("LINE  layer=0  color=1  (0,0,0)-(2000,0,0)", output);
+        }
+
         [Fact]
         public void EitczhhCancelledInsertsNothing()
         {
@@ -71,6 +81,15 @@ namespace BELTENIA.Tests
             string output = Run("-LAYER", "A", "SELECT 50,0", "EIXCGB");
             Assert.Contains(Layer("A", "off  frozen"), output);
             Assert.Contains(Layer("0", "on  (current)"), output);
+        }
+
+        // An object on layer 0 while 0 is current: the layer is turned off; the current layer cannot be frozen.
+        [Fact]
+        public void EixcgbOnTheCurrentLayer0TurnsItOff()
+        {
+            string output = Run("LINE", "0,200", "100,200", "", "SELECT 50,200", "EIXCGB");
+            Assert.DoesNotContain("; error", output);
+            Assert.Contains(Layer("0", "off  (current)"), output);
         }
 
         [Fact]
@@ -239,6 +258,23 @@ namespace BELTENIA.Tests
             Assert.Contains("Saved " + file, output);
             Assert.Contains("CIRCLE  layer=B", System.IO.File.ReadAllText(file));
             System.IO.File.Delete(file);
+        }
+
+        // Another layer locked: what stands on the given layer is erased, the locked layer's objects stay.
+        [Fact]
+        public void DeleteEntitiesOnLayerErasesWhileAnotherLayerIsLocked()
+        {
+            Run("SELECT 40,50", "EIXCSD");
+            ObjectId layerA;
+            using (Transaction tr = HostRun.Db.TransactionManager.StartTransaction())
+            {
+                layerA = ((LayerTable)tr.GetObject(HostRun.Db.LayerTableId, OpenMode.ForRead))["A"];
+                tr.Commit();
+            }
+            EntityExtensions.DeleteEntitiesOnLayer(layerA);
+            string output = HostRun.Continue();
+            Assert.DoesNotContain("LINE  layer=A", output);
+            Assert.Contains("CIRCLE  layer=B", output);
         }
 
         [Fact]

@@ -42,7 +42,7 @@ namespace App.Drawing
             var db = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument.Database;
             using (Transaction tr = O.Database.TransactionManager.StartTransaction())
             {
-                var ent = tr.GetObject(O, OpenMode.ForRead) as Circle;
+                var ent = (tr.GetObject(O, OpenMode.ForRead) as Circle)?.Clone() as Circle;
                 tr.Commit();
 
                 return ent;
@@ -106,7 +106,7 @@ namespace App.Drawing
 
                     line1.IntersectWith(line2, Autodesk.AutoCAD.DatabaseServices.Intersect.ExtendBoth, intersectP3d,
                           System.IntPtr.Zero, System.IntPtr.Zero);
-                    outP3dCollection.Add(intersectP3d[0]);
+                    outP3dCollection.Add(intersectP3d.Count > 0 ? intersectP3d[0] : p3dOuter[i + 1]);
                 }
                 outP3dCollection.Add(p3dOuter[(p3dOuter.Count - 1)]);
             }
@@ -446,10 +446,11 @@ namespace App.Drawing
 
                     foreach (ObjectId entId in block)
                     {
-                        var entity = tr.GetObject(entId, OpenMode.ForWrite) as Entity;
+                        var entity = tr.GetObject(entId, OpenMode.ForRead) as Entity;
                         if (entity != null)
                             if (entity.LayerId == xref)
                             {
+                                entity.UpgradeOpen();
                                 entity.Erase();
                             }
                     }
@@ -467,14 +468,18 @@ namespace App.Drawing
                 {
                     if (btrId.GetObject(OpenMode.ForRead).GetType() == typeof(BlockReference))
                     {
-                        var blockRef = btrId.GetObject(OpenMode.ForWrite) as BlockReference;
+                        var blockRef = btrId.GetObject(OpenMode.ForRead) as BlockReference;
                         var modelSpaceInBlock = (BlockTableRecord)tr.GetObject(blockRef.BlockTableRecord, OpenMode.ForRead);
 
                         foreach (ObjectId blockEntity in modelSpaceInBlock)
                         {
-                            var entityToCheckLayer = tr.GetObject(blockEntity, OpenMode.ForWrite) as Entity;
+                            var entityToCheckLayer = tr.GetObject(blockEntity, OpenMode.ForRead) as Entity;
                             if (entityToCheckLayer != null)
-                                if (entityToCheckLayer.LayerId == xref) entityToCheckLayer.Erase();
+                                if (entityToCheckLayer.LayerId == xref)
+                                {
+                                    entityToCheckLayer.UpgradeOpen();
+                                    entityToCheckLayer.Erase();
+                                }
                         }
                     }
                 }
@@ -523,6 +528,10 @@ namespace App.Drawing
             var obj2Del = entity.GetObject(OpenMode.ForWrite);
 
             var rb3 = (SelectionFilterList)obj2Del.GetXDataForApplication(regAppName);
+            if (rb3 == null)
+            {
+                return;
+            }
 
             for (int i = 0; i < rb3.Count; i++)
             {
