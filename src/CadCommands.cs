@@ -124,7 +124,7 @@ namespace App.Drawing
                 BlockTableRecord btR = Trans.GetObject(bt[BlockTableRecord.ModelSpace], OpenMode.ForRead, false) as BlockTableRecord;
                 foreach (ObjectId item in btR)
                 {
-                    if (item.GetType() == typeof(BlockReference))
+                    if (item.GetObject(OpenMode.ForRead).GetType() == typeof(BlockReference))
                     {
                         BlockReference br = (BlockReference)item.GetObject(OpenMode.ForRead) as BlockReference;
                         BlockTableRecord blockRecord = (BlockTableRecord)Trans.GetObject(br.BlockTableRecord, OpenMode.ForRead);
@@ -467,7 +467,7 @@ namespace App.Drawing
 
         public static void HideMouseTool()
         {
-            DrawingSettings.BlockReader = new DoubleClickMonitor();
+            DrawingSettings.BlockReader = DrawingSettings.BlockReader ?? new DoubleClickMonitor();
             DrawingSettings.BlockReader.Uninstall();
 
             DrawingSettings.BlockReader.LeftDoubleClick -= new MouseEventHandler(DocumentEventHandlers.TrackDoubleClickCandidate);
@@ -476,7 +476,7 @@ namespace App.Drawing
 
         public static void HideMouseToolAlt()
         {
-            DrawingSettings.BlockReader = new DoubleClickMonitor();
+            DrawingSettings.BlockReader = DrawingSettings.BlockReader ?? new DoubleClickMonitor();
             DrawingSettings.BlockReader.Uninstall();
 
             DrawingSettings.BlockReader.RightDoubleClick -= new MouseEventHandler(DocumentEventHandlers.TrackTextClick);
@@ -626,6 +626,7 @@ namespace App.Drawing
                     }
                     else
                     {
+                        ToolkitHelpers.SetPrimaryLanguage(0);
                         Trans.Abort();
                     }
                 }

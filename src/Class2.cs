@@ -35,7 +35,7 @@ namespace App.Drawing
 
         public static List<string> SplitToStrings(this string str, char c) { List<string> sList = new List<string>(); string[] str2 = str.Trim() == "" ? new string[0] : str.Trim().Split(c); for (int i = 0; i < str2.Length; i++) sList.Add(str2[i]); return sList; }
 
-        public static List<Point3d> ChainPolylineVertices(this List<Polyline> polys) { List<Autodesk.AutoCAD.DatabaseServices.Line> lines = new List<Autodesk.AutoCAD.DatabaseServices.Line>(); foreach (Polyline poly in polys) { int count = poly.NumberOfVertices; if (count == 2) { var pt1 = poly.GetPoint3dAt(0); var pt2 = poly.GetPoint3dAt(1); lines.Add(new Autodesk.AutoCAD.DatabaseServices.Line(pt1, pt2)); } else if (count > 2) { for (int j = 0; j < count - 1; j++) { var start = poly.GetPoint3dAt(j); var end = poly.GetPoint3dAt(j + 1); lines.Add(new Autodesk.AutoCAD.DatabaseServices.Line(start, end)); } } } var lines2 = ChainLinesToPoints(lines); return lines2; }
+        public static List<Point3d> ChainPolylineVertices(this List<Polyline> polys) { List<Autodesk.AutoCAD.DatabaseServices.Line> lines = new List<Autodesk.AutoCAD.DatabaseServices.Line>(); foreach (Polyline poly in polys) { int count = poly.NumberOfVertices; if (count == 2) { var pt1 = poly.GetPoint3dAt(0); var pt2 = poly.GetPoint3dAt(1); lines.Add(new Autodesk.AutoCAD.DatabaseServices.Line(pt1, pt2)); } else if (count > 2) { for (int j = 0; j < count - 1; j++) { var start = poly.GetPoint3dAt(j); var end = poly.GetPoint3dAt(j + 1); lines.Add(new Autodesk.AutoCAD.DatabaseServices.Line(start, end)); } } } var lines2 = ChainLinesToPoints(lines); foreach (var line in lines) line.Dispose(); return lines2; }
 
         public static List<Point3d> ChainLinesToPoints(this List<Autodesk.AutoCAD.DatabaseServices.Line> lines, double tor = 10) { List<Point3d> newPts = new List<Point3d>(); Dictionary<Autodesk.AutoCAD.DatabaseServices.Line, Autodesk.AutoCAD.DatabaseServices.Line> dict = new Dictionary<Autodesk.AutoCAD.DatabaseServices.Line, Autodesk.AutoCAD.DatabaseServices.Line>(); if (lines.Count == 0) return newPts; else { newPts.Add(lines[0].StartPoint); newPts.Add(lines[0].EndPoint); dict.Add(lines[0], lines[0]); int len = lines.Count; for (int k = 0; k < len - 1; k++) { bool flag2 = false; int p = 0; for (int j = 0; j < lines.Count; j++) { foreach (var pt in newPts) { var ds = lines[j].StartPoint.DistanceTo(pt); var de = lines[j].EndPoint.DistanceTo(pt); if ((ds < tor || de < tor) && !dict.ContainsKey(lines[j])) { flag2 = true; p = j; } } } if (flag2) { newPts = newPts.AppendChainedLine(lines[p]); dict.Add(lines[p], lines[p]); } } return newPts; } }
 
@@ -53,7 +53,7 @@ namespace App.Drawing
 
         public static int CountWideChars(this string str) { int count = 0; foreach (var item in str) { if (System.Convert.ToInt32(item) > 255) { count++; } } return count; }
 
-        public static bool IsNearZero(this double d1, double d2 = 0.001) { if (Math.Abs(d1 - d2) < 0) return true; else return false; }
+        public static bool IsNearZero(this double d1, double d2 = 0.001) { if (Math.Abs(d1) < d2) return true; else return false; }
 
         public static bool IsWithin(this double d1, double d2, double d3 = 0.001) { if (Math.Abs(d1 - d2) < d3) return true; else return false; }
 
@@ -62,7 +62,7 @@ namespace App.Drawing
             Point3d pt;
             var sp1 = l1.StartPoint; var ep1 = l1.EndPoint; var sp2 = l2.StartPoint; var ep2 = l2.EndPoint;
             var k1 = (ep1.Y - sp1.Y) / (ep1.X - sp1.X); var k2 = (ep2.Y - sp2.Y) / (ep2.X - sp2.X);
-            if (Math.Abs(l1.Angle - l2.Angle) < 0.01) { pt = new Point3d(0, 0, 0); }
+            if (Math.Abs(Math.Sin(l1.Angle - l2.Angle)) < 0.01) { pt = new Point3d(0, 0, 0); }
             else if (sp1 == sp2 || sp1 == ep2) { pt = sp1; }
             else if (ep1 == sp2 || ep1 == ep2) { pt = ep1; }
             else if (Math.Abs(sp1.X - ep1.X) < 1) { var rx7 = sp1.X; var ry7 = k2 * rx7 - k2 * sp2.X + sp2.Y; pt = new Point3d(rx7, ry7, 0); }
@@ -81,7 +81,7 @@ namespace App.Drawing
 
         public static bool IsNumericSequence(this string str) { bool isTrue = true; if (!str.Contains(bmp(1728))) return false; if (str.Contains(bmp(1732))) { return false; } string[] sArray = str.Trim().Split(new char[] { '\uE532', '(', ')', '（', '）', 'T', 'N', 'G', '/', '+', ';', '；', ' ' }); for (int i = 0; i < sArray.Length; i++) { if (!sArray[i].IsInteger() && sArray[i] != "") { isTrue = false; } } if (isTrue) return true; return false; }
 
-        public static bool IsPairedDimension(this string str) { bool isTrue; string newStr; int start, end; isTrue = true; if (!str.Contains(bmp(1728)) || !str.Contains(bmp(1732))) return false; if (!str.Contains(bmp(1736)) && !str.Contains(bmp(1740)) && !str.Contains(bmp(1744)) && !str.Contains(bmp(1748))) { string[] sArray1 = str.Split(new char[] { '\uE532', '@', '(', ')', '（', '）', '+', ' ' }); foreach (var item in sArray1) { if (!item.IsInteger() && item != "") isTrue = false; } if (isTrue) return true; return false; } newStr = ""; start = Math.Max(str.IndexOf('('), str.IndexOf('（')); end = Math.Max(str.IndexOf(')'), str.IndexOf('）')); newStr = str.Substring(start + 1).Substring(0, end - start - 1); if (!newStr.MatchesStoredPattern()) { return false; } string[] sArray = str.Split(new char[] { '\uE532', '@', '(', ')', '（', '）', '+', ' ' }); for (int i = 0; i < sArray.Length; i++) { if (sArray[i] != newStr) { if (!sArray[i].IsInteger() && sArray[i] != "") { isTrue = false; } } } if (isTrue) return true; return false; }
+        public static bool IsPairedDimension(this string str) { bool isTrue; string newStr; int start, end; isTrue = true; if (!str.Contains(bmp(1728)) || !str.Contains(bmp(1732))) return false; if (!str.Contains(bmp(1736)) && !str.Contains(bmp(1740)) && !str.Contains(bmp(1744)) && !str.Contains(bmp(1748))) { string[] sArray1 = str.Split(new char[] { '\uE532', '@', '(', ')', '（', '）', '+', ' ' }); foreach (var item in sArray1) { if (!item.IsInteger() && item != "") isTrue = false; } if (isTrue) return true; return false; } newStr = ""; start = Math.Max(str.IndexOf('('), str.IndexOf('（')); end = Math.Max(str.IndexOf(')'), str.IndexOf('）')); if (end <= start) return false; newStr = str.Substring(start + 1).Substring(0, end - start - 1); if (!newStr.MatchesStoredPattern()) { return false; } string[] sArray = str.Split(new char[] { '\uE532', '@', '(', ')', '（', '）', '+', ' ' }); for (int i = 0; i < sArray.Length; i++) { if (sArray[i] != newStr) { if (!sArray[i].IsInteger() && sArray[i] != "") { isTrue = false; } } } if (isTrue) return true; return false; }
 
         public static bool IsDimensionProduct(this string str)
         { bool isTrue = true; var s = str.Trim(); bool hasMark = (s.Contains(bmp(1728)) || s.Contains(bmp(1752))) && s.Contains(bmp(1732)) && (s.Contains(bmp(1660)) || s.Contains(bmp(1664)) || s.Contains(bmp(1656))); if (!hasMark) return false; string[] sArray = str.Trim().Split(new char[] { '\uE532', '\uE530', '@', 'X', 'x', '*' }); for (int i = 0; i < sArray.Length; i++) { if (!sArray[i].IsInteger() && sArray[i] != "") isTrue = false; } return isTrue; }

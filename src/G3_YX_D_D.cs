@@ -81,7 +81,7 @@ namespace App.Drawing
                     PromptPointOptions pointOpts = new PromptPointOptions(StringTable.Get(4852));
                     pointOpts.AllowNone = true;
                     PromptPointResult txtRes = editor.GetPoint(pointOpts);
-                    if (txtRes.Status == PromptStatus.Cancel) { editor.WriteMessage(StringTable.Get(2432)); return; }
+                    if (txtRes.Status != PromptStatus.OK) { editor.WriteMessage(StringTable.Get(2432)); return; }
                     firstCorner = txtRes.Value;
                     PromptResult promptResult = editor.Drag(this);
                     if (promptResult.Status == PromptStatus.OK && outline.NumberOfVertices > 0)

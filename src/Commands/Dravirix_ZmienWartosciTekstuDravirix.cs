@@ -500,7 +500,7 @@ namespace App.Drawing
 
             using (Transaction tr = db.TransactionManager.StartTransaction())
             {
-                DT = tr.GetObject(entRes.ObjectId, OpenMode.ForRead) as DBText;
+                DT.TextString = (tr.GetObject(entRes.ObjectId, OpenMode.ForRead) as DBText).TextString;
                 tr.Commit();
             }
 

@@ -115,6 +115,16 @@ namespace BELTENIA.Tests
             Listed(Run(100, "LINE", "0,0", "1000,0", "", "LINE", "0,0", "0,1000", "", "EIJDBZH", "500,0", "0,500", "300,300"), "angular (0,0,0)-(500,0,0) / (0,0,0)-(0,500,0) arc=(300,300,0) angle=90");
         }
 
+        // Parallel lines drawn in opposite directions are parallel too: no infinite or NaN vertex.
+        [Fact]
+        public void EijdbzhOnParallelLinesOfOppositeDirections()
+        {
+            string output = Run(100, "LINE", "0,0", "1000,0", "", "LINE", "1000,500", "0,500", "", "EIJDBZH", "500,0", "500,500", "300,300");
+            Assert.Contains("angular", output);
+            Assert.DoesNotContain("NaN", output);
+            Assert.DoesNotContain("Infinity", output);
+        }
+
         // A polyline counts with the segment under the pick.
         [Fact]
         public void EijdbzhTakesThePickedPolylineSegment()

@@ -145,6 +145,15 @@ namespace BELTENIA.Tests
             }
         }
 
+        // Another layer being locked does not stop the erase on the selected objects' layers.
+        [Fact]
+        public void EixcshchErasesWhileAnotherLayerIsLocked()
+        {
+            string output = Run("SELECT 40,50", "EIXCSD", "SELECT 50,0", "EIXCSHCH");
+            Assert.DoesNotContain("layer=A", output);
+            Assert.Contains("CIRCLE  layer=B", output);
+        }
+
         [Fact]
         public void EixcshchWithoutSelectionErasesNothing()
         {

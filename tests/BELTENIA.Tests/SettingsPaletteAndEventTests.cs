@@ -193,6 +193,29 @@ namespace BELTENIA.Tests
             }
         }
 
+        // Hiding the mouse tool removes the hook that showing it installed.
+        [Fact]
+        public void HidingTheMouseToolRemovesItsHook()
+        {
+            HostRun.Load();
+            DoubleClickMonitor started = DrawingSettings.BlockReader;
+            try
+            {
+                CadCommands.ShowMouseTool();
+                DoubleClickMonitor shown = DrawingSettings.BlockReader;
+                CadCommands.HideMouseTool();
+                Assert.False(MouseNativeMethods.UnhookWindowsHookEx(shown.HookHandle));
+                CadCommands.ShowMouseToolAlt();
+                shown = DrawingSettings.BlockReader;
+                CadCommands.HideMouseToolAlt();
+                Assert.False(MouseNativeMethods.UnhookWindowsHookEx(shown.HookHandle));
+            }
+            finally
+            {
+                DrawingSettings.BlockReader = started;
+            }
+        }
+
         // A double-click on a text opens the plug-in's text editor; the edit lands in the drawing.
         [Fact]
         public void DoubleClickedTextIsEditedInTheTextForm()

@@ -183,6 +183,18 @@ namespace BELTENIA.Tests
             Assert.Contains("BYLAYER  (0,50,0)-(100,50,0)", output);
         }
 
+        // An entity on a locked layer is hidden too (its layer is unlocked), and another locked layer does not stop EISHTQX.
+        [Fact]
+        public void EishtycAndEishtqxOnLockedLayers()
+        {
+            string output = HostRun.RunOpen("-LAYER", "A", "LINE", "0,0", "100,0", "", "-LAYER", "B", "LINE", "0,50", "100,50", "", "-LAYER", "0",
+                "SELECT 50,0", "EIXCSD", "SELECT 50,0", "EISHTYC");
+            Assert.Contains("hidden  (0,0,0)-(100,0,0)", output);
+            output = HostRun.Continue("SELECT 50,50", "EIXCSD", "EISHTQX");
+            Assert.Contains("B  color=7  linetype=Continuous  lineweight=ByLineWeightDefault  on  locked", output);
+            Assert.DoesNotContain("hidden", output);
+        }
+
         [Fact]
         public void EishtqxShowsHiddenEntities()
         {

@@ -107,7 +107,7 @@ namespace App.Drawing
                     BlockTableRecord Btr = trans.GetObject(Bid, OpenMode.ForWrite) as BlockTableRecord;
                     foreach (ObjectId id in Btr)
                     {
-                        Entity ent = trans.GetObject(id, OpenMode.ForWrite) as Entity;
+                        Entity ent = trans.GetObject(id, OpenMode.ForRead) as Entity;
                         foreach (string layer in lyrlst)
                         {
                             if (ent.Layer == layer)
@@ -128,11 +128,11 @@ namespace App.Drawing
                 {
                     if (id.GetObject(OpenMode.ForRead).GetType() == typeof(BlockReference))
                     {
-                        BlockReference br = id.GetObject(OpenMode.ForWrite) as BlockReference;
+                        BlockReference br = id.GetObject(OpenMode.ForRead) as BlockReference;
                         BlockTableRecord btrr = (BlockTableRecord)trans.GetObject(br.BlockTableRecord, OpenMode.ForRead);
                         foreach (ObjectId Bid in btrr)
                         {
-                            Entity ent = trans.GetObject(Bid, OpenMode.ForWrite) as Entity;
+                            Entity ent = trans.GetObject(Bid, OpenMode.ForRead) as Entity;
                             foreach (string layer in lyrlst)
                             {
                                 if (ent.Layer == layer)

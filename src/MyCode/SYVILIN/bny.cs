@@ -201,7 +201,7 @@ namespace App.Drawing
                         SelectionSet sSet = PSR.Value;
                         foreach (ObjectId Id in sSet.GetObjectIds())
                         {
-                            Entity entitty = (Entity)tr.GetObject(Id, OpenMode.ForWrite);
+                            Entity entitty = (Entity)tr.GetObject(Id, OpenMode.ForRead);
 
                             LayerTable acLyrTbl;
                             acLyrTbl = tr.GetObject(db.LayerTableId, OpenMode.ForWrite) as LayerTable;
@@ -216,6 +216,7 @@ namespace App.Drawing
                                 }
 
                             }
+                            entitty.UpgradeOpen();
                             entitty.Visible = false;
                         }
                         tr.Commit();
@@ -251,9 +252,12 @@ namespace App.Drawing
                         SelectionSet sSet = PSR.Value;
                         foreach (ObjectId Id in sSet.GetObjectIds())
                         {
-                            Entity entitty = (Entity)tr.GetObject(Id, OpenMode.ForWrite);
+                            Entity entitty = (Entity)tr.GetObject(Id, OpenMode.ForRead);
                             if (entitty.Visible == false)
+                            {
+                                entitty.UpgradeOpen();
                                 entitty.Visible = true;
+                            }
                         }
                         tr.Commit();
                     }

@@ -69,6 +69,7 @@ namespace App.Drawing
                         {
                             var line = new Line(AlignedDimensions[0].XLine1Point, AlignedDimensions[0].XLine2Point);
                             var pl = line.GetClosestPointTo(CurrentPoint, true);
+                            line.Dispose();
                             var ptx = pl.X - CurrentPoint.X;
                             var pty = pl.Y - CurrentPoint.Y;
                             var ptz = pl.Z - CurrentPoint.Z;

@@ -302,6 +302,7 @@ namespace App.Drawing
                 pl.AddVertexAt(4, CadExtensions.ToPoint2d(ptcoll2), 0, 0, 0);
                 pl.AddVertexAt(5, CadExtensions.ToPoint2d(ptcoll), 0, 0, 0);
 
+                arrowPolyline.Dispose();
                 arrowPolyline = pl;
                 CadExtensions.SetLayer(arrowPolyline, DrawingSettings.KeyTwentySeven);
                 return SamplerStatus.OK;
@@ -456,6 +457,8 @@ namespace App.Drawing
                 CadExtensions.SetLayer(firstLabel, DrawingSettings.KeyTwentyFive);
 
                 CadExtensions.SetLayer(secondLabel, DrawingSettings.KeyTwentyFive);
+                leftPolyline.Dispose();
+                rightPolyline.Dispose();
                 if ((Control.ModifierKeys & Keys.Control) == Keys.Control)
                 {
                     ptc1 = Point3dExtensions.MoveTowards(firstPoint, secondPoint, -200 * DrawingSettings.PageWidth / 100, true);
