@@ -219,13 +219,14 @@ namespace App.Drawing
 
             using (Transaction trans = db.TransactionManager.StartTransaction())
             {
-                List<DBText> dbTextColl = EntityHelpers.GetEntities<DBText>(db, OpenMode.ForWrite, false);
+                List<DBText> dbTextColl = EntityHelpers.GetEntities<DBText>(db, OpenMode.ForRead, false);
 
                 foreach (DBText text in dbTextColl)
                 {
                     Point3d position = text.Position;
                     if (position.DistanceTo(referencePoint) > 10)
                     {
+                        text.UpgradeOpen();
                         if (Math.Abs(referencePoint.X - position.X) < Math.Abs(referencePoint.Y - position.Y))
                         {
                             text.TransformBy(Matrix3d.Displacement(position.GetVectorTo(new Point3d(referencePoint.X, position.Y, position.Z))));
@@ -271,10 +272,11 @@ namespace App.Drawing
 
             using (Transaction trans = db.TransactionManager.StartTransaction())
             {
-                List<DBText> dbTextColl = EntityHelpers.GetEntities<DBText>(db, OpenMode.ForWrite, false);
+                List<DBText> dbTextColl = EntityHelpers.GetEntities<DBText>(db, OpenMode.ForRead, false);
 
                 foreach (DBText text in dbTextColl)
                 {
+                    text.UpgradeOpen();
                     double textAngle = text.Rotation;
                     Extents3d ext = text.GeometricExtents;
                     double X = 0.5 * (ext.MaxPoint.X + ext.MinPoint.X); double Y = 0.5 * (ext.MaxPoint.Y + ext.MinPoint.Y); double Z = ext.MinPoint.Z;

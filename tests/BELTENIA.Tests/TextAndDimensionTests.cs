@@ -57,6 +57,15 @@ namespace BELTENIA.Tests
             Assert.Equal(3, output.Split('\n').Count(l => l.Contains("h=10 rot=30")));
         }
 
+        // A line on a locked layer does not stop the texts being aligned or turned.
+        [Fact]
+        public void EiwzdqAndEiwzyzhWithALineOnALockedLayer()
+        {
+            string[] locked = { "-LAYER", "A", "LINE", "0,-50", "100,-50", "", "-LAYER", "0", "SELECT 50,-50", "EIXCSD" };
+            Assert.Contains("\"BBB\" at (0,100,0)", HostRun.RunOpen(locked.Concat(ThreeTexts).ToArray(), "EIWZDQ", "1,1"));
+            Assert.Equal(3, HostRun.RunOpen(locked.Concat(ThreeTexts).ToArray(), "EIWZYZH", "4,102").Split('\n').Count(l => l.Contains("h=10 rot=30")));
+        }
+
         [Fact]
         public void EiwzxchErasesDuplicateTexts()
         {
