@@ -66,6 +66,15 @@ namespace BELTENIA.Tests
             Assert.Equal(3, output.Split('\n').Count(l => l.Contains("h=10 rot=30")));
         }
 
+        // A line on a locked layer does not stop the texts being aligned or turned.
+        [Fact]
+        public void EiwzdqAndEiwzyzhWithALineOnALockedLayer()
+        {
+            string[] locked = { "-LAYER", "A", "LINE", "0,-50", "100,-50", "", "-LAYER", "0", "SELECT 50,-50", "EIXCSD" };
+            Assert.Contains("\"BBB\" at (0,100,0)", HostRun.RunOpen(locked.Concat(ThreeTexts).ToArray(), "EIWZDQ", "1,1"));
+            Assert.Equal(3, HostRun.RunOpen(locked.Concat(ThreeTexts).ToArray(), "EIWZYZH", "4,102").Split('\n').Count(l => l.Contains("h=10 rot=30")));
+        }
+
         [Fact]
         public void EiwzxchErasesDuplicateTexts()
         {
@@ -190,6 +199,18 @@ namespace BELTENIA.Tests
             string output = HostRun.RunOpen("LINE", "0,0", "100,0", "", "LINE", "0,50", "100,50", "", "SELECT 50,0", "EISHTYC", "EISHTYC");
             Assert.Contains("hidden  (0,0,0)-(100,0,0)", output);
             Assert.Contains("BYLAYER  (0,50,0)-(100,50,0)", output);
+        }
+
+        // An entity on a locked layer is hidden too (its layer is unlocked), and another locked layer does not stop EISHTQX.
+        [Fact]
+        public void EishtycAndEishtqxOnLockedLayers()
+        {
+            string output = HostRun.RunOpen("-LAYER", "A", "LINE", "0,0", "100,0", "", "-LAYER", "B", "LINE", "0,50", "100,50", "", "-LAYER", "0",
+                "SELECT 50,0", "EIXCSD", "SELECT 50,0", "EISHTYC");
+            Assert.Contains("hidden  (0,0,0)-(100,0,0)", output);
+            output = HostRun.Continue("SELECT 50,50", "EIXCSD", "EISHTQX");
+            Assert.Contains("B  color=7  linetype=Continuous  lineweight=ByLineWeightDefault  on  locked", output);
+            Assert.DoesNotContain("hidden", output);
         }
 
         [Fact]
