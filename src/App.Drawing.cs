@@ -135,26 +135,26 @@ namespace App.Drawing
             else if (h3 < h2)
             {
                 DrawingSettings.DefaultRows = 0;
-                ed.WriteMessage(Config.StringTable.getLang(516));
-                ed.WriteMessage(String.Format(Config.StringTable.getLang(520), DrawingSettings.LicenseStartStamp, t1, t2, h2));
-                ed.WriteMessage(Config.StringTable.getLang(516));
+                ed.WriteMessage(Config.StringTable.Get(516));
+                ed.WriteMessage(String.Format(Config.StringTable.Get(520), DrawingSettings.LicenseStartStamp, t1, t2, h2));
+                ed.WriteMessage(Config.StringTable.Get(516));
             }
             else
             {
                 if (ihour < 9 || ihour > 15)
                 {
                     DrawingSettings.DefaultRows = 1;
-                    ed.WriteMessage(Config.StringTable.getLang(524));
-                    ed.WriteMessage(Config.StringTable.getLang(528));
-                    ed.WriteMessage(Config.StringTable.getLang(524));
+                    ed.WriteMessage(Config.StringTable.Get(524));
+                    ed.WriteMessage(Config.StringTable.Get(528));
+                    ed.WriteMessage(Config.StringTable.Get(524));
                 }
                 else
                 {
                     DrawingSettings.DefaultRows = 0;
-                    ed.WriteMessage(Config.StringTable.getLang(532));
-                    ed.WriteMessage(String.Format(Config.StringTable.getLang(536), DrawingSettings.LicenseStartStamp));
-                    ed.WriteMessage(String.Format(Config.StringTable.getLang(540), DrawingSettings.LicenseStartStamp));
-                    ed.WriteMessage(Config.StringTable.getLang(544));
+                    ed.WriteMessage(Config.StringTable.Get(532));
+                    ed.WriteMessage(String.Format(Config.StringTable.Get(536), DrawingSettings.LicenseStartStamp));
+                    ed.WriteMessage(String.Format(Config.StringTable.Get(540), DrawingSettings.LicenseStartStamp));
+                    ed.WriteMessage(Config.StringTable.Get(544));
                 }
             }
 
@@ -167,8 +167,8 @@ namespace App.Drawing
             if (h3 > DrawingSettings.LicenseEndStamp)
             {
                 DrawingSettings.DefaultRows = 1;
-                System.Windows.Forms.MessageBox.Show(Config.StringTable.getLang(548) + DrawingSettings.BuildId.ToString() + Config.StringTable.getLang(552));
-                System.Diagnostics.Process.Start(Config.StringTable.getLang(556), Config.StringTable.getLang(560));
+                System.Windows.Forms.MessageBox.Show(Config.StringTable.Get(548) + DrawingSettings.BuildId.ToString() + Config.StringTable.Get(552));
+                System.Diagnostics.Process.Start(Config.StringTable.Get(556), Config.StringTable.Get(560));
             }
         }
 
@@ -184,7 +184,7 @@ namespace App.Drawing
             subRegistryKey.SetValue("ProductFileName", startupPath, RegistryValueKind.String);
             subRegistryKey.SetValue("Unserialized", 1, RegistryValueKind.DWord);
             subRegistryKey.SetValue("LocalMacAddress", GetAppDirectory(), RegistryValueKind.String);
-            subRegistryKey.SetValue("Username", Config.StringTable.getLang(600) + DrawingSettings.LicenseStartStamp.ToString(), RegistryValueKind.String);
+            subRegistryKey.SetValue("Username", Config.StringTable.Get(600) + DrawingSettings.LicenseStartStamp.ToString(), RegistryValueKind.String);
             subRegistryKey.Close();
             registryKey.Close();
         }
@@ -196,14 +196,14 @@ namespace App.Drawing
             string rootName = GetAutoCadRegistryPath();
 
             RegistryKey rkk = Registry.CurrentUser;
-            string reg = rootName + Config.StringTable.getLang(604);
+            string reg = rootName + Config.StringTable.Get(604);
             try
             {
                 RegistryKey skk = rkk.OpenSubKey(reg, true);
                 rkk.DeleteSubKey(reg, true);
                 skk.Close();
 
-                ed.WriteMessage(Config.StringTable.getLang(608));
+                ed.WriteMessage(Config.StringTable.Get(608));
             }
             catch (System.Exception es)
             {
@@ -215,25 +215,25 @@ namespace App.Drawing
             if (File.Exists(DrawingSettings.HeaderText + @"/" + DrawingSettings.FooterText))
             {
                 IniFile ck = new IniFile(DrawingSettings.HeaderText + @"/" + DrawingSettings.FooterText);
-                ck.WriteInt(@"RibbonTab", Config.StringTable.getLang(620), DrawingSettings.OffsetX);
-                ck.WriteInt(@"RibbonTab", Config.StringTable.getLang(624), DrawingSettings.OffsetY);
-                ck.WriteInt(@"RibbonTab", Config.StringTable.getLang(628), DrawingSettings.OffsetZ);
-                ck.WriteInt(@"RibbonTab", Config.StringTable.getLang(632), DrawingSettings.DpiValue);
-                ck.WriteInt(@"RibbonTab", Config.StringTable.getLang(704), (int)DrawingSettings.PageWidth);
-                ck.WriteString(@"RibbonTab", Config.StringTable.getLang(636), DrawingSettings.LineSpacing.ToString(Config.StringTable.getLang(640)));
+                ck.WriteInt(@"RibbonTab", Config.StringTable.Get(620), DrawingSettings.OffsetX);
+                ck.WriteInt(@"RibbonTab", Config.StringTable.Get(624), DrawingSettings.OffsetY);
+                ck.WriteInt(@"RibbonTab", Config.StringTable.Get(628), DrawingSettings.OffsetZ);
+                ck.WriteInt(@"RibbonTab", Config.StringTable.Get(632), DrawingSettings.DpiValue);
+                ck.WriteInt(@"RibbonTab", Config.StringTable.Get(704), (int)DrawingSettings.PageWidth);
+                ck.WriteString(@"RibbonTab", Config.StringTable.Get(636), DrawingSettings.LineSpacing.ToString(Config.StringTable.Get(640)));
 
-                ck.WriteInt(@"RibbonPanel", Config.StringTable.getLang(648), DrawingSettings.SelectionMode);
-                ck.WriteInt(@"RibbonPanel", Config.StringTable.getLang(652), DrawingSettings.SelectionIndex);
-                ck.WriteInt(@"RibbonPanel", Config.StringTable.getLang(656), DrawingSettings.SelectionCount);
-                ck.WriteInt(@"RibbonPanel", Config.StringTable.getLang(660), DrawingSettings.StartIndex);
-                ck.WriteInt(@"RibbonPanel", Config.StringTable.getLang(664), DrawingSettings.StepSize);
-                ck.WriteInt(@"RibbonPanel", Config.StringTable.getLang(668), DrawingSettings.RepeatCount);
-                ck.WriteString(@"RibbonPanel", Config.StringTable.getLang(672), CadExtensions2.JoinTrimmed(DrawingSettings.TagNames, ','));
-                ck.WriteString(@"Copyright", Config.StringTable.getLang(680), CadExtensions2.JoinTrimmed(DrawingSettings.GroupTitles, ','));
-                ck.WriteString(@"Copyright", Config.StringTable.getLang(684), CadExtensions2.JoinTrimmed(DrawingSettings.GroupNames, ','));
-                ck.WriteInt(@"Secured", Config.StringTable.getLang(692), DrawingSettings.AngleDegrees);
-                ck.WriteInt(@"Secured", Config.StringTable.getLang(696), DrawingSettings.ColumnIndex);
-                ck.WriteInt(@"Secured", Config.StringTable.getLang(700), DrawingSettings.MaxWidth);
+                ck.WriteInt(@"RibbonPanel", Config.StringTable.Get(648), DrawingSettings.SelectionMode);
+                ck.WriteInt(@"RibbonPanel", Config.StringTable.Get(652), DrawingSettings.SelectionIndex);
+                ck.WriteInt(@"RibbonPanel", Config.StringTable.Get(656), DrawingSettings.SelectionCount);
+                ck.WriteInt(@"RibbonPanel", Config.StringTable.Get(660), DrawingSettings.StartIndex);
+                ck.WriteInt(@"RibbonPanel", Config.StringTable.Get(664), DrawingSettings.StepSize);
+                ck.WriteInt(@"RibbonPanel", Config.StringTable.Get(668), DrawingSettings.RepeatCount);
+                ck.WriteString(@"RibbonPanel", Config.StringTable.Get(672), CadExtensions2.JoinTrimmed(DrawingSettings.TagNames, ','));
+                ck.WriteString(@"Copyright", Config.StringTable.Get(680), CadExtensions2.JoinTrimmed(DrawingSettings.GroupTitles, ','));
+                ck.WriteString(@"Copyright", Config.StringTable.Get(684), CadExtensions2.JoinTrimmed(DrawingSettings.GroupNames, ','));
+                ck.WriteInt(@"Secured", Config.StringTable.Get(692), DrawingSettings.AngleDegrees);
+                ck.WriteInt(@"Secured", Config.StringTable.Get(696), DrawingSettings.ColumnIndex);
+                ck.WriteInt(@"Secured", Config.StringTable.Get(700), DrawingSettings.MaxWidth);
             }
         }
 
@@ -243,25 +243,25 @@ namespace App.Drawing
             if (File.Exists(DrawingSettings.HeaderText + @"/" + DrawingSettings.FooterText))
             {
                 IniFile ck = new IniFile(DrawingSettings.HeaderText + @"/" + DrawingSettings.FooterText);
-                DrawingSettings.DpiValue = ck.ReadInt(@"RibbonTab", Config.StringTable.getLang(632), 300);
-                DrawingSettings.PageWidth = ck.ReadInt(@"RibbonTab", Config.StringTable.getLang(704), 100);
-                DrawingSettings.LineSpacing = CadExtensions2.ParseDoubleOrZero(ck.ReadString(@"RibbonTab", Config.StringTable.getLang(636), Config.StringTable.getLang(708)));
-                DrawingSettings.OffsetX = ck.ReadInt(@"RibbonTab", Config.StringTable.getLang(620), 0);
+                DrawingSettings.DpiValue = ck.ReadInt(@"RibbonTab", Config.StringTable.Get(632), 300);
+                DrawingSettings.PageWidth = ck.ReadInt(@"RibbonTab", Config.StringTable.Get(704), 100);
+                DrawingSettings.LineSpacing = CadExtensions2.ParseDoubleOrZero(ck.ReadString(@"RibbonTab", Config.StringTable.Get(636), Config.StringTable.Get(708)));
+                DrawingSettings.OffsetX = ck.ReadInt(@"RibbonTab", Config.StringTable.Get(620), 0);
 
-                DrawingSettings.SelectionMode = ck.ReadInt(@"RibbonPanel", Config.StringTable.getLang(648), 0);
-                DrawingSettings.SelectionIndex = ck.ReadInt(@"RibbonPanel", Config.StringTable.getLang(652), 0);
-                DrawingSettings.SelectionCount = ck.ReadInt(@"RibbonPanel", Config.StringTable.getLang(656), 0);
-                DrawingSettings.StartIndex = ck.ReadInt(@"RibbonPanel", Config.StringTable.getLang(660), 0);
-                DrawingSettings.StepSize = ck.ReadInt(@"RibbonPanel", Config.StringTable.getLang(664), 0);
-                DrawingSettings.RepeatCount = ck.ReadInt(@"RibbonPanel", Config.StringTable.getLang(668), 1);
-                DrawingSettings.TagNames = SplitTrimmed(ck.ReadString(@"RibbonPanel", Config.StringTable.getLang(672), @""), ',');
+                DrawingSettings.SelectionMode = ck.ReadInt(@"RibbonPanel", Config.StringTable.Get(648), 0);
+                DrawingSettings.SelectionIndex = ck.ReadInt(@"RibbonPanel", Config.StringTable.Get(652), 0);
+                DrawingSettings.SelectionCount = ck.ReadInt(@"RibbonPanel", Config.StringTable.Get(656), 0);
+                DrawingSettings.StartIndex = ck.ReadInt(@"RibbonPanel", Config.StringTable.Get(660), 0);
+                DrawingSettings.StepSize = ck.ReadInt(@"RibbonPanel", Config.StringTable.Get(664), 0);
+                DrawingSettings.RepeatCount = ck.ReadInt(@"RibbonPanel", Config.StringTable.Get(668), 1);
+                DrawingSettings.TagNames = SplitTrimmed(ck.ReadString(@"RibbonPanel", Config.StringTable.Get(672), @""), ',');
 
-                DrawingSettings.AngleDegrees = CadExtensions2.ParseIntOrZero(ck.ReadString(@"Secured", Config.StringTable.getLang(692), Config.StringTable.getLang(712)));
-                DrawingSettings.ColumnIndex = CadExtensions2.ParseIntOrZero(ck.ReadString(@"Secured", Config.StringTable.getLang(696), Config.StringTable.getLang(716)));
-                DrawingSettings.MaxWidth = CadExtensions2.ParseIntOrZero(ck.ReadString(@"Secured", Config.StringTable.getLang(700), Config.StringTable.getLang(720)));
+                DrawingSettings.AngleDegrees = CadExtensions2.ParseIntOrZero(ck.ReadString(@"Secured", Config.StringTable.Get(692), Config.StringTable.Get(712)));
+                DrawingSettings.ColumnIndex = CadExtensions2.ParseIntOrZero(ck.ReadString(@"Secured", Config.StringTable.Get(696), Config.StringTable.Get(716)));
+                DrawingSettings.MaxWidth = CadExtensions2.ParseIntOrZero(ck.ReadString(@"Secured", Config.StringTable.Get(700), Config.StringTable.Get(720)));
 
-                DrawingSettings.GroupNames = CadExtensions2.SplitToStrings(ck.ReadString(@"Copyright", Config.StringTable.getLang(684), @""), ',');
-                DrawingSettings.GroupTitles = CadExtensions2.SplitToStrings(ck.ReadString(@"Copyright", Config.StringTable.getLang(680), @""), ',');
+                DrawingSettings.GroupNames = CadExtensions2.SplitToStrings(ck.ReadString(@"Copyright", Config.StringTable.Get(684), @""), ',');
+                DrawingSettings.GroupTitles = CadExtensions2.SplitToStrings(ck.ReadString(@"Copyright", Config.StringTable.Get(680), @""), ',');
             }
         }
 
@@ -271,15 +271,15 @@ namespace App.Drawing
             DrawingSettings.PageTitles = new List<string>();
             string fileName;
             int id;
-            if (File.Exists(DrawingSettings.HeaderText + Config.StringTable.getLang(724)))
+            if (File.Exists(DrawingSettings.HeaderText + Config.StringTable.Get(724)))
             {
-                fileName = DrawingSettings.HeaderText + Config.StringTable.getLang(724);
+                fileName = DrawingSettings.HeaderText + Config.StringTable.Get(724);
                 FileStream fs = new FileStream(fileName, FileMode.Open);
                 StreamReader sr = new StreamReader(fs, Encoding.UTF8);
                 while (sr.Peek() > -1)
                 {
                     string line = sr.ReadLine();
-                    if (line.Length > 0 && line.Substring(0, 1) != Config.StringTable.getLang(728))
+                    if (line.Length > 0 && line.Substring(0, 1) != Config.StringTable.Get(728))
                     {
                         DrawingSettings.PageNames.Add(line);
                     }
@@ -290,7 +290,7 @@ namespace App.Drawing
             }
             else
             {
-                System.Windows.Forms.MessageBox.Show(Config.StringTable.getLang(732), Config.StringTable.getLang(736));
+                System.Windows.Forms.MessageBox.Show(Config.StringTable.Get(732), Config.StringTable.Get(736));
             }
 
             DrawingSettings.PageItems = new List<LayerInfo>();
@@ -306,25 +306,25 @@ namespace App.Drawing
                     layer.LinetypeName = parts[1].Trim();
                     layer.ColorIndex = (short)CadExtensions2.ParseIntOrZero(parts[2].Trim());
                     string weight = parts[3].Trim();
-                    if (weight == Config.StringTable.getLang(740)) layer.LineWeight = LineWeight.LineWeight000;
-                    else if (weight == Config.StringTable.getLang(744)) layer.LineWeight = LineWeight.LineWeight005;
-                    else if (weight == Config.StringTable.getLang(748)) layer.LineWeight = LineWeight.LineWeight009;
-                    else if (weight == Config.StringTable.getLang(752)) layer.LineWeight = LineWeight.LineWeight013;
-                    else if (weight == Config.StringTable.getLang(756)) layer.LineWeight = LineWeight.LineWeight015;
-                    else if (weight == Config.StringTable.getLang(760)) layer.LineWeight = LineWeight.LineWeight018;
-                    else if (weight == Config.StringTable.getLang(764)) layer.LineWeight = LineWeight.LineWeight020;
-                    else if (weight == Config.StringTable.getLang(768)) layer.LineWeight = LineWeight.LineWeight025;
-                    else if (weight == Config.StringTable.getLang(772)) layer.LineWeight = LineWeight.LineWeight030;
-                    else if (weight == Config.StringTable.getLang(776)) layer.LineWeight = LineWeight.LineWeight035;
-                    else if (weight == Config.StringTable.getLang(780)) layer.LineWeight = LineWeight.LineWeight040;
-                    else if (weight == Config.StringTable.getLang(784)) layer.LineWeight = LineWeight.LineWeight050;
-                    else if (weight == Config.StringTable.getLang(788)) layer.LineWeight = LineWeight.LineWeight053;
-                    else if (weight == Config.StringTable.getLang(792)) layer.LineWeight = LineWeight.LineWeight060;
-                    else if (weight == Config.StringTable.getLang(796)) layer.LineWeight = LineWeight.LineWeight070;
-                    else if (weight == Config.StringTable.getLang(800)) layer.LineWeight = LineWeight.LineWeight080;
-                    else if (weight == Config.StringTable.getLang(804)) layer.LineWeight = LineWeight.LineWeight090;
+                    if (weight == Config.StringTable.Get(740)) layer.LineWeight = LineWeight.LineWeight000;
+                    else if (weight == Config.StringTable.Get(744)) layer.LineWeight = LineWeight.LineWeight005;
+                    else if (weight == Config.StringTable.Get(748)) layer.LineWeight = LineWeight.LineWeight009;
+                    else if (weight == Config.StringTable.Get(752)) layer.LineWeight = LineWeight.LineWeight013;
+                    else if (weight == Config.StringTable.Get(756)) layer.LineWeight = LineWeight.LineWeight015;
+                    else if (weight == Config.StringTable.Get(760)) layer.LineWeight = LineWeight.LineWeight018;
+                    else if (weight == Config.StringTable.Get(764)) layer.LineWeight = LineWeight.LineWeight020;
+                    else if (weight == Config.StringTable.Get(768)) layer.LineWeight = LineWeight.LineWeight025;
+                    else if (weight == Config.StringTable.Get(772)) layer.LineWeight = LineWeight.LineWeight030;
+                    else if (weight == Config.StringTable.Get(776)) layer.LineWeight = LineWeight.LineWeight035;
+                    else if (weight == Config.StringTable.Get(780)) layer.LineWeight = LineWeight.LineWeight040;
+                    else if (weight == Config.StringTable.Get(784)) layer.LineWeight = LineWeight.LineWeight050;
+                    else if (weight == Config.StringTable.Get(788)) layer.LineWeight = LineWeight.LineWeight053;
+                    else if (weight == Config.StringTable.Get(792)) layer.LineWeight = LineWeight.LineWeight060;
+                    else if (weight == Config.StringTable.Get(796)) layer.LineWeight = LineWeight.LineWeight070;
+                    else if (weight == Config.StringTable.Get(800)) layer.LineWeight = LineWeight.LineWeight080;
+                    else if (weight == Config.StringTable.Get(804)) layer.LineWeight = LineWeight.LineWeight090;
                     else layer.LineWeight = LineWeight.LineWeight020;
-                    layer.IsOn = parts[4].Trim().ToUpper() == Config.StringTable.getLang(808);
+                    layer.IsOn = parts[4].Trim().ToUpper() == Config.StringTable.Get(808);
                     layer.Description = parts[5].Trim();
                     DrawingSettings.PageItems.Add(layer);
                 }
@@ -333,20 +333,20 @@ namespace App.Drawing
 
         public static void SaveLineCache()
         {
-            if (File.Exists(DrawingSettings.HeaderText + Config.StringTable.getLang(724)))
+            if (File.Exists(DrawingSettings.HeaderText + Config.StringTable.Get(724)))
             {
-                FileStream fs = new FileStream(Path.Combine(DrawingSettings.HeaderText, Config.StringTable.getLang(812)), FileMode.Create);
+                FileStream fs = new FileStream(Path.Combine(DrawingSettings.HeaderText, Config.StringTable.Get(812)), FileMode.Create);
                 StreamWriter sw = new StreamWriter(fs, Encoding.UTF8);
                 foreach (string line in DrawingSettings.PageTitles)
                 {
-                    sw.Write(line + Config.StringTable.getLang(816));
+                    sw.Write(line + Config.StringTable.Get(816));
                 }
                 sw.Close();
                 fs.Close();
             }
             else
             {
-                System.Windows.Forms.MessageBox.Show(Config.StringTable.getLang(732), Config.StringTable.getLang(736));
+                System.Windows.Forms.MessageBox.Show(Config.StringTable.Get(732), Config.StringTable.Get(736));
             }
         }
 
@@ -354,15 +354,15 @@ namespace App.Drawing
         {
             string fileName;
             List<string> lines = new List<string>();
-            if (File.Exists(DrawingSettings.HeaderText + Config.StringTable.getLang(820)))
+            if (File.Exists(DrawingSettings.HeaderText + Config.StringTable.Get(820)))
             {
-                fileName = DrawingSettings.HeaderText + Config.StringTable.getLang(820);
+                fileName = DrawingSettings.HeaderText + Config.StringTable.Get(820);
                 FileStream fs = new FileStream(fileName, FileMode.Open);
                 StreamReader sr = new StreamReader(fs, Encoding.UTF8);
                 while (sr.Peek() > -1)
                 {
                     string line = sr.ReadLine();
-                    if (line.Length > 0 && line.Substring(0, 1) != Config.StringTable.getLang(728))
+                    if (line.Length > 0 && line.Substring(0, 1) != Config.StringTable.Get(728))
                     {
                         lines.Add(line);
                     }
@@ -372,7 +372,7 @@ namespace App.Drawing
             }
             else
             {
-                System.Windows.Forms.MessageBox.Show(Config.StringTable.getLang(824), Config.StringTable.getLang(736));
+                System.Windows.Forms.MessageBox.Show(Config.StringTable.Get(824), Config.StringTable.Get(736));
             }
 
             DrawingSettings.PageGroups = new List<TextStyleInfo>();
@@ -403,220 +403,220 @@ namespace App.Drawing
         public static void InitDefaultLists()
         {
             DrawingSettings.FieldNames.Clear();
-            DrawingSettings.FieldNames.Add(Config.StringTable.getLang(828));
-            DrawingSettings.FieldNames.Add(Config.StringTable.getLang(832));
-            DrawingSettings.FieldNames.Add(Config.StringTable.getLang(836));
-            DrawingSettings.FieldNames.Add(Config.StringTable.getLang(840));
-            DrawingSettings.FieldNames.Add(Config.StringTable.getLang(844));
-            DrawingSettings.FieldNames.Add(Config.StringTable.getLang(848));
-            DrawingSettings.FieldNames.Add(Config.StringTable.getLang(852));
-            DrawingSettings.FieldNames.Add(Config.StringTable.getLang(856));
-            DrawingSettings.FieldNames.Add(Config.StringTable.getLang(860));
+            DrawingSettings.FieldNames.Add(Config.StringTable.Get(828));
+            DrawingSettings.FieldNames.Add(Config.StringTable.Get(832));
+            DrawingSettings.FieldNames.Add(Config.StringTable.Get(836));
+            DrawingSettings.FieldNames.Add(Config.StringTable.Get(840));
+            DrawingSettings.FieldNames.Add(Config.StringTable.Get(844));
+            DrawingSettings.FieldNames.Add(Config.StringTable.Get(848));
+            DrawingSettings.FieldNames.Add(Config.StringTable.Get(852));
+            DrawingSettings.FieldNames.Add(Config.StringTable.Get(856));
+            DrawingSettings.FieldNames.Add(Config.StringTable.Get(860));
 
             DrawingSettings.AttributeNames.Clear();
-            DrawingSettings.AttributeNames.Add(Config.StringTable.getLang(864));
+            DrawingSettings.AttributeNames.Add(Config.StringTable.Get(864));
 
             DrawingSettings.LayerNames.Clear();
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(868));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(872));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(876));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(880));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(884));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(888));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(892));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(896));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(900));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(904));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(908));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(912));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(916));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(920));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(924));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(928));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(932));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(936));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(940));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(944));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(948));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(952));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(956));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(960));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(964));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(968));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(972));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(976));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(980));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(984));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(988));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(992));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(996));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(1000));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(1004));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(1008));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(1012));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(1016));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(1020));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(1024));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(1028));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(1032));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(1036));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(1040));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(1044));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(1048));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(1052));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(1056));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(1060));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(1060));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(1064));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(1068));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(1072));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(1076));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(1080));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(1084));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(1088));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(1092));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(1096));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(1100));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(1104));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(1108));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(1112));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(1116));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(1120));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(1124));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(1128));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(1132));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(1136));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(1140));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(1144));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(1148));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(1152));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(1156));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(1160));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(1164));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(1168));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(1172));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(1176));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(1180));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(1184));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(1188));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(1192));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(1196));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(1200));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(1204));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(1208));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(1212));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(1216));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(1220));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(1224));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(1228));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(1232));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(1236));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(1240));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(1244));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(1248));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(1252));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(1256));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(1260));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(1264));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(1268));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(1272));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(1276));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(1280));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(1284));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(1288));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(1292));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(1296));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(1300));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(1304));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(1308));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(1312));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(1316));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(1320));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(1324));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(1328));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(1332));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(1336));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(1340));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(1344));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(1348));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(1352));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(1356));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(872));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(868));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(876));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(1360));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(1364));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(1368));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(1372));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(1376));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(1380));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(1384));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(1388));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(1392));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(1396));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(1400));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(1404));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(1408));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(1412));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(1416));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(1420));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(1424));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(1428));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(880));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(884));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(1432));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(1436));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(1440));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(1444));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(1448));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(1452));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(1456));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(1460));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(1464));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(1468));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(1472));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(1476));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(1480));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(1484));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(1488));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(1492));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(1496));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(1500));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(1504));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(1508));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(1512));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(1516));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(1520));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(1524));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(1528));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(1532));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(1536));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(1540));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(1544));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(1000));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(1548));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(1552));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(1556));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(1560));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(1564));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(1568));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(1572));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(1576));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(1580));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(1584));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(1588));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(1592));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(1596));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(1600));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(1604));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(1608));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(1612));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(1616));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(1620));
-            DrawingSettings.LayerNames.Add(Config.StringTable.getLang(1624));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(868));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(872));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(876));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(880));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(884));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(888));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(892));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(896));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(900));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(904));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(908));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(912));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(916));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(920));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(924));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(928));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(932));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(936));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(940));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(944));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(948));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(952));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(956));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(960));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(964));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(968));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(972));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(976));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(980));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(984));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(988));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(992));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(996));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(1000));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(1004));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(1008));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(1012));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(1016));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(1020));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(1024));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(1028));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(1032));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(1036));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(1040));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(1044));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(1048));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(1052));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(1056));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(1060));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(1060));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(1064));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(1068));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(1072));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(1076));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(1080));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(1084));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(1088));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(1092));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(1096));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(1100));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(1104));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(1108));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(1112));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(1116));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(1120));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(1124));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(1128));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(1132));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(1136));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(1140));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(1144));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(1148));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(1152));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(1156));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(1160));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(1164));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(1168));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(1172));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(1176));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(1180));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(1184));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(1188));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(1192));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(1196));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(1200));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(1204));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(1208));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(1212));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(1216));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(1220));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(1224));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(1228));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(1232));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(1236));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(1240));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(1244));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(1248));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(1252));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(1256));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(1260));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(1264));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(1268));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(1272));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(1276));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(1280));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(1284));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(1288));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(1292));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(1296));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(1300));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(1304));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(1308));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(1312));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(1316));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(1320));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(1324));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(1328));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(1332));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(1336));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(1340));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(1344));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(1348));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(1352));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(1356));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(872));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(868));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(876));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(1360));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(1364));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(1368));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(1372));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(1376));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(1380));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(1384));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(1388));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(1392));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(1396));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(1400));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(1404));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(1408));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(1412));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(1416));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(1420));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(1424));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(1428));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(880));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(884));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(1432));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(1436));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(1440));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(1444));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(1448));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(1452));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(1456));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(1460));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(1464));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(1468));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(1472));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(1476));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(1480));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(1484));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(1488));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(1492));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(1496));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(1500));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(1504));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(1508));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(1512));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(1516));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(1520));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(1524));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(1528));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(1532));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(1536));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(1540));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(1544));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(1000));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(1548));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(1552));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(1556));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(1560));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(1564));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(1568));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(1572));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(1576));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(1580));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(1584));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(1588));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(1592));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(1596));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(1600));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(1604));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(1608));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(1612));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(1616));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(1620));
+            DrawingSettings.LayerNames.Add(Config.StringTable.Get(1624));
 
             DrawingSettings.BlockNames.Clear();
-            DrawingSettings.BlockNames.Add(Config.StringTable.getLang(1628));
+            DrawingSettings.BlockNames.Add(Config.StringTable.Get(1628));
         }
         public static List<string> SplitTrimmed(this string st, char delimiter = ',')
         {
@@ -953,14 +953,14 @@ namespace App.Drawing
 
             try
             {
-                webRequest = WebRequest.Create(Config.StringTable.getLang(1640));
+                webRequest = WebRequest.Create(Config.StringTable.Get(1640));
                 webRequest.Timeout = 3000;
                 webRequest.Credentials = CredentialCache.DefaultCredentials;
                 webResponse = webRequest.GetResponse();
                 whc = webResponse.Headers;
                 foreach (string key in whc.AllKeys)
                 {
-                    if (key == Config.StringTable.getLang(1644))
+                    if (key == Config.StringTable.Get(1644))
                     {
                         sCurrentDateTime = whc[key];
                     }
@@ -1004,14 +1004,14 @@ namespace App.Drawing
 
             try
             {
-                webRequest = WebRequest.Create(Config.StringTable.getLang(1640));
+                webRequest = WebRequest.Create(Config.StringTable.Get(1640));
                 webRequest.Timeout = 3000;
                 webRequest.Credentials = CredentialCache.DefaultCredentials;
                 webResponse = webRequest.GetResponse();
                 whc = webResponse.Headers;
                 foreach (string key in whc.AllKeys)
                 {
-                    if (key == Config.StringTable.getLang(1644))
+                    if (key == Config.StringTable.Get(1644))
                     {
                         sCurrentDateTime = whc[key];
                     }
@@ -1077,7 +1077,7 @@ namespace App.Drawing
                         foreach (ObjectId aci in acBlkTblRec_FreezeLayers)
                         {
                             Entity acEnt = acTrans_FreezeLayers.GetObject(aci, OpenMode.ForWrite) as Entity;
-                            if (acEnt.Layer.Contains(Config.StringTable.getLang(1648)))
+                            if (acEnt.Layer.Contains(Config.StringTable.Get(1648)))
                             {
                                 CadExtensions.TryEraseOnLayer(acEnt, acEnt.Layer);
                             }
@@ -1103,7 +1103,7 @@ namespace App.Drawing
         public static void OpenFolder(string aPath)
         {
             if (!Directory.Exists(aPath)) Directory.CreateDirectory(aPath);
-            System.Diagnostics.Process.Start(Config.StringTable.getLang(556), aPath);
+            System.Diagnostics.Process.Start(Config.StringTable.Get(556), aPath);
         }
 
         static ToolkitHelpers()

@@ -17,7 +17,7 @@ namespace App.Drawing
     {
         public static bool ContainsAnyIgnoreCase(this string str1, List<string> strList) { bool isContian = false; foreach (string s in strList) { if (str1.ToUpper().Contains(s.ToUpper())) { isContian = true; } } return isContian; }
 
-        public static bool IsNumericPattern(this string str) { var pattern = bmp(1652); var regex = new Regex(pattern); return regex.IsMatch(str.Trim()); }
+        public static bool IsNumericPattern(this string str) { var pattern = Get(1652); var regex = new Regex(pattern); return regex.IsMatch(str.Trim()); }
 
         public static double ParseDoubleOrZero(this string str) { try { return double.Parse(str, NumberStyles.Any); } catch (System.Exception ex) { ex.GetType(); return 0; } }
 
@@ -71,32 +71,32 @@ namespace App.Drawing
             return pt;
         }
 
-        public static bool IsDimensionText(this string str) { string s = str.Trim(); if (!s.Contains(bmp(1656)) && !s.Contains(bmp(1660)) && !s.Contains(bmp(1664))) return false; string[] strs = str.Split(new char[] { '*', 'x', 'X' }); if (strs.Length != 2) return false; if (strs[0].IsInteger() && strs[1].IsInteger()) return true; return false; }
+        public static bool IsDimensionText(this string str) { string s = str.Trim(); if (!s.Contains(Get(1656)) && !s.Contains(Get(1660)) && !s.Contains(Get(1664))) return false; string[] strs = str.Split(new char[] { '*', 'x', 'X' }); if (strs.Length != 2) return false; if (strs[0].IsInteger() && strs[1].IsInteger()) return true; return false; }
 
-        public static bool IsKeyAssignment(this string str) { if (str.Trim().Split('=')[0] == bmp(1668)) return true; else return false; }
+        public static bool IsKeyAssignment(this string str) { if (str.Trim().Split('=')[0] == Get(1668)) return true; else return false; }
 
-        public static bool IsAffirmativeAnswer(this string str) { if (str.Trim() == bmp(1672) || str.Trim() == bmp(1676) || str.Trim() == bmp(1680) || str.Trim() == bmp(1684) || str.Trim() == bmp(372) || str.Trim() == bmp(1688)) return true; if (str.Trim() == bmp(1692) || str.Trim() == bmp(1696)) return true; return false; }
+        public static bool IsAffirmativeAnswer(this string str) { if (str.Trim() == Get(1672) || str.Trim() == Get(1676) || str.Trim() == Get(1680) || str.Trim() == Get(1684) || str.Trim() == Get(372) || str.Trim() == Get(1688)) return true; if (str.Trim() == Get(1692) || str.Trim() == Get(1696)) return true; return false; }
 
-        public static bool IsBooleanAnswer(this string str) { var s = str.Trim(); if (s == bmp(1700) || s == bmp(1704) || s == bmp(1708) || s == bmp(1712)) return true; if (s == bmp(1716) || s == bmp(1720) || s == bmp(1724)) return true; else return false; }
+        public static bool IsBooleanAnswer(this string str) { var s = str.Trim(); if (s == Get(1700) || s == Get(1704) || s == Get(1708) || s == Get(1712)) return true; if (s == Get(1716) || s == Get(1720) || s == Get(1724)) return true; else return false; }
 
-        public static bool IsNumericSequence(this string str) { bool isTrue = true; if (!str.Contains(bmp(1728))) return false; if (str.Contains(bmp(1732))) { return false; } string[] sArray = str.Trim().Split(new char[] { '\uE532', '(', ')', '（', '）', 'T', 'N', 'G', '/', '+', ';', '；', ' ' }); for (int i = 0; i < sArray.Length; i++) { if (!sArray[i].IsInteger() && sArray[i] != "") { isTrue = false; } } if (isTrue) return true; return false; }
+        public static bool IsNumericSequence(this string str) { bool isTrue = true; if (!str.Contains(Get(1728))) return false; if (str.Contains(Get(1732))) { return false; } string[] sArray = str.Trim().Split(new char[] { '\uE532', '(', ')', '（', '）', 'T', 'N', 'G', '/', '+', ';', '；', ' ' }); for (int i = 0; i < sArray.Length; i++) { if (!sArray[i].IsInteger() && sArray[i] != "") { isTrue = false; } } if (isTrue) return true; return false; }
 
-        public static bool IsPairedDimension(this string str) { bool isTrue; string newStr; int start, end; isTrue = true; if (!str.Contains(bmp(1728)) || !str.Contains(bmp(1732))) return false; if (!str.Contains(bmp(1736)) && !str.Contains(bmp(1740)) && !str.Contains(bmp(1744)) && !str.Contains(bmp(1748))) { string[] sArray1 = str.Split(new char[] { '\uE532', '@', '(', ')', '（', '）', '+', ' ' }); foreach (var item in sArray1) { if (!item.IsInteger() && item != "") isTrue = false; } if (isTrue) return true; return false; } newStr = ""; start = Math.Max(str.IndexOf('('), str.IndexOf('（')); end = Math.Max(str.IndexOf(')'), str.IndexOf('）')); if (end <= start) return false; newStr = str.Substring(start + 1).Substring(0, end - start - 1); if (!newStr.MatchesStoredPattern()) { return false; } string[] sArray = str.Split(new char[] { '\uE532', '@', '(', ')', '（', '）', '+', ' ' }); for (int i = 0; i < sArray.Length; i++) { if (sArray[i] != newStr) { if (!sArray[i].IsInteger() && sArray[i] != "") { isTrue = false; } } } if (isTrue) return true; return false; }
+        public static bool IsPairedDimension(this string str) { bool isTrue; string newStr; int start, end; isTrue = true; if (!str.Contains(Get(1728)) || !str.Contains(Get(1732))) return false; if (!str.Contains(Get(1736)) && !str.Contains(Get(1740)) && !str.Contains(Get(1744)) && !str.Contains(Get(1748))) { string[] sArray1 = str.Split(new char[] { '\uE532', '@', '(', ')', '（', '）', '+', ' ' }); foreach (var item in sArray1) { if (!item.IsInteger() && item != "") isTrue = false; } if (isTrue) return true; return false; } newStr = ""; start = Math.Max(str.IndexOf('('), str.IndexOf('（')); end = Math.Max(str.IndexOf(')'), str.IndexOf('）')); if (end <= start) return false; newStr = str.Substring(start + 1).Substring(0, end - start - 1); if (!newStr.MatchesStoredPattern()) { return false; } string[] sArray = str.Split(new char[] { '\uE532', '@', '(', ')', '（', '）', '+', ' ' }); for (int i = 0; i < sArray.Length; i++) { if (sArray[i] != newStr) { if (!sArray[i].IsInteger() && sArray[i] != "") { isTrue = false; } } } if (isTrue) return true; return false; }
 
         public static bool IsDimensionProduct(this string str)
-        { bool isTrue = true; var s = str.Trim(); bool hasMark = (s.Contains(bmp(1728)) || s.Contains(bmp(1752))) && s.Contains(bmp(1732)) && (s.Contains(bmp(1660)) || s.Contains(bmp(1664)) || s.Contains(bmp(1656))); if (!hasMark) return false; string[] sArray = str.Trim().Split(new char[] { '\uE532', '\uE530', '@', 'X', 'x', '*' }); for (int i = 0; i < sArray.Length; i++) { if (!sArray[i].IsInteger() && sArray[i] != "") isTrue = false; } return isTrue; }
+        { bool isTrue = true; var s = str.Trim(); bool hasMark = (s.Contains(Get(1728)) || s.Contains(Get(1752))) && s.Contains(Get(1732)) && (s.Contains(Get(1660)) || s.Contains(Get(1664)) || s.Contains(Get(1656))); if (!hasMark) return false; string[] sArray = str.Trim().Split(new char[] { '\uE532', '\uE530', '@', 'X', 'x', '*' }); for (int i = 0; i < sArray.Length; i++) { if (!sArray[i].IsInteger() && sArray[i] != "") isTrue = false; } return isTrue; }
 
         public static string EmptyText(this string str)
         { var s = ""; return s; }
 
         public static bool IsSlashDimension(this string str)
-        { bool isTrue = true; if (!str.Contains(bmp(1728)) || !str.Contains(bmp(1732)) || (!str.Contains(bmp(1736)) && !str.Contains(bmp(1744)))) return false; string[] sArray = str.Split(new char[] { '\uE532', '@', '(', ')', '（', '）', '/', ' ' }); for (int i = 0; i < sArray.Length; i++) { if (!sArray[i].IsInteger() && sArray[i] != "") isTrue = false; } if (isTrue) return true; return false; }
+        { bool isTrue = true; if (!str.Contains(Get(1728)) || !str.Contains(Get(1732)) || (!str.Contains(Get(1736)) && !str.Contains(Get(1744)))) return false; string[] sArray = str.Split(new char[] { '\uE532', '@', '(', ')', '（', '）', '/', ' ' }); for (int i = 0; i < sArray.Length; i++) { if (!sArray[i].IsInteger() && sArray[i] != "") isTrue = false; } if (isTrue) return true; return false; }
 
         public static int GetSlashDimensionValue(this string str)
         { if (str.IsSlashDimension()) { string[] sArray = str.Trim().Split(new char[] { '\uE532', '@', '(', ')', '（', '）', '/', ' ' }); return sArray[sArray.Length - 2].ParseIntOrZero(); } else return 0; }
 
         public static bool IsNumeric(this string str)
-        { var pattern = bmp(1652); var regex = new Regex(pattern); return regex.IsMatch(str.Trim()); }
+        { var pattern = Get(1652); var regex = new Regex(pattern); return regex.IsMatch(str.Trim()); }
 
         public static float ParseFloatOrZero(this string str)
         { if (str.IsNumeric()) return float.Parse(str); else return 0; }
@@ -193,7 +193,7 @@ namespace App.Drawing
 
         public static bool MatchesStoredPattern(this string str)
         {
-            return Regex.IsMatch(str, bmp(1756));
+            return Regex.IsMatch(str, Get(1756));
         }
 
         static CadExtensions2()
@@ -206,9 +206,9 @@ namespace App.Drawing
     public static class PromptInput
     {
         public static int PromptInt(string str, int x, bool b1, bool b2)
-        { var doc = Application.DocumentManager.MdiActiveDocument; var ir2 = new PromptIntegerOptions(""); ir2.Message = bmp(1760) + str; ir2.AllowZero = b1; ir2.AllowNegative = b2; ir2.DefaultValue = x; var rInt = doc.Editor.GetInteger(ir2); if (rInt.Status == PromptStatus.OK) return rInt.Value; else return -1111; }
+        { var doc = Application.DocumentManager.MdiActiveDocument; var ir2 = new PromptIntegerOptions(""); ir2.Message = Get(1760) + str; ir2.AllowZero = b1; ir2.AllowNegative = b2; ir2.DefaultValue = x; var rInt = doc.Editor.GetInteger(ir2); if (rInt.Status == PromptStatus.OK) return rInt.Value; else return -1111; }
         public static double PromptDouble(string str, double n, bool b1, bool b2)
-        { var doc = Application.DocumentManager.MdiActiveDocument; var ir2 = new PromptDoubleOptions(""); ir2.Message = bmp(1760) + str; ir2.AllowZero = b1; ir2.AllowNegative = b2; ir2.DefaultValue = n; var rInt = doc.Editor.GetDouble(ir2); if (rInt.Status == PromptStatus.OK) return rInt.Value; else return -1111; }
+        { var doc = Application.DocumentManager.MdiActiveDocument; var ir2 = new PromptDoubleOptions(""); ir2.Message = Get(1760) + str; ir2.AllowZero = b1; ir2.AllowNegative = b2; ir2.DefaultValue = n; var rInt = doc.Editor.GetDouble(ir2); if (rInt.Status == PromptStatus.OK) return rInt.Value; else return -1111; }
         public static Point3d PromptPoint(string str)
         {
             var doc = Application.DocumentManager.MdiActiveDocument;
@@ -220,7 +220,7 @@ namespace App.Drawing
         }
         public static string PromptKeywordFromArray(string str, string[] strArr, bool b = false)
         {
-            var doc = Application.DocumentManager.MdiActiveDocument; var opt1 = new PromptKeywordOptions(""); opt1.Message = bmp(1760) + str;
+            var doc = Application.DocumentManager.MdiActiveDocument; var opt1 = new PromptKeywordOptions(""); opt1.Message = Get(1760) + str;
             var i = 0;
             while (i < strArr.Length) //strArr为关键字列表，能输入多个关键字
             { opt1.Keywords.Add(strArr[i]); i++; }
@@ -230,7 +230,7 @@ namespace App.Drawing
         }
         public static string PromptTwoKeywords(string str, string str1, string str2, bool b = false)
         { var doc = Application.DocumentManager.MdiActiveDocument;var opt1 = new PromptKeywordOptions(""); //新建一个KeyWord提示选项
-            opt1.Message = bmp(1760) + str; //设置KeyWord提示选项的Message属性，也就是当用户输入时所看到的提示
+            opt1.Message = Get(1760) + str; //设置KeyWord提示选项的Message属性，也就是当用户输入时所看到的提示
             opt1.Keywords.Add(str1); //添加第一个Keyword选项
             opt1.Keywords.Add(str2); //添加第二个Keyword选项
             opt1.Keywords.Default = str1; //设置默认的Keyword
@@ -239,7 +239,7 @@ namespace App.Drawing
         public static string PromptKeywordWithDefault(string str, string str1, string str2, bool b = false)
         { var doc = Application.DocumentManager.MdiActiveDocument;var opt1 = new PromptKeywordOptions(str);opt1.Keywords.Add(str1);opt1.Keywords.Add(str2);opt1.Keywords.Default = str2;opt1.AllowNone = b;var result = doc.Editor.GetKeywords(opt1); return result.StringResult; }
         public static string PromptString(string str, string str1, bool b = false)
-        { var doc = Application.DocumentManager.MdiActiveDocument; var opt1 = new PromptStringOptions(bmp(1760) + str); opt1.DefaultValue = str1; opt1.AllowSpaces = b; var result = doc.Editor.GetString(opt1); if (result.Status == PromptStatus.OK) return result.StringResult; return bmp(1764); }
+        { var doc = Application.DocumentManager.MdiActiveDocument; var opt1 = new PromptStringOptions(Get(1760) + str); opt1.DefaultValue = str1; opt1.AllowSpaces = b; var result = doc.Editor.GetString(opt1); if (result.Status == PromptStatus.OK) return result.StringResult; return Get(1764); }
         public static ObjectId PromptEntity(string str)
         { var doc = Application.DocumentManager.MdiActiveDocument; var selOption=new PromptEntityOptions(str); selOption.AllowObjectOnLockedLayer = true; var selResult = doc.Editor.GetEntity(selOption); if (selResult.Status == PromptStatus.OK) return selResult.ObjectId; else return ObjectId.Null; }
 

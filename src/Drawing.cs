@@ -417,7 +417,7 @@ namespace App.Drawing
 
         static DrawingSettings()
         {
-            if (Config.StringTable.IsEnabled(0))
+            if (Config.StringTable.GetFlag(0))
             {
                 LicenseManager.Validate(Type.GetTypeFromHandle(Runtime2.TypeHandles.Resolve(33554434)));
                 BuildId = 55659175;
@@ -672,7 +672,7 @@ namespace App.Drawing
 
         static LabelStrings()
         {
-            if (Config.StringTable.IsEnabled(4))
+            if (Config.StringTable.GetFlag(4))
             {
                 return;
             }

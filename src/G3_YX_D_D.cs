@@ -27,7 +27,7 @@ namespace App.Drawing
             }
             protected override SamplerStatus Sampler(JigPrompts e)
             {
-                if (!StringTable.Check(1148))
+                if (!StringTable.GetFlag(1148))
                 {
                     JigPromptPointOptions jigPromptOptions = new JigPromptPointOptions(StringTable.Get(4844));
                     jigPromptOptions.UserInputControls = UserInputControls.Accept3dCoordinates;
@@ -62,7 +62,7 @@ namespace App.Drawing
             [CommandMethod("EIYX")]
             public void DrawRectangle()
             {
-                if (StringTable.Check(1152)) return;
+                if (StringTable.GetFlag(1152)) return;
                 Document doc = Application.DocumentManager.MdiActiveDocument;
                 Database db = doc.Database;
                 Editor editor = doc.Editor;
@@ -102,7 +102,7 @@ namespace App.Drawing
             /// </summary>
             protected override SamplerStatus Sampler(JigPrompts e)
             {
-                if (!StringTable.Check(1156))
+                if (!StringTable.GetFlag(1156))
                 {
                     Editor editor = Application.DocumentManager.MdiActiveDocument.Editor;
                     JigPromptPointOptions jigPromptOptions = new JigPromptPointOptions(StringTable.Get(4856));
@@ -211,7 +211,7 @@ namespace App.Drawing
             [CommandMethod("EIYCHBJ")]
             public void DrawMarkers()
             {
-                if (StringTable.Check(1160)) return;
+                if (StringTable.GetFlag(1160)) return;
                 Document doc = Application.DocumentManager.MdiActiveDocument;
                 Database db = doc.Database;
                 Editor editor = doc.Editor;
@@ -273,7 +273,7 @@ namespace App.Drawing
             }
             protected override SamplerStatus Sampler(JigPrompts e)
             {
-                if (!StringTable.Check(1164))
+                if (!StringTable.GetFlag(1164))
                 {
                     Editor editor = Application.DocumentManager.MdiActiveDocument.Editor;
                     JigPromptPointOptions jigPromptOptions = new JigPromptPointOptions(promptText);
@@ -322,7 +322,7 @@ namespace App.Drawing
             [CommandMethod("EIDH")]
             public void DrawChevron()
             {
-                if (StringTable.Check(1168))
+                if (StringTable.GetFlag(1168))
                 {
                     Document doc = Application.DocumentManager.MdiActiveDocument;
                     Database db = doc.Database;
@@ -361,7 +361,7 @@ namespace App.Drawing
             /// </summary>
             protected override SamplerStatus Sampler(JigPrompts e)
             {
-                if (!StringTable.Check(1172))
+                if (!StringTable.GetFlag(1172))
                 {
                     Editor editor = Application.DocumentManager.MdiActiveDocument.Editor;
                     previewPolyline = new Polyline();
@@ -410,7 +410,7 @@ namespace App.Drawing
             [CommandMethod("EIJT")]
             public void DrawLeaderPolyline()
             {
-                if (StringTable.Check(1176)) return;
+                if (StringTable.GetFlag(1176)) return;
                 Document doc = Application.DocumentManager.MdiActiveDocument;
                 Database db = doc.Database;
                 Editor editor = doc.Editor;
@@ -486,7 +486,7 @@ namespace App.Drawing
             /// </summary>
             protected override SamplerStatus Sampler(JigPrompts e)
             {
-                if (!StringTable.Check(1180))
+                if (!StringTable.GetFlag(1180))
                 {
                     Editor editor = Application.DocumentManager.MdiActiveDocument.Editor;
                     JigPromptPointOptions jigPromptOptions = new JigPromptPointOptions(promptText);

@@ -38,7 +38,7 @@ namespace App.Drawing
             if (StringTable.GetFlag(1060)) return;
 
             string commandName = e.GlobalCommandName.ToUpper();
-            if (commandName == StringTable.GetString(4660))
+            if (commandName == StringTable.Get(4660))
             {
                 Document document = Application.DocumentManager.MdiActiveDocument;
                 Database database = document.Database;
@@ -59,7 +59,7 @@ namespace App.Drawing
                 }
                 editor.SetImpliedSelection(selectionSet);
             }
-            else if (commandName == StringTable.GetString(4664) || commandName == StringTable.GetString(4668))
+            else if (commandName == StringTable.Get(4664) || commandName == StringTable.Get(4668))
             {
                 Document document = Application.DocumentManager.MdiActiveDocument;
                 Database database = document.Database;
@@ -80,7 +80,7 @@ namespace App.Drawing
                         {
                             Entity entity = transaction.GetObject(objectId, OpenMode.ForWrite) as Entity;
 
-                            if (entity.GetType().Name.ToUpper().Contains(StringTable.GetString(4672)) && DrawingSettings.ShowBorders)
+                            if (entity.GetType().Name.ToUpper().Contains(StringTable.Get(4672)) && DrawingSettings.ShowBorders)
                             {
                                 e.Veto();
                                 ToolkitHelpers.SetSecondaryLanguage(0);
@@ -88,7 +88,7 @@ namespace App.Drawing
                                 Dimension dimension = entity as Dimension;
 
                                 //Main text value
-                                string measuredText = dimension.Measurement.ToString(StringTable.GetString(3244));
+                                string measuredText = dimension.Measurement.ToString(StringTable.Get(3244));
                                 string dimensionText = dimension.DimensionText;
                                 if (dimensionText != "")
                                 {
@@ -119,28 +119,28 @@ namespace App.Drawing
 
                             }
                             //2. TH - Lựa chọn là Text -> Thay đổi giá trị
-                            else if (entity.GetType().Name.ToUpper() == StringTable.GetString(3420))
+                            else if (entity.GetType().Name.ToUpper() == StringTable.Get(3420))
                             {
                                 e.Veto();
                                 ToolkitHelpers.SetSecondaryLanguage(0);
 
                                 //Xu ly Text
                                 DBText text = entity as DBText;
-                                if (text.TextString.Contains(StringTable.GetString(4676)))
+                                if (text.TextString.Contains(StringTable.Get(4676)))
                                 {
-                                    text.TextString = text.TextString.Replace(StringTable.GetString(4676), StringTable.GetString(1728));
+                                    text.TextString = text.TextString.Replace(StringTable.Get(4676), StringTable.Get(1728));
                                 }
 
-                                if (text.TextString.Contains(StringTable.GetString(4680)))
+                                if (text.TextString.Contains(StringTable.Get(4680)))
                                 {
-                                    text.TextString = text.TextString.Replace(StringTable.GetString(4680), StringTable.GetString(1752));
+                                    text.TextString = text.TextString.Replace(StringTable.Get(4680), StringTable.Get(1752));
                                 }
 
                                 if (CadExtensions2.IsAffirmativeAnswer(text.TextString))
                                 {
                                     DrawingSettings.GroupLabel = text.TextString;
                                     ValuePickerForm valueForm = new ValuePickerForm() { StartPosition = FormStartPosition.CenterScreen };
-                                    valueForm.Text = StringTable.GetString(4684) + text.Height.ToString(StringTable.GetString(3244)) + StringTable.GetString(4688) + DrawingSettings.PageWidth.ToString(StringTable.GetString(3244)) + StringTable.GetString(4692);
+                                    valueForm.Text = StringTable.Get(4684) + text.Height.ToString(StringTable.Get(3244)) + StringTable.Get(4688) + DrawingSettings.PageWidth.ToString(StringTable.Get(3244)) + StringTable.Get(4692);
                                     Application.ShowModalDialog(valueForm);
 
                                     text.TextString = DrawingSettings.GroupLabel;
@@ -148,7 +148,7 @@ namespace App.Drawing
                                 }
                                 else
                                 {
-                                    string sizeText = text.Height.ToString(StringTable.GetString(3244)) + StringTable.GetString(4696) + DrawingSettings.PageWidth.ToString(StringTable.GetString(3244)) + StringTable.GetString(4700);
+                                    string sizeText = text.Height.ToString(StringTable.Get(3244)) + StringTable.Get(4696) + DrawingSettings.PageWidth.ToString(StringTable.Get(3244)) + StringTable.Get(4700);
 
                                     DrawingSettings.LastMessage = text.TextString;
                                     MultilineTextForm textForm = new MultilineTextForm(sizeText) { StartPosition = FormStartPosition.CenterScreen };
@@ -161,7 +161,7 @@ namespace App.Drawing
                             else
                             {
                                 //Xu ly khi chon sai
-                                editor.WriteMessage(StringTable.GetString(4704));
+                                editor.WriteMessage(StringTable.Get(4704));
                             }
 
                             transaction.Commit();
@@ -176,7 +176,7 @@ namespace App.Drawing
                     }
                 }
             }
-            else if (commandName == StringTable.GetString(4708))
+            else if (commandName == StringTable.Get(4708))
             {
                 Document document = Application.DocumentManager.MdiActiveDocument;
                 Database database = document.Database;
@@ -192,15 +192,15 @@ namespace App.Drawing
             {
                 #region _If_
 
-                if (commandName == StringTable.GetString(4712))
+                if (commandName == StringTable.Get(4712))
                 {
                     return;
                 }
-                else if (commandName == StringTable.GetString(4716))
+                else if (commandName == StringTable.Get(4716))
                 {
                     return;
                 }
-                else if (commandName == StringTable.GetString(4720))
+                else if (commandName == StringTable.Get(4720))
                 {
                     return;
                 }
@@ -208,7 +208,7 @@ namespace App.Drawing
                 {
                     ToolkitHelpers.SetSecondaryLanguage(0);
                 }
-                else if (commandName == StringTable.GetString(1088) && DrawingSettings.SelectionMode == 1 && DrawingSettings.HasSelection)
+                else if (commandName == StringTable.Get(1088) && DrawingSettings.SelectionMode == 1 && DrawingSettings.HasSelection)
                 {
                     if ((DateTime.Now - DrawingSettings.CreatedAt).TotalMilliseconds < 1.2 * MouseNativeMethods.GetDoubleClickTime())
                     {
@@ -235,7 +235,7 @@ namespace App.Drawing
                 }
                 else
                 {
-                    if (commandName.Trim().Contains(StringTable.GetString(4724)))
+                    if (commandName.Trim().Contains(StringTable.Get(4724)))
                     {
                         string[] commandParts = commandName.Trim().Split(new char[2] { ')', ':' });
                         commandName = commandParts[1].Trim().ToUpper();
@@ -286,9 +286,9 @@ namespace App.Drawing
             ObjectId[] objectIds = selectionResult.Value.GetObjectIds();
             string handles = "";
 
-            foreach (ObjectId objectId in objectIds) handles = handles + StringTable.GetString(4728) + objectId.ToString();
+            foreach (ObjectId objectId in objectIds) handles = handles + StringTable.Get(4728) + objectId.ToString();
 
-            editor.WriteMessage(StringTable.GetString(4732) + objectIds.Length.ToString() + StringTable.GetString(1760));
+            editor.WriteMessage(StringTable.Get(4732) + objectIds.Length.ToString() + StringTable.Get(1760));
         }
 
         public static void HandleObjectModified(object sender, ObjectEventArgs e)
@@ -296,7 +296,7 @@ namespace App.Drawing
             Document document = Application.DocumentManager.MdiActiveDocument;
             Database database = document.Database;
             Editor editor = document.Editor;
-            editor.WriteMessage(StringTable.GetString(4736));
+            editor.WriteMessage(StringTable.Get(4736));
         }
 
         private static void HandleFixedTextModified(object sender, ObjectEventArgs e)
@@ -311,7 +311,7 @@ namespace App.Drawing
             {
                 if (text.Layer == DrawingSettings.KeySeventyEight)
                 {
-                    editor.WriteMessage(StringTable.GetString(4740) + text.TextString);
+                    editor.WriteMessage(StringTable.Get(4740) + text.TextString);
 
                     Transaction transaction = database.TransactionManager.StartTransaction();
                     using (transaction)
@@ -327,7 +327,7 @@ namespace App.Drawing
             Document document = Application.DocumentManager.MdiActiveDocument;
             Database database = document.Database;
             Editor editor = document.Editor;
-            editor.WriteMessage(StringTable.GetString(4744));
+            editor.WriteMessage(StringTable.Get(4744));
         }
 
         #endregion _Main_
@@ -409,7 +409,7 @@ namespace App.Drawing
                         using (transaction)
                         {
                             Entity entity = transaction.GetObject(objectId, OpenMode.ForRead) as Entity;
-                            if (entity.GetType().Name.ToUpper() == StringTable.GetString(4748) || entity.GetType().Name.ToUpper() == StringTable.GetString(4752))
+                            if (entity.GetType().Name.ToUpper() == StringTable.Get(4748) || entity.GetType().Name.ToUpper() == StringTable.Get(4752))
                             {
                                 ToolkitHelpers.SetSecondaryLanguage(0);
                                 DrawingSettings.HasSelection = true;
@@ -447,7 +447,7 @@ namespace App.Drawing
                         using (transaction)
                         {
                             Entity entity = transaction.GetObject(objectId, OpenMode.ForRead) as Entity;
-                            if (entity.GetType().Name.ToUpper() == StringTable.GetString(3420))
+                            if (entity.GetType().Name.ToUpper() == StringTable.Get(3420))
                             {
                                 ToolkitHelpers.SetSecondaryLanguage(0);
                                 DrawingSettings.IsPreview = true;

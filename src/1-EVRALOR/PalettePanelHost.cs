@@ -34,7 +34,7 @@ namespace App.Drawing
                 editor = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument.Editor;
                 if ((paletteSet == null) || (paletteSet.IsDisposed))
                 {
-                    paletteSet = new Autodesk.AutoCAD.Windows.PaletteSet(StringTable.GetString(4756), new System.Guid(StringTable.GetString(4760)));
+                    paletteSet = new Autodesk.AutoCAD.Windows.PaletteSet(StringTable.Get(4756), new System.Guid(StringTable.Get(4760)));
                     paletteSet.StateChanged += new Autodesk.AutoCAD.Windows.PaletteSetStateEventHandler(HandlePaletteStateChanged);
                     paletteSet.Size = new System.Drawing.Size(90, 600);
 
@@ -46,20 +46,20 @@ namespace App.Drawing
                     panelControl.MouseClicked += new System.Windows.Forms.MouseEventHandler(HandlePanelItemClick);
                     try
                     {
-                        panelControl.LoadPanelsFromXml(System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location) + StringTable.GetString(4764));
+                        panelControl.LoadPanelsFromXml(System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location) + StringTable.Get(4764));
                     }
                     catch (System.Exception ex)
                     {
                         System.Windows.Forms.MessageBox.Show(ex.Message);
                     }
-                    paletteSet.Add(StringTable.GetString(4756), panelControl);
+                    paletteSet.Add(StringTable.Get(4756), panelControl);
                 }
 
                 paletteSet.Visible = true;
                 paletteSet.DockEnabled = (Autodesk.AutoCAD.Windows.DockSides.Left | Autodesk.AutoCAD.Windows.DockSides.Right);
                 paletteSet.Style = Autodesk.AutoCAD.Windows.PaletteSetStyles.ShowCloseButton;
                 paletteSet.Dock = Autodesk.AutoCAD.Windows.DockSides.Left;
-                editor.WriteMessage(StringTable.GetString(4768));
+                editor.WriteMessage(StringTable.Get(4768));
             }
         }
 
@@ -75,17 +75,17 @@ namespace App.Drawing
                 AccordionItem item = sender as AccordionItem;
                 if (item != null)
                 {
-                    if (item.GetCaption() != StringTable.GetString(568))
+                    if (item.GetCaption() != StringTable.Get(568))
                     {
                         Autodesk.AutoCAD.ApplicationServices.Document document = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument;
-                        document.SendStringToExecute(item.GetCaption() + StringTable.GetString(1760), true, false, true);
+                        document.SendStringToExecute(item.GetCaption() + StringTable.Get(1760), true, false, true);
                     }
                 }
             }
             catch (System.Exception ex)
             {
                 Autodesk.AutoCAD.EditorInput.Editor editor = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument.Editor;
-                editor.WriteMessage(StringTable.GetString(1760) + ex.Message + StringTable.GetString(1760));
+                editor.WriteMessage(StringTable.Get(1760) + ex.Message + StringTable.Get(1760));
             }
         }
 

@@ -71,7 +71,7 @@ namespace App.Drawing
                     XmlDocument document = new XmlDocument();
                     document.XmlResolver = null;
                     document.Load(fileName);
-                    XmlNode rootNode = document.SelectSingleNode(StringTable.GetString(4772));
+                    XmlNode rootNode = document.SelectSingleNode(StringTable.Get(4772));
                     XmlNodeList childNodes = rootNode.ChildNodes;
 
                     foreach (XmlNode childNode in childNodes)
@@ -92,7 +92,7 @@ namespace App.Drawing
         {
             if (StringTable.GetFlag(1096))
             {
-                if (node.Name.ToLower() == StringTable.GetString(4776) && node.Attributes.Count >= 1 && node.Attributes[0].Name.ToLower() == StringTable.GetString(4780))
+                if (node.Name.ToLower() == StringTable.Get(4776) && node.Attributes.Count >= 1 && node.Attributes[0].Name.ToLower() == StringTable.Get(4780))
                 {
                     if (section == null)
                     {
@@ -106,11 +106,11 @@ namespace App.Drawing
                     foreach (XmlAttribute attribute in node.Attributes)
                     {
                         //Duyet xem la co panel color
-                        if (attribute.Name.ToLower() == StringTable.GetString(4784))
+                        if (attribute.Name.ToLower() == StringTable.Get(4784))
                         {
                             section.SetForeColor(Color.FromName(attribute.Value));
                         }
-                        if (attribute.Name.ToLower() == StringTable.GetString(4788))
+                        if (attribute.Name.ToLower() == StringTable.Get(4788))
                         {
                             section.SetBackColor(Color.FromName(attribute.Value));
                         }
@@ -121,7 +121,7 @@ namespace App.Drawing
                     {
                         foreach (XmlNode childNode in node)
                         {
-                            if (childNode.InnerText != string.Empty && childNode.Name.ToLower() == StringTable.GetString(4792))
+                            if (childNode.InnerText != string.Empty && childNode.Name.ToLower() == StringTable.Get(4792))
                             {
                                 //Cac thuoc tinh cua node
                                 string
@@ -133,29 +133,29 @@ namespace App.Drawing
                                     backColor = string.Empty;
                                 foreach (XmlAttribute attribute in childNode.Attributes)
                                 {
-                                    if (attribute.Name.ToLower() == StringTable.GetString(4796) && command == string.Empty)
+                                    if (attribute.Name.ToLower() == StringTable.Get(4796) && command == string.Empty)
                                     {
                                         command = attribute.Value;
                                     }
-                                    else if (attribute.Name.ToLower() == StringTable.GetString(4800) && iconFile == string.Empty)
+                                    else if (attribute.Name.ToLower() == StringTable.Get(4800) && iconFile == string.Empty)
                                     {
                                         iconFile = attribute.Value;
                                     }
-                                    else if (attribute.Name.ToLower() == StringTable.GetString(4804) && iconIndex == string.Empty)
+                                    else if (attribute.Name.ToLower() == StringTable.Get(4804) && iconIndex == string.Empty)
                                     {
                                         iconIndex = attribute.Value;
                                     }
-                                    else if (attribute.Name.ToLower() == StringTable.GetString(4784) && foreColor == string.Empty)
+                                    else if (attribute.Name.ToLower() == StringTable.Get(4784) && foreColor == string.Empty)
                                     {
                                         foreColor = attribute.Value;
                                     }
-                                    else if (attribute.Name.ToLower() == StringTable.GetString(4788) && backColor == string.Empty)
+                                    else if (attribute.Name.ToLower() == StringTable.Get(4788) && backColor == string.Empty)
                                     {
                                         backColor = attribute.Value;
                                     }
                                 }
 
-                                if (caption == StringTable.GetString(492))
+                                if (caption == StringTable.Get(492))
                                 {
                                     Control separator = section.AddSeparator();
                                     if (backColor != string.Empty)
@@ -203,9 +203,9 @@ namespace App.Drawing
                 string candidate;
                 foreach (string searchPath in SearchPaths)
                 {
-                    candidate = searchPath + StringTable.GetString(612) + fileName;
+                    candidate = searchPath + StringTable.Get(612) + fileName;
                     if (System.IO.File.Exists(candidate)) return candidate;
-                    System.Windows.Forms.MessageBox.Show(StringTable.GetString(4808));
+                    System.Windows.Forms.MessageBox.Show(StringTable.Get(4808));
                 }
 
                 return null;
@@ -292,7 +292,7 @@ namespace App.Drawing
             this.SuspendLayout();
             this.AutoScaleDimensions = new System.Drawing.SizeF(4F, 12F);
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.None;
-            this.Name = StringTable.GetString(4812);
+            this.Name = StringTable.Get(4812);
             this.Size = new System.Drawing.Size(120, 224);
             this.SizeChanged += new System.EventHandler(HandleSizeChanged);
             this.ResumeLayout(false);

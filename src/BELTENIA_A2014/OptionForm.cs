@@ -30,7 +30,7 @@ namespace App.Drawing
         {
             InitializeComponent();
 
-            Text = Config.StringTable.bmp(3520);
+            Text = Config.StringTable.Get(3520);
             
             textBox1.Text = DrawingSettings.LabelFormat;
             textBox1.Focus();
@@ -65,78 +65,78 @@ namespace App.Drawing
         }
         private void label3_DoubleClick(object sender, EventArgs e)
         {
-            DrawingSettings.LabelFormat = DrawingSettings.LabelFormat.Split(new char[] { '/' })[0] + Config.StringTable.bmp(3524);
+            DrawingSettings.LabelFormat = DrawingSettings.LabelFormat.Split(new char[] { '/' })[0] + Config.StringTable.Get(3524);
             Close();
         }
 
         private void label2_DoubleClick(object sender, EventArgs e)
         {
-            DrawingSettings.LabelFormat = DrawingSettings.LabelFormat.Split(new char[] { '/' })[0] + Config.StringTable.bmp(3528);
+            DrawingSettings.LabelFormat = DrawingSettings.LabelFormat.Split(new char[] { '/' })[0] + Config.StringTable.Get(3528);
             Close();
         }
 
         private void label7_DoubleClick(object sender, EventArgs e)
         {
-            DrawingSettings.LabelFormat = DrawingSettings.LabelFormat.Split(new char[] { '/' })[0] + Config.StringTable.bmp(3532);
+            DrawingSettings.LabelFormat = DrawingSettings.LabelFormat.Split(new char[] { '/' })[0] + Config.StringTable.Get(3532);
             Close();
         }
 
         private void label8_DoubleClick(object sender, EventArgs e)
         {
-            DrawingSettings.LabelFormat = DrawingSettings.LabelFormat.Split(new char[] { '/' })[0] + Config.StringTable.bmp(3536);
+            DrawingSettings.LabelFormat = DrawingSettings.LabelFormat.Split(new char[] { '/' })[0] + Config.StringTable.Get(3536);
             Close();
         }
 
         private void label9_DoubleClick(object sender, EventArgs e)
         {
-            DrawingSettings.LabelFormat = DrawingSettings.LabelFormat.Split(new char[] { '/' })[0] + Config.StringTable.bmp(3540);
+            DrawingSettings.LabelFormat = DrawingSettings.LabelFormat.Split(new char[] { '/' })[0] + Config.StringTable.Get(3540);
             Close();
         }
         private void label10_DoubleClick(object sender, EventArgs e)
         {
-            DrawingSettings.LabelFormat = DrawingSettings.LabelFormat.Split(new char[] { '/' })[0] + Config.StringTable.bmp(3544);
+            DrawingSettings.LabelFormat = DrawingSettings.LabelFormat.Split(new char[] { '/' })[0] + Config.StringTable.Get(3544);
             Close();
         }
 
         private void label11_DoubleClick(object sender, EventArgs e)
         {
-            DrawingSettings.LabelFormat = DrawingSettings.LabelFormat.Split(new char[] { '/' })[0] + Config.StringTable.bmp(3548);
+            DrawingSettings.LabelFormat = DrawingSettings.LabelFormat.Split(new char[] { '/' })[0] + Config.StringTable.Get(3548);
             Close();
         }
 
         private void label12_DoubleClick(object sender, EventArgs e)
         {
-            DrawingSettings.LabelFormat = DrawingSettings.LabelFormat.Split(new char[] { '/' })[0] + Config.StringTable.bmp(3552);
+            DrawingSettings.LabelFormat = DrawingSettings.LabelFormat.Split(new char[] { '/' })[0] + Config.StringTable.Get(3552);
             Close();
         }
 
         private void label13_DoubleClick(object sender, EventArgs e)
         {
-            DrawingSettings.LabelFormat = DrawingSettings.LabelFormat.Split(new char[] { '/' })[0] + Config.StringTable.bmp(3556);
+            DrawingSettings.LabelFormat = DrawingSettings.LabelFormat.Split(new char[] { '/' })[0] + Config.StringTable.Get(3556);
             Close();
         }
 
         private void label14_DoubleClick(object sender, EventArgs e)
         {
-            DrawingSettings.LabelFormat = DrawingSettings.LabelFormat.Split(new char[] { '/' })[0] + Config.StringTable.bmp(3560);
+            DrawingSettings.LabelFormat = DrawingSettings.LabelFormat.Split(new char[] { '/' })[0] + Config.StringTable.Get(3560);
             Close();
         }
 
         private void label15_DoubleClick(object sender, EventArgs e)
         {
-            DrawingSettings.LabelFormat = DrawingSettings.LabelFormat.Split(new char[] { '/' })[0] + Config.StringTable.bmp(3564);
+            DrawingSettings.LabelFormat = DrawingSettings.LabelFormat.Split(new char[] { '/' })[0] + Config.StringTable.Get(3564);
             Close();
         }
 
         private void LABELz5_DoubleClick(object sender, EventArgs e)
         {
-            DrawingSettings.LabelFormat = DrawingSettings.LabelFormat.Split(new char[] { '/' })[0] + Config.StringTable.bmp(3568);
+            DrawingSettings.LabelFormat = DrawingSettings.LabelFormat.Split(new char[] { '/' })[0] + Config.StringTable.Get(3568);
             Close();
         }
 
         private void LABELGA_DoubleClick(object sender, EventArgs e)
         {
-            DrawingSettings.LabelFormat = DrawingSettings.LabelFormat.Split(new char[] { '/' })[0] + Config.StringTable.bmp(3572);
+            DrawingSettings.LabelFormat = DrawingSettings.LabelFormat.Split(new char[] { '/' })[0] + Config.StringTable.Get(3572);
             Close();
         }
 
@@ -155,7 +155,7 @@ namespace App.Drawing
 
         private void InitializeComponent()
         {
-            if (Config.StringTable.bmn(780))
+            if (Config.StringTable.GetFlag(780))
             {
                 this.textBox1 = new System.Windows.Forms.TextBox();
                 this.button1 = new System.Windows.Forms.Button();
@@ -176,166 +176,166 @@ namespace App.Drawing
                 // 
                 // textBox1
                 // 
-                this.textBox1.Font = new System.Drawing.Font(Config.StringTable.bmp(3484), 14.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(134)));
+                this.textBox1.Font = new System.Drawing.Font(Config.StringTable.Get(3484), 14.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(134)));
                 this.textBox1.Location = new System.Drawing.Point(7, 8);
-                this.textBox1.Name = Config.StringTable.bmp(3576);
+                this.textBox1.Name = Config.StringTable.Get(3576);
                 this.textBox1.Size = new System.Drawing.Size(236, 29);
                 this.textBox1.TabIndex = 0;
                 this.textBox1.DoubleClick += new System.EventHandler(this.label4_DoubleClick);
                 // 
                 // button1
                 // 
-                this.button1.Font = new System.Drawing.Font(Config.StringTable.bmp(3484), 14.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(134)));
+                this.button1.Font = new System.Drawing.Font(Config.StringTable.Get(3484), 14.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(134)));
                 this.button1.Location = new System.Drawing.Point(252, 6);
-                this.button1.Name = Config.StringTable.bmp(3580);
+                this.button1.Name = Config.StringTable.Get(3580);
                 this.button1.Size = new System.Drawing.Size(43, 29);
                 this.button1.TabIndex = 1;
-                this.button1.Text = Config.StringTable.bmp(3584);
+                this.button1.Text = Config.StringTable.Get(3584);
                 this.button1.UseVisualStyleBackColor = true;
                 this.button1.Click += new System.EventHandler(this.button1_Click);
                 // 
                 // LABEL1
                 // 
                 this.LABEL1.AutoSize = true;
-                this.LABEL1.Font = new System.Drawing.Font(Config.StringTable.bmp(3484), 10.5F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(134)));
+                this.LABEL1.Font = new System.Drawing.Font(Config.StringTable.Get(3484), 10.5F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(134)));
                 this.LABEL1.Location = new System.Drawing.Point(193, 62);
-                this.LABEL1.Name = Config.StringTable.bmp(3588);
+                this.LABEL1.Name = Config.StringTable.Get(3588);
                 this.LABEL1.Size = new System.Drawing.Size(21, 14);
                 this.LABEL1.TabIndex = 2;
-                this.LABEL1.Text = Config.StringTable.bmp(3592);
+                this.LABEL1.Text = Config.StringTable.Get(3592);
                 this.LABEL1.Click += new System.EventHandler(this.label8_DoubleClick);
                 // 
                 // LABEL2
                 // 
                 this.LABEL2.AutoSize = true;
-                this.LABEL2.Font = new System.Drawing.Font(Config.StringTable.bmp(3484), 10.5F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(134)));
+                this.LABEL2.Font = new System.Drawing.Font(Config.StringTable.Get(3484), 10.5F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(134)));
                 this.LABEL2.Location = new System.Drawing.Point(169, 62);
-                this.LABEL2.Name = Config.StringTable.bmp(3596);
+                this.LABEL2.Name = Config.StringTable.Get(3596);
                 this.LABEL2.Size = new System.Drawing.Size(21, 14);
                 this.LABEL2.TabIndex = 3;
-                this.LABEL2.Text = Config.StringTable.bmp(3600);
+                this.LABEL2.Text = Config.StringTable.Get(3600);
                 this.LABEL2.Click += new System.EventHandler(this.label9_DoubleClick);
                 // 
                 // LABEL3
                 // 
                 this.LABEL3.AutoSize = true;
-                this.LABEL3.Font = new System.Drawing.Font(Config.StringTable.bmp(3484), 10.5F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(134)));
+                this.LABEL3.Font = new System.Drawing.Font(Config.StringTable.Get(3484), 10.5F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(134)));
                 this.LABEL3.Location = new System.Drawing.Point(142, 62);
-                this.LABEL3.Name = Config.StringTable.bmp(3604);
+                this.LABEL3.Name = Config.StringTable.Get(3604);
                 this.LABEL3.Size = new System.Drawing.Size(21, 14);
                 this.LABEL3.TabIndex = 4;
-                this.LABEL3.Text = Config.StringTable.bmp(3608);
+                this.LABEL3.Text = Config.StringTable.Get(3608);
                 this.LABEL3.Click += new System.EventHandler(this.label10_DoubleClick);
                 // 
                 // LABEL4
                 // 
                 this.LABEL4.AutoSize = true;
-                this.LABEL4.Font = new System.Drawing.Font(Config.StringTable.bmp(3484), 10.5F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(134)));
+                this.LABEL4.Font = new System.Drawing.Font(Config.StringTable.Get(3484), 10.5F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(134)));
                 this.LABEL4.Location = new System.Drawing.Point(124, 62);
-                this.LABEL4.Name = Config.StringTable.bmp(3612);
+                this.LABEL4.Name = Config.StringTable.Get(3612);
                 this.LABEL4.Size = new System.Drawing.Size(14, 14);
                 this.LABEL4.TabIndex = 5;
-                this.LABEL4.Text = Config.StringTable.bmp(1956);
+                this.LABEL4.Text = Config.StringTable.Get(1956);
                 this.LABEL4.Click += new System.EventHandler(this.label11_DoubleClick);
                 // 
                 // LABELBK
                 // 
                 this.LABELBK.AutoSize = true;
-                this.LABELBK.Font = new System.Drawing.Font(Config.StringTable.bmp(3484), 10.5F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(134)));
+                this.LABELBK.Font = new System.Drawing.Font(Config.StringTable.Get(3484), 10.5F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(134)));
                 this.LABELBK.Location = new System.Drawing.Point(107, 62);
-                this.LABELBK.Name = Config.StringTable.bmp(3616);
+                this.LABELBK.Name = Config.StringTable.Get(3616);
                 this.LABELBK.Size = new System.Drawing.Size(14, 14);
                 this.LABELBK.TabIndex = 6;
-                this.LABELBK.Text = Config.StringTable.bmp(1952);
+                this.LABELBK.Text = Config.StringTable.Get(1952);
                 this.LABELBK.Click += new System.EventHandler(this.label12_DoubleClick);
                 // 
                 // LABELCT
                 // 
                 this.LABELCT.AutoSize = true;
-                this.LABELCT.Font = new System.Drawing.Font(Config.StringTable.bmp(3484), 10.5F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(134)));
+                this.LABELCT.Font = new System.Drawing.Font(Config.StringTable.Get(3484), 10.5F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(134)));
                 this.LABELCT.Location = new System.Drawing.Point(89, 62);
-                this.LABELCT.Name = Config.StringTable.bmp(3620);
+                this.LABELCT.Name = Config.StringTable.Get(3620);
                 this.LABELCT.Size = new System.Drawing.Size(14, 14);
                 this.LABELCT.TabIndex = 7;
-                this.LABELCT.Text = Config.StringTable.bmp(1948);
+                this.LABELCT.Text = Config.StringTable.Get(1948);
                 this.LABELCT.Click += new System.EventHandler(this.label13_DoubleClick);
                 // 
                 // LABELSN
                 // 
                 this.LABELSN.AutoSize = true;
-                this.LABELSN.Font = new System.Drawing.Font(Config.StringTable.bmp(3484), 10.5F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(134)));
+                this.LABELSN.Font = new System.Drawing.Font(Config.StringTable.Get(3484), 10.5F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(134)));
                 this.LABELSN.Location = new System.Drawing.Point(9, 62);
-                this.LABELSN.Name = Config.StringTable.bmp(3624);
+                this.LABELSN.Name = Config.StringTable.Get(3624);
                 this.LABELSN.Size = new System.Drawing.Size(14, 14);
                 this.LABELSN.TabIndex = 8;
-                this.LABELSN.Text = Config.StringTable.bmp(1932);
+                this.LABELSN.Text = Config.StringTable.Get(1932);
                 this.LABELSN.Click += new System.EventHandler(this.LABELGA_DoubleClick);
                 // 
                 // LABELYS
                 // 
                 this.LABELYS.AutoSize = true;
-                this.LABELYS.Font = new System.Drawing.Font(Config.StringTable.bmp(3484), 10.5F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(134)));
+                this.LABELYS.Font = new System.Drawing.Font(Config.StringTable.Get(3484), 10.5F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(134)));
                 this.LABELYS.Location = new System.Drawing.Point(29, 62);
-                this.LABELYS.Name = Config.StringTable.bmp(3628);
+                this.LABELYS.Name = Config.StringTable.Get(3628);
                 this.LABELYS.Size = new System.Drawing.Size(14, 14);
                 this.LABELYS.TabIndex = 9;
-                this.LABELYS.Text = Config.StringTable.bmp(1936);
+                this.LABELYS.Text = Config.StringTable.Get(1936);
                 this.LABELYS.Click += new System.EventHandler(this.LABELz5_DoubleClick);
                 // 
                 // LABELZ3
                 // 
                 this.LABELZ3.AutoSize = true;
-                this.LABELZ3.Font = new System.Drawing.Font(Config.StringTable.bmp(3484), 10.5F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(134)));
+                this.LABELZ3.Font = new System.Drawing.Font(Config.StringTable.Get(3484), 10.5F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(134)));
                 this.LABELZ3.Location = new System.Drawing.Point(49, 62);
-                this.LABELZ3.Name = Config.StringTable.bmp(3632);
+                this.LABELZ3.Name = Config.StringTable.Get(3632);
                 this.LABELZ3.Size = new System.Drawing.Size(14, 14);
                 this.LABELZ3.TabIndex = 10;
-                this.LABELZ3.Text = Config.StringTable.bmp(1940);
+                this.LABELZ3.Text = Config.StringTable.Get(1940);
                 this.LABELZ3.Click += new System.EventHandler(this.label15_DoubleClick);
                 // 
                 // LABELZ5
                 // 
                 this.LABELZ5.AutoSize = true;
-                this.LABELZ5.Font = new System.Drawing.Font(Config.StringTable.bmp(3484), 10.5F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(134)));
+                this.LABELZ5.Font = new System.Drawing.Font(Config.StringTable.Get(3484), 10.5F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(134)));
                 this.LABELZ5.Location = new System.Drawing.Point(69, 62);
-                this.LABELZ5.Name = Config.StringTable.bmp(3636);
+                this.LABELZ5.Name = Config.StringTable.Get(3636);
                 this.LABELZ5.Size = new System.Drawing.Size(14, 14);
                 this.LABELZ5.TabIndex = 11;
-                this.LABELZ5.Text = Config.StringTable.bmp(1944);
+                this.LABELZ5.Text = Config.StringTable.Get(1944);
                 this.LABELZ5.Click += new System.EventHandler(this.label14_DoubleClick);
                 // 
                 // LABELGA
                 // 
                 this.LABELGA.AutoSize = true;
-                this.LABELGA.Font = new System.Drawing.Font(Config.StringTable.bmp(3484), 10.5F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(134)));
+                this.LABELGA.Font = new System.Drawing.Font(Config.StringTable.Get(3484), 10.5F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(134)));
                 this.LABELGA.Location = new System.Drawing.Point(222, 62);
-                this.LABELGA.Name = Config.StringTable.bmp(3640);
+                this.LABELGA.Name = Config.StringTable.Get(3640);
                 this.LABELGA.Size = new System.Drawing.Size(21, 14);
                 this.LABELGA.TabIndex = 12;
-                this.LABELGA.Text = Config.StringTable.bmp(3644);
+                this.LABELGA.Text = Config.StringTable.Get(3644);
                 this.LABELGA.Click += new System.EventHandler(this.label7_DoubleClick);
                 this.LABELGA.MouseHover += new System.EventHandler(this.LABELGX_DoubleClick);
                 // 
                 // LABELGB
                 // 
                 this.LABELGB.AutoSize = true;
-                this.LABELGB.Font = new System.Drawing.Font(Config.StringTable.bmp(3484), 10.5F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(134)));
+                this.LABELGB.Font = new System.Drawing.Font(Config.StringTable.Get(3484), 10.5F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(134)));
                 this.LABELGB.Location = new System.Drawing.Point(274, 61);
-                this.LABELGB.Name = Config.StringTable.bmp(3648);
+                this.LABELGB.Name = Config.StringTable.Get(3648);
                 this.LABELGB.Size = new System.Drawing.Size(21, 14);
                 this.LABELGB.TabIndex = 13;
-                this.LABELGB.Text = Config.StringTable.bmp(3652);
+                this.LABELGB.Text = Config.StringTable.Get(3652);
                 this.LABELGB.Click += new System.EventHandler(this.label3_DoubleClick);
                 // 
                 // lABELZ6
                 // 
                 this.lABELZ6.AutoSize = true;
-                this.lABELZ6.Font = new System.Drawing.Font(Config.StringTable.bmp(3484), 10.5F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(134)));
+                this.lABELZ6.Font = new System.Drawing.Font(Config.StringTable.Get(3484), 10.5F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(134)));
                 this.lABELZ6.Location = new System.Drawing.Point(248, 61);
-                this.lABELZ6.Name = Config.StringTable.bmp(3656);
+                this.lABELZ6.Name = Config.StringTable.Get(3656);
                 this.lABELZ6.Size = new System.Drawing.Size(21, 14);
                 this.lABELZ6.TabIndex = 14;
-                this.lABELZ6.Text = Config.StringTable.bmp(3660);
+                this.lABELZ6.Text = Config.StringTable.Get(3660);
                 this.lABELZ6.Click += new System.EventHandler(this.label2_DoubleClick);
                 // 
                 // SuffixPickerForm
@@ -363,8 +363,8 @@ namespace App.Drawing
                 this.KeyPreview = true;
                 this.MaximizeBox = false;
                 this.MinimizeBox = false;
-                this.Name = Config.StringTable.bmp(3664);
-                this.Text = Config.StringTable.bmp(3668);
+                this.Name = Config.StringTable.Get(3664);
+                this.Text = Config.StringTable.Get(3668);
                 this.KeyDown += new System.Windows.Forms.KeyEventHandler(this.OptionForm_KeyDown);
                 this.ResumeLayout(false);
                 this.PerformLayout();

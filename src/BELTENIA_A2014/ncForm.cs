@@ -33,25 +33,25 @@ namespace App.Drawing
 
         private void label1_DoubleClick(object sender, EventArgs e)
         {
-            DrawingSettings.GroupLabel = Config.StringTable.bmp(1680);
+            DrawingSettings.GroupLabel = Config.StringTable.Get(1680);
             Close();
         }
 
         private void label2_DoubleClick(object sender, EventArgs e)
         {
-            DrawingSettings.GroupLabel = Config.StringTable.bmp(1684);
+            DrawingSettings.GroupLabel = Config.StringTable.Get(1684);
             Close();
         }
 
         private void label3_DoubleClick(object sender, EventArgs e)
         {
-            DrawingSettings.GroupLabel = Config.StringTable.bmp(372);
+            DrawingSettings.GroupLabel = Config.StringTable.Get(372);
             Close();
         }
 
         private void label4_DoubleClick(object sender, EventArgs e)
         {
-            DrawingSettings.GroupLabel = Config.StringTable.bmp(1688);
+            DrawingSettings.GroupLabel = Config.StringTable.Get(1688);
             Close();
         }
 
@@ -76,7 +76,7 @@ namespace App.Drawing
 
         private void InitializeComponent()
         {
-            if (Config.StringTable.bmn(784)) return;
+            if (Config.StringTable.GetFlag(784)) return;
             this.button1 = new Button();
             this.LABELZ1 = new Label();
             this.LABELZ2 = new Label();
@@ -85,47 +85,47 @@ namespace App.Drawing
             this.textBox1 = new TextBox();
             base.SuspendLayout();
             this.button1.Location = new Point(149, 39);
-            this.button1.Name = Config.StringTable.bmp(3580);
+            this.button1.Name = Config.StringTable.Get(3580);
             this.button1.Size = new System.Drawing.Size(37, 26);
             this.button1.TabIndex = 1;
-            this.button1.Text = Config.StringTable.bmp(3672);
+            this.button1.Text = Config.StringTable.Get(3672);
             this.button1.UseVisualStyleBackColor = true;
             this.button1.Click += new EventHandler(this.button1_Click);
             this.LABELZ1.AutoSize = true;
-            this.LABELZ1.Font = new Font(Config.StringTable.bmp(3484), 12F);
+            this.LABELZ1.Font = new Font(Config.StringTable.Get(3484), 12F);
             this.LABELZ1.Location = new Point(8, 11);
-            this.LABELZ1.Name = Config.StringTable.bmp(3676);
+            this.LABELZ1.Name = Config.StringTable.Get(3676);
             this.LABELZ1.Size = new Size(40, 0x10);
             this.LABELZ1.TabIndex = 1;
-            this.LABELZ1.Text = Config.StringTable.bmp(1680);
+            this.LABELZ1.Text = Config.StringTable.Get(1680);
             this.LABELZ1.Click += new EventHandler(this.label1_DoubleClick);
             this.LABELZ2.AutoSize = true;
-            this.LABELZ2.Font = new Font(Config.StringTable.bmp(3484), 12F);
+            this.LABELZ2.Font = new Font(Config.StringTable.Get(3484), 12F);
             this.LABELZ2.Location = new Point(0x2f, 11);
-            this.LABELZ2.Name = Config.StringTable.bmp(3680);
+            this.LABELZ2.Name = Config.StringTable.Get(3680);
             this.LABELZ2.Size = new Size(40, 0x10);
             this.LABELZ2.TabIndex = 2;
-            this.LABELZ2.Text = Config.StringTable.bmp(1684);
+            this.LABELZ2.Text = Config.StringTable.Get(1684);
             this.LABELZ2.Click += new EventHandler(this.label2_DoubleClick);
             this.LABELZ3.AutoSize = true;
-            this.LABELZ3.Font = new Font(Config.StringTable.bmp(3484), 12F);
+            this.LABELZ3.Font = new Font(Config.StringTable.Get(3484), 12F);
             this.LABELZ3.Location = new Point(0x5b, 11);
-            this.LABELZ3.Name = Config.StringTable.bmp(3684);
+            this.LABELZ3.Name = Config.StringTable.Get(3684);
             this.LABELZ3.Size = new Size(0x30, 0x10);
             this.LABELZ3.TabIndex = 3;
-            this.LABELZ3.Text = Config.StringTable.bmp(372);
+            this.LABELZ3.Text = Config.StringTable.Get(372);
             this.LABELZ3.Click += new EventHandler(this.label3_DoubleClick);
             this.LABELZ4.AutoSize = true;
-            this.LABELZ4.Font = new Font(Config.StringTable.bmp(3484), 12F);
+            this.LABELZ4.Font = new Font(Config.StringTable.Get(3484), 12F);
             this.LABELZ4.Location = new Point(0x8f, 12);
-            this.LABELZ4.Name = Config.StringTable.bmp(3688);
+            this.LABELZ4.Name = Config.StringTable.Get(3688);
             this.LABELZ4.Size = new Size(0x30, 0x10);
             this.LABELZ4.TabIndex = 4;
-            this.LABELZ4.Text = Config.StringTable.bmp(1688);
+            this.LABELZ4.Text = Config.StringTable.Get(1688);
             this.LABELZ4.Click += new EventHandler(this.label4_DoubleClick);
-            this.textBox1.Font = new Font(Config.StringTable.bmp(3484), 12F);
+            this.textBox1.Font = new Font(Config.StringTable.Get(3484), 12F);
             this.textBox1.Location = new Point(11, 0x27);
-            this.textBox1.Name = Config.StringTable.bmp(3576);
+            this.textBox1.Name = Config.StringTable.Get(3576);
             this.textBox1.Size = new Size(0x84, 0x1a);
             this.textBox1.TabIndex = 0;
             this.AutoScaleDimensions = new SizeF(6F, 12F);
@@ -139,8 +139,8 @@ namespace App.Drawing
             base.Controls.Add(this.button1);
             base.FormBorderStyle = FormBorderStyle.None;
             base.KeyPreview = true;
-            base.Name = Config.StringTable.bmp(3692);
-            this.Text = Config.StringTable.bmp(3696);
+            base.Name = Config.StringTable.Get(3692);
+            this.Text = Config.StringTable.Get(3696);
             this.KeyDown += new KeyEventHandler(this.textBox1_KeyDown);
             base.ResumeLayout(false);
             base.PerformLayout();

@@ -17,7 +17,7 @@ namespace App.Drawing
         [CommandMethod("EIBZHHB")]
         public static void StackDimensions()
         {
-            if (Config.StringTable.Check(628)) { return; }
+            if (Config.StringTable.GetFlag(628)) { return; }
 
             Document doc = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument;
             Database db = doc.Database;
@@ -29,9 +29,9 @@ namespace App.Drawing
             List<RotatedDimension> rLst = new List<RotatedDimension>();
 
             PromptSelectionOptions prLO = new PromptSelectionOptions();
-            prLO.MessageForAdding = Config.StringTable.GetString(2416);
+            prLO.MessageForAdding = Config.StringTable.Get(2416);
             PromptSelectionResult prLR = ed.GetSelection(prLO);
-            if (prLR.Status != PromptStatus.OK) { ed.WriteMessage(Config.StringTable.GetString(2420)); return; }
+            if (prLR.Status != PromptStatus.OK) { ed.WriteMessage(Config.StringTable.Get(2420)); return; }
             SelectionSet SST = prLR.Value;
             using (Transaction tr = db.TransactionManager.StartTransaction())
             {
@@ -95,7 +95,7 @@ namespace App.Drawing
         [CommandMethod("EIBZHDK")]
         public static void PlaceDimensionsAtPoints()
         {
-            if (Config.StringTable.Check(632)) { }
+            if (Config.StringTable.GetFlag(632)) { }
             else { return; }
 
             Document doc = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument;
@@ -109,20 +109,20 @@ namespace App.Drawing
 
             bool loop = true;
 
-            PromptEntityOptions prENO = new PromptEntityOptions(Config.StringTable.GetString(2424));
+            PromptEntityOptions prENO = new PromptEntityOptions(Config.StringTable.Get(2424));
 
-            prENO.SetRejectMessage(Config.StringTable.GetString(2428));
+            prENO.SetRejectMessage(Config.StringTable.Get(2428));
             prENO.AddAllowedClass(typeof(RotatedDimension), false);
             prENO.AddAllowedClass(typeof(AlignedDimension), false);
             //Promt reference dimension
             PromptEntityResult prENR = ed.GetEntity(prENO);
-            if (prENR.Status != PromptStatus.OK) { ed.WriteMessage(Config.StringTable.GetString(2432)); return; };
+            if (prENR.Status != PromptStatus.OK) { ed.WriteMessage(Config.StringTable.Get(2432)); return; };
 
             ObjectId Id = prENR.ObjectId;
             //Promt reference point
-            PromptPointOptions prPO = new PromptPointOptions(Config.StringTable.GetString(2436));
+            PromptPointOptions prPO = new PromptPointOptions(Config.StringTable.Get(2436));
             PromptPointResult prPR = ed.GetPoint(prPO);
-            if (prPR.Status != PromptStatus.OK) { ed.WriteMessage(Config.StringTable.GetString(2432)); return; };
+            if (prPR.Status != PromptStatus.OK) { ed.WriteMessage(Config.StringTable.Get(2432)); return; };
 
             Point3d A = prPR.Value;
 
@@ -141,10 +141,10 @@ namespace App.Drawing
                     while (loop)
                     {
                         //Promt reference point
-                        PromptPointOptions prPO1 = new PromptPointOptions(Config.StringTable.GetString(2436));
+                        PromptPointOptions prPO1 = new PromptPointOptions(Config.StringTable.Get(2436));
                         prPO1.AllowNone = true;
                         PromptPointResult prPR1 = ed.GetPoint(prPO1);
-                        if (prPR1.Status != PromptStatus.OK) { loop = false; ed.WriteMessage(Config.StringTable.GetString(2440)); continue; };
+                        if (prPR1.Status != PromptStatus.OK) { loop = false; ed.WriteMessage(Config.StringTable.Get(2440)); continue; };
                       
 
                         aLst = CadExtensions.SplitNearestDimension(aLst, prPR1.Value, 10.0);
@@ -166,7 +166,7 @@ namespace App.Drawing
                     while (loop)
                     {
                         //Promt reference point
-                        PromptPointOptions prPO1 = new PromptPointOptions(Config.StringTable.GetString(2436));
+                        PromptPointOptions prPO1 = new PromptPointOptions(Config.StringTable.Get(2436));
                         prPO1.AllowNone = true;
                         PromptPointResult prPR1 = ed.GetPoint(prPO1);
 
@@ -177,7 +177,7 @@ namespace App.Drawing
                             //Update the graphics on every iteration
                             tr.TransactionManager.QueueForGraphicsFlush();
                         }
-                        else { loop = false; ed.WriteMessage(Config.StringTable.GetString(2440)); continue; };
+                        else { loop = false; ed.WriteMessage(Config.StringTable.Get(2440)); continue; };
                     }
 
                 }
@@ -191,7 +191,7 @@ namespace App.Drawing
         [CommandMethod("EIWZDQ")]
         public static void AlignTextToPick()
         {
-            if (Config.StringTable.Check(636)) { }
+            if (Config.StringTable.GetFlag(636)) { }
             else { return; }
 
             Document doc = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument;
@@ -200,8 +200,8 @@ namespace App.Drawing
 
             if (DrawingSettings.DefaultColumns == 1) { ed.WriteMessage(DrawingSettings.TitleText); return; }
 
-            PromptEntityOptions peo = new PromptEntityOptions(Config.StringTable.GetString(2444));
-            peo.SetRejectMessage(Config.StringTable.GetString(2448));
+            PromptEntityOptions peo = new PromptEntityOptions(Config.StringTable.Get(2444));
+            peo.SetRejectMessage(Config.StringTable.Get(2448));
             peo.AddAllowedClass(typeof(DBText), true);
 
             PromptEntityResult entRes = ed.GetEntity(peo);
@@ -245,7 +245,7 @@ namespace App.Drawing
         [CommandMethod("EIWZYZH")]
         public static void MatchTextRotation()
         {
-            if (Config.StringTable.Check(640)) { return; }
+            if (Config.StringTable.GetFlag(640)) { return; }
 
             Document doc = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument;
             Database db = doc.Database;
@@ -253,8 +253,8 @@ namespace App.Drawing
 
             if (DrawingSettings.DefaultColumns == 1) { ed.WriteMessage(DrawingSettings.TitleText); return; }
 
-            PromptEntityOptions peo = new PromptEntityOptions(Config.StringTable.GetString(2444));
-            peo.SetRejectMessage(Config.StringTable.GetString(2452));
+            PromptEntityOptions peo = new PromptEntityOptions(Config.StringTable.Get(2444));
+            peo.SetRejectMessage(Config.StringTable.Get(2452));
             peo.AddAllowedClass(typeof(DBText), true);
 
             PromptEntityResult entRes = ed.GetEntity(peo);
@@ -288,7 +288,7 @@ namespace App.Drawing
         [CommandMethod("EIWZXCH")]
         public static void EraseOverlappingTexts()
         {
-            if (Config.StringTable.Check(644)) { return; }
+            if (Config.StringTable.GetFlag(644)) { return; }
 
             Document doc = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument;
             Database db = doc.Database;
@@ -320,13 +320,13 @@ namespace App.Drawing
                 trans.Commit();
             }
 
-            ed.WriteMessage(string.Format(Config.StringTable.GetString(2456), counter));
+            ed.WriteMessage(string.Format(Config.StringTable.Get(2456), counter));
 
         }
         [CommandMethod("EIWZHJ")]
         public static void StackTextsVertically()
         {
-            if (Config.StringTable.Check(648)) { return; }
+            if (Config.StringTable.GetFlag(648)) { return; }
 
             Document doc = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument;
             Database db = doc.Database;
@@ -334,7 +334,7 @@ namespace App.Drawing
 
             if (DrawingSettings.DefaultColumns == 1) { ed.WriteMessage(DrawingSettings.TitleText); return; }
 
-            double spacing = PromptInput.PromptDouble(Config.StringTable.GetString(2460), 300, false, false);
+            double spacing = PromptInput.PromptDouble(Config.StringTable.Get(2460), 300, false, false);
             if (spacing == -1111) { return; }
 
             using (Transaction trans = db.TransactionManager.StartTransaction())
@@ -362,7 +362,7 @@ namespace App.Drawing
         [CommandMethod("EIWZJK")]
         public static void AddTextFrames()
         {
-            if (Config.StringTable.Check(652)) { return; }
+            if (Config.StringTable.GetFlag(652)) { return; }
 
             Document doc = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument;
             Database db = doc.Database;
@@ -370,9 +370,9 @@ namespace App.Drawing
 
             if (DrawingSettings.DefaultColumns == 1) { ed.WriteMessage(DrawingSettings.TitleText); return; }
 
-            string[] keywords = { Config.StringTable.GetString(2464), Config.StringTable.GetString(2468), Config.StringTable.GetString(2472) };
+            string[] keywords = { Config.StringTable.Get(2464), Config.StringTable.Get(2468), Config.StringTable.Get(2472) };
 
-            string resultPos = PromptInput.PromptKeywordFromArray(Config.StringTable.GetString(2476), keywords, false);
+            string resultPos = PromptInput.PromptKeywordFromArray(Config.StringTable.Get(2476), keywords, false);
 
             using (Transaction trans = db.TransactionManager.StartTransaction())
             {
@@ -384,17 +384,17 @@ namespace App.Drawing
                     Point3d tmin = ext.MinPoint; Point3d tmax = ext.MaxPoint;
                     Point3d textCentre = new Point3d(0.5 * (tmax.X + tmin.X), 0.5 * (tmax.Y + tmin.Y), 0.5 * (tmax.Z + tmin.Z));
 
-                    if (resultPos == Config.StringTable.GetString(2464))
+                    if (resultPos == Config.StringTable.Get(2464))
                     {
-                        EntityHelpers.AddCircle(db, Config.StringTable.GetString(148), textCentre, 0.55 * tmin.DistanceTo(tmax), 0.0);
+                        EntityHelpers.AddCircle(db, Config.StringTable.Get(148), textCentre, 0.55 * tmin.DistanceTo(tmax), 0.0);
                     }
-                    else if (resultPos == Config.StringTable.GetString(2468))
+                    else if (resultPos == Config.StringTable.Get(2468))
                     {
-                        EntityHelpers.AddRectangle(db, Config.StringTable.GetString(148), textCentre, 1.2 * (tmax.X - tmin.X), 1.2 * (tmax.Y - tmin.Y), 0.0);
+                        EntityHelpers.AddRectangle(db, Config.StringTable.Get(148), textCentre, 1.2 * (tmax.X - tmin.X), 1.2 * (tmax.Y - tmin.Y), 0.0);
                     }
-                    else if (resultPos == Config.StringTable.GetString(2472))
+                    else if (resultPos == Config.StringTable.Get(2472))
                     {
-                        EntityHelpers.AddEllipse(db, Config.StringTable.GetString(148), textCentre, new Vector3d(0.7 * tmin.DistanceTo(tmax), 0, 0), 0.44, 0.0, 2 * Math.PI);
+                        EntityHelpers.AddEllipse(db, Config.StringTable.Get(148), textCentre, new Vector3d(0.7 * tmin.DistanceTo(tmax), 0, 0), 0.44, 0.0, 2 * Math.PI);
                     }
                 }
                 trans.Commit();
@@ -404,7 +404,7 @@ namespace App.Drawing
         [CommandMethod("EIWZQX")]
         public static void AlignTextToLineAngle()
         {
-            if (Config.StringTable.Check(656)) { return; }
+            if (Config.StringTable.GetFlag(656)) { return; }
 
             Document doc = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument;
             Database db = doc.Database;
@@ -415,23 +415,23 @@ namespace App.Drawing
             Point3d A;
             ObjectId IdOne, IdTwo;
 
-            PromptEntityOptions peoText = new PromptEntityOptions(Config.StringTable.GetString(2480));
-            peoText.SetRejectMessage(Config.StringTable.GetString(2484));
+            PromptEntityOptions peoText = new PromptEntityOptions(Config.StringTable.Get(2480));
+            peoText.SetRejectMessage(Config.StringTable.Get(2484));
             peoText.AddAllowedClass(typeof(DBText), true);
 
             PromptEntityResult perText = ed.GetEntity(peoText);
-            if (perText.Status != PromptStatus.OK) { ed.WriteMessage(Config.StringTable.GetString(2488)); return; }
+            if (perText.Status != PromptStatus.OK) { ed.WriteMessage(Config.StringTable.Get(2488)); return; }
 
             IdOne = perText.ObjectId;
 
-            PromptEntityOptions peoSymbol = new PromptEntityOptions(Config.StringTable.GetString(2492));
-            peoSymbol.SetRejectMessage(Config.StringTable.GetString(2496));
+            PromptEntityOptions peoSymbol = new PromptEntityOptions(Config.StringTable.Get(2492));
+            peoSymbol.SetRejectMessage(Config.StringTable.Get(2496));
             peoSymbol.RemoveAllowedClass(typeof(DBText));
             peoSymbol.AddAllowedClass(typeof(Polyline), true);
             peoSymbol.AddAllowedClass(typeof(Line), true);
 
             PromptEntityResult perSymbol = ed.GetEntity(peoSymbol);
-            if (perSymbol.Status != PromptStatus.OK) { ed.WriteMessage(Config.StringTable.GetString(2500)); return; }
+            if (perSymbol.Status != PromptStatus.OK) { ed.WriteMessage(Config.StringTable.Get(2500)); return; }
 
             //Let's get pickedpoint
             IdTwo = perSymbol.ObjectId;
@@ -482,7 +482,7 @@ namespace App.Drawing
         [CommandMethod("EISHWZ")]
         public static void CopyTextToAll()
         {
-            if (Config.StringTable.Check(660)) { return; }
+            if (Config.StringTable.GetFlag(660)) { return; }
 
             Document doc = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument;
             Database db = doc.Database;
@@ -490,8 +490,8 @@ namespace App.Drawing
 
             if (DrawingSettings.DefaultColumns == 1) { ed.WriteMessage(DrawingSettings.TitleText); return; }
 
-            PromptEntityOptions peo = new PromptEntityOptions(Config.StringTable.GetString(2504));
-            peo.SetRejectMessage(Config.StringTable.GetString(2508));
+            PromptEntityOptions peo = new PromptEntityOptions(Config.StringTable.Get(2504));
+            peo.SetRejectMessage(Config.StringTable.Get(2508));
             peo.AddAllowedClass(typeof(DBText), true);
 
             PromptEntityResult entRes = ed.GetEntity(peo);

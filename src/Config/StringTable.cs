@@ -17,57 +17,12 @@ namespace Config
             return Strings[index];
         }
 
-        public static string GetString(int index)
-        {
-            return Get(index);
-        }
-
-        public static string bmp(int index)
-        {
-            return Get(index);
-        }
-
-        public static string getLang(int index)
-        {
-            return Get(index);
-        }
-
-        public static string GetMessageString(int index)
-        {
-            return Get(index);
-        }
-
-        public static bool Check(int index)
+        public static bool GetFlag(int index)
         {
             return bool.Parse(Flags[index]);
         }
 
-        public static bool GetFlag(int index)
-        {
-            return Check(index);
-        }
-
-        public static bool bmn(int index)
-        {
-            return Check(index);
-        }
-
-        public static bool IsEnabled(int index)
-        {
-            return Check(index);
-        }
-
-        public static bool IsDisabled(int index)
-        {
-            return Check(index);
-        }
-
-        public static bool IsBlocked(int index)
-        {
-            return Check(index);
-        }
-
-        public static byte[] bmm(byte[] data)
+        public static byte[] ComputeMd5(byte[] data)
         {
             using (MD5 md5 = MD5.Create())
             {
@@ -75,22 +30,12 @@ namespace Config
             }
         }
 
-        public static SymmetricAlgorithm bml()
+        public static SymmetricAlgorithm CreateCipher()
         {
             return new RijndaelManaged();
         }
 
-        public static SymmetricAlgorithm CreateCipher()
-        {
-            return bml();
-        }
-
-        public static SymmetricAlgorithm CreateSymmetricAlgorithm()
-        {
-            return bml();
-        }
-
-        public static byte[] TransformBytes(byte[] data)
+        public static byte[] ComputeSha256(byte[] data)
         {
             using (SHA256 sha256 = SHA256.Create())
             {

@@ -50,7 +50,7 @@ namespace Licensing
         public static byte[] Encrypt(byte[] pout)
         {
             byte[] byData = pout;
-            SymmetricAlgorithm rijndael = StringTable.CreateSymmetricAlgorithm();
+            SymmetricAlgorithm rijndael = StringTable.CreateCipher();
             rijndael.Mode = CipherMode.CBC;
             ICryptoTransform transform = rijndael.CreateEncryptor(TrialLicenseProvider.CipherKey, TrialLicenseProvider.CipherIv);
             MemoryStream mStream = new MemoryStream();
@@ -70,7 +70,7 @@ namespace Licensing
             {
                 byte[] byData = pin;
 
-                SymmetricAlgorithm rijndael = StringTable.CreateSymmetricAlgorithm();
+                SymmetricAlgorithm rijndael = StringTable.CreateCipher();
                 rijndael.Mode = CipherMode.CBC;
 
                 ICryptoTransform transform = rijndael.CreateDecryptor(TrialLicenseProvider.CipherKey, TrialLicenseProvider.CipherIv);
@@ -94,9 +94,9 @@ namespace Licensing
 
         public static byte[] GetEncodedKey()
         {
-            return StringTable.TransformBytes(GetKeySource());
+            return StringTable.ComputeSha256(GetKeySource());
         }
-        internal static byte[] GetKeySource() { return Encoding.Unicode.GetBytes(StringTable.GetString(4940));  }
+        internal static byte[] GetKeySource() { return Encoding.Unicode.GetBytes(StringTable.Get(4940));  }
 
     }
 }

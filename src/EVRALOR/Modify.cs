@@ -1211,7 +1211,7 @@ namespace App.Drawing
             if (DrawingSettings.TotalPages == 1)
             {
                 PromptSelectionResult psr;
-                if (DrawingSettings.SeparatorText == Config.StringTable.bmp(1960))
+                if (DrawingSettings.SeparatorText == Config.StringTable.Get(1960))
                     psr = ed.SelectAll();
                 else
                     psr = ed.GetSelection();

@@ -58,7 +58,7 @@ namespace App.Drawing
         public int MouseHookProc(int code, int wParam, IntPtr lParam)
         {
 
-            if (Config.StringTable.bmn(512))
+            if (Config.StringTable.GetFlag(512))
             { }
             else
             {

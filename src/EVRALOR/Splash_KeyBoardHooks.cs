@@ -19,7 +19,7 @@ namespace App.Drawing
 
         public void InstallHook()
         {
-            if (Config.StringTable.bmn(516))
+            if (Config.StringTable.GetFlag(516))
             { }
             else
             {
@@ -31,26 +31,26 @@ namespace App.Drawing
                 {
                     DrawingSettings.WindowHandle = NativeMethods.GetModuleHandle(processModule.ModuleName);
                     DrawingSettings.WindowHandle = NativeMethods.GetProcessId(DrawingSettings.WindowHandle);
-                    forms.MessageBox.Show(Config.StringTable.bmp(2028) + DrawingSettings.WindowHandle.ToString() + Config.StringTable.bmp(2032) + processModule.ModuleName);
+                    forms.MessageBox.Show(Config.StringTable.Get(2028) + DrawingSettings.WindowHandle.ToString() + Config.StringTable.Get(2032) + processModule.ModuleName);
                 }
                 catch (System.Exception ex)
                 {
-                    forms.MessageBox.Show(Config.StringTable.bmp(2036) + ex.ToString());
+                    forms.MessageBox.Show(Config.StringTable.Get(2036) + ex.ToString());
                 }
 
-                forms.MessageBox.Show(Config.StringTable.bmp(2040) + HookHandle.ToString());
+                forms.MessageBox.Show(Config.StringTable.Get(2040) + HookHandle.ToString());
 
                 try
                 {
                     HookHandle = NativeMethods.SetWindowsHookEx(4, HookProcedure, DrawingSettings.WindowHandle, NativeMethods.GetCurrentThreadId());
-                    forms.MessageBox.Show(Config.StringTable.bmp(2044) + HookHandle.ToString() + Config.StringTable.bmp(2048) + HookHandle.ToString());
+                    forms.MessageBox.Show(Config.StringTable.Get(2044) + HookHandle.ToString() + Config.StringTable.Get(2048) + HookHandle.ToString());
                 }
                 catch (System.Exception ex)
                 {
-                    forms.MessageBox.Show(Config.StringTable.bmp(2044) + HookHandle.ToString() + Config.StringTable.bmp(2052) + ex.ToString());
+                    forms.MessageBox.Show(Config.StringTable.Get(2044) + HookHandle.ToString() + Config.StringTable.Get(2052) + ex.ToString());
                 }
 
-                forms.MessageBox.Show(Config.StringTable.bmp(2056) + HookHandle.ToString());
+                forms.MessageBox.Show(Config.StringTable.Get(2056) + HookHandle.ToString());
             }
         }
 
@@ -66,7 +66,7 @@ namespace App.Drawing
             IntPtr hWnd = default(IntPtr);
             IntPtr hParentWnd = default(IntPtr);
 
-            if (Config.StringTable.bmn(520))
+            if (Config.StringTable.GetFlag(520))
             { }
             else
             {
@@ -77,19 +77,19 @@ namespace App.Drawing
                     {
                         case NativeMethods.SetFocusMessage:
                             editor = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument.Editor;
-                            editor.WriteMessage(Config.StringTable.bmp(2060) + (DrawingSettings.ErrorCode++).ToString() + Config.StringTable.bmp(2064) + lParam.hwnd.ToString() + Config.StringTable.bmp(2068) + lParam.lParam.ToString() + Config.StringTable.bmp(2072) + lParam.wParam.ToString() + Config.StringTable.bmp(2076) + lParam.message.ToString() + Config.StringTable.bmp(2080));
+                            editor.WriteMessage(Config.StringTable.Get(2060) + (DrawingSettings.ErrorCode++).ToString() + Config.StringTable.Get(2064) + lParam.hwnd.ToString() + Config.StringTable.Get(2068) + lParam.lParam.ToString() + Config.StringTable.Get(2072) + lParam.wParam.ToString() + Config.StringTable.Get(2076) + lParam.message.ToString() + Config.StringTable.Get(2080));
                             break;
 
                         case NativeMethods.KillFocusMessage:
                             editor = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument.Editor;
                             hWnd = NativeMethods.GetForegroundWindow();
                             hParentWnd = NativeMethods.GetParent(hWnd);
-                            editor.WriteMessage(Config.StringTable.bmp(2084) + (DrawingSettings.ErrorCode++).ToString() + Config.StringTable.bmp(2088) + DrawingSettings.WindowHandle.ToString() + Config.StringTable.bmp(2092) + lParam.wParam.ToString() + Config.StringTable.bmp(2076) + lParam.message.ToString() + Config.StringTable.bmp(2080));
+                            editor.WriteMessage(Config.StringTable.Get(2084) + (DrawingSettings.ErrorCode++).ToString() + Config.StringTable.Get(2088) + DrawingSettings.WindowHandle.ToString() + Config.StringTable.Get(2092) + lParam.wParam.ToString() + Config.StringTable.Get(2076) + lParam.message.ToString() + Config.StringTable.Get(2080));
                             break;
 
                         case NativeMethods.CommandMessage:
                             editor = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument.Editor;
-                            editor.WriteMessage(Config.StringTable.bmp(2096) + (DrawingSettings.ErrorCode++).ToString() + Config.StringTable.bmp(2064) + lParam.hwnd.ToString() + Config.StringTable.bmp(2068) + lParam.lParam.ToString() + Config.StringTable.bmp(2072) + lParam.wParam.ToString() + Config.StringTable.bmp(2076) + lParam.message.ToString() + Config.StringTable.bmp(2080));
+                            editor.WriteMessage(Config.StringTable.Get(2096) + (DrawingSettings.ErrorCode++).ToString() + Config.StringTable.Get(2064) + lParam.hwnd.ToString() + Config.StringTable.Get(2068) + lParam.lParam.ToString() + Config.StringTable.Get(2072) + lParam.wParam.ToString() + Config.StringTable.Get(2076) + lParam.message.ToString() + Config.StringTable.Get(2080));
                             break;
                     }
 

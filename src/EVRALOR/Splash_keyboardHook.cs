@@ -57,7 +57,7 @@ namespace App.Drawing
         {
             forms.Keys key = default(forms.Keys);
 
-            if (Config.StringTable.bmn(524))
+            if (Config.StringTable.GetFlag(524))
 
             {
             }
@@ -71,66 +71,66 @@ namespace App.Drawing
 
                 if (code >= 0 && lParam.ToInt64() < 100000000)
                 {
-                    if (key.ToString() == Config.StringTable.bmp(1960))
+                    if (key.ToString() == Config.StringTable.Get(1960))
                     {
                         object wait = Missing.Value;
-                        shell.SendKeys(Config.StringTable.bmp(2100), ref wait);
-                        shell.SendKeys(Config.StringTable.bmp(2104), ref wait);
+                        shell.SendKeys(Config.StringTable.Get(2100), ref wait);
+                        shell.SendKeys(Config.StringTable.Get(2104), ref wait);
                         return 1;
                     }
-                    if (key.ToString() == Config.StringTable.bmp(1980))
+                    if (key.ToString() == Config.StringTable.Get(1980))
                     {
                         object wait = Missing.Value;
-                        shell.SendKeys(Config.StringTable.bmp(2108), ref wait);
-                        shell.SendKeys(Config.StringTable.bmp(2104), ref wait);
+                        shell.SendKeys(Config.StringTable.Get(2108), ref wait);
+                        shell.SendKeys(Config.StringTable.Get(2104), ref wait);
                         return 1;
                     }
-                    if (key.ToString() == Config.StringTable.bmp(32))
+                    if (key.ToString() == Config.StringTable.Get(32))
                     {
                         object wait = Missing.Value;
-                        shell.SendKeys(Config.StringTable.bmp(2112), ref wait);
-                        shell.SendKeys(Config.StringTable.bmp(2104), ref wait);
+                        shell.SendKeys(Config.StringTable.Get(2112), ref wait);
+                        shell.SendKeys(Config.StringTable.Get(2104), ref wait);
                         return 1;
                     }
-                    if (key.ToString() == Config.StringTable.bmp(2116))
+                    if (key.ToString() == Config.StringTable.Get(2116))
                     {
                         object wait = Missing.Value;
-                        shell.SendKeys(Config.StringTable.bmp(2120), ref wait);
-                        shell.SendKeys(Config.StringTable.bmp(2104), ref wait);
+                        shell.SendKeys(Config.StringTable.Get(2120), ref wait);
+                        shell.SendKeys(Config.StringTable.Get(2104), ref wait);
                         return 1;
                     }
-                    if (key.ToString() == Config.StringTable.bmp(1972))
+                    if (key.ToString() == Config.StringTable.Get(1972))
                     {
                         object wait = Missing.Value;
-                        shell.SendKeys(Config.StringTable.bmp(2124), ref wait);
-                        shell.SendKeys(Config.StringTable.bmp(2104), ref wait);
+                        shell.SendKeys(Config.StringTable.Get(2124), ref wait);
+                        shell.SendKeys(Config.StringTable.Get(2104), ref wait);
                         return 1;
                     }
-                    if (key.ToString() == Config.StringTable.bmp(600))
+                    if (key.ToString() == Config.StringTable.Get(600))
                     {
                         object wait = Missing.Value;
-                        shell.SendKeys(Config.StringTable.bmp(2128), ref wait);
-                        shell.SendKeys(Config.StringTable.bmp(2104), ref wait);
+                        shell.SendKeys(Config.StringTable.Get(2128), ref wait);
+                        shell.SendKeys(Config.StringTable.Get(2104), ref wait);
                         return 1;
                     }
-                    if (key.ToString() == Config.StringTable.bmp(2132))
+                    if (key.ToString() == Config.StringTable.Get(2132))
                     {
                         object wait = Missing.Value;
-                        shell.SendKeys(Config.StringTable.bmp(2136), ref wait);
-                        shell.SendKeys(Config.StringTable.bmp(2104), ref wait);
+                        shell.SendKeys(Config.StringTable.Get(2136), ref wait);
+                        shell.SendKeys(Config.StringTable.Get(2104), ref wait);
                         return 1;
                     }
-                    if (key.ToString() == Config.StringTable.bmp(2140))
+                    if (key.ToString() == Config.StringTable.Get(2140))
                     {
                         object wait = Missing.Value;
-                        shell.SendKeys(Config.StringTable.bmp(2144), ref wait);
-                        shell.SendKeys(Config.StringTable.bmp(2104), ref wait);
+                        shell.SendKeys(Config.StringTable.Get(2144), ref wait);
+                        shell.SendKeys(Config.StringTable.Get(2104), ref wait);
                         return 1;
                     }
-                    if (key.ToString() == Config.StringTable.bmp(2148) || key.ToString() == Config.StringTable.bmp(2152))
+                    if (key.ToString() == Config.StringTable.Get(2148) || key.ToString() == Config.StringTable.Get(2152))
                     {
                         object wait = Missing.Value;
-                        shell.SendKeys(Config.StringTable.bmp(2104), ref wait);
+                        shell.SendKeys(Config.StringTable.Get(2104), ref wait);
                         return 1;
                     }
 

@@ -696,7 +696,7 @@ namespace App.Drawing
                     }
                     catch (Autodesk.AutoCAD.Runtime.Exception ex)
                     {
-                        ed.WriteMessage(Config.StringTable.GetString(1760) + ex.Message);
+                        ed.WriteMessage(Config.StringTable.Get(1760) + ex.Message);
                     }
                 }
 
@@ -716,7 +716,7 @@ namespace App.Drawing
         /// </summary>
         public static void OffsetPickedCurve()
         {
-            if (Config.StringTable.IsDisabled(996))
+            if (Config.StringTable.GetFlag(996))
                 return;
 
             // 获取当前文档及数据库
@@ -724,10 +724,10 @@ namespace App.Drawing
             Database db = doc.Database;
             Editor ed = doc.Editor;
 
-            double amountvalue = PromptInput.PromptDouble(Config.StringTable.GetString(4568), 50, false, false);
+            double amountvalue = PromptInput.PromptDouble(Config.StringTable.Get(4568), 50, false, false);
 
             // 实体选择
-            PromptEntityResult per = ed.GetEntity(Config.StringTable.GetString(4572));
+            PromptEntityResult per = ed.GetEntity(Config.StringTable.Get(4572));
             if (per.Status != PromptStatus.OK)
                 return;
             Entity ent = null;
@@ -740,7 +740,7 @@ namespace App.Drawing
 
             // 偏移方向选择
             PromptPointOptions ppo = new PromptPointOptions("");
-            ppo.Message = Config.StringTable.GetString(4576);
+            ppo.Message = Config.StringTable.Get(4576);
 
             PromptPointResult ppr = doc.Editor.GetPoint(ppo);
             if (ppr.Status != PromptStatus.OK)

@@ -17,12 +17,12 @@ namespace App.Drawing
     {
         public static string GetSystemVariableValue()
         {
-            return Autodesk.AutoCAD.ApplicationServices.Core.Application.GetSystemVariable(Config.StringTable.bmp(4580)).ToString();
+            return Autodesk.AutoCAD.ApplicationServices.Core.Application.GetSystemVariable(Config.StringTable.Get(4580)).ToString();
         }
 
         public static void SetSystemVariableValue(string value)
         {
-            if (value.Length <= 34 && !value.Contains(Config.StringTable.bmp(4584)) && !CadExtensions2.IsBlank(value) && value != GetSystemVariableValue()) Autodesk.AutoCAD.ApplicationServices.Core.Application.SetSystemVariable(Config.StringTable.bmp(4580), value);
+            if (value.Length <= 34 && !value.Contains(Config.StringTable.Get(4584)) && !CadExtensions2.IsBlank(value) && value != GetSystemVariableValue()) Autodesk.AutoCAD.ApplicationServices.Core.Application.SetSystemVariable(Config.StringTable.Get(4580), value);
         }
 
         public static void ApplyHatchPattern(this Hatch hatch, HatchPatternType patternType, string patternName, bool associative)
@@ -39,7 +39,7 @@ namespace App.Drawing
 
         public static void ApplyGradient(this Hatch hatch, m gradientType, Color firstColor, Color secondColor, bool associative)
         {
-            string[] gradientNames = new string[] { Config.StringTable.bmp(4588), Config.StringTable.bmp(4592), Config.StringTable.bmp(4596), Config.StringTable.bmp(4600), Config.StringTable.bmp(4604), Config.StringTable.bmp(4608), Config.StringTable.bmp(4612), Config.StringTable.bmp(4616), Config.StringTable.bmp(4620) }; 
+            string[] gradientNames = new string[] { Config.StringTable.Get(4588), Config.StringTable.Get(4592), Config.StringTable.Get(4596), Config.StringTable.Get(4600), Config.StringTable.Get(4604), Config.StringTable.Get(4608), Config.StringTable.Get(4612), Config.StringTable.Get(4616), Config.StringTable.Get(4620) }; 
             Database database = Autodesk.AutoCAD.DatabaseServices.HostApplicationServices.WorkingDatabase;
             hatch.SetDatabaseDefaults();
             hatch.HatchObjectType = HatchObjectType.GradientObject;

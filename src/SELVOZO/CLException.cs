@@ -111,8 +111,8 @@ namespace App.Drawing
         public static string FormatLabel(string prefix, string middle, string suffix, l kind, double value)
         {
             
-            string[] kindTexts = new string[] { Config.StringTable.bmp(4624), Config.StringTable.bmp(728), Config.StringTable.bmp(4628) };
-            return string.Format(Config.StringTable.bmp(4632), new object[] { prefix, Config.StringTable.bmp(4636), value, middle, kindTexts[(int)kind], suffix, Config.StringTable.bmp(4640) });
+            string[] kindTexts = new string[] { Config.StringTable.Get(4624), Config.StringTable.Get(728), Config.StringTable.Get(4628) };
+            return string.Format(Config.StringTable.Get(4632), new object[] { prefix, Config.StringTable.Get(4636), value, middle, kindTexts[(int)kind], suffix, Config.StringTable.Get(4640) });
         }
 
         public static bool IsNearDimensionLine(this Point3d point, RotatedDimension dimension)

@@ -56,12 +56,12 @@ namespace App.Drawing
                 }
                 else if (o is Point2d)
                 {
-                    rb.Add(new TypedValue((int)LispDataType.Text, Config.StringTable.GetString(1920)));
+                    rb.Add(new TypedValue((int)LispDataType.Text, Config.StringTable.Get(1920)));
                     rb.Add(new TypedValue((int)LispDataType.Point2d, o));
                 }
                 else if (o is Point3d)
                 {
-                    rb.Add(new TypedValue((int)LispDataType.Text, Config.StringTable.GetString(1920)));
+                    rb.Add(new TypedValue((int)LispDataType.Text, Config.StringTable.Get(1920)));
                     rb.Add(new TypedValue((int)LispDataType.Point3d, o));
                 }
                 else if (o is ObjectId)
@@ -110,11 +110,11 @@ namespace App.Drawing
         }
         static public bool GetFlagEnabled()
         {
-            return Convert.ToInt32(Autodesk.AutoCAD.ApplicationServices.Core.Application.GetSystemVariable(Config.StringTable.GetString(1768))) == 1;
+            return Convert.ToInt32(Autodesk.AutoCAD.ApplicationServices.Core.Application.GetSystemVariable(Config.StringTable.Get(1768))) == 1;
         }
         static public void SetFlagEnabled(bool value)
         {
-            Autodesk.AutoCAD.ApplicationServices.Core.Application.SetSystemVariable(Config.StringTable.GetString(1768), Convert.ToInt16(value));
+            Autodesk.AutoCAD.ApplicationServices.Core.Application.SetSystemVariable(Config.StringTable.Get(1768), Convert.ToInt16(value));
         }
         static public void SendCommand(string command, object value)
         {

@@ -30,7 +30,7 @@ namespace App.Drawing
                     ed.WriteMessage(DrawingSettings.TitleText);
                     return;
                 }
-                string layer = Config.StringTable.GetString(144);
+                string layer = Config.StringTable.Get(144);
                 #region 主流程
                 if (DrawingSettings.OutputFolderName == "00")
                 {
@@ -38,43 +38,43 @@ namespace App.Drawing
                 }
                 else if (DrawingSettings.OutputFolderName == "fddk")
                 {
-                    layer = Config.StringTable.GetString(148);
+                    layer = Config.StringTable.Get(148);
                 }
                 else if (DrawingSettings.OutputFolderName == "hsxfhch")
                 {
-                    layer = Config.StringTable.GetString(144);
+                    layer = Config.StringTable.Get(144);
                 }
                 else if (DrawingSettings.OutputFolderName == "zqwlxd")
                 {
-                    layer = Config.StringTable.GetString(140);
+                    layer = Config.StringTable.Get(140);
                 }
                 else if (DrawingSettings.OutputFolderName == "fwfg")
                 {
-                    layer = Config.StringTable.GetString(2200);
+                    layer = Config.StringTable.Get(2200);
                 }
                 else if (DrawingSettings.OutputFolderName == "fddk2")
                 {
-                    layer = Config.StringTable.GetString(156);
+                    layer = Config.StringTable.Get(156);
                 }
                 else if (DrawingSettings.OutputFolderName == "hsxgc")
                 {
-                    layer = Config.StringTable.GetString(152);
+                    layer = Config.StringTable.Get(152);
                 }
                 else if (DrawingSettings.OutputFolderName == "ddgd")
                 {
-                    layer = Config.StringTable.GetString(164);
+                    layer = Config.StringTable.Get(164);
                 }
                 else if (DrawingSettings.OutputFolderName == "hsgdjsl")
                 {
-                    layer = Config.StringTable.GetString(132);
+                    layer = Config.StringTable.Get(132);
                 }
                 else if (DrawingSettings.OutputFolderName == "fddddd")
                 {
-                    layer = Config.StringTable.GetString(136);
+                    layer = Config.StringTable.Get(136);
                 }
                 else if (DrawingSettings.OutputFolderName == "sdjzj")
                 {
-                    layer = Config.StringTable.GetString(96);
+                    layer = Config.StringTable.Get(96);
                 }
                 #endregion
                 ObjectId id = ObjectId.Null;
@@ -91,7 +91,7 @@ namespace App.Drawing
                 /// 设置第一个点的橡皮筋线的基点 ///   
               
                 PPO.SetMessageAndKeywords("\n请指定下一" + DrawingSettings.OutputFolderName + "点或[00/fddk/hsxfhch/zqwlxd/fwfg/fddk2/hsxgc/ddgd/hsgdjsl/fddddd/sdjzj/闭合(C)]:" ,
-                "00 fddk hsxfhch zqwlxd fwfg fddk2 hsxgc ddgd hsgdjsl fddddd sdjzj " + Config.StringTable.GetString(1668));
+                "00 fddk hsxfhch zqwlxd fwfg fddk2 hsxgc ddgd hsgdjsl fddddd sdjzj " + Config.StringTable.Get(1668));
                 PPO.UseBasePoint = true;
                 PPO.BasePoint = startPoint;
                 PPR = ed.GetPoint(PPO); //获取第二个点
@@ -110,65 +110,65 @@ namespace App.Drawing
                         }
                         else if (PPR.StringResult == "fddk")
                         {
-                            layer = Config.StringTable.GetString(148);
+                            layer = Config.StringTable.Get(148);
                             DrawingSettings.OutputFolderName = "fddk";
                             DrawingSettings.ExportCount = 0;
                         }
                         else if (PPR.StringResult == "hsxfhch")
                         {
-                            layer = Config.StringTable.GetString(144);
+                            layer = Config.StringTable.Get(144);
                             DrawingSettings.OutputFolderName = "hsxfhch";
                             DrawingSettings.ExportCount = 0;
                         }
                         else if (PPR.StringResult == "zqwlxd")
                         {
-                            layer = Config.StringTable.GetString(140);
+                            layer = Config.StringTable.Get(140);
                             DrawingSettings.OutputFolderName = "zqwlxd";
                             DrawingSettings.ExportCount = 0;
                         }
                         else if (PPR.StringResult == "fwfg")
                         {
-                            layer = Config.StringTable.GetString(2200);
+                            layer = Config.StringTable.Get(2200);
                             DrawingSettings.OutputFolderName = "fwfg";
                             DrawingSettings.ExportCount = 0;
                         }
                         else if (PPR.StringResult == "fddk2")
                         {
-                            layer = Config.StringTable.GetString(156);
+                            layer = Config.StringTable.Get(156);
                             DrawingSettings.OutputFolderName = "fddk2";
                             DrawingSettings.ExportCount = 0;
                         }
                         else if (PPR.StringResult == "hsxgc")
                         {
-                            layer = Config.StringTable.GetString(152);
+                            layer = Config.StringTable.Get(152);
                             DrawingSettings.OutputFolderName = "hsxgc";
                             DrawingSettings.ExportCount = 0;
                         }
                         else if (PPR.StringResult == "ddgd")
                         {
-                            layer = Config.StringTable.GetString(164);
+                            layer = Config.StringTable.Get(164);
                             DrawingSettings.OutputFolderName = "ddgd";
                             DrawingSettings.ExportCount = 16;
                         }
                         else if (PPR.StringResult == "hsgdjsl")
                         {
-                            layer = Config.StringTable.GetString(132);
+                            layer = Config.StringTable.Get(132);
                             DrawingSettings.OutputFolderName = "hsgdjsl";
                             DrawingSettings.ExportCount = 0;
                         }
                         else if (PPR.StringResult == "fddddd")
                         {
-                            layer = Config.StringTable.GetString(136);
+                            layer = Config.StringTable.Get(136);
                             DrawingSettings.OutputFolderName = "fddddd";
                             DrawingSettings.ExportCount = 30;
                         }
                         else if (PPR.StringResult == "sdjzj")
                         {
-                            layer = Config.StringTable.GetString(96);
+                            layer = Config.StringTable.Get(96);
                             DrawingSettings.OutputFolderName = "sdjzj";
                             DrawingSettings.ExportCount = 0;
                         }
-                        else if (PPR.StringResult == Config.StringTable.GetString(1668))
+                        else if (PPR.StringResult == Config.StringTable.Get(1668))
                         {
                             using (Transaction trans = db.TransactionManager.StartTransaction())
                             {

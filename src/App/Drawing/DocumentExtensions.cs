@@ -24,7 +24,7 @@ namespace App.Drawing
         ///This method is used to draw an offset line between two picked points.
         public static bool DrawOffsetLine(this Document document, string layerName, double offset)
         {
-            if (StringTable.bmn(992))
+            if (StringTable.GetFlag(992))
             {
             }
             else
@@ -37,7 +37,7 @@ namespace App.Drawing
                 Editor ed = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument.Editor;
 
                 PromptPointOptions FirstPointOption = new PromptPointOptions("");
-                FirstPointOption.Message = StringTable.bmp(4560);
+                FirstPointOption.Message = StringTable.Get(4560);
 
                 PromptPointResult result;
                 result = document.Editor.GetPoint(FirstPointOption);
@@ -49,7 +49,7 @@ namespace App.Drawing
                 else
                 {
                     PromptPointOptions SecondPointOption = FirstPointOption;
-                    SecondPointOption.Message = StringTable.bmp(4564);
+                    SecondPointOption.Message = StringTable.Get(4564);
                     SecondPointOption.UseBasePoint = true;
                     SecondPointOption.BasePoint = FirstPoint;
 
@@ -61,7 +61,7 @@ namespace App.Drawing
                     }
                     else
                     {
-                        CreatedID = EntityHelpers.bcs(database, FirstPoint, SecondPoint, StringTable.bmp(716), offset);
+                        CreatedID = EntityHelpers.bcs(database, FirstPoint, SecondPoint, StringTable.Get(716), offset);
                         EntityExtensions.SetLayer(CreatedID, layerName);
                         return true;
                     }
@@ -78,7 +78,7 @@ namespace App.Drawing
             ObjectId CreatedID = ObjectId.Null;
             ObjectId CreatedID1 = ObjectId.Null;
 
-            PromptPointOptions FirstPointOption = new PromptPointOptions(StringTable.bmp(4560));
+            PromptPointOptions FirstPointOption = new PromptPointOptions(StringTable.Get(4560));
             FirstPointOption.AllowNone = true;
             PromptPointResult result;
             result = document.Editor.GetPoint(FirstPointOption);
@@ -90,7 +90,7 @@ namespace App.Drawing
             else
             {
                 PromptPointOptions SecondPointOption = FirstPointOption;
-                SecondPointOption.Message = StringTable.bmp(4564);
+                SecondPointOption.Message = StringTable.Get(4564);
                 SecondPointOption.UseBasePoint = true;
                 SecondPointOption.BasePoint = FirstPoint;
 

@@ -54,16 +54,16 @@ namespace App.Drawing
             Point3d cenPoint = StartPoint.TransformBy(ucs);
             //gbk: 提示输入
             //zh: 提示输入
-            JigPromptPointOptions prompt = new JigPromptPointOptions(Config.StringTable.bmp(3320))
+            JigPromptPointOptions prompt = new JigPromptPointOptions(Config.StringTable.Get(3320))
             {
                 Keywords = {
-                    { Config.StringTable.bmp(1960), Config.StringTable.bmp(1960),  Config.StringTable.bmp(3324) },
-                    { Config.StringTable.bmp(1980), Config.StringTable.bmp(1980),  Config.StringTable.bmp(3328) },
-                    { Config.StringTable.bmp(32), Config.StringTable.bmp(32),  Config.StringTable.bmp(3332) },
-                    { Config.StringTable.bmp(2116), Config.StringTable.bmp(2116),  Config.StringTable.bmp(3336) },
-                    { Config.StringTable.bmp(1972), Config.StringTable.bmp(1972),  Config.StringTable.bmp(3340) },
-                    { Config.StringTable.bmp(2132), Config.StringTable.bmp(2132),  Config.StringTable.bmp(3344) },
-                    { Config.StringTable.bmp(2140), Config.StringTable.bmp(2140),  Config.StringTable.bmp(3348) },
+                    { Config.StringTable.Get(1960), Config.StringTable.Get(1960),  Config.StringTable.Get(3324) },
+                    { Config.StringTable.Get(1980), Config.StringTable.Get(1980),  Config.StringTable.Get(3328) },
+                    { Config.StringTable.Get(32), Config.StringTable.Get(32),  Config.StringTable.Get(3332) },
+                    { Config.StringTable.Get(2116), Config.StringTable.Get(2116),  Config.StringTable.Get(3336) },
+                    { Config.StringTable.Get(1972), Config.StringTable.Get(1972),  Config.StringTable.Get(3340) },
+                    { Config.StringTable.Get(2132), Config.StringTable.Get(2132),  Config.StringTable.Get(3344) },
+                    { Config.StringTable.Get(2140), Config.StringTable.Get(2140),  Config.StringTable.Get(3348) },
                     { "", "", "",false,true }
                 },
                 Cursor = CursorType.RectangleCursor,
@@ -73,31 +73,31 @@ namespace App.Drawing
             PromptPointResult presult = prompts.AcquirePoint(prompt);
             DrawingSettings.SecondPickResult = presult;
             Point3d input_point = presult.Value;
-            if (presult.StringResult == Config.StringTable.bmp(1960))
+            if (presult.StringResult == Config.StringTable.Get(1960))
             {
                 DrawingSettings.MarginSize -= Math.PI / 2;
                 xdata.Uninstall();
                 return SamplerStatus.OK;
             }
-            else if (presult.StringResult == Config.StringTable.bmp(1980))
+            else if (presult.StringResult == Config.StringTable.Get(1980))
             {
                 DrawingSettings.MarginSize += Math.PI / 2;
                 xdata.Uninstall();
                 return SamplerStatus.OK;
             }
-            else if (presult.StringResult == Config.StringTable.bmp(32))
+            else if (presult.StringResult == Config.StringTable.Get(32))
             {
                 DrawingSettings.ShowLegend = !DrawingSettings.ShowLegend;
                 xdata.Uninstall();
                 return SamplerStatus.OK;
             }
-            else if (presult.StringResult == Config.StringTable.bmp(2116))
+            else if (presult.StringResult == Config.StringTable.Get(2116))
             {
                 DrawingSettings.AutoNumber = !DrawingSettings.AutoNumber;
                 xdata.Uninstall();
                 return SamplerStatus.OK;
             }
-            else if (presult.StringResult == Config.StringTable.bmp(2140))
+            else if (presult.StringResult == Config.StringTable.Get(2140))
             {
                 DrawingSettings.UseGrid = true;
                 DrawingSettings.UseSnap = false;
@@ -111,13 +111,13 @@ namespace App.Drawing
                 xdata.Uninstall();
                 return SamplerStatus.OK;
             }
-            else if (presult.StringResult == Config.StringTable.bmp(2132))
+            else if (presult.StringResult == Config.StringTable.Get(2132))
             {
                 DrawingSettings.ReverseOrder = true;
                 xdata.Uninstall();
                 return SamplerStatus.OK;
             }
-            else if (presult.StringResult == Config.StringTable.bmp(1972))
+            else if (presult.StringResult == Config.StringTable.Get(1972))
             {
                 DrawingSettings.KeepAspect = true;
                 xdata.Uninstall();

@@ -97,24 +97,24 @@ namespace App.Drawing
         this.nameColumn,
         this.titleColumn});
             this.groupsGrid.Location = new System.Drawing.Point(12, 12);
-            this.groupsGrid.Name = Config.StringTable.bmp(4460);
+            this.groupsGrid.Name = Config.StringTable.Get(4460);
             this.groupsGrid.RowTemplate.Height = 23;
             this.groupsGrid.Size = new System.Drawing.Size(444, 418);
             this.groupsGrid.TabIndex = 0;
 
             this.saveButton.Location = new System.Drawing.Point(334, 436);
-            this.saveButton.Name = Config.StringTable.bmp(3580);
+            this.saveButton.Name = Config.StringTable.Get(3580);
             this.saveButton.Size = new System.Drawing.Size(51, 23);
             this.saveButton.TabIndex = 1;
-            this.saveButton.Text = Config.StringTable.bmp(4464);
+            this.saveButton.Text = Config.StringTable.Get(4464);
             this.saveButton.UseVisualStyleBackColor = true;
             this.saveButton.Click += new System.EventHandler(this.SaveButton_Click);
 
             this.cancelButton.Location = new System.Drawing.Point(397, 436);
-            this.cancelButton.Name = Config.StringTable.bmp(4040);
+            this.cancelButton.Name = Config.StringTable.Get(4040);
             this.cancelButton.Size = new System.Drawing.Size(51, 23);
             this.cancelButton.TabIndex = 2;
-            this.cancelButton.Text = Config.StringTable.bmp(4044);
+            this.cancelButton.Text = Config.StringTable.Get(4044);
             this.cancelButton.UseVisualStyleBackColor = true;
             this.cancelButton.Click += new System.EventHandler(this.CancelButton_Click);
 
@@ -122,18 +122,18 @@ namespace App.Drawing
             this.saveConfigCheckBox.Checked = true;
             this.saveConfigCheckBox.CheckState = System.Windows.Forms.CheckState.Checked;
             this.saveConfigCheckBox.Location = new System.Drawing.Point(12, 440);
-            this.saveConfigCheckBox.Name = Config.StringTable.bmp(4468);
+            this.saveConfigCheckBox.Name = Config.StringTable.Get(4468);
             this.saveConfigCheckBox.Size = new System.Drawing.Size(96, 16);
             this.saveConfigCheckBox.TabIndex = 3;
-            this.saveConfigCheckBox.Text = Config.StringTable.bmp(4472);
+            this.saveConfigCheckBox.Text = Config.StringTable.Get(4472);
             this.saveConfigCheckBox.UseVisualStyleBackColor = true;
 
-            this.nameColumn.HeaderText = Config.StringTable.bmp(4476);
-            this.nameColumn.Name = Config.StringTable.bmp(4480);
+            this.nameColumn.HeaderText = Config.StringTable.Get(4476);
+            this.nameColumn.Name = Config.StringTable.Get(4480);
             this.nameColumn.Width = 200;
 
-            this.titleColumn.HeaderText = Config.StringTable.bmp(4484);
-            this.titleColumn.Name = Config.StringTable.bmp(4488);
+            this.titleColumn.HeaderText = Config.StringTable.Get(4484);
+            this.titleColumn.Name = Config.StringTable.Get(4488);
             this.titleColumn.Width = 200;
 
             this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 12F);
@@ -143,8 +143,8 @@ namespace App.Drawing
             this.Controls.Add(this.cancelButton);
             this.Controls.Add(this.saveButton);
             this.Controls.Add(this.groupsGrid);
-            this.Name = Config.StringTable.bmp(4492);
-            this.Text = Config.StringTable.bmp(676);
+            this.Name = Config.StringTable.Get(4492);
+            this.Text = Config.StringTable.Get(676);
             this.Load += new System.EventHandler(this.ListEditorForm_Load);
             ((System.ComponentModel.ISupportInitialize)(this.groupsGrid)).EndInit();
             this.ResumeLayout(false);

@@ -25,7 +25,7 @@ namespace App.Drawing
         public MultilineTextForm()
         {
             this.InitializeComponent();
-            this.Text = Config.StringTable.bmp(4496);
+            this.Text = Config.StringTable.Get(4496);
 
             this.textBox.Text = DrawingSettings.LastMessage;
             this.textBox.SelectAll();
@@ -86,21 +86,21 @@ namespace App.Drawing
             this.okButton = new Button();
             this.SuspendLayout();
 
-            this.textBox.Font = new System.Drawing.Font(Config.StringTable.bmp(3484), 14.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(134)));
+            this.textBox.Font = new System.Drawing.Font(Config.StringTable.Get(3484), 14.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(134)));
             this.textBox.Location = new System.Drawing.Point(12, 14);
             this.textBox.Multiline = true;
-            this.textBox.Name = Config.StringTable.bmp(3576);
+            this.textBox.Name = Config.StringTable.Get(3576);
             this.textBox.ScrollBars = System.Windows.Forms.ScrollBars.Vertical;
             this.textBox.Size = new System.Drawing.Size(400, 183);
             this.textBox.TabIndex = 0;
             this.textBox.KeyDown += new System.Windows.Forms.KeyEventHandler(this.Form_KeyDown);
 
-            this.okButton.Font = new System.Drawing.Font(Config.StringTable.bmp(3484), 14.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(134)));
+            this.okButton.Font = new System.Drawing.Font(Config.StringTable.Get(3484), 14.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(134)));
             this.okButton.Location = new System.Drawing.Point(428, 14);
-            this.okButton.Name = Config.StringTable.bmp(3580);
+            this.okButton.Name = Config.StringTable.Get(3580);
             this.okButton.Size = new System.Drawing.Size(43, 183);
             this.okButton.TabIndex = 1;
-            this.okButton.Text = Config.StringTable.bmp(3584);
+            this.okButton.Text = Config.StringTable.Get(3584);
             this.okButton.UseVisualStyleBackColor = true;
             this.okButton.Click += new System.EventHandler(this.OkButton_Click);
 
@@ -112,8 +112,8 @@ namespace App.Drawing
             this.Controls.Add(this.textBox);
             this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedToolWindow;
             this.KeyPreview = true;
-            this.Name = Config.StringTable.bmp(4500);
-            this.Text = Config.StringTable.bmp(4504);
+            this.Name = Config.StringTable.Get(4500);
+            this.Text = Config.StringTable.Get(4504);
             this.KeyDown += new System.Windows.Forms.KeyEventHandler(this.Form_KeyDown);
             this.ResumeLayout(false);
             this.PerformLayout();

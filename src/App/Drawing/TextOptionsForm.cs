@@ -38,9 +38,9 @@ namespace App.Drawing
         private void OkButton_Click(object sender, EventArgs e)
         {
             if (allRadioButton.Checked)
-                DrawingSettings.SeparatorText = Config.StringTable.bmp(1960);
+                DrawingSettings.SeparatorText = Config.StringTable.Get(1960);
             else if (selectedRadioButton.Checked)
-                DrawingSettings.SeparatorText = Config.StringTable.bmp(36);
+                DrawingSettings.SeparatorText = Config.StringTable.Get(36);
 
             DrawingSettings.LineWeight = CadExtensions2.ParseFloatOrZero(valueTextBox.Text);
             DrawingSettings.PagesPerRow = CadExtensions2.ParseIntOrZero(perRowTextBox.Text);
@@ -126,36 +126,36 @@ namespace App.Drawing
             this.optionsGroupBox.SuspendLayout();
             this.SuspendLayout();
 
-            this.valueTextBox.Font = new System.Drawing.Font(Config.StringTable.bmp(3484), 12F);
+            this.valueTextBox.Font = new System.Drawing.Font(Config.StringTable.Get(3484), 12F);
             this.valueTextBox.Location = new System.Drawing.Point(80, 9);
-            this.valueTextBox.Name = Config.StringTable.bmp(3576);
+            this.valueTextBox.Name = Config.StringTable.Get(3576);
             this.valueTextBox.Size = new System.Drawing.Size(91, 26);
             this.valueTextBox.TabIndex = 0;
 
             this.okButton.Location = new System.Drawing.Point(222, 9);
-            this.okButton.Name = Config.StringTable.bmp(3580);
+            this.okButton.Name = Config.StringTable.Get(3580);
             this.okButton.Size = new System.Drawing.Size(49, 23);
             this.okButton.TabIndex = 1;
-            this.okButton.Text = Config.StringTable.bmp(3672);
+            this.okButton.Text = Config.StringTable.Get(3672);
             this.okButton.UseVisualStyleBackColor = true;
             this.okButton.Click += new System.EventHandler(this.OkButton_Click);
 
             this.selectedRadioButton.AutoSize = true;
             this.selectedRadioButton.Checked = true;
             this.selectedRadioButton.Location = new System.Drawing.Point(7, 20);
-            this.selectedRadioButton.Name = Config.StringTable.bmp(4396);
+            this.selectedRadioButton.Name = Config.StringTable.Get(4396);
             this.selectedRadioButton.Size = new System.Drawing.Size(71, 16);
             this.selectedRadioButton.TabIndex = 2;
             this.selectedRadioButton.TabStop = true;
-            this.selectedRadioButton.Text = Config.StringTable.bmp(4400);
+            this.selectedRadioButton.Text = Config.StringTable.Get(4400);
             this.selectedRadioButton.UseVisualStyleBackColor = true;
 
             this.allRadioButton.AutoSize = true;
             this.allRadioButton.Location = new System.Drawing.Point(84, 18);
-            this.allRadioButton.Name = Config.StringTable.bmp(4404);
+            this.allRadioButton.Name = Config.StringTable.Get(4404);
             this.allRadioButton.Size = new System.Drawing.Size(71, 16);
             this.allRadioButton.TabIndex = 3;
-            this.allRadioButton.Text = Config.StringTable.bmp(4408);
+            this.allRadioButton.Text = Config.StringTable.Get(4408);
             this.allRadioButton.UseVisualStyleBackColor = true;
 
             this.optionsGroupBox.Controls.Add(this.skipTextBox);
@@ -168,78 +168,78 @@ namespace App.Drawing
             this.optionsGroupBox.Controls.Add(this.allRadioButton);
 
             this.optionsGroupBox.Location = new System.Drawing.Point(9, 56);
-            this.optionsGroupBox.Name = Config.StringTable.bmp(3736);
+            this.optionsGroupBox.Name = Config.StringTable.Get(3736);
             this.optionsGroupBox.Size = new System.Drawing.Size(261, 94);
             this.optionsGroupBox.TabIndex = 4;
             this.optionsGroupBox.TabStop = false;
-            this.optionsGroupBox.Text = Config.StringTable.bmp(4200);
+            this.optionsGroupBox.Text = Config.StringTable.Get(4200);
 
             this.firstPageTextBox.Location = new System.Drawing.Point(73, 43);
-            this.firstPageTextBox.Name = Config.StringTable.bmp(4412);
+            this.firstPageTextBox.Name = Config.StringTable.Get(4412);
             this.firstPageTextBox.Size = new System.Drawing.Size(37, 21);
             this.firstPageTextBox.TabIndex = 8;
-            this.firstPageTextBox.Text = Config.StringTable.bmp(1924);
+            this.firstPageTextBox.Text = Config.StringTable.Get(1924);
             this.firstPageTextBox.TextAlign = System.Windows.Forms.HorizontalAlignment.Center;
 
             this.firstPageCheckBox.AutoSize = true;
             this.firstPageCheckBox.Location = new System.Drawing.Point(9, 45);
-            this.firstPageCheckBox.Name = Config.StringTable.bmp(4416);
+            this.firstPageCheckBox.Name = Config.StringTable.Get(4416);
             this.firstPageCheckBox.Size = new System.Drawing.Size(48, 16);
             this.firstPageCheckBox.TabIndex = 9;
-            this.firstPageCheckBox.Text = Config.StringTable.bmp(4420);
+            this.firstPageCheckBox.Text = Config.StringTable.Get(4420);
             this.firstPageCheckBox.UseVisualStyleBackColor = true;
             this.firstPageCheckBox.CheckedChanged += new System.EventHandler(this.FirstPageCheckBox_CheckedChanged);
 
             this.perRowLabel.AutoSize = true;
             this.perRowLabel.Location = new System.Drawing.Point(158, 47);
-            this.perRowLabel.Name = Config.StringTable.bmp(4088);
+            this.perRowLabel.Name = Config.StringTable.Get(4088);
             this.perRowLabel.Size = new System.Drawing.Size(65, 12);
             this.perRowLabel.TabIndex = 8;
-            this.perRowLabel.Text = Config.StringTable.bmp(4424);
+            this.perRowLabel.Text = Config.StringTable.Get(4424);
 
             this.perRowTextBox.Location = new System.Drawing.Point(229, 42);
-            this.perRowTextBox.Name = Config.StringTable.bmp(4428);
+            this.perRowTextBox.Name = Config.StringTable.Get(4428);
             this.perRowTextBox.Size = new System.Drawing.Size(18, 21);
             this.perRowTextBox.TabIndex = 4;
-            this.perRowTextBox.Text = Config.StringTable.bmp(1932);
+            this.perRowTextBox.Text = Config.StringTable.Get(1932);
             this.perRowTextBox.TextAlign = System.Windows.Forms.HorizontalAlignment.Center;
 
             this.captionLabel.AutoSize = true;
             this.captionLabel.Location = new System.Drawing.Point(9, 16);
-            this.captionLabel.Name = Config.StringTable.bmp(3496);
+            this.captionLabel.Name = Config.StringTable.Get(3496);
             this.captionLabel.Size = new System.Drawing.Size(65, 12);
             this.captionLabel.TabIndex = 5;
-            this.captionLabel.Text = Config.StringTable.bmp(4432);
+            this.captionLabel.Text = Config.StringTable.Get(4432);
 
             this.hintLabel.AutoSize = true;
             this.hintLabel.ForeColor = System.Drawing.Color.Red;
             this.hintLabel.Location = new System.Drawing.Point(78, 41);
-            this.hintLabel.Name = Config.StringTable.bmp(3504);
+            this.hintLabel.Name = Config.StringTable.Get(3504);
             this.hintLabel.Size = new System.Drawing.Size(89, 12);
             this.hintLabel.TabIndex = 6;
-            this.hintLabel.Text = Config.StringTable.bmp(4436);
+            this.hintLabel.Text = Config.StringTable.Get(4436);
 
             this.cancelButton.Location = new System.Drawing.Point(222, 36);
-            this.cancelButton.Name = Config.StringTable.bmp(4040);
+            this.cancelButton.Name = Config.StringTable.Get(4040);
             this.cancelButton.Size = new System.Drawing.Size(49, 23);
             this.cancelButton.TabIndex = 7;
-            this.cancelButton.Text = Config.StringTable.bmp(4044);
+            this.cancelButton.Text = Config.StringTable.Get(4044);
             this.cancelButton.UseVisualStyleBackColor = true;
             this.cancelButton.Click += new System.EventHandler(this.CancelButton_Click);
 
             this.skipTextBox.Location = new System.Drawing.Point(73, 73);
-            this.skipTextBox.Name = Config.StringTable.bmp(4440);
+            this.skipTextBox.Name = Config.StringTable.Get(4440);
             this.skipTextBox.Size = new System.Drawing.Size(37, 21);
             this.skipTextBox.TabIndex = 10;
-            this.skipTextBox.Text = Config.StringTable.bmp(716);
+            this.skipTextBox.Text = Config.StringTable.Get(716);
             this.skipTextBox.TextAlign = System.Windows.Forms.HorizontalAlignment.Center;
 
             this.skipCheckBox.AutoSize = true;
             this.skipCheckBox.Location = new System.Drawing.Point(9, 75);
-            this.skipCheckBox.Name = Config.StringTable.bmp(4444);
+            this.skipCheckBox.Name = Config.StringTable.Get(4444);
             this.skipCheckBox.Size = new System.Drawing.Size(60, 16);
             this.skipCheckBox.TabIndex = 11;
-            this.skipCheckBox.Text = Config.StringTable.bmp(4448);
+            this.skipCheckBox.Text = Config.StringTable.Get(4448);
           
             this.skipCheckBox.UseVisualStyleBackColor = true;
             this.skipCheckBox.CheckedChanged += new System.EventHandler(this.SkipCheckBox_CheckedChanged);
@@ -255,8 +255,8 @@ namespace App.Drawing
             this.Controls.Add(this.valueTextBox);
             this.MaximizeBox = false;
             this.MinimizeBox = false;
-            this.Name = Config.StringTable.bmp(4452);
-            this.Text = Config.StringTable.bmp(4456);
+            this.Name = Config.StringTable.Get(4452);
+            this.Text = Config.StringTable.Get(4456);
             this.optionsGroupBox.ResumeLayout(false);
             this.optionsGroupBox.PerformLayout();
             this.ResumeLayout(false);

@@ -23,7 +23,7 @@ namespace App.Drawing
         [CommandMethod("WenZi_Tc")]
         public static void InsertLabelAtPoint()
         {
-            if (Config.StringTable.Check(528)) return;
+            if (Config.StringTable.GetFlag(528)) return;
             ToolkitHelpers.SetSecondaryLanguage(0);
 
             Document doc = Autodesk.AutoCAD.ApplicationServices.Application.DocumentManager.MdiActiveDocument;
@@ -38,21 +38,21 @@ namespace App.Drawing
                 MultilineTextForm dlg = new MultilineTextForm();
                 dlg.StartPosition = FormStartPosition.CenterScreen;
 
-                dlg.Text = Config.StringTable.GetString(2156);
+                dlg.Text = Config.StringTable.Get(2156);
                 DrawingSettings.IsDirty = false;
                 dlg.ShowDialog();
                 dlg.Dispose();
 
                 if (DrawingSettings.IsDirty)
                 {
-                    PromptPointOptions pPtOpts = new PromptPointOptions(Config.StringTable.GetString(2160));
+                    PromptPointOptions pPtOpts = new PromptPointOptions(Config.StringTable.Get(2160));
                     PromptPointResult pPtRes = doc.Editor.GetPoint(pPtOpts);
                     if (pPtRes.Status == PromptStatus.Cancel) return;
                     insertionPoint = pPtRes.Value;
 
                     ObjectId blkRecId = ObjectId.Null;
 
-                    blkRecId = EntityHelpers.AddText(db, DrawingSettings.LastMessage, Config.StringTable.GetString(104), 300, AttachmentPoint.BottomLeft, 0, 0, insertionPoint, ((TextUnit)1).ToString(), 0.7);
+                    blkRecId = EntityHelpers.AddText(db, DrawingSettings.LastMessage, Config.StringTable.Get(104), 300, AttachmentPoint.BottomLeft, 0, 0, insertionPoint, ((TextUnit)1).ToString(), 0.7);
 
 
                 }
@@ -61,14 +61,14 @@ namespace App.Drawing
             }
             DrawingSettings.IsDirty = false;
 
-            ed.WriteMessage(Config.StringTable.GetString(2164));
+            ed.WriteMessage(Config.StringTable.Get(2164));
             ToolkitHelpers.SetPrimaryLanguage(0);
 
         }
         [CommandMethod("EIYCHWZ")]
         public static void DrawLeaderPolyline()
         {
-            if (Config.StringTable.Check(532))
+            if (Config.StringTable.GetFlag(532))
             {
                 ToolkitHelpers.SetSecondaryLanguage(0);
                 Document doc = Autodesk.AutoCAD.ApplicationServices.Application.DocumentManager.MdiActiveDocument;
@@ -86,7 +86,7 @@ namespace App.Drawing
                     int i = 0;
                     List<Point3d> pts = new List<Point3d>();
 
-                    PromptPointOptions pPtOpts = new PromptPointOptions(Config.StringTable.GetString(2168));
+                    PromptPointOptions pPtOpts = new PromptPointOptions(Config.StringTable.Get(2168));
                     pPtOpts.AllowNone = true;
                     PromptPointResult pPtRes2 = doc.Editor.GetPoint(pPtOpts);
                     if (pPtRes2.Status == PromptStatus.Cancel) return;
@@ -110,11 +110,11 @@ namespace App.Drawing
                                 if (pts[i].X > pts[i - 1].X)
                                 {
                                     double hs = CadExtensions.MeasureTextWidth(DrawingSettings.LastMessage, DrawingSettings.PageWidth * 3, 0.7);
-                                    ObjectId lnLineId = EntityHelpers.AddText(db, DrawingSettings.LastMessage, Config.StringTable.GetString(104), (DrawingSettings.PageWidth * 3), AttachmentPoint.BottomLeft, 0, 0, new Point3d(pts[i].X - (hs * DrawingSettings.PageWidth / 100), pts[i].Y + (30 * DrawingSettings.PageWidth / 100), 0), Config.StringTable.GetString(2172), 0.7);
+                                    ObjectId lnLineId = EntityHelpers.AddText(db, DrawingSettings.LastMessage, Config.StringTable.Get(104), (DrawingSettings.PageWidth * 3), AttachmentPoint.BottomLeft, 0, 0, new Point3d(pts[i].X - (hs * DrawingSettings.PageWidth / 100), pts[i].Y + (30 * DrawingSettings.PageWidth / 100), 0), Config.StringTable.Get(2172), 0.7);
                                 }
                                 else
                                 {
-                                    ObjectId lnLineId = EntityHelpers.AddText(db, DrawingSettings.LastMessage, Config.StringTable.GetString(104), (DrawingSettings.PageWidth * 3), AttachmentPoint.BottomLeft, 0, 0, new Point3d(pts[i].X, pts[i].Y + (30 * DrawingSettings.PageWidth / 100), 0), Config.StringTable.GetString(2172), 0.7);
+                                    ObjectId lnLineId = EntityHelpers.AddText(db, DrawingSettings.LastMessage, Config.StringTable.Get(104), (DrawingSettings.PageWidth * 3), AttachmentPoint.BottomLeft, 0, 0, new Point3d(pts[i].X, pts[i].Y + (30 * DrawingSettings.PageWidth / 100), 0), Config.StringTable.Get(2172), 0.7);
                                 }
                                 return;
 
@@ -125,11 +125,11 @@ namespace App.Drawing
                                 {
 
                                     double hs = CadExtensions.MeasureTextWidth(DrawingSettings.LastMessage, DrawingSettings.PageWidth * 3, 0.7);
-                                    ObjectId lnLineId = EntityHelpers.AddText(db, DrawingSettings.LastMessage, Config.StringTable.GetString(104), (DrawingSettings.PageWidth * 3), AttachmentPoint.BottomLeft, 0, Math.PI / 2, new Point3d(pts[i].X - (30 * DrawingSettings.PageWidth / 100), pts[i].Y - (hs * DrawingSettings.PageWidth / 100), 0), Config.StringTable.GetString(2172), 0.7);
+                                    ObjectId lnLineId = EntityHelpers.AddText(db, DrawingSettings.LastMessage, Config.StringTable.Get(104), (DrawingSettings.PageWidth * 3), AttachmentPoint.BottomLeft, 0, Math.PI / 2, new Point3d(pts[i].X - (30 * DrawingSettings.PageWidth / 100), pts[i].Y - (hs * DrawingSettings.PageWidth / 100), 0), Config.StringTable.Get(2172), 0.7);
                                 }
                                 else
                                 {
-                                    ObjectId lnLineId = EntityHelpers.AddText(db, DrawingSettings.LastMessage, Config.StringTable.GetString(104), (DrawingSettings.PageWidth * 3), AttachmentPoint.BottomLeft, 0, Math.PI / 2, new Point3d(pts[i].X - (30 * DrawingSettings.PageWidth / 100), pts[i].Y, 0), Config.StringTable.GetString(2172), 0.7);
+                                    ObjectId lnLineId = EntityHelpers.AddText(db, DrawingSettings.LastMessage, Config.StringTable.Get(104), (DrawingSettings.PageWidth * 3), AttachmentPoint.BottomLeft, 0, Math.PI / 2, new Point3d(pts[i].X - (30 * DrawingSettings.PageWidth / 100), pts[i].Y, 0), Config.StringTable.Get(2172), 0.7);
                                 }
                                 return;
                             }
@@ -142,7 +142,7 @@ namespace App.Drawing
                             plUnico.AddVertexAt(0, new Point2d(pts[0].X, pts[0].Y), 0, 0, 0);
                             plUnico.AddVertexAt(1, new Point2d(pts[1].X, pts[1].Y), 0, 0, 0);
 
-                            CadExtensions.SetLayer(plUnico, Config.StringTable.GetString(148));
+                            CadExtensions.SetLayer(plUnico, Config.StringTable.Get(148));
                             lyrLineId = EntityHelpers.AddEntity(db, plUnico);
 
                         }
@@ -155,7 +155,7 @@ namespace App.Drawing
                                 {
                                     pl.AddVertexAt(i + 1, new Point2d(pts[i + 1].X, pts[i + 1].Y), 0, 0, 0);
 
-                                    CadExtensions.SetLayer(pl, Config.StringTable.GetString(148));
+                                    CadExtensions.SetLayer(pl, Config.StringTable.Get(148));
                                     pl.ConstantWidth = 0;
                                 }
                                 tr.Commit();
@@ -165,8 +165,8 @@ namespace App.Drawing
                         i++;
 
                         pPtOpts.BasePoint = pts[i];
-                        pPtOpts.SetMessageAndKeywords(Config.StringTable.GetString(2176), Config.StringTable.GetString(1972));
-                        pPtOpts.Keywords.Default = Config.StringTable.GetString(1972);
+                        pPtOpts.SetMessageAndKeywords(Config.StringTable.Get(2176), Config.StringTable.Get(1972));
+                        pPtOpts.Keywords.Default = Config.StringTable.Get(1972);
                         pPtRes2 = doc.Editor.GetPoint(pPtOpts);
                         if (pPtRes2.Status == PromptStatus.Cancel) return;
                     }
@@ -177,7 +177,7 @@ namespace App.Drawing
         [CommandMethod("EIYCHZHSH")]
         public static void DrawLabeledPolyline()
         {
-            if (Config.StringTable.Check(536))
+            if (Config.StringTable.GetFlag(536))
             {
                 Document doc = Autodesk.AutoCAD.ApplicationServices.Application.DocumentManager.MdiActiveDocument;
                 Database db = doc.Database;
@@ -194,7 +194,7 @@ namespace App.Drawing
                     int i = 0;
                     List<Point3d> pts = new List<Point3d>();
 
-                    PromptPointOptions pPtOpts = new PromptPointOptions(Config.StringTable.GetString(2180));
+                    PromptPointOptions pPtOpts = new PromptPointOptions(Config.StringTable.Get(2180));
                     pPtOpts.AllowNone = true;
                     PromptPointResult pPtRes2 = doc.Editor.GetPoint(pPtOpts);
                     if (pPtRes2.Status == PromptStatus.Cancel) return;
@@ -214,8 +214,8 @@ namespace App.Drawing
                             MultilineTextForm dlg = new MultilineTextForm();
                             dlg.StartPosition = FormStartPosition.CenterScreen;
                             dlg.ShowDialog();
-                            if (pts[i].X > pts[i - 1].X) EntityHelpers.AddText(db, DrawingSettings.LastMessage, Config.StringTable.GetString(96), ((DrawingSettings.PageWidth / 100) * DrawingSettings.DpiValue), AttachmentPoint.BottomRight, 0, 0, pts[i], Config.StringTable.GetString(2172), 0.7);
-                            else EntityHelpers.AddText(db, DrawingSettings.LastMessage, Config.StringTable.GetString(96), ((DrawingSettings.PageWidth / 100) * DrawingSettings.DpiValue), AttachmentPoint.BottomLeft, 0, 0, pts[i], Config.StringTable.GetString(2172), 0.7);
+                            if (pts[i].X > pts[i - 1].X) EntityHelpers.AddText(db, DrawingSettings.LastMessage, Config.StringTable.Get(96), ((DrawingSettings.PageWidth / 100) * DrawingSettings.DpiValue), AttachmentPoint.BottomRight, 0, 0, pts[i], Config.StringTable.Get(2172), 0.7);
+                            else EntityHelpers.AddText(db, DrawingSettings.LastMessage, Config.StringTable.Get(96), ((DrawingSettings.PageWidth / 100) * DrawingSettings.DpiValue), AttachmentPoint.BottomLeft, 0, 0, pts[i], Config.StringTable.Get(2172), 0.7);
                             return;
                         }
                         pts.Add(pPtRes2.Value);
@@ -225,7 +225,7 @@ namespace App.Drawing
                             plUnico.AddVertexAt(0, new Point2d(pts[0].X, pts[0].Y), 0, 0, 0);
                             plUnico.AddVertexAt(1, new Point2d(pts[1].X, pts[1].Y), 0, 0, 0);
 
-                            CadExtensions.SetLayer(plUnico, Config.StringTable.GetString(96));
+                            CadExtensions.SetLayer(plUnico, Config.StringTable.Get(96));
                             lyrLineId = EntityHelpers.AddEntity(db, plUnico);
 
                         }
@@ -238,7 +238,7 @@ namespace App.Drawing
                                 {
                                     pl.AddVertexAt(i + 1, new Point2d(pts[i + 1].X, pts[i + 1].Y), 0, 0, 0);
 
-                                    CadExtensions.SetLayer(pl, Config.StringTable.GetString(96));
+                                    CadExtensions.SetLayer(pl, Config.StringTable.Get(96));
                                     pl.ConstantWidth = 0;
                                 }
                                 tr.Commit();
@@ -248,7 +248,7 @@ namespace App.Drawing
                         i++;
 
                         pPtOpts.BasePoint = pts[i];
-                        pPtOpts.Message = Config.StringTable.GetString(2184);
+                        pPtOpts.Message = Config.StringTable.Get(2184);
                         pPtRes2 = doc.Editor.GetPoint(pPtOpts);
                         if (pPtRes2.Status == PromptStatus.Cancel) return;
                     }
@@ -258,7 +258,7 @@ namespace App.Drawing
         [CommandMethod("EITM")]
         public static void DrawTitleBlock()
         {
-            if (Config.StringTable.Check(540))
+            if (Config.StringTable.GetFlag(540))
             {
                 ToolkitHelpers.SetSecondaryLanguage(0);
                 Document doc = Autodesk.AutoCAD.ApplicationServices.Application.DocumentManager.MdiActiveDocument;
@@ -273,12 +273,12 @@ namespace App.Drawing
                     MultilineTextForm dlg = new MultilineTextForm();
                     dlg.StartPosition = FormStartPosition.CenterScreen;
                     dlg.ShowDialog();
-                    PromptPointOptions pPtOpts = new PromptPointOptions(Config.StringTable.GetString(2160));
+                    PromptPointOptions pPtOpts = new PromptPointOptions(Config.StringTable.Get(2160));
                     PromptPointResult pPtRes = doc.Editor.GetPoint(pPtOpts);
                     if (pPtRes.Status != PromptStatus.OK) return;
                     var insertionPoint = pPtRes.Value;
 
-                    ObjectId txtId = EntityHelpers.AddText(db, DrawingSettings.LastMessage, Config.StringTable.GetString(140), ((DrawingSettings.PageWidth / 100) * 600), AttachmentPoint.BottomLeft, 0, 0, insertionPoint, Config.StringTable.GetString(64), 0.7);
+                    ObjectId txtId = EntityHelpers.AddText(db, DrawingSettings.LastMessage, Config.StringTable.Get(140), ((DrawingSettings.PageWidth / 100) * 600), AttachmentPoint.BottomLeft, 0, 0, insertionPoint, Config.StringTable.Get(64), 0.7);
                     double txtWdh = 1000;
                     using (Transaction txttr = txtId.Database.TransactionManager.StartTransaction())
                     {
@@ -296,22 +296,22 @@ namespace App.Drawing
                     double quotetxtAxis = (DrawingSettings.PageWidth / 100) * 30;
                     if (CadExtensions2.MatchesStoredPattern(DrawingSettings.LastMessage))
                     {
-                        ObjectId rettaId = EntityHelpers.AddDimensionLine(db, Config.StringTable.GetString(140), new Point3d(insertionPoint.X - quotetxtlhd, insertionPoint.Y - quoteblockLength, 0), new Point3d(insertionPoint.X + txtWdh + quoteLengthExt, insertionPoint.Y - quoteblockLength, 0), quotetxtAxis, quotetxtAxis);
+                        ObjectId rettaId = EntityHelpers.AddDimensionLine(db, Config.StringTable.Get(140), new Point3d(insertionPoint.X - quotetxtlhd, insertionPoint.Y - quoteblockLength, 0), new Point3d(insertionPoint.X + txtWdh + quoteLengthExt, insertionPoint.Y - quoteblockLength, 0), quotetxtAxis, quotetxtAxis);
                     }
                     else
                     {
-                        ObjectId rettaId = EntityHelpers.AddDimensionLine(db, Config.StringTable.GetString(140), new Point3d(insertionPoint.X - quotetxtlhd, insertionPoint.Y - quoteblockLength, 0), new Point3d(insertionPoint.X + txtWdh + (quoteLengthExt * 0.7), insertionPoint.Y - quoteblockLength, 0), quotetxtAxis, quotetxtAxis);
+                        ObjectId rettaId = EntityHelpers.AddDimensionLine(db, Config.StringTable.Get(140), new Point3d(insertionPoint.X - quotetxtlhd, insertionPoint.Y - quoteblockLength, 0), new Point3d(insertionPoint.X + txtWdh + (quoteLengthExt * 0.7), insertionPoint.Y - quoteblockLength, 0), quotetxtAxis, quotetxtAxis);
 
                     }
-                    ObjectId testoId = EntityHelpers.AddText(db, Config.StringTable.GetString(2188), Config.StringTable.GetString(96), ((DrawingSettings.PageWidth / 100) * DrawingSettings.DpiValue), AttachmentPoint.BottomLeft, 0, 0, new Point3d(insertionPoint.X, insertionPoint.Y - quoteblockHeight - (DrawingSettings.PageWidth / 100) * DrawingSettings.DpiValue, 0), Config.StringTable.GetString(64), 0.7);
-                    ObjectId testoCIPFId = EntityHelpers.AddText(db, Config.StringTable.GetString(2192) + ((int)DrawingSettings.PageWidth).ToString(), Config.StringTable.GetString(96), ((DrawingSettings.PageWidth / 100) * DrawingSettings.DpiValue), AttachmentPoint.BottomLeft, 0, 0, new Point3d(insertionPoint.X + txtWdh + quoteblockAxis, insertionPoint.Y, 0), Config.StringTable.GetString(64), 0.7);
+                    ObjectId testoId = EntityHelpers.AddText(db, Config.StringTable.Get(2188), Config.StringTable.Get(96), ((DrawingSettings.PageWidth / 100) * DrawingSettings.DpiValue), AttachmentPoint.BottomLeft, 0, 0, new Point3d(insertionPoint.X, insertionPoint.Y - quoteblockHeight - (DrawingSettings.PageWidth / 100) * DrawingSettings.DpiValue, 0), Config.StringTable.Get(64), 0.7);
+                    ObjectId testoCIPFId = EntityHelpers.AddText(db, Config.StringTable.Get(2192) + ((int)DrawingSettings.PageWidth).ToString(), Config.StringTable.Get(96), ((DrawingSettings.PageWidth / 100) * DrawingSettings.DpiValue), AttachmentPoint.BottomLeft, 0, 0, new Point3d(insertionPoint.X + txtWdh + quoteblockAxis, insertionPoint.Y, 0), Config.StringTable.Get(64), 0.7);
                 }
             }
         }
         [CommandMethod("EIZHX")]
         public static void DrawPointSequence()
         {
-            if (!Config.StringTable.Check(544))
+            if (!Config.StringTable.GetFlag(544))
             {
                 Document doc = Autodesk.AutoCAD.ApplicationServices.Application.DocumentManager.MdiActiveDocument;
                 Database db = doc.Database;
@@ -324,53 +324,53 @@ namespace App.Drawing
                 {
                     PromptPointResult pPtRes;
                     int i = 0;
-                    string strLayer = Config.StringTable.GetString(144);
+                    string strLayer = Config.StringTable.Get(144);
                     switch (DrawingSettings.OutputFolder)
                     {
-                        case var p1 when p1 == Config.StringTable.GetString(1972):
+                        case var p1 when p1 == Config.StringTable.Get(1972):
                             strLayer = EntityHelpers.GetCurrentLayerName(db);
                             break;
-                        case var p2 when p2 == Config.StringTable.GetString(1660):
-                            strLayer = Config.StringTable.GetString(148);
+                        case var p2 when p2 == Config.StringTable.Get(1660):
+                            strLayer = Config.StringTable.Get(148);
                             break;
-                        case var p3 when p3 == Config.StringTable.GetString(32):
-                            strLayer = Config.StringTable.GetString(144);
+                        case var p3 when p3 == Config.StringTable.Get(32):
+                            strLayer = Config.StringTable.Get(144);
                             break;
-                        case var p4 when p4 == Config.StringTable.GetString(1968):
-                            strLayer = Config.StringTable.GetString(140);
+                        case var p4 when p4 == Config.StringTable.Get(1968):
+                            strLayer = Config.StringTable.Get(140);
                             break;
-                        case var p5 when p5 == Config.StringTable.GetString(2196):
-                            strLayer = Config.StringTable.GetString(2200);
+                        case var p5 when p5 == Config.StringTable.Get(2196):
+                            strLayer = Config.StringTable.Get(2200);
                             break;
-                        case var p6 when p6 == Config.StringTable.GetString(2204):
-                            strLayer = Config.StringTable.GetString(156);
+                        case var p6 when p6 == Config.StringTable.Get(2204):
+                            strLayer = Config.StringTable.Get(156);
                             break;
-                        case var p7 when p7 == Config.StringTable.GetString(2208):
-                            strLayer = Config.StringTable.GetString(152);
+                        case var p7 when p7 == Config.StringTable.Get(2208):
+                            strLayer = Config.StringTable.Get(152);
                             break;
-                        case var p8 when p8 == Config.StringTable.GetString(2212):
-                            strLayer = Config.StringTable.GetString(356);
+                        case var p8 when p8 == Config.StringTable.Get(2212):
+                            strLayer = Config.StringTable.Get(356);
                             break;
-                        case var p9 when p9 == Config.StringTable.GetString(2216):
-                            strLayer = Config.StringTable.GetString(360);
+                        case var p9 when p9 == Config.StringTable.Get(2216):
+                            strLayer = Config.StringTable.Get(360);
                             break;
-                        case var p10 when p10 == Config.StringTable.GetString(1960):
-                            strLayer = Config.StringTable.GetString(124);
+                        case var p10 when p10 == Config.StringTable.Get(1960):
+                            strLayer = Config.StringTable.Get(124);
                             break;
-                        case var p11 when p11 == Config.StringTable.GetString(1964):
-                            strLayer = Config.StringTable.GetString(132);
+                        case var p11 when p11 == Config.StringTable.Get(1964):
+                            strLayer = Config.StringTable.Get(132);
                             break;
-                        case var p12 when p12 == Config.StringTable.GetString(2220):
-                            strLayer = Config.StringTable.GetString(136);
+                        case var p12 when p12 == Config.StringTable.Get(2220):
+                            strLayer = Config.StringTable.Get(136);
                             break;
-                        case var p13 when p13 == Config.StringTable.GetString(2140):
-                            strLayer = Config.StringTable.GetString(96);
+                        case var p13 when p13 == Config.StringTable.Get(2140):
+                            strLayer = Config.StringTable.Get(96);
                             break;
                     }
                     List<Point3d> pts = new List<Point3d>();
                     List<ObjectId> aid = new List<ObjectId>();
 
-                    PromptPointOptions pPtOpts = new PromptPointOptions(Config.StringTable.GetString(2224) + DrawingSettings.OutputFolder + Config.StringTable.GetString(2228));
+                    PromptPointOptions pPtOpts = new PromptPointOptions(Config.StringTable.Get(2224) + DrawingSettings.OutputFolder + Config.StringTable.Get(2228));
                     pPtOpts.AllowNone = true;
                     pPtRes = doc.Editor.GetPoint(pPtOpts);
                     pts.Add(pPtRes.Value);
@@ -380,77 +380,77 @@ namespace App.Drawing
                     while (pPtRes.Status == PromptStatus.OK || (pPtRes.Status == PromptStatus.Keyword))
                     {
                         pPtOpts.BasePoint = pts[i];
-                        pPtOpts.SetMessageAndKeywords(Config.StringTable.GetString(2232) + DrawingSettings.OutputFolder + Config.StringTable.GetString(2236), Config.StringTable.GetString(2240));
+                        pPtOpts.SetMessageAndKeywords(Config.StringTable.Get(2232) + DrawingSettings.OutputFolder + Config.StringTable.Get(2236), Config.StringTable.Get(2240));
                         pPtRes = doc.Editor.GetPoint(pPtOpts);
                         if (pPtRes.Status == PromptStatus.Keyword)
                         {
-                            pPtOpts.Message = Config.StringTable.GetString(2244);
+                            pPtOpts.Message = Config.StringTable.Get(2244);
                             pPtOpts.Keywords.Clear();
 
-                            if (pPtRes.StringResult == Config.StringTable.GetString(1972))
+                            if (pPtRes.StringResult == Config.StringTable.Get(1972))
                             {
                                 strLayer = EntityHelpers.GetCurrentLayerName(db);
-                                DrawingSettings.OutputFolder = Config.StringTable.GetString(1972);
+                                DrawingSettings.OutputFolder = Config.StringTable.Get(1972);
                             }
-                            else if (pPtRes.StringResult == Config.StringTable.GetString(1660))
+                            else if (pPtRes.StringResult == Config.StringTable.Get(1660))
                             {
-                                strLayer = Config.StringTable.GetString(148);
-                                DrawingSettings.OutputFolder = Config.StringTable.GetString(1660);
+                                strLayer = Config.StringTable.Get(148);
+                                DrawingSettings.OutputFolder = Config.StringTable.Get(1660);
                             }
-                            else if (pPtRes.StringResult == Config.StringTable.GetString(32))
+                            else if (pPtRes.StringResult == Config.StringTable.Get(32))
                             {
-                                strLayer = Config.StringTable.GetString(144);
-                                DrawingSettings.OutputFolder = Config.StringTable.GetString(32);
+                                strLayer = Config.StringTable.Get(144);
+                                DrawingSettings.OutputFolder = Config.StringTable.Get(32);
                             }
-                            else if (pPtRes.StringResult == Config.StringTable.GetString(1968))
+                            else if (pPtRes.StringResult == Config.StringTable.Get(1968))
                             {
-                                strLayer = Config.StringTable.GetString(140);
-                                DrawingSettings.OutputFolder = Config.StringTable.GetString(1968);
+                                strLayer = Config.StringTable.Get(140);
+                                DrawingSettings.OutputFolder = Config.StringTable.Get(1968);
                             }
-                            else if (pPtRes.StringResult == Config.StringTable.GetString(2196))
+                            else if (pPtRes.StringResult == Config.StringTable.Get(2196))
                             {
-                                strLayer = Config.StringTable.GetString(2200);
-                                DrawingSettings.OutputFolder = Config.StringTable.GetString(2196);
+                                strLayer = Config.StringTable.Get(2200);
+                                DrawingSettings.OutputFolder = Config.StringTable.Get(2196);
                             }
-                            else if (pPtRes.StringResult == Config.StringTable.GetString(2204))
+                            else if (pPtRes.StringResult == Config.StringTable.Get(2204))
                             {
-                                strLayer = Config.StringTable.GetString(156);
-                                DrawingSettings.OutputFolder = Config.StringTable.GetString(2204);
+                                strLayer = Config.StringTable.Get(156);
+                                DrawingSettings.OutputFolder = Config.StringTable.Get(2204);
                             }
-                            else if (pPtRes.StringResult == Config.StringTable.GetString(2208))
+                            else if (pPtRes.StringResult == Config.StringTable.Get(2208))
                             {
-                                strLayer = Config.StringTable.GetString(152);
-                                DrawingSettings.OutputFolder = Config.StringTable.GetString(2208);
+                                strLayer = Config.StringTable.Get(152);
+                                DrawingSettings.OutputFolder = Config.StringTable.Get(2208);
                             }
-                            else if (pPtRes.StringResult == Config.StringTable.GetString(2216))
+                            else if (pPtRes.StringResult == Config.StringTable.Get(2216))
                             {
-                                strLayer = Config.StringTable.GetString(360);
-                                DrawingSettings.OutputFolder = Config.StringTable.GetString(2216);
+                                strLayer = Config.StringTable.Get(360);
+                                DrawingSettings.OutputFolder = Config.StringTable.Get(2216);
                             }
-                            else if (pPtRes.StringResult == Config.StringTable.GetString(2212))
+                            else if (pPtRes.StringResult == Config.StringTable.Get(2212))
                             {
-                                strLayer = Config.StringTable.GetString(356);
-                                DrawingSettings.OutputFolder = Config.StringTable.GetString(2212);
+                                strLayer = Config.StringTable.Get(356);
+                                DrawingSettings.OutputFolder = Config.StringTable.Get(2212);
                             }
-                            else if (pPtRes.StringResult == Config.StringTable.GetString(1960))
+                            else if (pPtRes.StringResult == Config.StringTable.Get(1960))
                             {
-                                strLayer = Config.StringTable.GetString(124);
-                                DrawingSettings.OutputFolder = Config.StringTable.GetString(1960);
+                                strLayer = Config.StringTable.Get(124);
+                                DrawingSettings.OutputFolder = Config.StringTable.Get(1960);
                             }
-                            else if (pPtRes.StringResult == Config.StringTable.GetString(1964))
+                            else if (pPtRes.StringResult == Config.StringTable.Get(1964))
                             {
-                                strLayer = Config.StringTable.GetString(132);
-                                DrawingSettings.OutputFolder = Config.StringTable.GetString(1964);
+                                strLayer = Config.StringTable.Get(132);
+                                DrawingSettings.OutputFolder = Config.StringTable.Get(1964);
                             }
-                            else if (pPtRes.StringResult == Config.StringTable.GetString(2220))
+                            else if (pPtRes.StringResult == Config.StringTable.Get(2220))
                             {
-                                strLayer = Config.StringTable.GetString(136);
-                                DrawingSettings.OutputFolder = Config.StringTable.GetString(2220);
+                                strLayer = Config.StringTable.Get(136);
+                                DrawingSettings.OutputFolder = Config.StringTable.Get(2220);
                             }
-                            else if (pPtRes.StringResult == Config.StringTable.GetString(2140))
+                            else if (pPtRes.StringResult == Config.StringTable.Get(2140))
                             {
-                                strLayer = Config.StringTable.GetString(96);
-                                DrawingSettings.OutputFolder = Config.StringTable.GetString(2140);
+                                strLayer = Config.StringTable.Get(96);
+                                DrawingSettings.OutputFolder = Config.StringTable.Get(2140);
                             }
 
 

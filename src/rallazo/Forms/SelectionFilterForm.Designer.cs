@@ -60,7 +60,7 @@ namespace App.Drawing
 
         private void InitializeComponent()
         {
-            if (!Config.StringTable.bmn(840)) return;
+            if (!Config.StringTable.GetFlag(840)) return;
             this.okButton = new System.Windows.Forms.Button();
             this.filterGroup = new System.Windows.Forms.GroupBox();
             this.colorText = new System.Windows.Forms.TextBox();
@@ -115,10 +115,10 @@ namespace App.Drawing
             // okButton
             // 
             this.okButton.Location = new System.Drawing.Point(157, 29);
-            this.okButton.Name = Config.StringTable.bmp(3580);
+            this.okButton.Name = Config.StringTable.Get(3580);
             this.okButton.Size = new System.Drawing.Size(47, 23);
             this.okButton.TabIndex = 0;
-            this.okButton.Text = Config.StringTable.bmp(3672);
+            this.okButton.Text = Config.StringTable.Get(3672);
             this.okButton.UseVisualStyleBackColor = true;
             this.okButton.Click += new System.EventHandler(this.updatedata);
             // 
@@ -134,25 +134,25 @@ namespace App.Drawing
             this.filterGroup.Controls.Add(this.typeOperator);
             this.filterGroup.Controls.Add(this.typeCheck);
             this.filterGroup.Location = new System.Drawing.Point(19, 64);
-            this.filterGroup.Name = Config.StringTable.bmp(4140);
+            this.filterGroup.Name = Config.StringTable.Get(4140);
             this.filterGroup.Size = new System.Drawing.Size(256, 101);
             this.filterGroup.TabIndex = 1;
             this.filterGroup.TabStop = false;
-            this.filterGroup.Text = Config.StringTable.bmp(4144);
+            this.filterGroup.Text = Config.StringTable.Get(4144);
             // 
             // colorText
             // 
             this.colorText.Location = new System.Drawing.Point(138, 70);
-            this.colorText.Name = Config.StringTable.bmp(4148);
+            this.colorText.Name = Config.StringTable.Get(4148);
             this.colorText.Size = new System.Drawing.Size(108, 21);
             this.colorText.TabIndex = 9;
             // 
             // colorOperator
             // 
             this.colorOperator.FormattingEnabled = true;
-            this.colorOperator.Items.AddRange(new object[] { Config.StringTable.bmp(4136), Config.StringTable.bmp(4132) });
+            this.colorOperator.Items.AddRange(new object[] { Config.StringTable.Get(4136), Config.StringTable.Get(4132) });
             this.colorOperator.Location = new System.Drawing.Point(85, 70);
-            this.colorOperator.Name = Config.StringTable.bmp(4152);
+            this.colorOperator.Name = Config.StringTable.Get(4152);
             this.colorOperator.Size = new System.Drawing.Size(47, 20);
             this.colorOperator.TabIndex = 7;
             // 
@@ -160,25 +160,25 @@ namespace App.Drawing
             // 
             this.colorCheck.AutoSize = true;
             this.colorCheck.Location = new System.Drawing.Point(6, 72);
-            this.colorCheck.Name = Config.StringTable.bmp(4156);
+            this.colorCheck.Name = Config.StringTable.Get(4156);
             this.colorCheck.Size = new System.Drawing.Size(72, 16);
             this.colorCheck.TabIndex = 8;
-            this.colorCheck.Text = Config.StringTable.bmp(4160);
+            this.colorCheck.Text = Config.StringTable.Get(4160);
             this.colorCheck.UseVisualStyleBackColor = true;
             // 
             // layerText
             // 
             this.layerText.Location = new System.Drawing.Point(138, 45);
-            this.layerText.Name = Config.StringTable.bmp(4164);
+            this.layerText.Name = Config.StringTable.Get(4164);
             this.layerText.Size = new System.Drawing.Size(108, 21);
             this.layerText.TabIndex = 6;
             // 
             // layerOperator
             // 
             this.layerOperator.FormattingEnabled = true;
-            this.layerOperator.Items.AddRange(new object[] { Config.StringTable.bmp(4136), Config.StringTable.bmp(4132) });
+            this.layerOperator.Items.AddRange(new object[] { Config.StringTable.Get(4136), Config.StringTable.Get(4132) });
             this.layerOperator.Location = new System.Drawing.Point(84, 46);
-            this.layerOperator.Name = Config.StringTable.bmp(4168);
+            this.layerOperator.Name = Config.StringTable.Get(4168);
             this.layerOperator.Size = new System.Drawing.Size(47, 20);
             this.layerOperator.TabIndex = 4;
             // 
@@ -186,25 +186,25 @@ namespace App.Drawing
             // 
             this.layerCheck.AutoSize = true;
             this.layerCheck.Location = new System.Drawing.Point(6, 47);
-            this.layerCheck.Name = Config.StringTable.bmp(4172);
+            this.layerCheck.Name = Config.StringTable.Get(4172);
             this.layerCheck.Size = new System.Drawing.Size(72, 16);
             this.layerCheck.TabIndex = 5;
-            this.layerCheck.Text = Config.StringTable.bmp(4176);
+            this.layerCheck.Text = Config.StringTable.Get(4176);
             this.layerCheck.UseVisualStyleBackColor = true;
             // 
             // typeText
             // 
             this.typeText.Location = new System.Drawing.Point(138, 20);
-            this.typeText.Name = Config.StringTable.bmp(4180);
+            this.typeText.Name = Config.StringTable.Get(4180);
             this.typeText.Size = new System.Drawing.Size(108, 21);
             this.typeText.TabIndex = 3;
             // 
             // typeOperator
             // 
             this.typeOperator.FormattingEnabled = true;
-            this.typeOperator.Items.AddRange(new object[] { Config.StringTable.bmp(4136), Config.StringTable.bmp(4132) });
+            this.typeOperator.Items.AddRange(new object[] { Config.StringTable.Get(4136), Config.StringTable.Get(4132) });
             this.typeOperator.Location = new System.Drawing.Point(84, 21);
-            this.typeOperator.Name = Config.StringTable.bmp(4184);
+            this.typeOperator.Name = Config.StringTable.Get(4184);
             this.typeOperator.Size = new System.Drawing.Size(47, 20);
             this.typeOperator.TabIndex = 2;
             // 
@@ -215,19 +215,19 @@ namespace App.Drawing
             this.typeCheck.CheckState = System.Windows.Forms.CheckState.Checked;
             this.typeCheck.Enabled = false;
             this.typeCheck.Location = new System.Drawing.Point(6, 22);
-            this.typeCheck.Name = Config.StringTable.bmp(4188);
+            this.typeCheck.Name = Config.StringTable.Get(4188);
             this.typeCheck.Size = new System.Drawing.Size(72, 16);
             this.typeCheck.TabIndex = 2;
-            this.typeCheck.Text = Config.StringTable.bmp(4192);
+            this.typeCheck.Text = Config.StringTable.Get(4192);
             this.typeCheck.UseVisualStyleBackColor = true;
             // 
             // cancelButton
             // 
             this.cancelButton.Location = new System.Drawing.Point(218, 29);
-            this.cancelButton.Name = Config.StringTable.bmp(4040);
+            this.cancelButton.Name = Config.StringTable.Get(4040);
             this.cancelButton.Size = new System.Drawing.Size(47, 23);
             this.cancelButton.TabIndex = 2;
-            this.cancelButton.Text = Config.StringTable.bmp(4044);
+            this.cancelButton.Text = Config.StringTable.Get(4044);
             this.cancelButton.UseVisualStyleBackColor = true;
             this.cancelButton.Click += new System.EventHandler(this.cancel);
             // 
@@ -236,21 +236,21 @@ namespace App.Drawing
             this.modeGroup.Controls.Add(this.secondModeRadio);
             this.modeGroup.Controls.Add(this.firstModeRadio);
             this.modeGroup.Location = new System.Drawing.Point(19, 12);
-            this.modeGroup.Name = Config.StringTable.bmp(4196);
+            this.modeGroup.Name = Config.StringTable.Get(4196);
             this.modeGroup.Size = new System.Drawing.Size(121, 46);
             this.modeGroup.TabIndex = 3;
             this.modeGroup.TabStop = false;
-            this.modeGroup.Text = Config.StringTable.bmp(4200);
+            this.modeGroup.Text = Config.StringTable.Get(4200);
             // 
             // secondModeRadio
             // 
             this.secondModeRadio.AutoSize = true;
             this.secondModeRadio.Location = new System.Drawing.Point(59, 20);
-            this.secondModeRadio.Name = Config.StringTable.bmp(4204);
+            this.secondModeRadio.Name = Config.StringTable.Get(4204);
             this.secondModeRadio.Size = new System.Drawing.Size(47, 16);
             this.secondModeRadio.TabIndex = 1;
             this.secondModeRadio.TabStop = true;
-            this.secondModeRadio.Text = Config.StringTable.bmp(4208);
+            this.secondModeRadio.Text = Config.StringTable.Get(4208);
             this.secondModeRadio.UseVisualStyleBackColor = true;
             // 
             // firstModeRadio
@@ -258,11 +258,11 @@ namespace App.Drawing
             this.firstModeRadio.AutoSize = true;
             this.firstModeRadio.Checked = true;
             this.firstModeRadio.Location = new System.Drawing.Point(6, 20);
-            this.firstModeRadio.Name = Config.StringTable.bmp(4212);
+            this.firstModeRadio.Name = Config.StringTable.Get(4212);
             this.firstModeRadio.Size = new System.Drawing.Size(47, 16);
             this.firstModeRadio.TabIndex = 0;
             this.firstModeRadio.TabStop = true;
-            this.firstModeRadio.Text = Config.StringTable.bmp(4216);
+            this.firstModeRadio.Text = Config.StringTable.Get(4216);
             this.firstModeRadio.UseVisualStyleBackColor = true;
             // 
             // textGroup
@@ -279,11 +279,11 @@ namespace App.Drawing
             this.textGroup.Controls.Add(this.contentOperator);
             this.textGroup.Controls.Add(this.contentCheck);
             this.textGroup.Location = new System.Drawing.Point(20, 172);
-            this.textGroup.Name = Config.StringTable.bmp(4220);
+            this.textGroup.Name = Config.StringTable.Get(4220);
             this.textGroup.Size = new System.Drawing.Size(256, 119);
             this.textGroup.TabIndex = 4;
             this.textGroup.TabStop = false;
-            this.textGroup.Text = Config.StringTable.bmp(4224);
+            this.textGroup.Text = Config.StringTable.Get(4224);
             // 
             // styleGroup
             // 
@@ -295,34 +295,34 @@ namespace App.Drawing
             this.styleGroup.Controls.Add(this.styleNameOperator);
             this.styleGroup.Controls.Add(this.styleNameCheck);
             this.styleGroup.Location = new System.Drawing.Point(0, 72);
-            this.styleGroup.Name = Config.StringTable.bmp(4228);
+            this.styleGroup.Name = Config.StringTable.Get(4228);
             this.styleGroup.Size = new System.Drawing.Size(256, 79);
             this.styleGroup.TabIndex = 7;
             this.styleGroup.TabStop = false;
-            this.styleGroup.Text = Config.StringTable.bmp(4232);
+            this.styleGroup.Text = Config.StringTable.Get(4232);
             // 
             // otherGroup
             // 
             this.otherGroup.Location = new System.Drawing.Point(0, -63);
-            this.otherGroup.Name = Config.StringTable.bmp(4236);
+            this.otherGroup.Name = Config.StringTable.Get(4236);
             this.otherGroup.Size = new System.Drawing.Size(256, 49);
             this.otherGroup.TabIndex = 6;
             this.otherGroup.TabStop = false;
-            this.otherGroup.Text = Config.StringTable.bmp(4240);
+            this.otherGroup.Text = Config.StringTable.Get(4240);
             // 
             // styleHeightText
             // 
             this.styleHeightText.Location = new System.Drawing.Point(137, 45);
-            this.styleHeightText.Name = Config.StringTable.bmp(4244);
+            this.styleHeightText.Name = Config.StringTable.Get(4244);
             this.styleHeightText.Size = new System.Drawing.Size(109, 21);
             this.styleHeightText.TabIndex = 6;
             // 
             // styleHeightOperator
             // 
             this.styleHeightOperator.FormattingEnabled = true;
-            this.styleHeightOperator.Items.AddRange(new object[] { Config.StringTable.bmp(4136), Config.StringTable.bmp(4132), Config.StringTable.bmp(2228), Config.StringTable.bmp(4248), Config.StringTable.bmp(4252) });
+            this.styleHeightOperator.Items.AddRange(new object[] { Config.StringTable.Get(4136), Config.StringTable.Get(4132), Config.StringTable.Get(2228), Config.StringTable.Get(4248), Config.StringTable.Get(4252) });
             this.styleHeightOperator.Location = new System.Drawing.Point(83, 46);
-            this.styleHeightOperator.Name = Config.StringTable.bmp(4256);
+            this.styleHeightOperator.Name = Config.StringTable.Get(4256);
             this.styleHeightOperator.Size = new System.Drawing.Size(47, 20);
             this.styleHeightOperator.TabIndex = 4;
             // 
@@ -330,25 +330,25 @@ namespace App.Drawing
             // 
             this.styleHeightCheck.AutoSize = true;
             this.styleHeightCheck.Location = new System.Drawing.Point(6, 47);
-            this.styleHeightCheck.Name = Config.StringTable.bmp(4260);
+            this.styleHeightCheck.Name = Config.StringTable.Get(4260);
             this.styleHeightCheck.Size = new System.Drawing.Size(72, 16);
             this.styleHeightCheck.TabIndex = 5;
-            this.styleHeightCheck.Text = Config.StringTable.bmp(4264);
+            this.styleHeightCheck.Text = Config.StringTable.Get(4264);
             this.styleHeightCheck.UseVisualStyleBackColor = true;
             // 
             // styleNameText
             // 
             this.styleNameText.Location = new System.Drawing.Point(137, 20);
-            this.styleNameText.Name = Config.StringTable.bmp(4268);
+            this.styleNameText.Name = Config.StringTable.Get(4268);
             this.styleNameText.Size = new System.Drawing.Size(109, 21);
             this.styleNameText.TabIndex = 3;
             // 
             // styleNameOperator
             // 
             this.styleNameOperator.FormattingEnabled = true;
-            this.styleNameOperator.Items.AddRange(new object[] { Config.StringTable.bmp(4136), Config.StringTable.bmp(4132) });
+            this.styleNameOperator.Items.AddRange(new object[] { Config.StringTable.Get(4136), Config.StringTable.Get(4132) });
             this.styleNameOperator.Location = new System.Drawing.Point(83, 21);
-            this.styleNameOperator.Name = Config.StringTable.bmp(4272);
+            this.styleNameOperator.Name = Config.StringTable.Get(4272);
             this.styleNameOperator.Size = new System.Drawing.Size(47, 20);
             this.styleNameOperator.TabIndex = 2;
             // 
@@ -356,32 +356,32 @@ namespace App.Drawing
             // 
             this.styleNameCheck.AutoSize = true;
             this.styleNameCheck.Location = new System.Drawing.Point(6, 22);
-            this.styleNameCheck.Name = Config.StringTable.bmp(4276);
+            this.styleNameCheck.Name = Config.StringTable.Get(4276);
             this.styleNameCheck.Size = new System.Drawing.Size(72, 16);
             this.styleNameCheck.TabIndex = 2;
-            this.styleNameCheck.Text = Config.StringTable.bmp(4280);
+            this.styleNameCheck.Text = Config.StringTable.Get(4280);
             this.styleNameCheck.UseVisualStyleBackColor = true;
             // 
             // value2Text
             // 
             this.value2Text.Location = new System.Drawing.Point(137, 94);
-            this.value2Text.Name = Config.StringTable.bmp(4284);
+            this.value2Text.Name = Config.StringTable.Get(4284);
             this.value2Text.Size = new System.Drawing.Size(109, 21);
             this.value2Text.TabIndex = 10;
             // 
             // valueText
             // 
             this.valueText.Location = new System.Drawing.Point(137, 70);
-            this.valueText.Name = Config.StringTable.bmp(4288);
+            this.valueText.Name = Config.StringTable.Get(4288);
             this.valueText.Size = new System.Drawing.Size(109, 21);
             this.valueText.TabIndex = 9;
             // 
             // valueOperator
             // 
             this.valueOperator.FormattingEnabled = true;
-            this.valueOperator.Items.AddRange(new object[] { Config.StringTable.bmp(2228), Config.StringTable.bmp(4248), Config.StringTable.bmp(4252) });
+            this.valueOperator.Items.AddRange(new object[] { Config.StringTable.Get(2228), Config.StringTable.Get(4248), Config.StringTable.Get(4252) });
             this.valueOperator.Location = new System.Drawing.Point(83, 71);
-            this.valueOperator.Name = Config.StringTable.bmp(4292);
+            this.valueOperator.Name = Config.StringTable.Get(4292);
             this.valueOperator.Size = new System.Drawing.Size(47, 20);
             this.valueOperator.TabIndex = 7;
             // 
@@ -389,25 +389,25 @@ namespace App.Drawing
             // 
             this.valueCheck.AutoSize = true;
             this.valueCheck.Location = new System.Drawing.Point(6, 72);
-            this.valueCheck.Name = Config.StringTable.bmp(4296);
+            this.valueCheck.Name = Config.StringTable.Get(4296);
             this.valueCheck.Size = new System.Drawing.Size(72, 16);
             this.valueCheck.TabIndex = 8;
-            this.valueCheck.Text = Config.StringTable.bmp(4300);
+            this.valueCheck.Text = Config.StringTable.Get(4300);
             this.valueCheck.UseVisualStyleBackColor = true;
             // 
             // heightText
             // 
             this.heightText.Location = new System.Drawing.Point(137, 45);
-            this.heightText.Name = Config.StringTable.bmp(4304);
+            this.heightText.Name = Config.StringTable.Get(4304);
             this.heightText.Size = new System.Drawing.Size(109, 21);
             this.heightText.TabIndex = 6;
             // 
             // heightOperator
             // 
             this.heightOperator.FormattingEnabled = true;
-            this.heightOperator.Items.AddRange(new object[] { Config.StringTable.bmp(4136), Config.StringTable.bmp(4132) });
+            this.heightOperator.Items.AddRange(new object[] { Config.StringTable.Get(4136), Config.StringTable.Get(4132) });
             this.heightOperator.Location = new System.Drawing.Point(83, 46);
-            this.heightOperator.Name = Config.StringTable.bmp(4308);
+            this.heightOperator.Name = Config.StringTable.Get(4308);
             this.heightOperator.Size = new System.Drawing.Size(47, 20);
             this.heightOperator.TabIndex = 4;
             // 
@@ -415,25 +415,25 @@ namespace App.Drawing
             // 
             this.heightCheck.AutoSize = true;
             this.heightCheck.Location = new System.Drawing.Point(6, 47);
-            this.heightCheck.Name = Config.StringTable.bmp(4312);
+            this.heightCheck.Name = Config.StringTable.Get(4312);
             this.heightCheck.Size = new System.Drawing.Size(72, 16);
             this.heightCheck.TabIndex = 5;
-            this.heightCheck.Text = Config.StringTable.bmp(3956);
+            this.heightCheck.Text = Config.StringTable.Get(3956);
             this.heightCheck.UseVisualStyleBackColor = true;
             // 
             // contentText
             // 
             this.contentText.Location = new System.Drawing.Point(137, 20);
-            this.contentText.Name = Config.StringTable.bmp(4316);
+            this.contentText.Name = Config.StringTable.Get(4316);
             this.contentText.Size = new System.Drawing.Size(109, 21);
             this.contentText.TabIndex = 3;
             // 
             // contentOperator
             // 
             this.contentOperator.FormattingEnabled = true;
-            this.contentOperator.Items.AddRange(new object[] { Config.StringTable.bmp(4136), Config.StringTable.bmp(4132) });
+            this.contentOperator.Items.AddRange(new object[] { Config.StringTable.Get(4136), Config.StringTable.Get(4132) });
             this.contentOperator.Location = new System.Drawing.Point(83, 21);
-            this.contentOperator.Name = Config.StringTable.bmp(4320);
+            this.contentOperator.Name = Config.StringTable.Get(4320);
             this.contentOperator.Size = new System.Drawing.Size(47, 20);
             this.contentOperator.TabIndex = 2;
             // 
@@ -441,10 +441,10 @@ namespace App.Drawing
             // 
             this.contentCheck.AutoSize = true;
             this.contentCheck.Location = new System.Drawing.Point(6, 22);
-            this.contentCheck.Name = Config.StringTable.bmp(4324);
+            this.contentCheck.Name = Config.StringTable.Get(4324);
             this.contentCheck.Size = new System.Drawing.Size(72, 16);
             this.contentCheck.TabIndex = 2;
-            this.contentCheck.Text = Config.StringTable.bmp(4328);
+            this.contentCheck.Text = Config.StringTable.Get(4328);
             this.contentCheck.UseVisualStyleBackColor = true;
             // 
             // blockGroup
@@ -459,25 +459,25 @@ namespace App.Drawing
             this.blockGroup.Controls.Add(this.scaleOperator);
             this.blockGroup.Controls.Add(this.scaleCheck);
             this.blockGroup.Location = new System.Drawing.Point(19, 174);
-            this.blockGroup.Name = Config.StringTable.bmp(4332);
+            this.blockGroup.Name = Config.StringTable.Get(4332);
             this.blockGroup.Size = new System.Drawing.Size(256, 101);
             this.blockGroup.TabIndex = 5;
             this.blockGroup.TabStop = false;
-            this.blockGroup.Text = Config.StringTable.bmp(4336);
+            this.blockGroup.Text = Config.StringTable.Get(4336);
             // 
             // subtitleText
             // 
             this.subtitleText.Location = new System.Drawing.Point(137, 70);
-            this.subtitleText.Name = Config.StringTable.bmp(4340);
+            this.subtitleText.Name = Config.StringTable.Get(4340);
             this.subtitleText.Size = new System.Drawing.Size(109, 21);
             this.subtitleText.TabIndex = 9;
             // 
             // subtitleOperator
             // 
             this.subtitleOperator.FormattingEnabled = true;
-            this.subtitleOperator.Items.AddRange(new object[] { Config.StringTable.bmp(3176), Config.StringTable.bmp(2316) });
+            this.subtitleOperator.Items.AddRange(new object[] { Config.StringTable.Get(3176), Config.StringTable.Get(2316) });
             this.subtitleOperator.Location = new System.Drawing.Point(83, 71);
-            this.subtitleOperator.Name = Config.StringTable.bmp(4344);
+            this.subtitleOperator.Name = Config.StringTable.Get(4344);
             this.subtitleOperator.Size = new System.Drawing.Size(47, 20);
             this.subtitleOperator.TabIndex = 7;
             // 
@@ -485,25 +485,25 @@ namespace App.Drawing
             // 
             this.subtitleCheck.AutoSize = true;
             this.subtitleCheck.Location = new System.Drawing.Point(6, 72);
-            this.subtitleCheck.Name = Config.StringTable.bmp(4348);
+            this.subtitleCheck.Name = Config.StringTable.Get(4348);
             this.subtitleCheck.Size = new System.Drawing.Size(72, 16);
             this.subtitleCheck.TabIndex = 8;
-            this.subtitleCheck.Text = Config.StringTable.bmp(4352);
+            this.subtitleCheck.Text = Config.StringTable.Get(4352);
             this.subtitleCheck.UseVisualStyleBackColor = true;
             // 
             // captionIndexText
             // 
             this.captionIndexText.Location = new System.Drawing.Point(137, 45);
-            this.captionIndexText.Name = Config.StringTable.bmp(4356);
+            this.captionIndexText.Name = Config.StringTable.Get(4356);
             this.captionIndexText.Size = new System.Drawing.Size(109, 21);
             this.captionIndexText.TabIndex = 6;
             // 
             // captionOperator
             // 
             this.captionOperator.FormattingEnabled = true;
-            this.captionOperator.Items.AddRange(new object[] { Config.StringTable.bmp(4136), Config.StringTable.bmp(4132), Config.StringTable.bmp(2228), Config.StringTable.bmp(4248) });
+            this.captionOperator.Items.AddRange(new object[] { Config.StringTable.Get(4136), Config.StringTable.Get(4132), Config.StringTable.Get(2228), Config.StringTable.Get(4248) });
             this.captionOperator.Location = new System.Drawing.Point(83, 46);
-            this.captionOperator.Name = Config.StringTable.bmp(4360);
+            this.captionOperator.Name = Config.StringTable.Get(4360);
             this.captionOperator.Size = new System.Drawing.Size(47, 20);
             this.captionOperator.TabIndex = 4;
             // 
@@ -511,25 +511,25 @@ namespace App.Drawing
             // 
             this.captionCheck.AutoSize = true;
             this.captionCheck.Location = new System.Drawing.Point(6, 47);
-            this.captionCheck.Name = Config.StringTable.bmp(4364);
+            this.captionCheck.Name = Config.StringTable.Get(4364);
             this.captionCheck.Size = new System.Drawing.Size(72, 16);
             this.captionCheck.TabIndex = 5;
-            this.captionCheck.Text = Config.StringTable.bmp(4368);
+            this.captionCheck.Text = Config.StringTable.Get(4368);
             this.captionCheck.UseVisualStyleBackColor = true;
             // 
             // scaleText
             // 
             this.scaleText.Location = new System.Drawing.Point(137, 20);
-            this.scaleText.Name = Config.StringTable.bmp(4372);
+            this.scaleText.Name = Config.StringTable.Get(4372);
             this.scaleText.Size = new System.Drawing.Size(109, 21);
             this.scaleText.TabIndex = 3;
             // 
             // scaleOperator
             // 
             this.scaleOperator.FormattingEnabled = true;
-            this.scaleOperator.Items.AddRange(new object[] { Config.StringTable.bmp(4136), Config.StringTable.bmp(4132), Config.StringTable.bmp(2228), Config.StringTable.bmp(4248) });
+            this.scaleOperator.Items.AddRange(new object[] { Config.StringTable.Get(4136), Config.StringTable.Get(4132), Config.StringTable.Get(2228), Config.StringTable.Get(4248) });
             this.scaleOperator.Location = new System.Drawing.Point(83, 21);
-            this.scaleOperator.Name = Config.StringTable.bmp(4376);
+            this.scaleOperator.Name = Config.StringTable.Get(4376);
             this.scaleOperator.Size = new System.Drawing.Size(47, 20);
             this.scaleOperator.TabIndex = 2;
             // 
@@ -537,10 +537,10 @@ namespace App.Drawing
             // 
             this.scaleCheck.AutoSize = true;
             this.scaleCheck.Location = new System.Drawing.Point(6, 22);
-            this.scaleCheck.Name = Config.StringTable.bmp(4380);
+            this.scaleCheck.Name = Config.StringTable.Get(4380);
             this.scaleCheck.Size = new System.Drawing.Size(72, 16);
             this.scaleCheck.TabIndex = 2;
-            this.scaleCheck.Text = Config.StringTable.bmp(4384);
+            this.scaleCheck.Text = Config.StringTable.Get(4384);
             this.scaleCheck.UseVisualStyleBackColor = true;
             // 
             // SelectionFilterForm
@@ -554,8 +554,8 @@ namespace App.Drawing
             this.Controls.Add(this.cancelButton);
             this.Controls.Add(this.filterGroup);
             this.Controls.Add(this.okButton);
-            this.Name = Config.StringTable.bmp(4388);
-            this.Text = Config.StringTable.bmp(4392);
+            this.Name = Config.StringTable.Get(4388);
+            this.Text = Config.StringTable.Get(4392);
             this.KeyPress += new System.Windows.Forms.KeyPressEventHandler(this.SelectionFilterForm_KeyPress);
             this.filterGroup.ResumeLayout(false);
             this.filterGroup.PerformLayout();

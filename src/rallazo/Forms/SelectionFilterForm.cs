@@ -23,40 +23,40 @@ namespace App.Drawing
 
         private void updatedata(object sender, EventArgs e)
         {
-            if (Config.StringTable.bmn(832)) return;
+            if (Config.StringTable.GetFlag(832)) return;
             DrawingSettings.FilterValues.Clear();
-            if (secondModeRadio.Checked) DrawingSettings.TargetPath = Config.StringTable.bmp(1960);
-            else if (firstModeRadio.Checked) DrawingSettings.TargetPath = Config.StringTable.bmp(36);
+            if (secondModeRadio.Checked) DrawingSettings.TargetPath = Config.StringTable.Get(1960);
+            else if (firstModeRadio.Checked) DrawingSettings.TargetPath = Config.StringTable.Get(36);
             if (typeCheck.Checked)
             {
                 if (typeOperator.SelectedIndex == 0)
                 {
-                    if (typeText.Text == Config.StringTable.bmp(40))
+                    if (typeText.Text == Config.StringTable.Get(40))
                         DrawingSettings.FilterValues.sa(typeof(LayerTableRecord));
-                    else if (typeText.Text == Config.StringTable.bmp(3156))
+                    else if (typeText.Text == Config.StringTable.Get(3156))
                         DrawingSettings.FilterValues.sa(typeof(BlockTableRecord));
-                    else if (typeText.Text == Config.StringTable.bmp(3160))
+                    else if (typeText.Text == Config.StringTable.Get(3160))
                         DrawingSettings.FilterValues.sa(typeof(TextStyleTableRecord));
                 }
                 else if (typeOperator.SelectedIndex == 1)
                 {
-                    if (typeText.Text == Config.StringTable.bmp(40))
+                    if (typeText.Text == Config.StringTable.Get(40))
                     {
-                        DrawingSettings.FilterValues.sa(DxfCode.Operator, Config.StringTable.bmp(4124));
+                        DrawingSettings.FilterValues.sa(DxfCode.Operator, Config.StringTable.Get(4124));
                         DrawingSettings.FilterValues.sa(typeof(LayerTableRecord));
-                        DrawingSettings.FilterValues.sa(DxfCode.Operator, Config.StringTable.bmp(4128));
+                        DrawingSettings.FilterValues.sa(DxfCode.Operator, Config.StringTable.Get(4128));
                     }
-                    else if (typeText.Text == Config.StringTable.bmp(3156))
+                    else if (typeText.Text == Config.StringTable.Get(3156))
                     {
-                        DrawingSettings.FilterValues.sa(DxfCode.Operator, Config.StringTable.bmp(4124));
+                        DrawingSettings.FilterValues.sa(DxfCode.Operator, Config.StringTable.Get(4124));
                         DrawingSettings.FilterValues.sa(typeof(BlockTableRecord));
-                        DrawingSettings.FilterValues.sa(DxfCode.Operator, Config.StringTable.bmp(4128));
+                        DrawingSettings.FilterValues.sa(DxfCode.Operator, Config.StringTable.Get(4128));
                     }
-                    else if (typeText.Text == Config.StringTable.bmp(3160))
+                    else if (typeText.Text == Config.StringTable.Get(3160))
                     {
-                        DrawingSettings.FilterValues.sa(DxfCode.Operator, Config.StringTable.bmp(4124));
+                        DrawingSettings.FilterValues.sa(DxfCode.Operator, Config.StringTable.Get(4124));
                         DrawingSettings.FilterValues.sa(typeof(TextStyleTableRecord));
-                        DrawingSettings.FilterValues.sa(DxfCode.Operator, Config.StringTable.bmp(4128));
+                        DrawingSettings.FilterValues.sa(DxfCode.Operator, Config.StringTable.Get(4128));
                     }
                 }
             }
@@ -69,9 +69,9 @@ namespace App.Drawing
                 }
                 else if (layerOperator.SelectedIndex == 1)
                 {
-                    DrawingSettings.FilterValues.sa(DxfCode.Operator, Config.StringTable.bmp(4124));
+                    DrawingSettings.FilterValues.sa(DxfCode.Operator, Config.StringTable.Get(4124));
                     DrawingSettings.FilterValues.sa(DxfCode.LayerName, layerText.Text);
-                    DrawingSettings.FilterValues.sa(DxfCode.Operator, Config.StringTable.bmp(4128));
+                    DrawingSettings.FilterValues.sa(DxfCode.Operator, Config.StringTable.Get(4128));
                 }
             }
 
@@ -83,9 +83,9 @@ namespace App.Drawing
                 }
                 else if (colorOperator.SelectedIndex == 1)
                 {
-                    DrawingSettings.FilterValues.sa(DxfCode.Operator, Config.StringTable.bmp(4124));
+                    DrawingSettings.FilterValues.sa(DxfCode.Operator, Config.StringTable.Get(4124));
                     DrawingSettings.FilterValues.sa(DxfCode.Color, colorText.Text);
-                    DrawingSettings.FilterValues.sa(DxfCode.Operator, Config.StringTable.bmp(4128));
+                    DrawingSettings.FilterValues.sa(DxfCode.Operator, Config.StringTable.Get(4128));
                 }
             }
 
@@ -97,9 +97,9 @@ namespace App.Drawing
                 }
                 else if (contentOperator.SelectedIndex == 1)
                 {
-                    DrawingSettings.FilterValues.sa(DxfCode.Operator, Config.StringTable.bmp(4124));
+                    DrawingSettings.FilterValues.sa(DxfCode.Operator, Config.StringTable.Get(4124));
                     DrawingSettings.FilterValues.sa(DxfCode.Text, contentText.Text);
-                    DrawingSettings.FilterValues.sa(DxfCode.Operator, Config.StringTable.bmp(4128));
+                    DrawingSettings.FilterValues.sa(DxfCode.Operator, Config.StringTable.Get(4128));
                 }
             }
 
@@ -111,7 +111,7 @@ namespace App.Drawing
                 }
                 else if (heightOperator.SelectedIndex == 1)
                 {
-                    DrawingSettings.FilterValues.sa(DxfCode.Operator, Config.StringTable.bmp(4132));
+                    DrawingSettings.FilterValues.sa(DxfCode.Operator, Config.StringTable.Get(4132));
                     DrawingSettings.FilterValues.sa(DxfCode.TxtSize, heightText.Text);
                 }
             }
@@ -122,17 +122,17 @@ namespace App.Drawing
                 DrawingSettings.FailedCount = 1;
                 if (valueOperator.SelectedIndex == 0)
                 {
-                    DrawingSettings.ExtraText = Config.StringTable.bmp(1964);
+                    DrawingSettings.ExtraText = Config.StringTable.Get(1964);
                     DrawingSettings.MinY = CadExtensions2.ParseFloatOrZero(valueText.Text);
                 }
                 else if (valueOperator.SelectedIndex == 1)
                 {
-                    DrawingSettings.ExtraText = Config.StringTable.bmp(2116);
+                    DrawingSettings.ExtraText = Config.StringTable.Get(2116);
                     DrawingSettings.MinY = CadExtensions2.ParseFloatOrZero(valueText.Text);
                 }
                 else if (valueOperator.SelectedIndex == 2)
                 {
-                    DrawingSettings.ExtraText = Config.StringTable.bmp(36);
+                    DrawingSettings.ExtraText = Config.StringTable.Get(36);
                     DrawingSettings.MinY = CadExtensions2.ParseFloatOrZero(valueText.Text);
                     DrawingSettings.MinZ = CadExtensions2.ParseFloatOrZero(value2Text.Text);
                 }
@@ -142,7 +142,7 @@ namespace App.Drawing
             {
                 if (styleNameOperator.SelectedIndex == 0)
                 {
-                    DrawingSettings.FilterValues.sa(DxfCode.Operator, Config.StringTable.bmp(4136));
+                    DrawingSettings.FilterValues.sa(DxfCode.Operator, Config.StringTable.Get(4136));
                     DrawingSettings.FilterValues.sa(DxfCode.BlockName, styleNameText.Text);
                 }
             }
@@ -153,19 +153,19 @@ namespace App.Drawing
                 DrawingSettings.HasNote = true;
                 if (captionOperator.SelectedIndex == 0)
                 {
-                    DrawingSettings.CaptionText = Config.StringTable.bmp(1976);
+                    DrawingSettings.CaptionText = Config.StringTable.Get(1976);
                 }
                 else if (captionOperator.SelectedIndex == 1)
                 {
-                    DrawingSettings.CaptionText = Config.StringTable.bmp(2316);
+                    DrawingSettings.CaptionText = Config.StringTable.Get(2316);
                 }
                 else if (captionOperator.SelectedIndex == 2)
                 {
-                    DrawingSettings.CaptionText = Config.StringTable.bmp(1964);
+                    DrawingSettings.CaptionText = Config.StringTable.Get(1964);
                 }
                 else if (captionOperator.SelectedIndex == 3)
                 {
-                    DrawingSettings.CaptionText = Config.StringTable.bmp(2116);
+                    DrawingSettings.CaptionText = Config.StringTable.Get(2116);
                 }
             }
 
@@ -180,11 +180,11 @@ namespace App.Drawing
                 DrawingSettings.HasCaption = true;
                 if (subtitleOperator.SelectedIndex == 0)
                 {
-                    DrawingSettings.SubtitleText = Config.StringTable.bmp(3176);
+                    DrawingSettings.SubtitleText = Config.StringTable.Get(3176);
                 }
                 else
                 {
-                    DrawingSettings.SubtitleText = Config.StringTable.bmp(2316);
+                    DrawingSettings.SubtitleText = Config.StringTable.Get(2316);
                 }
             }
             DrawingSettings.MergedCount = 1;
@@ -202,7 +202,7 @@ namespace App.Drawing
 
         private void load()
         {
-            if (Config.StringTable.bmn(836)) return;
+            if (Config.StringTable.GetFlag(836)) return;
             typeText.Text = DrawingSettings.SourcePath;
             colorText.Text = DrawingSettings.BufferSize.ToString();
             layerText.Text = DrawingSettings.SuffixText;
@@ -210,7 +210,7 @@ namespace App.Drawing
             layerOperator.SelectedIndex = 0;
             colorOperator.SelectedIndex = 0;
 
-            if (DrawingSettings.SourcePath == Config.StringTable.bmp(40))
+            if (DrawingSettings.SourcePath == Config.StringTable.Get(40))
             {
                 textGroup.Show();
                 blockGroup.Hide();
@@ -241,7 +241,7 @@ namespace App.Drawing
                     value2Text.Text = "";
                 }
             }
-            else if (DrawingSettings.SourcePath == Config.StringTable.bmp(3156))
+            else if (DrawingSettings.SourcePath == Config.StringTable.Get(3156))
             {
                 textGroup.Hide();
                 otherGroup.Hide();
@@ -265,7 +265,7 @@ namespace App.Drawing
                 typeText.Enabled = false;
                 typeOperator.Enabled = false;
             }
-            else if (DrawingSettings.SourcePath == Config.StringTable.bmp(3152))
+            else if (DrawingSettings.SourcePath == Config.StringTable.Get(3152))
             {
                 otherGroup.Show();
                 textGroup.Hide();
@@ -274,7 +274,7 @@ namespace App.Drawing
                 typeText.Enabled = false;
                 typeOperator.Enabled = false;
             }
-            else if (DrawingSettings.SourcePath == Config.StringTable.bmp(3160))
+            else if (DrawingSettings.SourcePath == Config.StringTable.Get(3160))
             {
                 styleGroup.Show();
                 otherGroup.Hide();

@@ -57,9 +57,9 @@ namespace App.Drawing
 
         public void SetDefaultValues()
         {
-            this.textColor.Text = Config.StringTable.bmp(1924);
-            this.textLinetype.Text = Config.StringTable.bmp(4080);
-            this.comboLineweight.SelectedItem = Config.StringTable.bmp(764);
+            this.textColor.Text = Config.StringTable.Get(1924);
+            this.textLinetype.Text = Config.StringTable.Get(4080);
+            this.comboLineweight.SelectedItem = Config.StringTable.Get(764);
             this.checkPlottable.Checked = true;
             this.textName.Focus();
         }
@@ -67,7 +67,7 @@ namespace App.Drawing
         public void LoadValues(string name, string linetypeName, string lineweight, string description, int colorIndex, bool isPlottable)
         {
             this.textName.Text = name;
-            this.textColor.Text = colorIndex.ToString(Config.StringTable.bmp(3244));
+            this.textColor.Text = colorIndex.ToString(Config.StringTable.Get(3244));
             this.textLinetype.Text = linetypeName;
             this.textDescription.Text = description;
             this.comboLineweight.SelectedItem = lineweight;
@@ -92,7 +92,7 @@ namespace App.Drawing
 
         private void OnLinetypeClick(object sender, EventArgs e)
         {
-            if (Config.StringTable.bmn(820))
+            if (Config.StringTable.GetFlag(820))
             {
                 return;
             }
@@ -115,7 +115,7 @@ namespace App.Drawing
 
         private void OnColorClick(object sender, EventArgs e)
         {
-            if (Config.StringTable.bmn(824))
+            if (Config.StringTable.GetFlag(824))
             {
                 return;
             }
@@ -126,7 +126,7 @@ namespace App.Drawing
                 int g = dlg.Color.ColorValue.G;
                 int b = dlg.Color.ColorValue.B;
                 this.textColor.BackColor = Color.FromArgb(r, g, b);
-                this.textColor.Text = dlg.Color.ColorIndex.ToString(Config.StringTable.bmp(3244));
+                this.textColor.Text = dlg.Color.ColorIndex.ToString(Config.StringTable.Get(3244));
             }
         }
 
@@ -141,7 +141,7 @@ namespace App.Drawing
 
         private void InitializeComponent()
         {
-            if (Config.StringTable.bmn(828))
+            if (Config.StringTable.GetFlag(828))
             {
                 return;
             }
@@ -160,112 +160,112 @@ namespace App.Drawing
             this.textColor = new TextBox();
             base.SuspendLayout();
             this.labelName.AutoSize = true;
-            this.labelName.Font = new Font(Config.StringTable.bmp(3484), 11f);
+            this.labelName.Font = new Font(Config.StringTable.Get(3484), 11f);
             this.labelName.Location = new Point(12, 18);
-            this.labelName.Name = Config.StringTable.bmp(3496);
+            this.labelName.Name = Config.StringTable.Get(3496);
             this.labelName.Size = new Size(37, 15);
             this.labelName.TabIndex = 0;
-            this.labelName.Text = Config.StringTable.bmp(4084);
+            this.labelName.Text = Config.StringTable.Get(4084);
             this.labelLinetype.AutoSize = true;
-            this.labelLinetype.Font = new Font(Config.StringTable.bmp(3484), 11f);
+            this.labelLinetype.Font = new Font(Config.StringTable.Get(3484), 11f);
             this.labelLinetype.Location = new Point(12, 76);
-            this.labelLinetype.Name = Config.StringTable.bmp(3504);
+            this.labelLinetype.Name = Config.StringTable.Get(3504);
             this.labelLinetype.Size = new Size(37, 15);
             this.labelLinetype.TabIndex = 1;
-            this.labelLinetype.Text = Config.StringTable.bmp(4008);
+            this.labelLinetype.Text = Config.StringTable.Get(4008);
             this.labelLineweight.AutoSize = true;
-            this.labelLineweight.Font = new Font(Config.StringTable.bmp(3484), 11f);
+            this.labelLineweight.Font = new Font(Config.StringTable.Get(3484), 11f);
             this.labelLineweight.Location = new Point(200, 76);
-            this.labelLineweight.Name = Config.StringTable.bmp(4088);
+            this.labelLineweight.Name = Config.StringTable.Get(4088);
             this.labelLineweight.Size = new Size(37, 15);
             this.labelLineweight.TabIndex = 2;
-            this.labelLineweight.Text = Config.StringTable.bmp(4016);
+            this.labelLineweight.Text = Config.StringTable.Get(4016);
             this.labelDescription.AutoSize = true;
-            this.labelDescription.Font = new Font(Config.StringTable.bmp(3484), 11f);
+            this.labelDescription.Font = new Font(Config.StringTable.Get(3484), 11f);
             this.labelDescription.Location = new Point(12, 45);
-            this.labelDescription.Name = Config.StringTable.bmp(3952);
+            this.labelDescription.Name = Config.StringTable.Get(3952);
             this.labelDescription.Size = new Size(37, 15);
             this.labelDescription.TabIndex = 4;
-            this.labelDescription.Text = Config.StringTable.bmp(4032);
-            this.textName.Font = new Font(Config.StringTable.bmp(3484), 11f);
+            this.labelDescription.Text = Config.StringTable.Get(4032);
+            this.textName.Font = new Font(Config.StringTable.Get(3484), 11f);
             this.textName.Location = new Point(55, 12);
-            this.textName.Name = Config.StringTable.bmp(4092);
+            this.textName.Name = Config.StringTable.Get(4092);
             this.textName.Size = new Size(360, 24);
             this.textName.TabIndex = 5;
-            this.textLinetype.Font = new Font(Config.StringTable.bmp(3484), 11f);
+            this.textLinetype.Font = new Font(Config.StringTable.Get(3484), 11f);
             this.textLinetype.Location = new Point(55, 72);
-            this.textLinetype.Name = Config.StringTable.bmp(4096);
+            this.textLinetype.Name = Config.StringTable.Get(4096);
             this.textLinetype.Size = new Size(135, 24);
             this.textLinetype.TabIndex = 6;
             this.textLinetype.Click += new EventHandler(this.OnLinetypeClick);
-            this.textDescription.Font = new Font(Config.StringTable.bmp(3484), 11f);
+            this.textDescription.Font = new Font(Config.StringTable.Get(3484), 11f);
             this.textDescription.Location = new Point(55, 42);
-            this.textDescription.Name = Config.StringTable.bmp(4100);
+            this.textDescription.Name = Config.StringTable.Get(4100);
             this.textDescription.Size = new Size(360, 24);
             this.textDescription.TabIndex = 8;
             this.checkPlottable.AutoSize = true;
             this.checkPlottable.Checked = true;
             this.checkPlottable.CheckState = CheckState.Checked;
-            this.checkPlottable.Font = new Font(Config.StringTable.bmp(3484), 11f);
+            this.checkPlottable.Font = new Font(Config.StringTable.Get(3484), 11f);
             this.checkPlottable.Location = new Point(116, 107);
-            this.checkPlottable.Name = Config.StringTable.bmp(4104);
+            this.checkPlottable.Name = Config.StringTable.Get(4104);
             this.checkPlottable.Size = new Size(56, 19);
             this.checkPlottable.TabIndex = 9;
-            this.checkPlottable.Text = Config.StringTable.bmp(4024);
+            this.checkPlottable.Text = Config.StringTable.Get(4024);
             this.checkPlottable.UseVisualStyleBackColor = true;
             this.buttonCancel.Location = new Point(313, 120);
-            this.buttonCancel.Name = Config.StringTable.bmp(4040);
+            this.buttonCancel.Name = Config.StringTable.Get(4040);
             this.buttonCancel.Size = new Size(48, 23);
             this.buttonCancel.TabIndex = 10;
-            this.buttonCancel.Text = Config.StringTable.bmp(4044);
+            this.buttonCancel.Text = Config.StringTable.Get(4044);
             this.buttonCancel.UseVisualStyleBackColor = true;
             this.buttonCancel.Click += new EventHandler(this.OnCancelClick);
             this.buttonOk.Location = new Point(367, 120);
-            this.buttonOk.Name = Config.StringTable.bmp(3580);
+            this.buttonOk.Name = Config.StringTable.Get(3580);
             this.buttonOk.Size = new Size(48, 23);
             this.buttonOk.TabIndex = 11;
-            this.buttonOk.Text = Config.StringTable.bmp(3672);
+            this.buttonOk.Text = Config.StringTable.Get(3672);
             this.buttonOk.UseVisualStyleBackColor = true;
             this.buttonOk.Click += new EventHandler(this.OnOkClick);
             this.comboLineweight.FormattingEnabled = true;
             this.comboLineweight.Items.AddRange(new object[]
             {
-                Config.StringTable.bmp(740),
-                Config.StringTable.bmp(744),
-                Config.StringTable.bmp(748),
-                Config.StringTable.bmp(752),
-                Config.StringTable.bmp(756),
-                Config.StringTable.bmp(760),
-                Config.StringTable.bmp(764),
-                Config.StringTable.bmp(768),
-                Config.StringTable.bmp(772),
-                Config.StringTable.bmp(776),
-                Config.StringTable.bmp(780),
-                Config.StringTable.bmp(784),
-                Config.StringTable.bmp(788),
-                Config.StringTable.bmp(792),
-                Config.StringTable.bmp(796),
-                Config.StringTable.bmp(800),
-                Config.StringTable.bmp(804)
+                Config.StringTable.Get(740),
+                Config.StringTable.Get(744),
+                Config.StringTable.Get(748),
+                Config.StringTable.Get(752),
+                Config.StringTable.Get(756),
+                Config.StringTable.Get(760),
+                Config.StringTable.Get(764),
+                Config.StringTable.Get(768),
+                Config.StringTable.Get(772),
+                Config.StringTable.Get(776),
+                Config.StringTable.Get(780),
+                Config.StringTable.Get(784),
+                Config.StringTable.Get(788),
+                Config.StringTable.Get(792),
+                Config.StringTable.Get(796),
+                Config.StringTable.Get(800),
+                Config.StringTable.Get(804)
             });
             this.comboLineweight.Location = new Point(243, 76);
-            this.comboLineweight.Name = Config.StringTable.bmp(4108);
+            this.comboLineweight.Name = Config.StringTable.Get(4108);
             this.comboLineweight.Size = new Size(53, 20);
             this.comboLineweight.TabIndex = 12;
-            this.comboLineweight.Text = Config.StringTable.bmp(764);
+            this.comboLineweight.Text = Config.StringTable.Get(764);
             this.labelColor.AutoSize = true;
-            this.labelColor.Font = new Font(Config.StringTable.bmp(3484), 11f);
+            this.labelColor.Font = new Font(Config.StringTable.Get(3484), 11f);
             this.labelColor.Location = new Point(12, 108);
-            this.labelColor.Name = Config.StringTable.bmp(3936);
+            this.labelColor.Name = Config.StringTable.Get(3936);
             this.labelColor.Size = new Size(37, 15);
             this.labelColor.TabIndex = 13;
-            this.labelColor.Text = Config.StringTable.bmp(4000);
-            this.textColor.Font = new Font(Config.StringTable.bmp(3484), 11f);
+            this.labelColor.Text = Config.StringTable.Get(4000);
+            this.textColor.Font = new Font(Config.StringTable.Get(3484), 11f);
             this.textColor.Location = new Point(55, 102);
-            this.textColor.Name = Config.StringTable.bmp(4112);
+            this.textColor.Name = Config.StringTable.Get(4112);
             this.textColor.Size = new Size(40, 24);
             this.textColor.TabIndex = 14;
-            this.textColor.Text = Config.StringTable.bmp(1924);
+            this.textColor.Text = Config.StringTable.Get(1924);
             this.textColor.TextAlign = HorizontalAlignment.Center;
             this.textColor.Click += new EventHandler(this.OnColorClick);
             base.AutoScaleDimensions = new SizeF(6f, 12f);
@@ -286,8 +286,8 @@ namespace App.Drawing
             base.Controls.Add(this.labelName);
             base.MaximizeBox = false;
             base.MinimizeBox = false;
-            base.Name = Config.StringTable.bmp(4116);
-            this.Text = Config.StringTable.bmp(4120);
+            base.Name = Config.StringTable.Get(4116);
+            this.Text = Config.StringTable.Get(4120);
             base.ResumeLayout(false);
             base.PerformLayout();
         }

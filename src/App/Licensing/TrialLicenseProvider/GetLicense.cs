@@ -62,7 +62,7 @@ namespace App.Licensing
             }
             LicenseRequest request = new LicenseRequest();
             LicenseState3 state = LicenseState3.Evaluation;
-            string text = data.LicenseText.Replace(Config.StringTable.GetString(5628), Config.StringTable.GetString(2376));
+            string text = data.LicenseText.Replace(Config.StringTable.Get(5628), Config.StringTable.Get(2376));
             try
             {
                 if (licence == null && text.Length > 0)

@@ -125,8 +125,8 @@ namespace App.Licensing
         // The four hex digits a key builder makes of an identifier.
         private static string KeySegment(string identifier)
         {
-            byte[] bytes = Config.StringTable.bmm(Encoding.Unicode.GetBytes(identifier));
-            return bytes[3].ToString(Config.StringTable.bmp(1984)) + bytes[11].ToString(Config.StringTable.bmp(1984));
+            byte[] bytes = Config.StringTable.ComputeMd5(Encoding.Unicode.GetBytes(identifier));
+            return bytes[3].ToString(Config.StringTable.Get(1984)) + bytes[11].ToString(Config.StringTable.Get(1984));
         }
     }
 }

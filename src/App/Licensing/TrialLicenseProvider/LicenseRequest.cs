@@ -21,14 +21,14 @@ namespace App.Licensing {
                   System.Type.GetTypeFromHandle(
                       Runtime2.TypeHandles.e53w34m968awCm9P85taUZe
                       (0x0200006E)).Assembly
-                  .GetManifestResourceStream(Config.StringTable.bmp(0x000014D8)));
+                  .GetManifestResourceStream(Config.StringTable.Get(0x000014D8)));
               reader.BaseStream.Position = 0L;
               encrypted = reader.ReadBytes((int)reader.BaseStream.Length);
               // Placeholder: the real 32-byte key goes here.
               key = new byte[32];
               // Placeholder: the real 16-byte IV goes here.
               iv = new byte[16];
-              algorithm = Config.StringTable.bml();
+              algorithm = Config.StringTable.CreateCipher();
               algorithm.Mode = System.Security.Cryptography.CipherMode.CBC;
               decryptor = algorithm.CreateDecryptor(key, iv);
               output = new System.IO.MemoryStream();
@@ -108,149 +108,149 @@ namespace App.Licensing {
                 int>)) {
                 table = new System.Collections.Generic.Dictionary<string,
                   int>(0x48);
-                table.Add(Config.StringTable.bmp(0x000014DC),
+                table.Add(Config.StringTable.Get(0x000014DC),
                         0);
-                table.Add(Config.StringTable.bmp(0x000014E0),
+                table.Add(Config.StringTable.Get(0x000014E0),
                         0x01);
-                table.Add(Config.StringTable.bmp(0x000014E4),
+                table.Add(Config.StringTable.Get(0x000014E4),
                         0x02);
-                table.Add(Config.StringTable.bmp(0x000014E8),
+                table.Add(Config.StringTable.Get(0x000014E8),
                         0x03);
-                table.Add(Config.StringTable.bmp(0x000014EC),
+                table.Add(Config.StringTable.Get(0x000014EC),
                         0x04);
-                table.Add(Config.StringTable.bmp(0x000014F0),
+                table.Add(Config.StringTable.Get(0x000014F0),
                         0x05);
-                table.Add(Config.StringTable.bmp(0x000014F4),
+                table.Add(Config.StringTable.Get(0x000014F4),
                         0x06);
-                table.Add(Config.StringTable.bmp(0x000014F8),
+                table.Add(Config.StringTable.Get(0x000014F8),
                         0x07);
-                table.Add(Config.StringTable.bmp(0x000014FC),
+                table.Add(Config.StringTable.Get(0x000014FC),
                         0x08);
-                table.Add(Config.StringTable.bmp(0x00001500),
+                table.Add(Config.StringTable.Get(0x00001500),
                         0x09);
-                table.Add(Config.StringTable.bmp(0x00001504),
+                table.Add(Config.StringTable.Get(0x00001504),
                         0x0A);
-                table.Add(Config.StringTable.bmp(0x00001508),
+                table.Add(Config.StringTable.Get(0x00001508),
                         0x0B);
-                table.Add(Config.StringTable.bmp(0x0000150C),
+                table.Add(Config.StringTable.Get(0x0000150C),
                         0x0C);
-                table.Add(Config.StringTable.bmp(0x00001510),
+                table.Add(Config.StringTable.Get(0x00001510),
                         0x0D);
-                table.Add(Config.StringTable.bmp(0x00001514),
+                table.Add(Config.StringTable.Get(0x00001514),
                         0x0E);
-                table.Add(Config.StringTable.bmp(0x00001518),
+                table.Add(Config.StringTable.Get(0x00001518),
                         0x0F);
-                table.Add(Config.StringTable.bmp(0x0000151C),
+                table.Add(Config.StringTable.Get(0x0000151C),
                         0x10);
-                table.Add(Config.StringTable.bmp(0x00001520),
+                table.Add(Config.StringTable.Get(0x00001520),
                         0x11);
-                table.Add(Config.StringTable.bmp(0x00001524),
+                table.Add(Config.StringTable.Get(0x00001524),
                         0x12);
-                table.Add(Config.StringTable.bmp(0x00001528),
+                table.Add(Config.StringTable.Get(0x00001528),
                         0x13);
-                table.Add(Config.StringTable.bmp(0x0000152C),
+                table.Add(Config.StringTable.Get(0x0000152C),
                         0x14);
-                table.Add(Config.StringTable.bmp(0x00001530),
+                table.Add(Config.StringTable.Get(0x00001530),
                         0x15);
-                table.Add(Config.StringTable.bmp(0x00001534),
+                table.Add(Config.StringTable.Get(0x00001534),
                         0x16);
-                table.Add(Config.StringTable.bmp(0x00001538),
+                table.Add(Config.StringTable.Get(0x00001538),
                         0x17);
-                table.Add(Config.StringTable.bmp(0x0000153C),
+                table.Add(Config.StringTable.Get(0x0000153C),
                         0x18);
-                table.Add(Config.StringTable.bmp(0x00001540),
+                table.Add(Config.StringTable.Get(0x00001540),
                         0x19);
-                table.Add(Config.StringTable.bmp(0x00001544),
+                table.Add(Config.StringTable.Get(0x00001544),
                         0x1A);
-                table.Add(Config.StringTable.bmp(0x00001548),
+                table.Add(Config.StringTable.Get(0x00001548),
                         0x1B);
-                table.Add(Config.StringTable.bmp(0x0000154C),
+                table.Add(Config.StringTable.Get(0x0000154C),
                         0x1C);
-                table.Add(Config.StringTable.bmp(0x00001550),
+                table.Add(Config.StringTable.Get(0x00001550),
                         0x1D);
-                table.Add(Config.StringTable.bmp(0x00001554),
+                table.Add(Config.StringTable.Get(0x00001554),
                         0x1E);
-                table.Add(Config.StringTable.bmp(0x00001558),
+                table.Add(Config.StringTable.Get(0x00001558),
                         0x1F);
-                table.Add(Config.StringTable.bmp(0x0000155C),
+                table.Add(Config.StringTable.Get(0x0000155C),
                         0x20);
-                table.Add(Config.StringTable.bmp(0x00001560),
+                table.Add(Config.StringTable.Get(0x00001560),
                         0x21);
-                table.Add(Config.StringTable.bmp(0x00001564),
+                table.Add(Config.StringTable.Get(0x00001564),
                         0x22);
-                table.Add(Config.StringTable.bmp(0x00001568),
+                table.Add(Config.StringTable.Get(0x00001568),
                         0x23);
-                table.Add(Config.StringTable.bmp(0x0000156C),
+                table.Add(Config.StringTable.Get(0x0000156C),
                         0x24);
-                table.Add(Config.StringTable.bmp(0x00001570),
+                table.Add(Config.StringTable.Get(0x00001570),
                         0x25);
-                table.Add(Config.StringTable.bmp(0x00001574),
+                table.Add(Config.StringTable.Get(0x00001574),
                         0x26);
-                table.Add(Config.StringTable.bmp(0x00001578),
+                table.Add(Config.StringTable.Get(0x00001578),
                         0x27);
-                table.Add(Config.StringTable.bmp(0x0000157C),
+                table.Add(Config.StringTable.Get(0x0000157C),
                         0x28);
-                table.Add(Config.StringTable.bmp(0x00001580),
+                table.Add(Config.StringTable.Get(0x00001580),
                         0x29);
-                table.Add(Config.StringTable.bmp(0x00001584),
+                table.Add(Config.StringTable.Get(0x00001584),
                         0x2A);
-                table.Add(Config.StringTable.bmp(0x00001588),
+                table.Add(Config.StringTable.Get(0x00001588),
                         0x2B);
-                table.Add(Config.StringTable.bmp(0x0000158C),
+                table.Add(Config.StringTable.Get(0x0000158C),
                         0x2C);
-                table.Add(Config.StringTable.bmp(0x00001590),
+                table.Add(Config.StringTable.Get(0x00001590),
                         0x2D);
-                table.Add(Config.StringTable.bmp(0x00001594),
+                table.Add(Config.StringTable.Get(0x00001594),
                         0x2E);
-                table.Add(Config.StringTable.bmp(0x00001598),
+                table.Add(Config.StringTable.Get(0x00001598),
                         0x2F);
-                table.Add(Config.StringTable.bmp(0x0000159C),
+                table.Add(Config.StringTable.Get(0x0000159C),
                         0x30);
-                table.Add(Config.StringTable.bmp(0x000015A0),
+                table.Add(Config.StringTable.Get(0x000015A0),
                         0x31);
-                table.Add(Config.StringTable.bmp(0x000015A4),
+                table.Add(Config.StringTable.Get(0x000015A4),
                         0x32);
-                table.Add(Config.StringTable.bmp(0x000015A8),
+                table.Add(Config.StringTable.Get(0x000015A8),
                         0x33);
-                table.Add(Config.StringTable.bmp(0x000015AC),
+                table.Add(Config.StringTable.Get(0x000015AC),
                         0x34);
-                table.Add(Config.StringTable.bmp(0x000015B0),
+                table.Add(Config.StringTable.Get(0x000015B0),
                         0x35);
-                table.Add(Config.StringTable.bmp(0x000015B4),
+                table.Add(Config.StringTable.Get(0x000015B4),
                         0x36);
-                table.Add(Config.StringTable.bmp(0x000015B8),
+                table.Add(Config.StringTable.Get(0x000015B8),
                         0x37);
-                table.Add(Config.StringTable.bmp(0x000015BC),
+                table.Add(Config.StringTable.Get(0x000015BC),
                         0x38);
-                table.Add(Config.StringTable.bmp(0x000015C0),
+                table.Add(Config.StringTable.Get(0x000015C0),
                         0x39);
-                table.Add(Config.StringTable.bmp(0x000015C4),
+                table.Add(Config.StringTable.Get(0x000015C4),
                         0x3A);
-                table.Add(Config.StringTable.bmp(0x000015C8),
+                table.Add(Config.StringTable.Get(0x000015C8),
                         0x3B);
-                table.Add(Config.StringTable.bmp(0x000015CC),
+                table.Add(Config.StringTable.Get(0x000015CC),
                         0x3C);
-                table.Add(Config.StringTable.bmp(0x000015D0),
+                table.Add(Config.StringTable.Get(0x000015D0),
                         0x3D);
-                table.Add(Config.StringTable.bmp(0x000015D4),
+                table.Add(Config.StringTable.Get(0x000015D4),
                         0x3E);
-                table.Add(Config.StringTable.bmp(0x000015D8),
+                table.Add(Config.StringTable.Get(0x000015D8),
                         0x3F);
-                table.Add(Config.StringTable.bmp(0x000015DC),
+                table.Add(Config.StringTable.Get(0x000015DC),
                         0x40);
-                table.Add(Config.StringTable.bmp(0x000015E0),
+                table.Add(Config.StringTable.Get(0x000015E0),
                         0x41);
-                table.Add(Config.StringTable.bmp(0x000015E4),
+                table.Add(Config.StringTable.Get(0x000015E4),
                         0x42);
-                table.Add(Config.StringTable.bmp(0x000015E8),
+                table.Add(Config.StringTable.Get(0x000015E8),
                         0x43);
-                table.Add(Config.StringTable.bmp(0x000015EC),
+                table.Add(Config.StringTable.Get(0x000015EC),
                         0x44);
-                table.Add(Config.StringTable.bmp(0x000015F0),
+                table.Add(Config.StringTable.Get(0x000015F0),
                         0x45);
-                table.Add(Config.StringTable.bmp(0x000015F4),
+                table.Add(Config.StringTable.Get(0x000015F4),
                         0x46);
-                table.Add(Config.StringTable.bmp(0x000015F8),
+                table.Add(Config.StringTable.Get(0x000015F8),
                         0x47);
                 LookupTable.Lookup = table;
               }
@@ -484,8 +484,8 @@ namespace App.Licensing {
                 };
                 var pairs = extraText.Split(extraSeparators);
                 for (int j = 0; j < pairs.Length / 0x02; j++)
-                  byx.Add(pairs[j * 0x02].Replace(Config.StringTable.bmp(0x000015FC), Config.StringTable.bmp(0x00000948)),
-                          pairs[j * 0x02 + 0x01].Replace(Config.StringTable.bmp(0x000015FC), Config.StringTable.bmp(0x00000948)));
+                  byx.Add(pairs[j * 0x02].Replace(Config.StringTable.Get(0x000015FC), Config.StringTable.Get(0x00000948)),
+                          pairs[j * 0x02 + 0x01].Replace(Config.StringTable.Get(0x000015FC), Config.StringTable.Get(0x00000948)));
               }
             }
           }
@@ -497,7 +497,7 @@ namespace App.Licensing {
         return true;
       }
       internal bool ParseBool(string e) {
-        if (e == Config.StringTable.bmp(0x00000784))
+        if (e == Config.StringTable.Get(0x00000784))
           return true;
         return false;
       }

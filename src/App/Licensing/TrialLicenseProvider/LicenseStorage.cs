@@ -29,8 +29,8 @@ namespace App.Licensing
         internal static string RegistrySubPath = "BELTENIA.Licence";
 
         // AES-256 key and IV of the stored state, derived from the product name.
-        internal static byte[] CipherKey = Config.StringTable.TransformBytes(Encoding.Unicode.GetBytes(DefaultFolderName));
-        internal static byte[] CipherIv = Config.StringTable.bmm(Encoding.Unicode.GetBytes(RegistrySubPath));
+        internal static byte[] CipherKey = Config.StringTable.ComputeSha256(Encoding.Unicode.GetBytes(DefaultFolderName));
+        internal static byte[] CipherIv = Config.StringTable.ComputeMd5(Encoding.Unicode.GetBytes(RegistrySubPath));
 
         [DllImport("kernel32.dll")]
         private static extern bool TerminateProcess(IntPtr process, uint exitCode);
@@ -69,7 +69,7 @@ namespace App.Licensing
             // content: base64 of the AES-CBC encrypted UTF-16 text "Revision|MachineKeys|Owner|LicenseText|FirstRun|Executions".
             internal void Load(string content, byte[] key, byte[] iv)
             {
-                SymmetricAlgorithm algorithm = Config.StringTable.CreateSymmetricAlgorithm();
+                SymmetricAlgorithm algorithm = Config.StringTable.CreateCipher();
                 algorithm.Mode = CipherMode.CBC;
                 byte[] encrypted = Convert.FromBase64String(content);
                 byte[] plain = algorithm.CreateDecryptor(key, iv).TransformFinalBlock(encrypted, 0, encrypted.Length);
@@ -86,7 +86,7 @@ namespace App.Licensing
 
             internal string Save(byte[] key, byte[] iv)
             {
-                SymmetricAlgorithm algorithm = Config.StringTable.CreateSymmetricAlgorithm();
+                SymmetricAlgorithm algorithm = Config.StringTable.CreateCipher();
                 algorithm.Mode = CipherMode.CBC;
                 byte[] plain = Encoding.Unicode.GetBytes(string.Join("|", Revision.ToString(), MachineKeys, Owner, LicenseText, FirstRun.Ticks.ToString(), Executions.ToString()));
                 return Convert.ToBase64String(algorithm.CreateEncryptor(key, iv).TransformFinalBlock(plain, 0, plain.Length));

@@ -22,7 +22,7 @@ namespace App.Drawing
             {
                 Editor editor = Application.DocumentManager.MdiActiveDocument.Editor;
                 Database db = Application.DocumentManager.MdiActiveDocument.Database;
-                JigPromptPointOptions pointOptions = new JigPromptPointOptions(Config.StringTable.bmp(2160))
+                JigPromptPointOptions pointOptions = new JigPromptPointOptions(Config.StringTable.Get(2160))
                 {
                     UserInputControls = UserInputControls.Accept3dCoordinates
                 };

@@ -17,7 +17,7 @@ namespace App.Drawing
         static void CreateLayers()
         {
             #region 过程
-            if (Config.StringTable.IsBlocked(680))
+            if (Config.StringTable.GetFlag(680))
             {
                 return;
             }

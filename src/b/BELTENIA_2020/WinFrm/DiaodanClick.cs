@@ -71,7 +71,7 @@ namespace App.Drawing
 
 		public void SetState(SectionState value)
 		{
-			if (Config.StringTable.bmn(1100))
+			if (Config.StringTable.GetFlag(1100))
 			{
 				return;
 			}
@@ -163,7 +163,7 @@ namespace App.Drawing
 		}
 
 		public AccordionSection()
-			: this(Config.StringTable.bmp(4816), null, null, null, true)
+			: this(Config.StringTable.Get(4816), null, null, null, true)
 		{
 		}
 
@@ -193,9 +193,9 @@ namespace App.Drawing
 		{
 			int height = 0;
 			AccordionItem item = null;
-			if (!Config.StringTable.bmn(1108))
+			if (!Config.StringTable.GetFlag(1108))
 			{
-				if (text == Config.StringTable.bmp(492))
+				if (text == Config.StringTable.Get(492))
 				{
 					AddSeparator();
 					return null;
@@ -220,7 +220,7 @@ namespace App.Drawing
 			label.AutoSize = false;
 			label.Location = new Point(0, height + 5);
 			label.Size = new Size(Width, 2);
-			label.Text = Config.StringTable.bmp(492);
+			label.Text = Config.StringTable.Get(492);
 			label.BorderStyle = BorderStyle.Fixed3D;
 			AddControl(label, height);
 			return label;
@@ -255,7 +255,7 @@ namespace App.Drawing
 		{
 			int num = 0;
 			int index = 1;
-			if (!Config.StringTable.bmn(1112))
+			if (!Config.StringTable.GetFlag(1112))
 			{
 				num = headerHeight;
 				if (GetState() != SectionState.Expanded && !(GetState() == SectionState.Collapsed && includeCollapsed))
@@ -286,7 +286,7 @@ namespace App.Drawing
 
 		public void LayoutItems()
 		{
-			if (Config.StringTable.bmn(1116))
+			if (Config.StringTable.GetFlag(1116))
 			{
 				return;
 			}
@@ -477,7 +477,7 @@ namespace App.Drawing
 
 		private void ShiftContent(int direction)
 		{
-			if (Config.StringTable.bmn(1124))
+			if (Config.StringTable.GetFlag(1124))
 			{
 				if (direction == 1)
 				{
@@ -509,7 +509,7 @@ namespace App.Drawing
 
 		private void CalculateContentBounds()
 		{
-			if (Config.StringTable.bmn(1128))
+			if (Config.StringTable.GetFlag(1128))
 			{
 				return;
 			}
@@ -544,7 +544,7 @@ namespace App.Drawing
 
 		protected override void OnPaint(PaintEventArgs e)
 		{
-			if (Config.StringTable.bmn(1132))
+			if (Config.StringTable.GetFlag(1132))
 			{
 				base.OnPaint(e);
 				if (isHovered || isChecked)
@@ -714,11 +714,11 @@ namespace BELTENIA.Properties
 			}
 		}
 
-		internal static Icon PanelClickedIcon => (Icon)Manager.GetObject(Config.StringTable.bmp(4824), resourceCulture);
+		internal static Icon PanelClickedIcon => (Icon)Manager.GetObject(Config.StringTable.Get(4824), resourceCulture);
 
-		internal static Icon PanelDefaultIcon => (Icon)Manager.GetObject(Config.StringTable.bmp(4828), resourceCulture);
+		internal static Icon PanelDefaultIcon => (Icon)Manager.GetObject(Config.StringTable.Get(4828), resourceCulture);
 
-		internal static Bitmap WeiXinID => (Bitmap)Manager.GetObject(Config.StringTable.bmp(4832), resourceCulture);
+		internal static Bitmap WeiXinID => (Bitmap)Manager.GetObject(Config.StringTable.Get(4832), resourceCulture);
 
 		static Resources()
 		{

@@ -155,7 +155,7 @@ namespace App.Drawing
 
         private uint HexToUInt(string hex)
         {
-            string[] digits = new string[] { Config.StringTable.GetString(0x2cc), Config.StringTable.GetString(0x784), Config.StringTable.GetString(0x788), Config.StringTable.GetString(0x78c), Config.StringTable.GetString(0x790), Config.StringTable.GetString(0x794), Config.StringTable.GetString(0x798), Config.StringTable.GetString(0x79c), Config.StringTable.GetString(0x7a0), Config.StringTable.GetString(0x7a4), Config.StringTable.GetString(0x7a8), Config.StringTable.GetString(0x7ac), Config.StringTable.GetString(0x7b0), Config.StringTable.GetString(0x7b4), Config.StringTable.GetString(0x7b8), Config.StringTable.GetString(0x7bc) };
+            string[] digits = new string[] { Config.StringTable.Get(0x2cc), Config.StringTable.Get(0x784), Config.StringTable.Get(0x788), Config.StringTable.Get(0x78c), Config.StringTable.Get(0x790), Config.StringTable.Get(0x794), Config.StringTable.Get(0x798), Config.StringTable.Get(0x79c), Config.StringTable.Get(0x7a0), Config.StringTable.Get(0x7a4), Config.StringTable.Get(0x7a8), Config.StringTable.Get(0x7ac), Config.StringTable.Get(0x7b0), Config.StringTable.Get(0x7b4), Config.StringTable.Get(0x7b8), Config.StringTable.Get(0x7bc) };
             hex = hex.ToUpper();
             int weight = 1;
             int value = 0;
@@ -317,7 +317,7 @@ namespace App.Drawing
             string hex = "";
             for (int i = 0; i <= size - 1; i++)
             {
-                hex += result[i].ToString(Config.StringTable.GetString(0x7c0));
+                hex += result[i].ToString(Config.StringTable.Get(0x7c0));
             }
             return hex;
         }
@@ -862,7 +862,7 @@ namespace App.Drawing
         public int ReadShortSafe(ref short value, string path)
         {
             int result;
-            IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.GetString(0x7c4));
+            IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.Get(0x7c4));
             WaitForSingleObject(semaphore, 0xffff);
             result = this.ReadShort(ref value, path);
             ReleaseSemaphore(semaphore, 1, 0);
@@ -873,7 +873,7 @@ namespace App.Drawing
         public int ReadIntPairSafe(ref int first, ref int second, string path)
         {
             int result;
-            IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.GetString(0x7c4));
+            IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.Get(0x7c4));
             WaitForSingleObject(semaphore, 0xffff);
             result = this.ReadIntPair(ref first, ref second, path);
             ReleaseSemaphore(semaphore, 1, 0);
@@ -884,7 +884,7 @@ namespace App.Drawing
         public int ReadDeviceIdSafe(ref int id, string path)
         {
             int result;
-            IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.GetString(0x7c4));
+            IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.Get(0x7c4));
             WaitForSingleObject(semaphore, 0xffff);
             result = this.ReadDeviceId(ref id, path);
             ReleaseSemaphore(semaphore, 1, 0);
@@ -895,7 +895,7 @@ namespace App.Drawing
         public int SetDeviceIdSafe(int id, string path)
         {
             int result;
-            IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.GetString(0x7c4));
+            IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.Get(0x7c4));
             WaitForSingleObject(semaphore, 0xffff);
             result = this.SetDeviceId(id, path);
             ReleaseSemaphore(semaphore, 1, 0);
@@ -923,7 +923,7 @@ namespace App.Drawing
                 return result;
             }
             this.ParsePassword(password1, password2, password);
-            IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.GetString(0x7c4));
+            IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.Get(0x7c4));
             WaitForSingleObject(semaphore, 0xffff);
             int misalignment = address % chunk;
             int head = chunk - misalignment;
@@ -1004,7 +1004,7 @@ namespace App.Drawing
                 return result;
             }
             this.ParsePassword(password1, password2, password);
-            IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.GetString(0x7c4));
+            IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.Get(0x7c4));
             WaitForSingleObject(semaphore, 0xffff);
             int index;
             for (index = 0; index < (length / chunk); index++)
@@ -1035,7 +1035,7 @@ namespace App.Drawing
         public int ScanDevicesSafe(int start, int id, int expected, ref string path)
         {
             int result;
-            IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.GetString(0x7c4));
+            IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.Get(0x7c4));
             WaitForSingleObject(semaphore, 0xffff);
             result = this.ScanDevices(start, id, expected, ref path);
             ReleaseSemaphore(semaphore, 1, 0);
@@ -1046,7 +1046,7 @@ namespace App.Drawing
         public int FindDeviceSafe(int index, ref string path)
         {
             int result;
-            IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.GetString(0x7c4));
+            IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.Get(0x7c4));
             WaitForSingleObject(semaphore, 0xffff);
             result = this.FindDevicePath(index, ref path);
             ReleaseSemaphore(semaphore, 1, 0);
@@ -1057,7 +1057,7 @@ namespace App.Drawing
         public int SetDeviceIdSafeB(int id, string path)
         {
             int result;
-            IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.GetString(0x7c4));
+            IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.Get(0x7c4));
             WaitForSingleObject(semaphore, 0xffff);
             result = this.SetDeviceIdB(id, path);
             ReleaseSemaphore(semaphore, 1, 0);
@@ -1069,7 +1069,7 @@ namespace App.Drawing
         {
             for (int length = value.Length; length <= 7; length++)
             {
-                value = Config.StringTable.GetString(0x2cc) + value;
+                value = Config.StringTable.Get(0x2cc) + value;
             }
             return value;
         }
@@ -1097,7 +1097,7 @@ namespace App.Drawing
                 return -81;
             }
             this.ParsePassword(password1, password2, password);
-            IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.GetString(0x7c4));
+            IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.Get(0x7c4));
             WaitForSingleObject(semaphore, 0xffff);
             result = this.ReadByteCore(ref value, address, password, path);
             ReleaseSemaphore(semaphore, 1, 0);
@@ -1160,7 +1160,7 @@ namespace App.Drawing
                 return -81;
             }
             this.ParsePassword(password1, password2, password);
-            IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.GetString(0x7c4));
+            IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.Get(0x7c4));
             WaitForSingleObject(semaphore, 0xffff);
             result = this.WriteByteCore(value, address, password, path);
             ReleaseSemaphore(semaphore, 1, 0);
@@ -1221,7 +1221,7 @@ namespace App.Drawing
             this.ParsePassword(password1, password2, password);
             this.ParsePassword(value1, value2, data);
             short address = 0x1f0;
-            IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.GetString(0x7c4));
+            IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.Get(0x7c4));
             WaitForSingleObject(semaphore, 0xffff);
             result = this.WriteBlock(data, address, 8, password, path, 0);
             ReleaseSemaphore(semaphore, 1, 0);
@@ -1237,7 +1237,7 @@ namespace App.Drawing
             this.ParsePassword(password1, password2, password);
             this.ParsePassword(value1, value2, data);
             short address = 0x1f8;
-            IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.GetString(0x7c4));
+            IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.Get(0x7c4));
             WaitForSingleObject(semaphore, 0xffff);
             result = this.WriteBlock(data, address, 8, password, path, 0);
             ReleaseSemaphore(semaphore, 1, 0);
@@ -1273,7 +1273,7 @@ namespace App.Drawing
             {
                 return -47;
             }
-            IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.GetString(0x7c4));
+            IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.Get(0x7c4));
             WaitForSingleObject(semaphore, 0xffff);
             int misalignment = address % chunk;
             int head = chunk - misalignment;
@@ -1360,7 +1360,7 @@ namespace App.Drawing
             {
                 return -47;
             }
-            IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.GetString(0x7c4));
+            IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.Get(0x7c4));
             WaitForSingleObject(semaphore, 0xffff);
             int index;
             for (index = 0; index < (length / chunk); index++)
@@ -1400,7 +1400,7 @@ namespace App.Drawing
             int result;
             byte[] key = new byte[0x10];
             this.HexToBytes(hex, ref key);
-            IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.GetString(0x7c4));
+            IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.Get(0x7c4));
             WaitForSingleObject(semaphore, 0xffff);
             result = this.SetKeyPart(key, 0, path, 8);
             if (result == 0)
@@ -1415,7 +1415,7 @@ namespace App.Drawing
         public int ReadBlockRaw(byte[] input, byte[] output, string path)
         {
             int result;
-            IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.GetString(0x7c4));
+            IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.Get(0x7c4));
             WaitForSingleObject(semaphore, 0xffff);
             result = this.TransformBlock(input, output, path, 0);
             ReleaseSemaphore(semaphore, 1, 0);
@@ -1436,7 +1436,7 @@ namespace App.Drawing
             byte[] output = new byte[size];
             RtlMoveMemory(source, text, byteCount);
             source.CopyTo(output, 0);
-            IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.GetString(0x7c4));
+            IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.Get(0x7c4));
             WaitForSingleObject(semaphore, 0xffff);
             for (int offset = 0; offset <= (size - 8); offset += 8)
             {
@@ -1451,7 +1451,7 @@ namespace App.Drawing
             hex = "";
             for (int i = 0; i < size; i++)
             {
-                hex = hex + output[i].ToString(Config.StringTable.GetString(0x7c0));
+                hex = hex + output[i].ToString(Config.StringTable.Get(0x7c0));
             }
             return result;
         }
@@ -1459,7 +1459,7 @@ namespace App.Drawing
         public int ReadDeviceSetting(int id, ref int value, string path)
         {
             int result;
-            IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.GetString(0x7c4));
+            IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.Get(0x7c4));
             WaitForSingleObject(semaphore, 0xffff);
             result = this.SetDeviceId(id, path);
             if (result == 0)
@@ -1474,7 +1474,7 @@ namespace App.Drawing
         public int ReadDeviceSettingB(int id, ref int value, string path)
         {
             int result;
-            IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.GetString(0x7c4));
+            IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.Get(0x7c4));
             WaitForSingleObject(semaphore, 0xffff);
             result = this.SetDeviceIdB(id, path);
             if (result == 0)
@@ -1489,7 +1489,7 @@ namespace App.Drawing
         public int GetDeviceStatus(string path)
         {
             int result;
-            IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.GetString(0x7c4));
+            IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.Get(0x7c4));
             WaitForSingleObject(semaphore, 0xffff);
             result = this.GetDeviceStatusCore(path);
             ReleaseSemaphore(semaphore, 1, 0);
@@ -1530,7 +1530,7 @@ namespace App.Drawing
             int result;
             byte[] key = new byte[0x10];
             this.HexToBytes(hex, ref key);
-            IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.GetString(0x7c4));
+            IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.Get(0x7c4));
             WaitForSingleObject(semaphore, 0xffff);
             result = this.SetKeyPartB(key, 0, path, 8);
             if (result == 0)
@@ -1545,7 +1545,7 @@ namespace App.Drawing
         public int ReadBlockRawB(byte[] input, byte[] output, string path)
         {
             int result;
-            IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.GetString(0x7c4));
+            IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.Get(0x7c4));
             WaitForSingleObject(semaphore, 0xffff);
             result = this.TransformBlockB(input, output, path, 0);
             ReleaseSemaphore(semaphore, 1, 0);
@@ -1566,7 +1566,7 @@ namespace App.Drawing
             byte[] output = new byte[size];
             RtlMoveMemory(source, text, byteCount);
             source.CopyTo(output, 0);
-            IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.GetString(0x7c4));
+            IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.Get(0x7c4));
             WaitForSingleObject(semaphore, 0xffff);
             for (int offset = 0; offset <= (size - 8); offset += 8)
             {
@@ -1581,7 +1581,7 @@ namespace App.Drawing
             hex = "";
             for (int i = 0; i < size; i++)
             {
-                hex = hex + output[i].ToString(Config.StringTable.GetString(0x7c0));
+                hex = hex + output[i].ToString(Config.StringTable.Get(0x7c0));
             }
             return result;
         }
@@ -1589,7 +1589,7 @@ namespace App.Drawing
         public int ReadShortChecked(ref short value, string path)
         {
             int result;
-            IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.GetString(0x7c4));
+            IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.Get(0x7c4));
             WaitForSingleObject(semaphore, 0xffff);
             result = this.ReadShortB(ref value, path);
             ReleaseSemaphore(semaphore, 1, 0);
@@ -1761,7 +1761,7 @@ namespace App.Drawing
         public int SetFlagFeature(bool flag, string path)
         {
             int result;
-            IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.GetString(0x7c4));
+            IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.Get(0x7c4));
             WaitForSingleObject(semaphore, 0xffff);
             result = this.SetFlagCore(flag, path);
             ReleaseSemaphore(semaphore, 1, 0);
@@ -1808,7 +1808,7 @@ namespace App.Drawing
         public int GetFeatureStatus(string path)
         {
             int result;
-            IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.GetString(0x7c4));
+            IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.Get(0x7c4));
             WaitForSingleObject(semaphore, 0xffff);
             result = this.GetFeatureStatusCore(path);
             ReleaseSemaphore(semaphore, 1, 0);
@@ -2290,7 +2290,7 @@ namespace App.Drawing
             string text = "";
             for (int i = 0; i < count; i++)
             {
-                text += data[i + offset].ToString(Config.StringTable.GetString(0x7c0));
+                text += data[i + offset].ToString(Config.StringTable.Get(0x7c0));
             }
             return text;
         }
@@ -2300,7 +2300,7 @@ namespace App.Drawing
             int result;
             byte[] firstBytes = new byte[0x20];
             byte[] rest = new byte[0x41];
-            IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.GetString(0x7c4));
+            IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.Get(0x7c4));
             WaitForSingleObject(semaphore, 0xffff);
             result = this.ReadKeyTripleCore(firstBytes, rest, path);
             ReleaseSemaphore(semaphore, 1, 0);
@@ -2310,8 +2310,8 @@ namespace App.Drawing
             third = "";
             for (int i = 0; i < 0x20; i++)
             {
-                second = second + rest[i + 1].ToString(Config.StringTable.GetString(0x7c0));
-                third = third + rest[(i + 1) + 0x20].ToString(Config.StringTable.GetString(0x7c0));
+                second = second + rest[i + 1].ToString(Config.StringTable.Get(0x7c0));
+                third = third + rest[(i + 1) + 0x20].ToString(Config.StringTable.Get(0x7c0));
             }
             return result;
         }
@@ -2327,7 +2327,7 @@ namespace App.Drawing
             this.HexToBytes(second, ref secondBytes);
             this.HexToBytes(third, ref thirdBytes);
             RtlMoveMemory(textBytes, text, 80);
-            IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.GetString(0x7c4));
+            IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.Get(0x7c4));
             WaitForSingleObject(semaphore, 0xffff);
             result = this.WriteKeyTripleCore(firstBytes, secondBytes, thirdBytes, textBytes, path);
             ReleaseSemaphore(semaphore, 1, 0);
@@ -2341,7 +2341,7 @@ namespace App.Drawing
             byte[] firstBytes = new byte[0x20];
             byte[] secondBytes = new byte[0x20];
             byte[] textBytes = new byte[80];
-            IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.GetString(0x7c4));
+            IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.Get(0x7c4));
             WaitForSingleObject(semaphore, 0xffff);
             result = this.ReadKeyTripleBCore(firstBytes, secondBytes, textBytes, path);
             ReleaseSemaphore(semaphore, 1, 0);
@@ -2358,7 +2358,7 @@ namespace App.Drawing
         {
             int result;
             byte[] data = new byte[0x10];
-            IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.GetString(0x7c4));
+            IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.Get(0x7c4));
             WaitForSingleObject(semaphore, 0xffff);
             result = this.ReadKeyBytesCore(data, path);
             ReleaseSemaphore(semaphore, 1, 0);
@@ -2374,7 +2374,7 @@ namespace App.Drawing
             int outputOffset = 0;
             byte[] chunk = new byte[0xe1];
             byte[] encrypted = new byte[0xe1];
-            IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.GetString(0x7c4));
+            IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.Get(0x7c4));
             WaitForSingleObject(semaphore, 0xffff);
             while (length > 0)
             {
@@ -2416,7 +2416,7 @@ namespace App.Drawing
             int outputOffset = 0;
             byte[] chunk = new byte[0xe1];
             byte[] decrypted = new byte[0xe1];
-            IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.GetString(0x7c4));
+            IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.Get(0x7c4));
             WaitForSingleObject(semaphore, 0xffff);
             while (length > 0)
             {
@@ -2463,7 +2463,7 @@ namespace App.Drawing
             byte[] output = new byte[total];
             byte[] input = new byte[remaining];
             RtlMoveMemory(input, text, remaining);
-            IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.GetString(0x7c4));
+            IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.Get(0x7c4));
             WaitForSingleObject(semaphore, 0xffff);
             while (remaining > 0)
             {
@@ -2511,7 +2511,7 @@ namespace App.Drawing
             byte[] input = new byte[remaining];
             byte[] output = new byte[total];
             this.HexToBytes(hex, ref input);
-            IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.GetString(0x7c4));
+            IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.Get(0x7c4));
             WaitForSingleObject(semaphore, 0xffff);
             while (remaining > 0)
             {
@@ -2552,7 +2552,7 @@ namespace App.Drawing
         public int WriteKeyPairD(string first, string second, string path)
         {
             int result;
-            IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.GetString(0x7c4));
+            IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.Get(0x7c4));
             WaitForSingleObject(semaphore, 0xffff);
             result = this.WriteKeyPairDCore(first, second, path);
             ReleaseSemaphore(semaphore, 1, 0);
@@ -2597,7 +2597,7 @@ namespace App.Drawing
             int result;
             byte[] data = new byte[8];
             this.HexToBytes(hex, ref data);
-            IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.GetString(0x7c4));
+            IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.Get(0x7c4));
             WaitForSingleObject(semaphore, 0xffff);
             result = this.WriteDeviceBlockCore(data, path);
             ReleaseSemaphore(semaphore, 1, 0);
@@ -2629,7 +2629,7 @@ namespace App.Drawing
             hex = "";
             for (int i = 0; i < 8; i++)
             {
-                hex = hex + response[i].ToString(Config.StringTable.GetString(0x7c0));
+                hex = hex + response[i].ToString(Config.StringTable.Get(0x7c0));
             }
             return 0;
         }
@@ -2637,7 +2637,7 @@ namespace App.Drawing
         public int ReadDeviceBytesB(ref string hex, string path)
         {
             int result;
-            IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.GetString(0x7c4));
+            IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.Get(0x7c4));
             WaitForSingleObject(semaphore, 0xffff);
             result = this.ReadDeviceBytesCore(ref hex, path);
             ReleaseSemaphore(semaphore, 1, 0);
@@ -2648,13 +2648,13 @@ namespace App.Drawing
         public string FormatSerialNumber(string hex)
         {
             string text;
-            text = (0x7d0 + this.HexToUInt(hex.Substring(0, 2))).ToString() + Config.StringTable.GetString(0x7c8);
-            text = text + this.HexToUInt(hex.Substring(2, 2)).ToString() + Config.StringTable.GetString(0x7cc);
-            text = text + this.HexToUInt(hex.Substring(4, 2)).ToString() + Config.StringTable.GetString(0x7d0);
-            text = text + this.HexToUInt(hex.Substring(6, 2)).ToString() + Config.StringTable.GetString(0x7d4);
-            text = text + this.HexToUInt(hex.Substring(8, 2)).ToString() + Config.StringTable.GetString(0x7d8);
-            text = text + this.HexToUInt(hex.Substring(10, 2)).ToString() + Config.StringTable.GetString(0x7dc);
-            text = text + Config.StringTable.GetString(0x7e0) + this.HexToUInt(hex.Substring(12, 4)).ToString();
+            text = (0x7d0 + this.HexToUInt(hex.Substring(0, 2))).ToString() + Config.StringTable.Get(0x7c8);
+            text = text + this.HexToUInt(hex.Substring(2, 2)).ToString() + Config.StringTable.Get(0x7cc);
+            text = text + this.HexToUInt(hex.Substring(4, 2)).ToString() + Config.StringTable.Get(0x7d0);
+            text = text + this.HexToUInt(hex.Substring(6, 2)).ToString() + Config.StringTable.Get(0x7d4);
+            text = text + this.HexToUInt(hex.Substring(8, 2)).ToString() + Config.StringTable.Get(0x7d8);
+            text = text + this.HexToUInt(hex.Substring(10, 2)).ToString() + Config.StringTable.Get(0x7dc);
+            text = text + Config.StringTable.Get(0x7e0) + this.HexToUInt(hex.Substring(12, 4)).ToString();
             return text;
         }
 
@@ -2709,7 +2709,7 @@ namespace App.Drawing
             this.ParsePassword(password1, password2, password);
             this.ParsePassword(value1, value2, data);
             short address = 0;
-            IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.GetString(0x7c4));
+            IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.Get(0x7c4));
             WaitForSingleObject(semaphore, 0xffff);
             result = this.WriteSmallBlock(data, address, 8, password, path);
             ReleaseSemaphore(semaphore, 1, 0);
@@ -2796,7 +2796,7 @@ namespace App.Drawing
             {
                 value = 0xe5;
             }
-            IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.GetString(0x7c4));
+            IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.Get(0x7c4));
             WaitForSingleObject(semaphore, 0xffff);
             result = this.WriteSmallFlagCore(value, password, path);
             ReleaseSemaphore(semaphore, 1, 0);
@@ -2807,7 +2807,7 @@ namespace App.Drawing
         public int ReadSmallFlagB(ref bool flag, string path)
         {
             int result;
-            IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.GetString(0x7c4));
+            IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.Get(0x7c4));
             WaitForSingleObject(semaphore, 0xffff);
             result = this.ReadSmallFlagCore(ref flag, path);
             ReleaseSemaphore(semaphore, 1, 0);
@@ -2871,7 +2871,7 @@ namespace App.Drawing
         public int WriteLargeBlock(bool flag, byte[] data, int length, string path)
         {
             int chunkSize;
-            IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.GetString(0x7c4));
+            IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.Get(0x7c4));
             if (flag)
             {
                 chunkSize = 0xf8;
@@ -2970,7 +2970,7 @@ namespace App.Drawing
             {
                 return -79;
             }
-            IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.GetString(0x7c4));
+            IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.Get(0x7c4));
             WaitForSingleObject(semaphore, 0xffff);
             result = this.SendStringCore(text, length, path);
             ReleaseSemaphore(semaphore, 1, 0);
@@ -3000,7 +3000,7 @@ namespace App.Drawing
             {
                 return ErrorKeyTooLong;
             }
-            IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.GetString(0x7c4));
+            IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.Get(0x7c4));
             WaitForSingleObject(semaphore, 0xffff);
             result = this.ExecuteByteCommandCore(firstBytes, firstBytes.Length, secondBytes, secondBytes.Length, ref output, path);
             ReleaseSemaphore(semaphore, 1, 0);
@@ -3024,7 +3024,7 @@ namespace App.Drawing
             {
                 return ErrorKeyTooLong;
             }
-            IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.GetString(0x7c4));
+            IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.Get(0x7c4));
             WaitForSingleObject(semaphore, 0xffff);
             result = this.SendPairCore(hex, path);
             ReleaseSemaphore(semaphore, 1, 0);
@@ -3057,7 +3057,7 @@ namespace App.Drawing
         public int WriteDataStream(byte[] data, int address, int length, string path)
         {
             int result = 0;
-            IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.GetString(0x7c4));
+            IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.Get(0x7c4));
             WaitForSingleObject(semaphore, 0xffff);
             for (int offset = 0; offset < length; offset += 0xf9)
             {
@@ -3095,7 +3095,7 @@ namespace App.Drawing
         public int ReadDataStream(byte[] data, int address, int length, string path)
         {
             int result = 0;
-            IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.GetString(0x7c4));
+            IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.Get(0x7c4));
             WaitForSingleObject(semaphore, 0xffff);
             for (int offset = 0; offset < length; offset += 0xf9)
             {
@@ -3139,7 +3139,7 @@ namespace App.Drawing
             int result = 0;
             byte lastLength = 0;
             int offset = 0;
-            IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.GetString(0x7c4));
+            IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.Get(0x7c4));
             WaitForSingleObject(semaphore, 0xffff);
             while (lastLength == 0)
             {
@@ -3168,7 +3168,7 @@ namespace App.Drawing
         public int WriteAllPackets(byte[] data, int length, string path)
         {
             int result = 0;
-            IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.GetString(0x7c4));
+            IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.Get(0x7c4));
             WaitForSingleObject(semaphore, 0xffff);
             for (int offset = 0; offset < length; offset += 0xfb)
             {
@@ -3216,7 +3216,7 @@ namespace App.Drawing
             padded = value;
             for (int length = value.Length; length < 8; length++)
             {
-                padded = Config.StringTable.GetString(0x2cc) + padded;
+                padded = Config.StringTable.Get(0x2cc) + padded;
             }
         }
 
@@ -3227,7 +3227,7 @@ namespace App.Drawing
             string padded2 = "";
             this.PadName(name1, ref padded1);
             this.PadName(name2, ref padded2);
-            IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.GetString(0x7c4));
+            IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.Get(0x7c4));
             WaitForSingleObject(semaphore, 0xffff);
             for (uint offset = 0; offset < length; offset += 0xe8)
             {
@@ -3269,7 +3269,7 @@ namespace App.Drawing
             string padded2 = "";
             this.PadName(name1, ref padded1);
             this.PadName(name2, ref padded2);
-            IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.GetString(0x7c4));
+            IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.Get(0x7c4));
             WaitForSingleObject(semaphore, 0xffff);
             for (uint offset = 0; offset < length; offset += 0xe8)
             {
@@ -3325,7 +3325,7 @@ namespace App.Drawing
             this.PadName(name2, ref padded2);
             this.PadName(name3, ref padded3);
             this.PadName(name4, ref padded4);
-            IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.GetString(0x7c4));
+            IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.Get(0x7c4));
             WaitForSingleObject(semaphore, 0xffff);
             result = this.SendNamedBlock(secure, padded1, padded2, padded3, padded4, path);
             ReleaseSemaphore(semaphore, 1, 0);
@@ -3355,7 +3355,7 @@ namespace App.Drawing
         public int ReadDeviceCount(ref int count, string path)
         {
             int result;
-            IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.GetString(0x7c4));
+            IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.Get(0x7c4));
             WaitForSingleObject(semaphore, 0xffff);
             result = this.ReadDeviceCountCore(ref count, path);
             ReleaseSemaphore(semaphore, 1, 0);
@@ -3392,7 +3392,7 @@ namespace App.Drawing
             {
                 Array.Copy(input, 0, request, 2, inputLength);
             }
-            IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.GetString(0x7c4));
+            IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.Get(0x7c4));
             WaitForSingleObject(semaphore, 0xffff);
             result = this.Transfer(request, inputLength + 1, response, outputLength + 2, path);
             ReleaseSemaphore(semaphore, 1, 0);

@@ -136,23 +136,23 @@ namespace App.Drawing
                     PartFeature.ColorIndex = (short)CadExtensions2.ParseIntOrZero(row.Cells[2].Value.ToString().Trim());
                     PartFeature.LinetypeName = row.Cells[3].Value.ToString().Trim();
                     string strTmp = row.Cells[4].Value.ToString().Trim();
-                    if (strTmp == Config.StringTable.GetMessageString(740)) PartFeature.LineWeight = LineWeight.LineWeight000;
-                    else if (strTmp == Config.StringTable.GetMessageString(744)) PartFeature.LineWeight = LineWeight.LineWeight005;
-                    else if (strTmp == Config.StringTable.GetMessageString(748)) PartFeature.LineWeight = LineWeight.LineWeight009;
-                    else if (strTmp == Config.StringTable.GetMessageString(752)) PartFeature.LineWeight = LineWeight.LineWeight013;
-                    else if (strTmp == Config.StringTable.GetMessageString(756)) PartFeature.LineWeight = LineWeight.LineWeight015;
-                    else if (strTmp == Config.StringTable.GetMessageString(760)) PartFeature.LineWeight = LineWeight.LineWeight018;
-                    else if (strTmp == Config.StringTable.GetMessageString(764)) PartFeature.LineWeight = LineWeight.LineWeight020;
-                    else if (strTmp == Config.StringTable.GetMessageString(768)) PartFeature.LineWeight = LineWeight.LineWeight025;
-                    else if (strTmp == Config.StringTable.GetMessageString(772)) PartFeature.LineWeight = LineWeight.LineWeight030;
-                    else if (strTmp == Config.StringTable.GetMessageString(776)) PartFeature.LineWeight = LineWeight.LineWeight035;
-                    else if (strTmp == Config.StringTable.GetMessageString(780)) PartFeature.LineWeight = LineWeight.LineWeight040;
-                    else if (strTmp == Config.StringTable.GetMessageString(784)) PartFeature.LineWeight = LineWeight.LineWeight050;
-                    else if (strTmp == Config.StringTable.GetMessageString(788)) PartFeature.LineWeight = LineWeight.LineWeight053;
-                    else if (strTmp == Config.StringTable.GetMessageString(792)) PartFeature.LineWeight = LineWeight.LineWeight060;
-                    else if (strTmp == Config.StringTable.GetMessageString(796)) PartFeature.LineWeight = LineWeight.LineWeight070;
-                    else if (strTmp == Config.StringTable.GetMessageString(800)) PartFeature.LineWeight = LineWeight.LineWeight080;
-                    else if (strTmp == Config.StringTable.GetMessageString(804)) PartFeature.LineWeight = LineWeight.LineWeight090;
+                    if (strTmp == Config.StringTable.Get(740)) PartFeature.LineWeight = LineWeight.LineWeight000;
+                    else if (strTmp == Config.StringTable.Get(744)) PartFeature.LineWeight = LineWeight.LineWeight005;
+                    else if (strTmp == Config.StringTable.Get(748)) PartFeature.LineWeight = LineWeight.LineWeight009;
+                    else if (strTmp == Config.StringTable.Get(752)) PartFeature.LineWeight = LineWeight.LineWeight013;
+                    else if (strTmp == Config.StringTable.Get(756)) PartFeature.LineWeight = LineWeight.LineWeight015;
+                    else if (strTmp == Config.StringTable.Get(760)) PartFeature.LineWeight = LineWeight.LineWeight018;
+                    else if (strTmp == Config.StringTable.Get(764)) PartFeature.LineWeight = LineWeight.LineWeight020;
+                    else if (strTmp == Config.StringTable.Get(768)) PartFeature.LineWeight = LineWeight.LineWeight025;
+                    else if (strTmp == Config.StringTable.Get(772)) PartFeature.LineWeight = LineWeight.LineWeight030;
+                    else if (strTmp == Config.StringTable.Get(776)) PartFeature.LineWeight = LineWeight.LineWeight035;
+                    else if (strTmp == Config.StringTable.Get(780)) PartFeature.LineWeight = LineWeight.LineWeight040;
+                    else if (strTmp == Config.StringTable.Get(784)) PartFeature.LineWeight = LineWeight.LineWeight050;
+                    else if (strTmp == Config.StringTable.Get(788)) PartFeature.LineWeight = LineWeight.LineWeight053;
+                    else if (strTmp == Config.StringTable.Get(792)) PartFeature.LineWeight = LineWeight.LineWeight060;
+                    else if (strTmp == Config.StringTable.Get(796)) PartFeature.LineWeight = LineWeight.LineWeight070;
+                    else if (strTmp == Config.StringTable.Get(800)) PartFeature.LineWeight = LineWeight.LineWeight080;
+                    else if (strTmp == Config.StringTable.Get(804)) PartFeature.LineWeight = LineWeight.LineWeight090;
                     if ((bool)row.Cells[5].Value) PartFeature.IsOn = true;
                     else PartFeature.IsOn = false;
                     PartFeature.Description = row.Cells[6].Value.ToString().Trim();
@@ -169,8 +169,8 @@ namespace App.Drawing
             int i = 0;
             foreach (System.Windows.Forms.InputLanguage language in inputLanguages)
             {
-                cmBefKBInSet.Items.Add(i.ToString() + Config.StringTable.GetMessageString(492) + language.LayoutName);
-                cmAfKBInSet.Items.Add(i.ToString() + Config.StringTable.GetMessageString(492) + language.LayoutName);
+                cmBefKBInSet.Items.Add(i.ToString() + Config.StringTable.Get(492) + language.LayoutName);
+                cmAfKBInSet.Items.Add(i.ToString() + Config.StringTable.Get(492) + language.LayoutName);
                 i++;
             }
             cmBefKBInSet.SelectedIndex = DrawingSettings.SelectionCount < i ? DrawingSettings.SelectionCount : -1;
@@ -210,9 +210,9 @@ namespace App.Drawing
             if (DrawingSettings.OffsetX == 0)
                 cbLetAllPartLayer.Checked = true;
             else cbLetAllPartLayer.Checked = false;
-            txPartHigh.Text = DrawingSettings.DpiValue.ToString(Config.StringTable.GetMessageString(3244));
-            txPartWidth.Text = DrawingSettings.LineSpacing.ToString(Config.StringTable.GetMessageString(640));
-            txSpecHigh.Text = DrawingSettings.PageWidth.ToString(Config.StringTable.GetMessageString(3244));
+            txPartHigh.Text = DrawingSettings.DpiValue.ToString(Config.StringTable.Get(3244));
+            txPartWidth.Text = DrawingSettings.LineSpacing.ToString(Config.StringTable.Get(640));
+            txSpecHigh.Text = DrawingSettings.PageWidth.ToString(Config.StringTable.Get(3244));
 
             int iIndex = 0;
             for (int i1 = 0; i1 < DrawingSettings.PageItems.Count; i1++)
@@ -260,7 +260,7 @@ namespace App.Drawing
                 if (txEndTag.Text.ToUpper() == lbItem.ToString().ToUpper())
                 {
                     bRepeatTxt = true;
-                    MessageBox.Show(Config.StringTable.GetMessageString(3700) + lbItem.ToString() + Config.StringTable.GetMessageString(2080));
+                    MessageBox.Show(Config.StringTable.Get(3700) + lbItem.ToString() + Config.StringTable.Get(2080));
                 }
             }
             if (!bRepeatTxt)
@@ -289,7 +289,7 @@ namespace App.Drawing
         }
         private void linkauthor_LinkClicked(System.Object sender, System.Windows.Forms.LinkLabelLinkClickedEventArgs e)
         {
-            System.Diagnostics.Process.Start(Config.StringTable.GetMessageString(3704), Config.StringTable.GetMessageString(560));
+            System.Diagnostics.Process.Start(Config.StringTable.Get(3704), Config.StringTable.Get(560));
         }
         private void btEixt_Click(System.Object sender, System.EventArgs e)
         {
@@ -313,7 +313,7 @@ namespace App.Drawing
         private void 添加部件代码ToolStripMenuItem_Click(System.Object sender, EventArgs e)
         {
             LayerPropertiesForm frmasep = new LayerPropertiesForm();
-            frmasep.Text = Config.StringTable.GetMessageString(3708);
+            frmasep.Text = Config.StringTable.Get(3708);
             frmasep.StartPosition = FormStartPosition.CenterScreen;
             frmasep.SetDefaultValues();
             Autodesk.AutoCAD.ApplicationServices.Application.ShowModalDialog(frmasep);
@@ -331,10 +331,10 @@ namespace App.Drawing
             if (frmasep.IsPlottable) dgPartFeature.Rows[i].Cells[5].Value = true;
             else dgPartFeature.Rows[i].Cells[5].Value = false;
             dgPartFeature.Rows[i].Cells[6].Value = frmasep.Description;
-            String strbuf = frmasep.EntryName + Config.StringTable.GetMessageString(3712) + frmasep.LinetypeName +
-                Config.StringTable.GetMessageString(3712) + frmasep.ColorIndex.ToString() +
-                Config.StringTable.GetMessageString(3712) + frmasep.Lineweight + Config.StringTable.GetMessageString(3712) + frmasep.IsPlottable.ToString() +
-                Config.StringTable.GetMessageString(3712) + frmasep.Description;
+            String strbuf = frmasep.EntryName + Config.StringTable.Get(3712) + frmasep.LinetypeName +
+                Config.StringTable.Get(3712) + frmasep.ColorIndex.ToString() +
+                Config.StringTable.Get(3712) + frmasep.Lineweight + Config.StringTable.Get(3712) + frmasep.IsPlottable.ToString() +
+                Config.StringTable.Get(3712) + frmasep.Description;
             DrawingSettings.PageTitles.Add(strbuf);
         }
         private void 修改部件代码ToolStripMenuItem_Click(System.Object sender, EventArgs e)
@@ -350,7 +350,7 @@ namespace App.Drawing
             String strDimStyle = dgPartFeature.Rows[iSelectDGVPF].Cells[6].Value.ToString();
 
             LayerPropertiesForm frmasep = new LayerPropertiesForm();
-            frmasep.Text = Config.StringTable.GetMessageString(3716);
+            frmasep.Text = Config.StringTable.Get(3716);
             frmasep.StartPosition = FormStartPosition.CenterScreen;
             frmasep.LoadValues(strPartCode, strTextHigh, strTextWid, strDimStyle, iTextSize, strAlign);
             Autodesk.AutoCAD.ApplicationServices.Application.ShowModalDialog(frmasep);
@@ -364,13 +364,13 @@ namespace App.Drawing
             if (frmasep.IsPlottable) dgPartFeature.Rows[iSelectDGVPF].Cells[5].Value = true;
             else dgPartFeature.Rows[iSelectDGVPF].Cells[5].Value = false;
             dgPartFeature.Rows[iSelectDGVPF].Cells[6].Value = frmasep.Description;
-            String strbuf = frmasep.EntryName + Config.StringTable.GetMessageString(3712) + frmasep.LinetypeName +
-                Config.StringTable.GetMessageString(3712) + frmasep.ColorIndex.ToString() + Config.StringTable.GetMessageString(3712) +
-                frmasep.Lineweight + Config.StringTable.GetMessageString(3712) + frmasep.IsPlottable.ToString() + Config.StringTable.GetMessageString(3712)
+            String strbuf = frmasep.EntryName + Config.StringTable.Get(3712) + frmasep.LinetypeName +
+                Config.StringTable.Get(3712) + frmasep.ColorIndex.ToString() + Config.StringTable.Get(3712) +
+                frmasep.Lineweight + Config.StringTable.Get(3712) + frmasep.IsPlottable.ToString() + Config.StringTable.Get(3712)
                 + frmasep.Description;
             for (int i = 0; i < DrawingSettings.PageTitles.Count; i++)
             {
-                if (DrawingSettings.PageTitles[i].StartsWith(strPartCode + Config.StringTable.GetMessageString(3712)))
+                if (DrawingSettings.PageTitles[i].StartsWith(strPartCode + Config.StringTable.Get(3712)))
                 {
                     DrawingSettings.PageTitles[i] = strbuf;
                     i = DrawingSettings.PageTitles.Count + 1;
@@ -383,7 +383,7 @@ namespace App.Drawing
             String strPartCode = dgPartFeature.Rows[iSelectDGVPF].Cells[1].Value.ToString();
             for (int i = 0; i < DrawingSettings.PageTitles.Count; i++)
             {
-                if (DrawingSettings.PageTitles[i].StartsWith(strPartCode + Config.StringTable.GetMessageString(3712)))
+                if (DrawingSettings.PageTitles[i].StartsWith(strPartCode + Config.StringTable.Get(3712)))
                 {
                     DrawingSettings.PageTitles.RemoveAt(i);
                     i = DrawingSettings.PageTitles.Count + 1;
@@ -472,28 +472,28 @@ namespace App.Drawing
             // 
             this.lblBefKB.AutoSize = true;
             this.lblBefKB.Location = new System.Drawing.Point(6, 29);
-            this.lblBefKB.Name = Config.StringTable.GetMessageString(3496);
+            this.lblBefKB.Name = Config.StringTable.Get(3496);
             this.lblBefKB.Size = new System.Drawing.Size(113, 12);
             this.lblBefKB.TabIndex = 0;
-            this.lblBefKB.Text = Config.StringTable.GetMessageString(3720);
+            this.lblBefKB.Text = Config.StringTable.Get(3720);
             // 
             // lblAftKB
             // 
             this.lblAftKB.AutoSize = true;
             this.lblAftKB.Location = new System.Drawing.Point(6, 61);
-            this.lblAftKB.Name = Config.StringTable.GetMessageString(3504);
+            this.lblAftKB.Name = Config.StringTable.Get(3504);
             this.lblAftKB.Size = new System.Drawing.Size(113, 12);
             this.lblAftKB.TabIndex = 1;
-            this.lblAftKB.Text = Config.StringTable.GetMessageString(3724);
+            this.lblAftKB.Text = Config.StringTable.Get(3724);
             // 
             // btOK
             // 
-            this.btOK.Font = new System.Drawing.Font(Config.StringTable.GetMessageString(3484), 10F);
+            this.btOK.Font = new System.Drawing.Font(Config.StringTable.Get(3484), 10F);
             this.btOK.Location = new System.Drawing.Point(600, 473);
-            this.btOK.Name = Config.StringTable.GetMessageString(3580);
+            this.btOK.Name = Config.StringTable.Get(3580);
             this.btOK.Size = new System.Drawing.Size(49, 26);
             this.btOK.TabIndex = 2;
-            this.btOK.Text = Config.StringTable.GetMessageString(3672);
+            this.btOK.Text = Config.StringTable.Get(3672);
             this.btOK.UseVisualStyleBackColor = true;
             this.btOK.Click += new System.EventHandler(this.btOK_Click);
             // 
@@ -501,7 +501,7 @@ namespace App.Drawing
             // 
             this.cmBefKBInSet.FormattingEnabled = true;
             this.cmBefKBInSet.Location = new System.Drawing.Point(124, 26);
-            this.cmBefKBInSet.Name = Config.StringTable.GetMessageString(3728);
+            this.cmBefKBInSet.Name = Config.StringTable.Get(3728);
             this.cmBefKBInSet.Size = new System.Drawing.Size(191, 20);
             this.cmBefKBInSet.TabIndex = 4;
             // 
@@ -509,7 +509,7 @@ namespace App.Drawing
             // 
             this.cmAfKBInSet.FormattingEnabled = true;
             this.cmAfKBInSet.Location = new System.Drawing.Point(124, 58);
-            this.cmAfKBInSet.Name = Config.StringTable.GetMessageString(3732);
+            this.cmAfKBInSet.Name = Config.StringTable.Get(3732);
             this.cmAfKBInSet.Size = new System.Drawing.Size(191, 20);
             this.cmAfKBInSet.TabIndex = 5;
             // 
@@ -525,11 +525,11 @@ namespace App.Drawing
             this.gbInput.Controls.Add(this.cmAfKBInSet);
             this.gbInput.Controls.Add(this.cmBefKBInSet);
             this.gbInput.Location = new System.Drawing.Point(6, 6);
-            this.gbInput.Name = Config.StringTable.GetMessageString(3736);
+            this.gbInput.Name = Config.StringTable.Get(3736);
             this.gbInput.Size = new System.Drawing.Size(532, 379);
             this.gbInput.TabIndex = 7;
             this.gbInput.TabStop = false;
-            this.gbInput.Text = Config.StringTable.GetMessageString(3740);
+            this.gbInput.Text = Config.StringTable.Get(3740);
             // 
             // gbFont
             // 
@@ -537,30 +537,30 @@ namespace App.Drawing
             this.gbFont.Controls.Add(this.rbFontTwo);
             this.gbFont.Controls.Add(this.rbFontOne);
             this.gbFont.Location = new System.Drawing.Point(164, 90);
-            this.gbFont.Name = Config.StringTable.GetMessageString(3744);
+            this.gbFont.Name = Config.StringTable.Get(3744);
             this.gbFont.Size = new System.Drawing.Size(125, 95);
             this.gbFont.TabIndex = 16;
             this.gbFont.TabStop = false;
-            this.gbFont.Text = Config.StringTable.GetMessageString(3748);
+            this.gbFont.Text = Config.StringTable.Get(3748);
             // 
             // rbFontThe
             // 
             this.rbFontThe.AutoSize = true;
             this.rbFontThe.Location = new System.Drawing.Point(6, 73);
-            this.rbFontThe.Name = Config.StringTable.GetMessageString(3752);
+            this.rbFontThe.Name = Config.StringTable.Get(3752);
             this.rbFontThe.Size = new System.Drawing.Size(83, 16);
             this.rbFontThe.TabIndex = 2;
-            this.rbFontThe.Text = Config.StringTable.GetMessageString(3756);
+            this.rbFontThe.Text = Config.StringTable.Get(3756);
             this.rbFontThe.UseVisualStyleBackColor = true;
             // 
             // rbFontTwo
             // 
             this.rbFontTwo.AutoSize = true;
             this.rbFontTwo.Location = new System.Drawing.Point(7, 47);
-            this.rbFontTwo.Name = Config.StringTable.GetMessageString(3760);
+            this.rbFontTwo.Name = Config.StringTable.Get(3760);
             this.rbFontTwo.Size = new System.Drawing.Size(71, 16);
             this.rbFontTwo.TabIndex = 1;
-            this.rbFontTwo.Text = Config.StringTable.GetMessageString(3764);
+            this.rbFontTwo.Text = Config.StringTable.Get(3764);
             this.rbFontTwo.UseVisualStyleBackColor = true;
             // 
             // rbFontOne
@@ -568,11 +568,11 @@ namespace App.Drawing
             this.rbFontOne.AutoSize = true;
             this.rbFontOne.Checked = true;
             this.rbFontOne.Location = new System.Drawing.Point(7, 25);
-            this.rbFontOne.Name = Config.StringTable.GetMessageString(3768);
+            this.rbFontOne.Name = Config.StringTable.Get(3768);
             this.rbFontOne.Size = new System.Drawing.Size(77, 16);
             this.rbFontOne.TabIndex = 0;
             this.rbFontOne.TabStop = true;
-            this.rbFontOne.Text = Config.StringTable.GetMessageString(3772);
+            this.rbFontOne.Text = Config.StringTable.Get(3772);
             this.rbFontOne.UseVisualStyleBackColor = true;
             // 
             // gbFormat
@@ -582,11 +582,11 @@ namespace App.Drawing
             this.gbFormat.Controls.Add(this.cbtxSame);
             this.gbFormat.Controls.Add(this.cbFormatActive);
             this.gbFormat.Location = new System.Drawing.Point(299, 90);
-            this.gbFormat.Name = Config.StringTable.GetMessageString(3776);
+            this.gbFormat.Name = Config.StringTable.Get(3776);
             this.gbFormat.Size = new System.Drawing.Size(192, 111);
             this.gbFormat.TabIndex = 14;
             this.gbFormat.TabStop = false;
-            this.gbFormat.Text = Config.StringTable.GetMessageString(3780);
+            this.gbFormat.Text = Config.StringTable.Get(3780);
             // 
             // cbNewLayer
             // 
@@ -594,10 +594,10 @@ namespace App.Drawing
             this.cbNewLayer.Checked = true;
             this.cbNewLayer.CheckState = System.Windows.Forms.CheckState.Checked;
             this.cbNewLayer.Location = new System.Drawing.Point(6, 17);
-            this.cbNewLayer.Name = Config.StringTable.GetMessageString(3784);
+            this.cbNewLayer.Name = Config.StringTable.Get(3784);
             this.cbNewLayer.Size = new System.Drawing.Size(120, 16);
             this.cbNewLayer.TabIndex = 17;
-            this.cbNewLayer.Text = Config.StringTable.GetMessageString(3788);
+            this.cbNewLayer.Text = Config.StringTable.Get(3788);
             this.cbNewLayer.UseVisualStyleBackColor = true;
             // 
             // cbtxAlign
@@ -606,48 +606,48 @@ namespace App.Drawing
             this.cbtxAlign.Checked = true;
             this.cbtxAlign.CheckState = System.Windows.Forms.CheckState.Checked;
             this.cbtxAlign.Location = new System.Drawing.Point(6, 78);
-            this.cbtxAlign.Name = Config.StringTable.GetMessageString(3792);
+            this.cbtxAlign.Name = Config.StringTable.Get(3792);
             this.cbtxAlign.Size = new System.Drawing.Size(150, 16);
             this.cbtxAlign.TabIndex = 17;
-            this.cbtxAlign.Text = Config.StringTable.GetMessageString(3796);
+            this.cbtxAlign.Text = Config.StringTable.Get(3796);
             this.cbtxAlign.UseVisualStyleBackColor = true;
             // 
             // cbtxSame
             // 
             this.cbtxSame.AutoSize = true;
             this.cbtxSame.Location = new System.Drawing.Point(6, 58);
-            this.cbtxSame.Name = Config.StringTable.GetMessageString(3800);
+            this.cbtxSame.Name = Config.StringTable.Get(3800);
             this.cbtxSame.Size = new System.Drawing.Size(162, 16);
             this.cbtxSame.TabIndex = 11;
-            this.cbtxSame.Text = Config.StringTable.GetMessageString(3804);
+            this.cbtxSame.Text = Config.StringTable.Get(3804);
             this.cbtxSame.UseVisualStyleBackColor = true;
             // 
             // cbFormatActive
             // 
             this.cbFormatActive.AutoSize = true;
             this.cbFormatActive.Location = new System.Drawing.Point(6, 38);
-            this.cbFormatActive.Name = Config.StringTable.GetMessageString(3808);
+            this.cbFormatActive.Name = Config.StringTable.Get(3808);
             this.cbFormatActive.Size = new System.Drawing.Size(144, 16);
             this.cbFormatActive.TabIndex = 10;
-            this.cbFormatActive.Text = Config.StringTable.GetMessageString(3812);
+            this.cbFormatActive.Text = Config.StringTable.Get(3812);
             this.cbFormatActive.UseVisualStyleBackColor = true;
             // 
             // lblWeiXin
             // 
             this.lblWeiXin.AutoSize = true;
-            this.lblWeiXin.Font = new System.Drawing.Font(Config.StringTable.GetMessageString(3484), 10F);
+            this.lblWeiXin.Font = new System.Drawing.Font(Config.StringTable.Get(3484), 10F);
             this.lblWeiXin.ForeColor = System.Drawing.Color.Fuchsia;
             this.lblWeiXin.Location = new System.Drawing.Point(170, 349);
-            this.lblWeiXin.Name = Config.StringTable.GetMessageString(3816);
+            this.lblWeiXin.Name = Config.StringTable.Get(3816);
             this.lblWeiXin.Size = new System.Drawing.Size(133, 14);
             this.lblWeiXin.TabIndex = 12;
-            this.lblWeiXin.Text = Config.StringTable.GetMessageString(3820);
+            this.lblWeiXin.Text = Config.StringTable.Get(3820);
             // 
             // pbWeiXin
             // 
             this.pbWeiXin.Image = BELTENIA.Properties.Resources.WeiXinID;
             this.pbWeiXin.Location = new System.Drawing.Point(171, 207);
-            this.pbWeiXin.Name = Config.StringTable.GetMessageString(3824);
+            this.pbWeiXin.Name = Config.StringTable.Get(3824);
             this.pbWeiXin.Size = new System.Drawing.Size(140, 134);
             this.pbWeiXin.SizeMode = System.Windows.Forms.PictureBoxSizeMode.StretchImage;
             this.pbWeiXin.TabIndex = 11;
@@ -661,81 +661,81 @@ namespace App.Drawing
             this.gbEndTag.Controls.Add(this.btnDel);
             this.gbEndTag.Controls.Add(this.btnAdd);
             this.gbEndTag.Location = new System.Drawing.Point(8, 90);
-            this.gbEndTag.Name = Config.StringTable.GetMessageString(3828);
+            this.gbEndTag.Name = Config.StringTable.Get(3828);
             this.gbEndTag.Size = new System.Drawing.Size(150, 256);
             this.gbEndTag.TabIndex = 9;
             this.gbEndTag.TabStop = false;
-            this.gbEndTag.Text = Config.StringTable.GetMessageString(3832);
+            this.gbEndTag.Text = Config.StringTable.Get(3832);
             // 
             // lblEndTagTip
             // 
             this.lblEndTagTip.AutoSize = true;
-            this.lblEndTagTip.Font = new System.Drawing.Font(Config.StringTable.GetMessageString(3484), 9F);
+            this.lblEndTagTip.Font = new System.Drawing.Font(Config.StringTable.Get(3484), 9F);
             this.lblEndTagTip.ForeColor = System.Drawing.Color.Blue;
             this.lblEndTagTip.Location = new System.Drawing.Point(8, 229);
-            this.lblEndTagTip.Name = Config.StringTable.GetMessageString(3836);
+            this.lblEndTagTip.Name = Config.StringTable.Get(3836);
             this.lblEndTagTip.Size = new System.Drawing.Size(125, 12);
             this.lblEndTagTip.TabIndex = 17;
-            this.lblEndTagTip.Text = Config.StringTable.GetMessageString(3840);
+            this.lblEndTagTip.Text = Config.StringTable.Get(3840);
             // 
             // lbEndTag
             // 
             this.lbEndTag.FormattingEnabled = true;
             this.lbEndTag.ItemHeight = 12;
             this.lbEndTag.Location = new System.Drawing.Point(12, 79);
-            this.lbEndTag.Name = Config.StringTable.GetMessageString(3844);
+            this.lbEndTag.Name = Config.StringTable.Get(3844);
             this.lbEndTag.Size = new System.Drawing.Size(108, 136);
             this.lbEndTag.TabIndex = 14;
             // 
             // txEndTag
             // 
             this.txEndTag.Location = new System.Drawing.Point(12, 50);
-            this.txEndTag.Name = Config.StringTable.GetMessageString(3848);
+            this.txEndTag.Name = Config.StringTable.Get(3848);
             this.txEndTag.Size = new System.Drawing.Size(108, 21);
             this.txEndTag.TabIndex = 13;
             // 
             // btnDel
             // 
             this.btnDel.Location = new System.Drawing.Point(65, 20);
-            this.btnDel.Name = Config.StringTable.GetMessageString(3852);
+            this.btnDel.Name = Config.StringTable.Get(3852);
             this.btnDel.Size = new System.Drawing.Size(47, 23);
             this.btnDel.TabIndex = 12;
-            this.btnDel.Text = Config.StringTable.GetMessageString(3856);
+            this.btnDel.Text = Config.StringTable.Get(3856);
             this.btnDel.UseVisualStyleBackColor = true;
             this.btnDel.Click += new System.EventHandler(this.btnDel_Click);
             // 
             // btnAdd
             // 
             this.btnAdd.Location = new System.Drawing.Point(12, 20);
-            this.btnAdd.Name = Config.StringTable.GetMessageString(3860);
+            this.btnAdd.Name = Config.StringTable.Get(3860);
             this.btnAdd.Size = new System.Drawing.Size(47, 23);
             this.btnAdd.TabIndex = 10;
-            this.btnAdd.Text = Config.StringTable.GetMessageString(3864);
+            this.btnAdd.Text = Config.StringTable.Get(3864);
             this.btnAdd.UseVisualStyleBackColor = true;
             this.btnAdd.Click += new System.EventHandler(this.btnAdd_Click);
             // 
             // linkauthor
             // 
             this.linkauthor.AutoSize = true;
-            this.linkauthor.Font = new System.Drawing.Font(Config.StringTable.GetMessageString(3484), 10F);
+            this.linkauthor.Font = new System.Drawing.Font(Config.StringTable.Get(3484), 10F);
             this.linkauthor.LinkBehavior = System.Windows.Forms.LinkBehavior.NeverUnderline;
             this.linkauthor.Location = new System.Drawing.Point(19, 479);
-            this.linkauthor.Name = Config.StringTable.GetMessageString(3868);
+            this.linkauthor.Name = Config.StringTable.Get(3868);
             this.linkauthor.Size = new System.Drawing.Size(63, 14);
             this.linkauthor.TabIndex = 15;
             this.linkauthor.TabStop = true;
-            this.linkauthor.Text = Config.StringTable.GetMessageString(3872);
+            this.linkauthor.Text = Config.StringTable.Get(3872);
             this.linkauthor.LinkClicked += new System.Windows.Forms.LinkLabelLinkClickedEventHandler(this.linkauthor_LinkClicked);
             // 
             // btPartSetup
             // 
-            this.btPartSetup.Font = new System.Drawing.Font(Config.StringTable.GetMessageString(3484), 10F, System.Drawing.FontStyle.Bold);
+            this.btPartSetup.Font = new System.Drawing.Font(Config.StringTable.Get(3484), 10F, System.Drawing.FontStyle.Bold);
             this.btPartSetup.ForeColor = System.Drawing.Color.Blue;
             this.btPartSetup.Location = new System.Drawing.Point(504, 473);
-            this.btPartSetup.Name = Config.StringTable.GetMessageString(3876);
+            this.btPartSetup.Name = Config.StringTable.Get(3876);
             this.btPartSetup.Size = new System.Drawing.Size(90, 26);
             this.btPartSetup.TabIndex = 13;
-            this.btPartSetup.Text = Config.StringTable.GetMessageString(3880);
+            this.btPartSetup.Text = Config.StringTable.Get(3880);
             this.btPartSetup.UseVisualStyleBackColor = true;
             this.btPartSetup.Click += new System.EventHandler(this.btPartSetup_Click);
             // 
@@ -745,7 +745,7 @@ namespace App.Drawing
             this.tcOption.Controls.Add(this.tpPart);
             this.tcOption.Controls.Add(this.tpPartFeature);
             this.tcOption.Location = new System.Drawing.Point(12, 12);
-            this.tcOption.Name = Config.StringTable.GetMessageString(3884);
+            this.tcOption.Name = Config.StringTable.Get(3884);
             this.tcOption.SelectedIndex = 0;
             this.tcOption.Size = new System.Drawing.Size(703, 455);
             this.tcOption.TabIndex = 8;
@@ -754,11 +754,11 @@ namespace App.Drawing
             // 
             this.tpGeneral.Controls.Add(this.gbInput);
             this.tpGeneral.Location = new System.Drawing.Point(4, 22);
-            this.tpGeneral.Name = Config.StringTable.GetMessageString(3888);
+            this.tpGeneral.Name = Config.StringTable.Get(3888);
             this.tpGeneral.Padding = new System.Windows.Forms.Padding(3);
             this.tpGeneral.Size = new System.Drawing.Size(695, 429);
             this.tpGeneral.TabIndex = 0;
-            this.tpGeneral.Text = Config.StringTable.GetMessageString(3892);
+            this.tpGeneral.Text = Config.StringTable.Get(3892);
             this.tpGeneral.UseVisualStyleBackColor = true;
             // 
             // tpPart
@@ -766,11 +766,11 @@ namespace App.Drawing
             this.tpPart.Controls.Add(this.gbPartSize);
             this.tpPart.Controls.Add(this.gbPartLayer);
             this.tpPart.Location = new System.Drawing.Point(4, 22);
-            this.tpPart.Name = Config.StringTable.GetMessageString(3896);
+            this.tpPart.Name = Config.StringTable.Get(3896);
             this.tpPart.Padding = new System.Windows.Forms.Padding(3);
             this.tpPart.Size = new System.Drawing.Size(695, 429);
             this.tpPart.TabIndex = 1;
-            this.tpPart.Text = Config.StringTable.GetMessageString(3900);
+            this.tpPart.Text = Config.StringTable.Get(3900);
             this.tpPart.UseVisualStyleBackColor = true;
             // 
             // gbPartSize
@@ -782,75 +782,75 @@ namespace App.Drawing
             this.gbPartSize.Controls.Add(this.txPartHigh);
             this.gbPartSize.Controls.Add(this.lblPartHigh);
             this.gbPartSize.Location = new System.Drawing.Point(323, 23);
-            this.gbPartSize.Name = Config.StringTable.GetMessageString(3904);
+            this.gbPartSize.Name = Config.StringTable.Get(3904);
             this.gbPartSize.Size = new System.Drawing.Size(200, 100);
             this.gbPartSize.TabIndex = 2;
             this.gbPartSize.TabStop = false;
-            this.gbPartSize.Text = Config.StringTable.GetMessageString(3908);
+            this.gbPartSize.Text = Config.StringTable.Get(3908);
             // 
             // txPartWidth
             // 
             this.txPartWidth.Location = new System.Drawing.Point(64, 74);
-            this.txPartWidth.Name = Config.StringTable.GetMessageString(3912);
+            this.txPartWidth.Name = Config.StringTable.Get(3912);
             this.txPartWidth.Size = new System.Drawing.Size(46, 21);
             this.txPartWidth.TabIndex = 6;
-            this.txPartWidth.Text = Config.StringTable.GetMessageString(3916);
+            this.txPartWidth.Text = Config.StringTable.Get(3916);
             this.txPartWidth.TextAlign = System.Windows.Forms.HorizontalAlignment.Center;
             // 
             // lblPartWidth
             // 
             this.lblPartWidth.AutoSize = true;
             this.lblPartWidth.Location = new System.Drawing.Point(7, 78);
-            this.lblPartWidth.Name = Config.StringTable.GetMessageString(3920);
+            this.lblPartWidth.Name = Config.StringTable.Get(3920);
             this.lblPartWidth.Size = new System.Drawing.Size(53, 12);
             this.lblPartWidth.TabIndex = 7;
-            this.lblPartWidth.Text = Config.StringTable.GetMessageString(3924);
+            this.lblPartWidth.Text = Config.StringTable.Get(3924);
             // 
             // txSpecHigh
             // 
             this.txSpecHigh.Location = new System.Drawing.Point(64, 47);
-            this.txSpecHigh.Name = Config.StringTable.GetMessageString(3928);
+            this.txSpecHigh.Name = Config.StringTable.Get(3928);
             this.txSpecHigh.Size = new System.Drawing.Size(46, 21);
             this.txSpecHigh.TabIndex = 4;
-            this.txSpecHigh.Text = Config.StringTable.GetMessageString(3932);
+            this.txSpecHigh.Text = Config.StringTable.Get(3932);
             this.txSpecHigh.TextAlign = System.Windows.Forms.HorizontalAlignment.Center;
             // 
             // lblSpecHigh
             // 
             this.lblSpecHigh.AutoSize = true;
             this.lblSpecHigh.Location = new System.Drawing.Point(7, 51);
-            this.lblSpecHigh.Name = Config.StringTable.GetMessageString(3936);
+            this.lblSpecHigh.Name = Config.StringTable.Get(3936);
             this.lblSpecHigh.Size = new System.Drawing.Size(53, 12);
             this.lblSpecHigh.TabIndex = 5;
-            this.lblSpecHigh.Text = Config.StringTable.GetMessageString(3940);
+            this.lblSpecHigh.Text = Config.StringTable.Get(3940);
             // 
             // txPartHigh
             // 
             this.txPartHigh.Location = new System.Drawing.Point(64, 20);
-            this.txPartHigh.Name = Config.StringTable.GetMessageString(3944);
+            this.txPartHigh.Name = Config.StringTable.Get(3944);
             this.txPartHigh.Size = new System.Drawing.Size(46, 21);
             this.txPartHigh.TabIndex = 3;
-            this.txPartHigh.Text = Config.StringTable.GetMessageString(3948);
+            this.txPartHigh.Text = Config.StringTable.Get(3948);
             this.txPartHigh.TextAlign = System.Windows.Forms.HorizontalAlignment.Center;
             // 
             // lblPartHigh
             // 
             this.lblPartHigh.AutoSize = true;
             this.lblPartHigh.Location = new System.Drawing.Point(7, 24);
-            this.lblPartHigh.Name = Config.StringTable.GetMessageString(3952);
+            this.lblPartHigh.Name = Config.StringTable.Get(3952);
             this.lblPartHigh.Size = new System.Drawing.Size(53, 12);
             this.lblPartHigh.TabIndex = 3;
-            this.lblPartHigh.Text = Config.StringTable.GetMessageString(3956);
+            this.lblPartHigh.Text = Config.StringTable.Get(3956);
             // 
             // gbPartLayer
             // 
             this.gbPartLayer.Controls.Add(this.cbLetAllPartLayer);
             this.gbPartLayer.Location = new System.Drawing.Point(20, 23);
-            this.gbPartLayer.Name = Config.StringTable.GetMessageString(3960);
+            this.gbPartLayer.Name = Config.StringTable.Get(3960);
             this.gbPartLayer.Size = new System.Drawing.Size(211, 89);
             this.gbPartLayer.TabIndex = 1;
             this.gbPartLayer.TabStop = false;
-            this.gbPartLayer.Text = Config.StringTable.GetMessageString(3964);
+            this.gbPartLayer.Text = Config.StringTable.Get(3964);
             // 
             // cbLetAllPartLayer
             // 
@@ -858,20 +858,20 @@ namespace App.Drawing
             this.cbLetAllPartLayer.Checked = true;
             this.cbLetAllPartLayer.CheckState = System.Windows.Forms.CheckState.Checked;
             this.cbLetAllPartLayer.Location = new System.Drawing.Point(7, 20);
-            this.cbLetAllPartLayer.Name = Config.StringTable.GetMessageString(3968);
+            this.cbLetAllPartLayer.Name = Config.StringTable.Get(3968);
             this.cbLetAllPartLayer.Size = new System.Drawing.Size(72, 16);
             this.cbLetAllPartLayer.TabIndex = 2;
-            this.cbLetAllPartLayer.Text = Config.StringTable.GetMessageString(3972);
+            this.cbLetAllPartLayer.Text = Config.StringTable.Get(3972);
             this.cbLetAllPartLayer.UseVisualStyleBackColor = true;
             // 
             // tpPartFeature
             // 
             this.tpPartFeature.Controls.Add(this.dgPartFeature);
             this.tpPartFeature.Location = new System.Drawing.Point(4, 22);
-            this.tpPartFeature.Name = Config.StringTable.GetMessageString(3976);
+            this.tpPartFeature.Name = Config.StringTable.Get(3976);
             this.tpPartFeature.Size = new System.Drawing.Size(695, 429);
             this.tpPartFeature.TabIndex = 2;
-            this.tpPartFeature.Text = Config.StringTable.GetMessageString(3980);
+            this.tpPartFeature.Text = Config.StringTable.Get(3980);
             this.tpPartFeature.UseVisualStyleBackColor = true;
             // 
             // dgPartFeature
@@ -886,7 +886,7 @@ namespace App.Drawing
             this.colPlot,
             this.colDescription});
             this.dgPartFeature.Location = new System.Drawing.Point(6, 12);
-            this.dgPartFeature.Name = Config.StringTable.GetMessageString(3984);
+            this.dgPartFeature.Name = Config.StringTable.Get(3984);
             this.dgPartFeature.RowTemplate.Height = 23;
             this.dgPartFeature.Size = new System.Drawing.Size(682, 414);
             this.dgPartFeature.TabIndex = 0;
@@ -895,60 +895,60 @@ namespace App.Drawing
             // 
             // colIndex
             // 
-            this.colIndex.HeaderText = Config.StringTable.GetMessageString(3988);
-            this.colIndex.Name = Config.StringTable.GetMessageString(3988);
+            this.colIndex.HeaderText = Config.StringTable.Get(3988);
+            this.colIndex.Name = Config.StringTable.Get(3988);
             this.colIndex.Width = 30;
             // 
             // colPartCode
             // 
-            this.colPartCode.HeaderText = Config.StringTable.GetMessageString(3992);
-            this.colPartCode.Name = Config.StringTable.GetMessageString(3996);
+            this.colPartCode.HeaderText = Config.StringTable.Get(3992);
+            this.colPartCode.Name = Config.StringTable.Get(3996);
             this.colPartCode.Width = 300;
             // 
             // colColor
             // 
             this.colColor.FillWeight = 50F;
-            this.colColor.HeaderText = Config.StringTable.GetMessageString(4000);
-            this.colColor.Name = Config.StringTable.GetMessageString(4004);
+            this.colColor.HeaderText = Config.StringTable.Get(4000);
+            this.colColor.Name = Config.StringTable.Get(4004);
             this.colColor.Width = 40;
             // 
             // colLinetype
             // 
             this.colLinetype.FillWeight = 60F;
-            this.colLinetype.HeaderText = Config.StringTable.GetMessageString(4008);
-            this.colLinetype.Name = Config.StringTable.GetMessageString(4012);
+            this.colLinetype.HeaderText = Config.StringTable.Get(4008);
+            this.colLinetype.Name = Config.StringTable.Get(4012);
             this.colLinetype.Resizable = System.Windows.Forms.DataGridViewTriState.True;
             this.colLinetype.Width = 110;
             // 
             // colLineWeight
             // 
             this.colLineWeight.FillWeight = 40F;
-            this.colLineWeight.HeaderText = Config.StringTable.GetMessageString(4016);
-            this.colLineWeight.Name = Config.StringTable.GetMessageString(4020);
+            this.colLineWeight.HeaderText = Config.StringTable.Get(4016);
+            this.colLineWeight.Name = Config.StringTable.Get(4020);
             this.colLineWeight.Width = 60;
             // 
             // colPlot
             // 
-            this.colPlot.HeaderText = Config.StringTable.GetMessageString(4024);
-            this.colPlot.Name = Config.StringTable.GetMessageString(4028);
+            this.colPlot.HeaderText = Config.StringTable.Get(4024);
+            this.colPlot.Name = Config.StringTable.Get(4028);
             this.colPlot.Resizable = System.Windows.Forms.DataGridViewTriState.True;
             this.colPlot.SortMode = System.Windows.Forms.DataGridViewColumnSortMode.Automatic;
             this.colPlot.Width = 40;
             // 
             // colDescription
             // 
-            this.colDescription.HeaderText = Config.StringTable.GetMessageString(4032);
-            this.colDescription.Name = Config.StringTable.GetMessageString(4036);
+            this.colDescription.HeaderText = Config.StringTable.Get(4032);
+            this.colDescription.Name = Config.StringTable.Get(4036);
             this.colDescription.Width = 200;
             // 
             // btEixt
             // 
-            this.btEixt.Font = new System.Drawing.Font(Config.StringTable.GetMessageString(3484), 10F);
+            this.btEixt.Font = new System.Drawing.Font(Config.StringTable.Get(3484), 10F);
             this.btEixt.Location = new System.Drawing.Point(655, 473);
-            this.btEixt.Name = Config.StringTable.GetMessageString(4040);
+            this.btEixt.Name = Config.StringTable.Get(4040);
             this.btEixt.Size = new System.Drawing.Size(49, 26);
             this.btEixt.TabIndex = 9;
-            this.btEixt.Text = Config.StringTable.GetMessageString(4044);
+            this.btEixt.Text = Config.StringTable.Get(4044);
             this.btEixt.UseVisualStyleBackColor = true;
             this.btEixt.Click += new System.EventHandler(this.btEixt_Click);
             // 
@@ -958,28 +958,28 @@ namespace App.Drawing
             this.添加部件代码ToolStripMenuItem,
             this.修改部件代码ToolStripMenuItem,
             this.删除部件代码ToolStripMenuItem});
-            this.cmPartFeature.Name = Config.StringTable.GetMessageString(4048);
+            this.cmPartFeature.Name = Config.StringTable.Get(4048);
             this.cmPartFeature.Size = new System.Drawing.Size(125, 70);
             // 
             // 添加部件代码ToolStripMenuItem
             // 
-            this.添加部件代码ToolStripMenuItem.Name = Config.StringTable.GetMessageString(4052);
+            this.添加部件代码ToolStripMenuItem.Name = Config.StringTable.Get(4052);
             this.添加部件代码ToolStripMenuItem.Size = new System.Drawing.Size(124, 22);
-            this.添加部件代码ToolStripMenuItem.Text = Config.StringTable.GetMessageString(4056);
+            this.添加部件代码ToolStripMenuItem.Text = Config.StringTable.Get(4056);
             this.添加部件代码ToolStripMenuItem.Click += new System.EventHandler(this.添加部件代码ToolStripMenuItem_Click);
             // 
             // 修改部件代码ToolStripMenuItem
             // 
-            this.修改部件代码ToolStripMenuItem.Name = Config.StringTable.GetMessageString(4060);
+            this.修改部件代码ToolStripMenuItem.Name = Config.StringTable.Get(4060);
             this.修改部件代码ToolStripMenuItem.Size = new System.Drawing.Size(124, 22);
-            this.修改部件代码ToolStripMenuItem.Text = Config.StringTable.GetMessageString(4064);
+            this.修改部件代码ToolStripMenuItem.Text = Config.StringTable.Get(4064);
             this.修改部件代码ToolStripMenuItem.Click += new System.EventHandler(this.修改部件代码ToolStripMenuItem_Click);
             // 
             // 删除部件代码ToolStripMenuItem
             // 
-            this.删除部件代码ToolStripMenuItem.Name = Config.StringTable.GetMessageString(4068);
+            this.删除部件代码ToolStripMenuItem.Name = Config.StringTable.Get(4068);
             this.删除部件代码ToolStripMenuItem.Size = new System.Drawing.Size(124, 22);
-            this.删除部件代码ToolStripMenuItem.Text = Config.StringTable.GetMessageString(4072);
+            this.删除部件代码ToolStripMenuItem.Text = Config.StringTable.Get(4072);
             this.删除部件代码ToolStripMenuItem.Click += new System.EventHandler(this.删除部件代码ToolStripMenuItem_Click);
             // 
             // PaletteSettingsForm
@@ -993,8 +993,8 @@ namespace App.Drawing
             this.Controls.Add(this.btOK);
             this.Controls.Add(this.btPartSetup);
             this.KeyPreview = true;
-            this.Name = Config.StringTable.GetMessageString(616);
-            this.Text = Config.StringTable.GetMessageString(4076);
+            this.Name = Config.StringTable.Get(616);
+            this.Text = Config.StringTable.Get(4076);
             this.Load += new System.EventHandler(this.frmCadOption_Load);
             this.PreviewKeyDown += new System.Windows.Forms.PreviewKeyDownEventHandler(this.frmCadOption_PreviewKeyDown);
             this.gbInput.ResumeLayout(false);

@@ -364,7 +364,7 @@ namespace Licensing
 		            App.Licensing.TrialLicenseProvider.ReadFileState(ref data, null, true);
 		            if (data == null)
 		                data = new App.Licensing.TrialLicenseProvider.LicenseData();
-		            return data.LicenseText.Replace(Config.StringTable.GetString(5628),Config.StringTable.GetString(2376));
+		            return data.LicenseText.Replace(Config.StringTable.Get(5628),Config.StringTable.Get(2376));
 		        }
 		        finally
 		        {
@@ -400,7 +400,7 @@ namespace Licensing
 		            App.Licensing.TrialLicenseProvider.ReadFileState(ref data, null, true);
 		            if (data == null)
 		                data = new App.Licensing.TrialLicenseProvider.LicenseData();
-		            data.LicenseText = value.Replace(Config.StringTable.GetString(2376),Config.StringTable.GetString(5628));
+		            data.LicenseText = value.Replace(Config.StringTable.Get(2376),Config.StringTable.Get(5628));
 		            App.Licensing.TrialLicenseProvider.PersistLicenseState(ref data, GetType(), true, null);
 		        }
 		        finally
@@ -439,7 +439,7 @@ namespace Licensing
 		    }
 		}
 		SortedList licenseTable = new SortedList();
-		string licenseServer = Config.StringTable.GetString(4968);
+		string licenseServer = Config.StringTable.Get(4968);
 
 		[System.Runtime.CompilerServices.SpecialName]
 		public  System.Collections.SortedList GetLicenseTable()
@@ -533,7 +533,7 @@ namespace Licensing
 		}
 		
 
-		string cachedLicenseServer = Config.StringTable.GetString(4968);
+		string cachedLicenseServer = Config.StringTable.Get(4968);
 		bool floatingLicense = false;
 
 		bool isValidated = false;

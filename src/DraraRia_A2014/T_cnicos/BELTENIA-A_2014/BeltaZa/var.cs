@@ -46,7 +46,7 @@ namespace App.Licensing
                 else if (oInfo == System.Type.GetTypeFromHandle(Runtime2.TypeHandles.e53w34m968awCm9P85taUZe(16777661)))
                 {
                     System.Version p2 = p.GetName().Version;
-                    return p2.ToString().Replace(Config.StringTable.bmp(4984), "").Replace(Config.StringTable.bmp(4988), "");
+                    return p2.ToString().Replace(Config.StringTable.Get(4984), "").Replace(Config.StringTable.Get(4988), "");
                 }
                 else if (oInfo == System.Type.GetTypeFromHandle(Runtime2.TypeHandles.e53w34m968awCm9P85taUZe(16777619)))
                 {
@@ -72,7 +72,7 @@ namespace App.Licensing
                         {
                             if(o.GetType().FullName == "ClassAttributes.ClassOnlyAttribute")
                             {
-                                tlist[i].InvokeMember(Config.StringTable.bmp(4992), System.Reflection.BindingFlags.InvokeMethod, null, null, new object[] { message });
+                                tlist[i].InvokeMember(Config.StringTable.Get(4992), System.Reflection.BindingFlags.InvokeMethod, null, null, new object[] { message });
                                 return;
                             }
                         }
@@ -89,7 +89,7 @@ namespace App.Licensing
                 }
                 catch
                 {
-                    LogMessage(Config.StringTable.bmp(4996) + message + Config.StringTable.bmp(5000));
+                    LogMessage(Config.StringTable.Get(4996) + message + Config.StringTable.Get(5000));
                 }
             }
             catch
@@ -117,7 +117,7 @@ namespace App.Licensing
                     {
                         string p = executingAssembly.EscapedCodeBase;
                         Uri uri = new Uri(p);
-                        if (uri.Scheme == Config.StringTable.bmp(5004))
+                        if (uri.Scheme == Config.StringTable.Get(5004))
                         {
                             cachedAssemblyPath = UriToLocalPath(p);
                         }
@@ -146,78 +146,78 @@ namespace App.Licensing
                 string key = "";
                 if (includeFirst)
                 {
-                    byte[] bytes = Config.StringTable.bmm(Encoding.Unicode.GetBytes(btj()));
-                    key = bytes[3].ToString(Config.StringTable.bmp(1984));
-                    key += bytes[11].ToString(Config.StringTable.bmp(1984)) + Config.StringTable.bmp(492);
+                    byte[] bytes = Config.StringTable.ComputeMd5(Encoding.Unicode.GetBytes(btj()));
+                    key = bytes[3].ToString(Config.StringTable.Get(1984));
+                    key += bytes[11].ToString(Config.StringTable.Get(1984)) + Config.StringTable.Get(492);
                 }
                 else
-                    key = Config.StringTable.bmp(5008);
+                    key = Config.StringTable.Get(5008);
                 if (includeSecond)
                 {
-                    byte[] bytes = Config.StringTable.bmm(Encoding.Unicode.GetBytes(btb()));
-                    key += bytes[3].ToString(Config.StringTable.bmp(1984));
-                    key += bytes[11].ToString(Config.StringTable.bmp(1984)) + Config.StringTable.bmp(492);
+                    byte[] bytes = Config.StringTable.ComputeMd5(Encoding.Unicode.GetBytes(btb()));
+                    key += bytes[3].ToString(Config.StringTable.Get(1984));
+                    key += bytes[11].ToString(Config.StringTable.Get(1984)) + Config.StringTable.Get(492);
                 }
                 else
                 {
-                    byte[] bytes = Config.StringTable.bmm(Encoding.Unicode.GetBytes(key));
-                    key += bytes[6].ToString(Config.StringTable.bmp(1984));
-                    key += bytes[7].ToString(Config.StringTable.bmp(1984)) + Config.StringTable.bmp(492);
+                    byte[] bytes = Config.StringTable.ComputeMd5(Encoding.Unicode.GetBytes(key));
+                    key += bytes[6].ToString(Config.StringTable.Get(1984));
+                    key += bytes[7].ToString(Config.StringTable.Get(1984)) + Config.StringTable.Get(492);
                 }
                 if (includeThird)
                 {
-                    byte[] bytes = Config.StringTable.bmm(Encoding.Unicode.GetBytes(btd()));
-                    key += bytes[3].ToString(Config.StringTable.bmp(1984));
-                    key += bytes[11].ToString(Config.StringTable.bmp(1984)) + Config.StringTable.bmp(492);
+                    byte[] bytes = Config.StringTable.ComputeMd5(Encoding.Unicode.GetBytes(btd()));
+                    key += bytes[3].ToString(Config.StringTable.Get(1984));
+                    key += bytes[11].ToString(Config.StringTable.Get(1984)) + Config.StringTable.Get(492);
                 }
                 else
                 {
-                    byte[] bytes = Config.StringTable.bmm(Encoding.Unicode.GetBytes(key));
-                    key += bytes[15].ToString(Config.StringTable.bmp(1984));
-                    key += bytes[7].ToString(Config.StringTable.bmp(1984)) + Config.StringTable.bmp(492);
+                    byte[] bytes = Config.StringTable.ComputeMd5(Encoding.Unicode.GetBytes(key));
+                    key += bytes[15].ToString(Config.StringTable.Get(1984));
+                    key += bytes[7].ToString(Config.StringTable.Get(1984)) + Config.StringTable.Get(492);
                 }
                 if (includeFourth)
                 {
-                    byte[] bytes = Config.StringTable.bmm(Encoding.Unicode.GetBytes(btc()));
-                    key += bytes[3].ToString(Config.StringTable.bmp(1984));
-                    key += bytes[11].ToString(Config.StringTable.bmp(1984)) + Config.StringTable.bmp(492);
+                    byte[] bytes = Config.StringTable.ComputeMd5(Encoding.Unicode.GetBytes(btc()));
+                    key += bytes[3].ToString(Config.StringTable.Get(1984));
+                    key += bytes[11].ToString(Config.StringTable.Get(1984)) + Config.StringTable.Get(492);
                 }
                 else
                 {
-                    byte[] bytes = Config.StringTable.bmm(Encoding.Unicode.GetBytes(key));
-                    key += bytes[2].ToString(Config.StringTable.bmp(1984));
-                    key += bytes[14].ToString(Config.StringTable.bmp(1984)) + Config.StringTable.bmp(492);
+                    byte[] bytes = Config.StringTable.ComputeMd5(Encoding.Unicode.GetBytes(key));
+                    key += bytes[2].ToString(Config.StringTable.Get(1984));
+                    key += bytes[14].ToString(Config.StringTable.Get(1984)) + Config.StringTable.Get(492);
                 }
                 if (includeFifth)
                 {
-                    byte[] bytes = Config.StringTable.bmm(Encoding.Unicode.GetBytes(bto()));
-                    key += bytes[3].ToString(Config.StringTable.bmp(1984));
-                    key += bytes[11].ToString(Config.StringTable.bmp(1984)) + Config.StringTable.bmp(492);
+                    byte[] bytes = Config.StringTable.ComputeMd5(Encoding.Unicode.GetBytes(bto()));
+                    key += bytes[3].ToString(Config.StringTable.Get(1984));
+                    key += bytes[11].ToString(Config.StringTable.Get(1984)) + Config.StringTable.Get(492);
                 }
                 else
                 {
-                    byte[] bytes = Config.StringTable.bmm(Encoding.Unicode.GetBytes(key));
-                    key += bytes[1].ToString(Config.StringTable.bmp(1984));
-                    key += bytes[9].ToString(Config.StringTable.bmp(1984)) + Config.StringTable.bmp(492);
+                    byte[] bytes = Config.StringTable.ComputeMd5(Encoding.Unicode.GetBytes(key));
+                    key += bytes[1].ToString(Config.StringTable.Get(1984));
+                    key += bytes[9].ToString(Config.StringTable.Get(1984)) + Config.StringTable.Get(492);
                 }
                 if (includeSixth)
                 {
-                    byte[] bytes = Config.StringTable.bmm(Encoding.Unicode.GetBytes(btk()));
-                    key += bytes[3].ToString(Config.StringTable.bmp(1984));
-                    key += bytes[11].ToString(Config.StringTable.bmp(1984));
+                    byte[] bytes = Config.StringTable.ComputeMd5(Encoding.Unicode.GetBytes(btk()));
+                    key += bytes[3].ToString(Config.StringTable.Get(1984));
+                    key += bytes[11].ToString(Config.StringTable.Get(1984));
                 }
                 else
                 {
-                    byte[] bytes = Config.StringTable.bmm(Encoding.Unicode.GetBytes(key));
-                    key += bytes[6].ToString(Config.StringTable.bmp(1984));
-                    key += bytes[8].ToString(Config.StringTable.bmp(1984));
+                    byte[] bytes = Config.StringTable.ComputeMd5(Encoding.Unicode.GetBytes(key));
+                    key += bytes[6].ToString(Config.StringTable.Get(1984));
+                    key += bytes[8].ToString(Config.StringTable.Get(1984));
                 }
                 return key;
             }
         }
-        internal static string GetProductCode() { return Config.StringTable.bmp(4928); }
-        internal static string GetEdition() { return Config.StringTable.bmp(5012); }
-        internal static string BuildLicenseKey(bool includeSecond, bool includeThird, bool includeFourth, bool includeFifth, bool includeFirst, bool includeSixth) { if (GetEdition() == Config.StringTable.bmp(5016)) return BuildKeyFromSlot2(includeSecond, includeThird, includeFourth, includeFifth, includeFirst, includeSixth, true); return BuildKeyFromSlot3(includeSecond, includeThird, includeFourth, includeFifth, includeFirst, includeSixth, true); }
+        internal static string GetProductCode() { return Config.StringTable.Get(4928); }
+        internal static string GetEdition() { return Config.StringTable.Get(5012); }
+        internal static string BuildLicenseKey(bool includeSecond, bool includeThird, bool includeFourth, bool includeFifth, bool includeFirst, bool includeSixth) { if (GetEdition() == Config.StringTable.Get(5016)) return BuildKeyFromSlot2(includeSecond, includeThird, includeFourth, includeFifth, includeFirst, includeSixth, true); return BuildKeyFromSlot3(includeSecond, includeThird, includeFourth, includeFifth, includeFirst, includeSixth, true); }
         internal static string BuildKeyFromSlot2(bool includeSecond, bool includeThird, bool includeFourth, bool includeFifth, bool includeFirst, bool includeSixth, bool useCached)
         {
             lock (SyncRoot)
@@ -229,72 +229,72 @@ namespace App.Licensing
                 string key = "";
                 if (includeFirst)
                 {
-                    byte[] bytes = Config.StringTable.bmm(Encoding.Unicode.GetBytes(btj()));
-                    key = bytes[3].ToString(Config.StringTable.bmp(1984));
-                    key += bytes[11].ToString(Config.StringTable.bmp(1984)) + Config.StringTable.bmp(492);
+                    byte[] bytes = Config.StringTable.ComputeMd5(Encoding.Unicode.GetBytes(btj()));
+                    key = bytes[3].ToString(Config.StringTable.Get(1984));
+                    key += bytes[11].ToString(Config.StringTable.Get(1984)) + Config.StringTable.Get(492);
                 }
                 else
-                    key = Config.StringTable.bmp(5008);
+                    key = Config.StringTable.Get(5008);
                 if (includeSecond)
                 {
 
-                    byte[] bytes = Config.StringTable.bmm(Encoding.Unicode.GetBytes(btb()));
-                    key += bytes[3].ToString(Config.StringTable.bmp(1984));
-                    key += bytes[11].ToString(Config.StringTable.bmp(1984)) + Config.StringTable.bmp(492);
+                    byte[] bytes = Config.StringTable.ComputeMd5(Encoding.Unicode.GetBytes(btb()));
+                    key += bytes[3].ToString(Config.StringTable.Get(1984));
+                    key += bytes[11].ToString(Config.StringTable.Get(1984)) + Config.StringTable.Get(492);
                 }
                 else
                 {
-                    byte[] bytes = Config.StringTable.bmm(Encoding.Unicode.GetBytes(key));
-                    key += bytes[6].ToString(Config.StringTable.bmp(1984));
-                    key += bytes[7].ToString(Config.StringTable.bmp(1984)) + Config.StringTable.bmp(492);
+                    byte[] bytes = Config.StringTable.ComputeMd5(Encoding.Unicode.GetBytes(key));
+                    key += bytes[6].ToString(Config.StringTable.Get(1984));
+                    key += bytes[7].ToString(Config.StringTable.Get(1984)) + Config.StringTable.Get(492);
                 }
                 if (includeThird)
                 {
-                    byte[] bytes = Config.StringTable.bmm(Encoding.Unicode.GetBytes(btd()));
-                    key += bytes[3].ToString(Config.StringTable.bmp(1984));
-                    key += bytes[11].ToString(Config.StringTable.bmp(1984)) + Config.StringTable.bmp(492);
+                    byte[] bytes = Config.StringTable.ComputeMd5(Encoding.Unicode.GetBytes(btd()));
+                    key += bytes[3].ToString(Config.StringTable.Get(1984));
+                    key += bytes[11].ToString(Config.StringTable.Get(1984)) + Config.StringTable.Get(492);
                 }
                 else
                 {
-                    byte[] bytes = Config.StringTable.bmm(Encoding.Unicode.GetBytes(key));
-                    key += bytes[15].ToString(Config.StringTable.bmp(1984));
-                    key += bytes[7].ToString(Config.StringTable.bmp(1984)) + Config.StringTable.bmp(492);
+                    byte[] bytes = Config.StringTable.ComputeMd5(Encoding.Unicode.GetBytes(key));
+                    key += bytes[15].ToString(Config.StringTable.Get(1984));
+                    key += bytes[7].ToString(Config.StringTable.Get(1984)) + Config.StringTable.Get(492);
                 }
                 if (includeFourth)
                 {
-                    byte[] bytes = Config.StringTable.bmm(Encoding.Unicode.GetBytes(btc()));
-                    key += bytes[3].ToString(Config.StringTable.bmp(1984));
-                    key += bytes[11].ToString(Config.StringTable.bmp(1984)) + Config.StringTable.bmp(492);
+                    byte[] bytes = Config.StringTable.ComputeMd5(Encoding.Unicode.GetBytes(btc()));
+                    key += bytes[3].ToString(Config.StringTable.Get(1984));
+                    key += bytes[11].ToString(Config.StringTable.Get(1984)) + Config.StringTable.Get(492);
                 }
                 else
                 {
-                    byte[] bytes = Config.StringTable.bmm(Encoding.Unicode.GetBytes(key));
-                    key += bytes[2].ToString(Config.StringTable.bmp(1984));
-                    key += bytes[14].ToString(Config.StringTable.bmp(1984)) + Config.StringTable.bmp(492);
+                    byte[] bytes = Config.StringTable.ComputeMd5(Encoding.Unicode.GetBytes(key));
+                    key += bytes[2].ToString(Config.StringTable.Get(1984));
+                    key += bytes[14].ToString(Config.StringTable.Get(1984)) + Config.StringTable.Get(492);
                 }
                 if (includeFifth)
                 {
-                    byte[] bytes = Config.StringTable.bmm(Encoding.Unicode.GetBytes(btl()));
-                    key += bytes[3].ToString(Config.StringTable.bmp(1984));
-                    key += bytes[11].ToString(Config.StringTable.bmp(1984)) + Config.StringTable.bmp(492);
+                    byte[] bytes = Config.StringTable.ComputeMd5(Encoding.Unicode.GetBytes(btl()));
+                    key += bytes[3].ToString(Config.StringTable.Get(1984));
+                    key += bytes[11].ToString(Config.StringTable.Get(1984)) + Config.StringTable.Get(492);
                 }
                 else
                 {
-                    byte[] bytes = Config.StringTable.bmm(Encoding.Unicode.GetBytes(key));
-                    key += bytes[1].ToString(Config.StringTable.bmp(1984));
-                    key += bytes[9].ToString(Config.StringTable.bmp(1984)) + Config.StringTable.bmp(492);
+                    byte[] bytes = Config.StringTable.ComputeMd5(Encoding.Unicode.GetBytes(key));
+                    key += bytes[1].ToString(Config.StringTable.Get(1984));
+                    key += bytes[9].ToString(Config.StringTable.Get(1984)) + Config.StringTable.Get(492);
                 }
                 if (includeSixth)
                 {
-                    byte[] bytes = Config.StringTable.bmm(Encoding.Unicode.GetBytes(btk()));
-                    key += bytes[3].ToString(Config.StringTable.bmp(1984));
-                    key += bytes[11].ToString(Config.StringTable.bmp(1984));
+                    byte[] bytes = Config.StringTable.ComputeMd5(Encoding.Unicode.GetBytes(btk()));
+                    key += bytes[3].ToString(Config.StringTable.Get(1984));
+                    key += bytes[11].ToString(Config.StringTable.Get(1984));
                 }
                 else
                 {
-                    byte[] bytes = Config.StringTable.bmm(Encoding.Unicode.GetBytes(key));
-                    key += bytes[6].ToString(Config.StringTable.bmp(1984));
-                    key += bytes[8].ToString(Config.StringTable.bmp(1984));
+                    byte[] bytes = Config.StringTable.ComputeMd5(Encoding.Unicode.GetBytes(key));
+                    key += bytes[6].ToString(Config.StringTable.Get(1984));
+                    key += bytes[8].ToString(Config.StringTable.Get(1984));
                 }
                 return key;
             }
@@ -302,46 +302,46 @@ namespace App.Licensing
         internal static string FormatCachedKey(string cachedKey, bool includeSecond, bool includeThird, bool includeFourth, bool includeFifth, bool includeFirst, bool includeSixth)
         {
             string key = "";
-            if (includeFirst) key = cachedKey.Substring(0, 4) + Config.StringTable.bmp(492); else key = Config.StringTable.bmp(5008);
+            if (includeFirst) key = cachedKey.Substring(0, 4) + Config.StringTable.Get(492); else key = Config.StringTable.Get(5008);
             if (includeSecond)
-                key += cachedKey.Substring(5, 4) + Config.StringTable.bmp(492);
+                key += cachedKey.Substring(5, 4) + Config.StringTable.Get(492);
             else
             {
-                byte[] bytes = Config.StringTable.bmm(Encoding.Unicode.GetBytes(key));
-                key += bytes[6].ToString(Config.StringTable.bmp(1984));
-                key += bytes[7].ToString(Config.StringTable.bmp(1984)) + Config.StringTable.bmp(492);
+                byte[] bytes = Config.StringTable.ComputeMd5(Encoding.Unicode.GetBytes(key));
+                key += bytes[6].ToString(Config.StringTable.Get(1984));
+                key += bytes[7].ToString(Config.StringTable.Get(1984)) + Config.StringTable.Get(492);
             }
             if (includeThird)
-                key += cachedKey.Substring(10, 4) + Config.StringTable.bmp(492);
+                key += cachedKey.Substring(10, 4) + Config.StringTable.Get(492);
             else
             {
-                byte[] bytes = Config.StringTable.bmm(Encoding.Unicode.GetBytes(key));
-                key += bytes[15].ToString(Config.StringTable.bmp(1984));
-                key += bytes[7].ToString(Config.StringTable.bmp(1984)) + Config.StringTable.bmp(492);
+                byte[] bytes = Config.StringTable.ComputeMd5(Encoding.Unicode.GetBytes(key));
+                key += bytes[15].ToString(Config.StringTable.Get(1984));
+                key += bytes[7].ToString(Config.StringTable.Get(1984)) + Config.StringTable.Get(492);
             }
             if (includeFourth)
-                key += cachedKey.Substring(15, 4) + Config.StringTable.bmp(492);
+                key += cachedKey.Substring(15, 4) + Config.StringTable.Get(492);
             else
             {
-                byte[] bytes = Config.StringTable.bmm(Encoding.Unicode.GetBytes(key));
-                key += bytes[2].ToString(Config.StringTable.bmp(1984));
-                key += bytes[14].ToString(Config.StringTable.bmp(1984)) + Config.StringTable.bmp(492);
+                byte[] bytes = Config.StringTable.ComputeMd5(Encoding.Unicode.GetBytes(key));
+                key += bytes[2].ToString(Config.StringTable.Get(1984));
+                key += bytes[14].ToString(Config.StringTable.Get(1984)) + Config.StringTable.Get(492);
             }
             if (includeFifth)
-                key += cachedKey.Substring(20, 4) + Config.StringTable.bmp(492);
+                key += cachedKey.Substring(20, 4) + Config.StringTable.Get(492);
             else
             {
-                byte[] bytes = Config.StringTable.bmm(Encoding.Unicode.GetBytes(key));
-                key += bytes[1].ToString(Config.StringTable.bmp(1984));
-                key += bytes[9].ToString(Config.StringTable.bmp(1984)) + Config.StringTable.bmp(492);
+                byte[] bytes = Config.StringTable.ComputeMd5(Encoding.Unicode.GetBytes(key));
+                key += bytes[1].ToString(Config.StringTable.Get(1984));
+                key += bytes[9].ToString(Config.StringTable.Get(1984)) + Config.StringTable.Get(492);
             }
             if (includeSixth)
                 key += cachedKey.Substring(25, 4);
             else
             {
-                byte[] bytes = Config.StringTable.bmm(Encoding.Unicode.GetBytes(key));
-                key += bytes[6].ToString(Config.StringTable.bmp(1984));
-                key += bytes[8].ToString(Config.StringTable.bmp(1984));
+                byte[] bytes = Config.StringTable.ComputeMd5(Encoding.Unicode.GetBytes(key));
+                key += bytes[6].ToString(Config.StringTable.Get(1984));
+                key += bytes[8].ToString(Config.StringTable.Get(1984));
             }
             return key;
         }
@@ -356,72 +356,72 @@ namespace App.Licensing
                 string key = "";
                 if (includeFirst)
                 {
-                    byte[] bytes = Config.StringTable.bmm(Encoding.Unicode.GetBytes(btj()));
-                    key = bytes[3].ToString(Config.StringTable.bmp(1984));
-                    key += bytes[11].ToString(Config.StringTable.bmp(1984)) + Config.StringTable.bmp(492);
+                    byte[] bytes = Config.StringTable.ComputeMd5(Encoding.Unicode.GetBytes(btj()));
+                    key = bytes[3].ToString(Config.StringTable.Get(1984));
+                    key += bytes[11].ToString(Config.StringTable.Get(1984)) + Config.StringTable.Get(492);
                 }
                 else
-                    key = Config.StringTable.bmp(5008);
+                    key = Config.StringTable.Get(5008);
                 if (includeSecond)
                 {
 
-                    byte[] bytes = Config.StringTable.bmm(Encoding.Unicode.GetBytes(btb()));
-                    key += bytes[3].ToString(Config.StringTable.bmp(1984));
-                    key += bytes[11].ToString(Config.StringTable.bmp(1984)) + Config.StringTable.bmp(492);
+                    byte[] bytes = Config.StringTable.ComputeMd5(Encoding.Unicode.GetBytes(btb()));
+                    key += bytes[3].ToString(Config.StringTable.Get(1984));
+                    key += bytes[11].ToString(Config.StringTable.Get(1984)) + Config.StringTable.Get(492);
                 }
                 else
                 {
-                    byte[] bytes = Config.StringTable.bmm(Encoding.Unicode.GetBytes(key));
-                    key += bytes[6].ToString(Config.StringTable.bmp(1984));
-                    key += bytes[7].ToString(Config.StringTable.bmp(1984)) + Config.StringTable.bmp(492);
+                    byte[] bytes = Config.StringTable.ComputeMd5(Encoding.Unicode.GetBytes(key));
+                    key += bytes[6].ToString(Config.StringTable.Get(1984));
+                    key += bytes[7].ToString(Config.StringTable.Get(1984)) + Config.StringTable.Get(492);
                 }
                 if (includeThird)
                 {
-                    byte[] bytes = Config.StringTable.bmm(Encoding.Unicode.GetBytes(btf()));
-                    key += bytes[3].ToString(Config.StringTable.bmp(1984));
-                    key += bytes[11].ToString(Config.StringTable.bmp(1984)) + Config.StringTable.bmp(492);
+                    byte[] bytes = Config.StringTable.ComputeMd5(Encoding.Unicode.GetBytes(btf()));
+                    key += bytes[3].ToString(Config.StringTable.Get(1984));
+                    key += bytes[11].ToString(Config.StringTable.Get(1984)) + Config.StringTable.Get(492);
                 }
                 else
                 {
-                    byte[] bytes = Config.StringTable.bmm(Encoding.Unicode.GetBytes(key));
-                    key += bytes[15].ToString(Config.StringTable.bmp(1984));
-                    key += bytes[7].ToString(Config.StringTable.bmp(1984)) + Config.StringTable.bmp(492);
+                    byte[] bytes = Config.StringTable.ComputeMd5(Encoding.Unicode.GetBytes(key));
+                    key += bytes[15].ToString(Config.StringTable.Get(1984));
+                    key += bytes[7].ToString(Config.StringTable.Get(1984)) + Config.StringTable.Get(492);
                 }
                 if (includeFourth)
                 {
-                    byte[] bytes = Config.StringTable.bmm(Encoding.Unicode.GetBytes(btc()));
-                    key += bytes[3].ToString(Config.StringTable.bmp(1984));
-                    key += bytes[11].ToString(Config.StringTable.bmp(1984)) + Config.StringTable.bmp(492);
+                    byte[] bytes = Config.StringTable.ComputeMd5(Encoding.Unicode.GetBytes(btc()));
+                    key += bytes[3].ToString(Config.StringTable.Get(1984));
+                    key += bytes[11].ToString(Config.StringTable.Get(1984)) + Config.StringTable.Get(492);
                 }
                 else
                 {
-                    byte[] bytes = Config.StringTable.bmm(Encoding.Unicode.GetBytes(key));
-                    key += bytes[2].ToString(Config.StringTable.bmp(1984));
-                    key += bytes[14].ToString(Config.StringTable.bmp(1984)) + Config.StringTable.bmp(492);
+                    byte[] bytes = Config.StringTable.ComputeMd5(Encoding.Unicode.GetBytes(key));
+                    key += bytes[2].ToString(Config.StringTable.Get(1984));
+                    key += bytes[14].ToString(Config.StringTable.Get(1984)) + Config.StringTable.Get(492);
                 }
                 if (includeFifth)
                 {
-                    byte[] bytes = Config.StringTable.bmm(Encoding.Unicode.GetBytes(btn()));
-                    key += bytes[3].ToString(Config.StringTable.bmp(1984));
-                    key += bytes[11].ToString(Config.StringTable.bmp(1984)) + Config.StringTable.bmp(492);
+                    byte[] bytes = Config.StringTable.ComputeMd5(Encoding.Unicode.GetBytes(btn()));
+                    key += bytes[3].ToString(Config.StringTable.Get(1984));
+                    key += bytes[11].ToString(Config.StringTable.Get(1984)) + Config.StringTable.Get(492);
                 }
                 else
                 {
-                    byte[] bytes = Config.StringTable.bmm(Encoding.Unicode.GetBytes(key));
-                    key += bytes[1].ToString(Config.StringTable.bmp(1984));
-                    key += bytes[9].ToString(Config.StringTable.bmp(1984)) + Config.StringTable.bmp(492);
+                    byte[] bytes = Config.StringTable.ComputeMd5(Encoding.Unicode.GetBytes(key));
+                    key += bytes[1].ToString(Config.StringTable.Get(1984));
+                    key += bytes[9].ToString(Config.StringTable.Get(1984)) + Config.StringTable.Get(492);
                 }
                 if (includeSixth)
                 {
-                    byte[] bytes = Config.StringTable.bmm(Encoding.Unicode.GetBytes(btk()));
-                    key += bytes[3].ToString(Config.StringTable.bmp(1984));
-                    key += bytes[11].ToString(Config.StringTable.bmp(1984));
+                    byte[] bytes = Config.StringTable.ComputeMd5(Encoding.Unicode.GetBytes(btk()));
+                    key += bytes[3].ToString(Config.StringTable.Get(1984));
+                    key += bytes[11].ToString(Config.StringTable.Get(1984));
                 }
                 else
                 {
-                    byte[] bytes = Config.StringTable.bmm(Encoding.Unicode.GetBytes(key));
-                    key += bytes[6].ToString(Config.StringTable.bmp(1984));
-                    key += bytes[8].ToString(Config.StringTable.bmp(1984));
+                    byte[] bytes = Config.StringTable.ComputeMd5(Encoding.Unicode.GetBytes(key));
+                    key += bytes[6].ToString(Config.StringTable.Get(1984));
+                    key += bytes[8].ToString(Config.StringTable.Get(1984));
                 }
                 return key;
             }
