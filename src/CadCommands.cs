@@ -268,7 +268,7 @@ namespace App.Drawing
                 foreach (var lyrname in dict.Keys)
                 {
                     if (n == 5) n++;
-                    EntityHelpers.AddLayer(db, lyrname, Config.StringTable.Get(2528), (short)(n++), LineWeight.LineWeight015, true, Config.StringTable.Get(3268));
+                    EntityHelpers.EnsureLayer(db, lyrname, Config.StringTable.Get(2528), (short)(n++), LineWeight.LineWeight015, true, Config.StringTable.Get(3268), update: true);
                 }
                 Trans.Commit();
             }
@@ -315,7 +315,7 @@ namespace App.Drawing
                             {
                                 Polyline pline = CadExtensions.BuildWidthOutline(polyline);
                                 CadExtensions.SetLayer(pline, DrawingSettings.KeyFourteen);
-                                EntityHelpers.AppendEntity(db, pline);
+                                EntityHelpers.AddToModelSpace(db, pline);
                             }
                         }
                     }
@@ -603,7 +603,7 @@ namespace App.Drawing
 
                 using (Transaction Trans = db.TransactionManager.StartTransaction())
                 {
-                    EntityHelpers.AddLayer(db, DrawingSettings.KeySixteen, Config.StringTable.Get(2528), 7, LineWeight.LineWeight020, true, Config.StringTable.Get(2552));
+                    EntityHelpers.EnsureLayer(db, DrawingSettings.KeySixteen, Config.StringTable.Get(2528), 7, LineWeight.LineWeight020, true, Config.StringTable.Get(2552), update: true);
 
                     ObjectId sid = EntityHelpers.GetTextStyleId(db, ((TextUnit)0).ToString());
 
@@ -619,7 +619,7 @@ namespace App.Drawing
                     PromptResult dr = ed.Drag(this);
                     if (dr.Status == PromptStatus.OK)
                     {
-                        ObjectId mtText = EntityHelpers.AppendEntity(db, dbtext);
+                        ObjectId mtText = EntityHelpers.AddToModelSpace(db, dbtext);
                         EntityExtensions.ScaleEntity(mtText, newv, DrawingSettings.PageWidth / 100.0);
                         ToolkitHelpers.SetPrimaryLanguage(0);
                         Trans.Commit();
@@ -708,7 +708,7 @@ namespace App.Drawing
 
                 using (Transaction Trans = db.TransactionManager.StartTransaction())
                 {
-                    EntityHelpers.AddLayer(db, DrawingSettings.KeyFourteen, Config.StringTable.Get(2528), 44, LineWeight.LineWeight025, false, Config.StringTable.Get(2544));
+                    EntityHelpers.EnsureLayer(db, DrawingSettings.KeyFourteen, Config.StringTable.Get(2528), 44, LineWeight.LineWeight025, false, Config.StringTable.Get(2544), update: true);
 
                     ObjectId sid = EntityHelpers.GetTextStyleId(db, ((TextUnit)0).ToString());
 
@@ -724,7 +724,7 @@ namespace App.Drawing
                     PromptResult dr = ed.Drag(this);
                     if (dr.Status == PromptStatus.OK)
                     {
-                        ObjectId mtText = EntityHelpers.AppendEntity(db, textEntity);
+                        ObjectId mtText = EntityHelpers.AddToModelSpace(db, textEntity);
                         EntityExtensions.ScaleEntity(mtText, lastPoint, DrawingSettings.PageWidth / 100.0);
                         ToolkitHelpers.SetPrimaryLanguage(0);
                         Trans.Commit();

@@ -227,7 +227,7 @@ namespace App.Drawing
                 using (Transaction tran = db.TransactionManager.StartTransaction())
                 {
                     //进入命令增加轮廓线图层
-                    EntityHelpers.CreateLayer(db, DrawingSettings.KeyTwenty, StringTable.Get(2528), 3, LineWeight.LineWeight015, true, StringTable.Get(2560));
+                    EntityHelpers.EnsureLayer(db, DrawingSettings.KeyTwenty, StringTable.Get(2528), 3, LineWeight.LineWeight015, true, StringTable.Get(2560));
 
                     previewLine.AddVertexAt(0, new Point2d(0, 0), 0, 8 * DrawingSettings.PageWidth / 25, 8 * DrawingSettings.PageWidth / 25);
                     previewLine.AddVertexAt(1, new Point2d(1, 1), 0, 8 * DrawingSettings.PageWidth / 25, 8 * DrawingSettings.PageWidth / 25);
@@ -433,7 +433,7 @@ namespace App.Drawing
                 using (Transaction t = db.TransactionManager.StartTransaction())
                 {
                     //进入命令增加轮廓线图层
-                    EntityHelpers.CreateLayer(db, DrawingSettings.KeyTwentySeven, StringTable.Get(2528), 4, LineWeight.LineWeight015, true, StringTable.Get(2592));
+                    EntityHelpers.EnsureLayer(db, DrawingSettings.KeyTwentySeven, StringTable.Get(2528), 4, LineWeight.LineWeight015, true, StringTable.Get(2592));
 
                     while (isCollecting)
                     {

@@ -221,7 +221,7 @@ namespace App.Drawing
                             {
                                 if (copies[i] != null && copies[i] != sources[i])
                                 {
-                                    EntityHelpers.AddEntityToDbDefalutLayer(db, copies[i]);
+                                    EntityHelpers.AddToModelSpace(db, copies[i]);
                                     SelectionSet last = ed.SelectLast().Value;
                                     if (created.Count == 0)
                                     {
@@ -376,7 +376,7 @@ namespace App.Drawing
                         {
                             if ((Control.ModifierKeys & Keys.Control) == Keys.Control)
                             {
-                                EntityHelpers.AddEntityToDbDefalutLayer(db, lnVoid);
+                                EntityHelpers.AddToModelSpace(db, lnVoid);
                             }
                             else
                             {
@@ -393,7 +393,7 @@ namespace App.Drawing
                         {
                             if ((Control.ModifierKeys & Keys.Control) == Keys.Control)
                             {
-                                EntityHelpers.AddEntityToDbDefalutLayer(db, m_VoidText1);
+                                EntityHelpers.AddToModelSpace(db, m_VoidText1);
                             }
                             else
                             {
@@ -410,7 +410,7 @@ namespace App.Drawing
                         if (prda.Status == PromptStatus.OK)
                         {
                             m_entity.Erase();
-                            EntityHelpers.AddEntityToDbDefalutLayer(db, dimR);
+                            EntityHelpers.AddToModelSpace(db, dimR);
                         }
                     }
                     else if (m_entity.GetType() == typeof(AlignedDimension))
@@ -422,7 +422,7 @@ namespace App.Drawing
                         if (pvda.Status == PromptStatus.OK)
                         {
                             m_entity.Erase();
-                            EntityHelpers.AddEntityToDbDefalutLayer(db, dimA);
+                            EntityHelpers.AddToModelSpace(db, dimA);
                         }
                     }
                     ts.Commit();
@@ -914,7 +914,7 @@ namespace App.Drawing
                         Line ln = ent as Line;
                         try
                         {
-                            EntityHelpers.CreateLength(doc1, ln.Layer, ln.StartPoint, ln.EndPoint, 0, 0);
+                            EntityHelpers.AddPolyline(doc1, ln.Layer, ln.StartPoint, ln.EndPoint, 0, 0);
                             //删除原图元
                             EntityExtensions.EraseEntity(id);
                         }
@@ -1176,8 +1176,8 @@ namespace App.Drawing
                             }
                         }
                         //两个点之间
-                        EntityHelpers.CreateLength(doc, ply.Layer, cuttingPt, ply.ConstantWidth, true);
-                        EntityHelpers.CreateLength(doc, ply.Layer, plyPts, ply.ConstantWidth, true);
+                        EntityHelpers.AddPolyline(doc, ply.Layer, cuttingPt, ply.ConstantWidth, true);
+                        EntityHelpers.AddPolyline(doc, ply.Layer, plyPts, ply.ConstantWidth, true);
                         ply.Erase();
                     }
                 }
@@ -1361,7 +1361,7 @@ namespace App.Drawing
                 foreach (Point3d pt in ptCollection) ply.AddVertexAt(0, CadExtensions.ToPoint2d(pt), 0, width, width);
 
                 ply.Layer = layer;
-                EntityHelpers.AddEntityToDbDefalutLayer(db, ply);
+                EntityHelpers.AddToModelSpace(db, ply);
 
                 //删除原图元
                 foreach (Polyline pl in plylines)

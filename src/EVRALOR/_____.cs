@@ -134,7 +134,7 @@ namespace App.Drawing
 
                     aDimensionList[minnum].DowngradeOpen();
 
-                    EntityHelpers.AddEntity(db, newDimension);
+                    EntityHelpers.AddToModelSpace(db, newDimension);
                     aDimensionList.Add(newDimension);
                 }
                 else if (!flag)
@@ -161,7 +161,7 @@ namespace App.Drawing
                     else
                         AlignedDimension_new.XLine2Point = aDimensionList[minnum].XLine2Point;
 
-                    EntityHelpers.AddEntity(db, AlignedDimension_new);
+                    EntityHelpers.AddToModelSpace(db, AlignedDimension_new);
                     aDimensionList.Add(AlignedDimension_new);
                 }
 
@@ -242,7 +242,7 @@ namespace App.Drawing
 
                         aDimensionList[minnum].DowngradeOpen();
 
-                        EntityHelpers.AddEntity(db, newDimension);
+                        EntityHelpers.AddToModelSpace(db, newDimension);
                         aDimensionList.Add(newDimension);
                     }
                     else if (!flag)
@@ -281,7 +281,7 @@ namespace App.Drawing
                         RotatedDimension_new.XLine1Point = getValue;
                         RotatedDimension_new.XLine2Point = point3_1;
 
-                        EntityHelpers.AddEntity(db, RotatedDimension_new);
+                        EntityHelpers.AddToModelSpace(db, RotatedDimension_new);
                         aDimensionList.Add(RotatedDimension_new);
                     }
                 }
@@ -334,7 +334,7 @@ namespace App.Drawing
 
                         aDimensionList[minnum].DowngradeOpen();
 
-                        EntityHelpers.AddEntity(db, newDimension);
+                        EntityHelpers.AddToModelSpace(db, newDimension);
                         aDimensionList.Add(newDimension);
                     }
                     else if (!flag)
@@ -373,7 +373,7 @@ namespace App.Drawing
                         RotatedDimension_new.XLine1Point = getValue;
                         RotatedDimension_new.XLine2Point = point3_1;
 
-                        EntityHelpers.AddEntity(db, RotatedDimension_new);
+                        EntityHelpers.AddToModelSpace(db, RotatedDimension_new);
                         aDimensionList.Add(RotatedDimension_new);
                     }
                 }
@@ -609,7 +609,7 @@ namespace App.Drawing
                 newText.Rotation = 0;
                 newText.Position = new Point3d(0, 0, 0);
 
-                EntityHelpers.AddEntity(db, newText); // 这是添加图形
+                EntityHelpers.AddToModelSpace(db, newText); // 这是添加图形
 
                 // 获取包围框
                 Extents3d extents3D = newText.GeometricExtents;

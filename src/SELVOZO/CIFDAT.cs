@@ -33,7 +33,7 @@ namespace App.Drawing
             Editor editor = document.Editor;
             hatch.SetDatabaseDefaults();
             hatch.SetHatchPattern(patternType, patternName);
-            EntityHelpers.bcr(database, hatch);
+            EntityHelpers.AddToModelSpace(database, hatch);
             hatch.Associative = associative;
         }
 
@@ -47,7 +47,7 @@ namespace App.Drawing
             GradientColor startColor = new GradientColor(firstColor, 0f);
             GradientColor endColor = new GradientColor(secondColor, 1f);
             hatch.SetGradientColors(new GradientColor[] { startColor, endColor });
-            EntityHelpers.bcr(database, hatch);
+            EntityHelpers.AddToModelSpace(database, hatch);
             hatch.Associative = associative;
         }
 

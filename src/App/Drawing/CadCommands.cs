@@ -34,7 +34,7 @@ namespace App.Drawing
                 #region 主流程
                 if (DrawingSettings.OutputFolderName == "00")
                 {
-                    layer = EntityHelpers.GetDefaultLayer(db);
+                    layer = EntityHelpers.GetCurrentLayerName(db);
                 }
                 else if (DrawingSettings.OutputFolderName == "fddk")
                 {
@@ -104,7 +104,7 @@ namespace App.Drawing
                     {
                         if (PPR.StringResult == "00")
                         {
-                            layer = EntityHelpers.GetDefaultLayer(db);
+                            layer = EntityHelpers.GetCurrentLayerName(db);
                             DrawingSettings.OutputFolderName = "00";
                             DrawingSettings.ExportCount = 0;
                         }

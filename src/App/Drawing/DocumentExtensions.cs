@@ -61,7 +61,7 @@ namespace App.Drawing
                     }
                     else
                     {
-                        CreatedID = EntityHelpers.bcs(database, FirstPoint, SecondPoint, StringTable.Get(716), offset);
+                        CreatedID = EntityHelpers.AddOffsetLine(database, FirstPoint, SecondPoint, StringTable.Get(716), offset);
                         EntityExtensions.SetLayer(CreatedID, layerName);
                         return true;
                     }
@@ -134,7 +134,7 @@ namespace App.Drawing
                             poly.AddVertexAt(3, EntityExtensions.GetLineStart(CreatedID1), 0, 0, 0);
                             poly.Closed = true;
                             CadExtensions.SetLayer(poly, layerName);
-                            EntityHelpers.bcr(database, poly);
+                            EntityHelpers.AddToModelSpace(database, poly);
                         }
                         else
                         {

@@ -260,7 +260,7 @@ namespace App.Drawing
             Autodesk.AutoCAD.DatabaseServices.Database db = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument.Database;
             using (Transaction tr = IdEntity.Database.TransactionManager.StartTransaction())
             {
-                EntityHelpers.CreatLayer_Ex(db, layerName);
+                EntityHelpers.EnsureLayer(db, layerName);
                 var erek = tr.GetObject(IdEntity, OpenMode.ForWrite) as Entity;
 
                 try

@@ -15,7 +15,7 @@ namespace App.Drawing
     }
 
     /// <summary>
-    /// AutoCAD colour indices used as arguments of <see cref="EntityHelpers.ApplyScale(Database, string, ColorIndex, ColorIndex, double)"/>.
+    /// AutoCAD colour indices used as arguments of <see cref="EntityHelpers.EnsureTextStyle(Database, string, ColorIndex, ColorIndex, double)"/>.
     /// </summary>
     public enum ColorIndex
     {
@@ -66,26 +66,6 @@ namespace App.Drawing
             return EnsureLayer(db, name, "Continuous", 7, LineWeight.ByLineWeightDefault, true, "");
         }
 
-        public static ObjectId CreatLayer_Ex(Database db, string name)
-        {
-            return EnsureLayer(db, name);
-        }
-
-        public static ObjectId CreateLayer(Database db, string name, string linetype, short colorIndex, LineWeight lineWeight, bool plottable, string description)
-        {
-            return EnsureLayer(db, name, linetype, colorIndex, lineWeight, plottable, description);
-        }
-
-        public static ObjectId AddLayer(Database db, string name, string linetype, short colorIndex, LineWeight lineWeight, bool plottable, string description)
-        {
-            return EnsureLayer(db, name, linetype, colorIndex, lineWeight, plottable, description, true);
-        }
-
-        public static ObjectId setLayer(Database db, string name, string linetype, short colorIndex, LineWeight lineWeight, bool plottable, string description)
-        {
-            return EnsureLayer(db, name, linetype, colorIndex, lineWeight, plottable, description);
-        }
-
         /// <summary>
         /// Id of linetype <paramref name="name"/>, loaded from acad.lin when the drawing does not have it yet.
         /// </summary>
@@ -134,15 +114,10 @@ namespace App.Drawing
             db.Clayer = EnsureLayer(db, name);
         }
 
-        public static void Set_layer(Database db, string name)
-        {
-            SetCurrentLayer(db, name);
-        }
-
         /// <summary>
         /// Name of the current layer.
         /// </summary>
-        public static string GetDefaultLayer(Database db)
+        public static string GetCurrentLayerName(Database db)
         {
             using (Transaction tr = db.TransactionManager.StartTransaction())
             {
@@ -153,23 +128,18 @@ namespace App.Drawing
             }
         }
 
-        public static string GetCurrentLayerName(Database db)
-        {
-            return GetDefaultLayer(db);
-        }
-
         /// <summary>
         /// Renames layer <paramref name="oldName"/> to <paramref name="newName"/>; when a layer of the new name
         /// already exists, merges the old layer into it instead.
         /// </summary>
-        public static void Set_FreezeLayer(Database db, string oldName, string newName)
+        public static void RenameLayer(Database db, string oldName, string newName)
         {
             using (Transaction tr = db.TransactionManager.StartTransaction())
             {
                 LayerTable lt = (LayerTable)tr.GetObject(db.LayerTableId, OpenMode.ForRead);
                 if (lt.Has(newName))
                 {
-                    Set_EntityLayer(db, newName, oldName, true, true, true, true);
+                    MoveEntitiesToLayer(db, newName, oldName, true, true, true, true);
                 }
                 else
                 {
@@ -185,7 +155,7 @@ namespace App.Drawing
         /// those of model space, of the paper-space layouts and of the block definitions as the flags say;
         /// then erases the emptied source layer when <paramref name="eraseSource"/> is true.
         /// </summary>
-        public static void Set_EntityLayer(Database db, string target, string source, bool modelSpace, bool paperSpace, bool blocks, bool eraseSource)
+        public static void MoveEntitiesToLayer(Database db, string target, string source, bool modelSpace, bool paperSpace, bool blocks, bool eraseSource)
         {
             if (target == source)
             {
@@ -240,11 +210,6 @@ namespace App.Drawing
             }
         }
 
-        public static ObjectId CurrentEntityTextStyle(Database db, string name)
-        {
-            return GetTextStyleId(db, name);
-        }
-
         /// <summary>
         /// Record <paramref name="name"/> of the symbol table <paramref name="tableId"/>, opened for write; added to the table when missing.
         /// </summary>
@@ -266,7 +231,7 @@ namespace App.Drawing
         /// <summary>
         /// Creates text style <paramref name="style"/> if missing and gives it the font file and width factor.
         /// </summary>
-        public static ObjectId ApplyScale(Database db, string style, string font, double widthFactor)
+        public static ObjectId EnsureTextStyle(Database db, string style, string font, double widthFactor)
         {
             using (Transaction tr = db.TransactionManager.StartTransaction())
             {
@@ -281,15 +246,15 @@ namespace App.Drawing
         /// <summary>
         /// Text style with AutoCAD's own shape font; the two colour arguments of the callers select nothing a text style holds.
         /// </summary>
-        public static ObjectId ApplyScale(Database db, string style, ColorIndex first, ColorIndex second, double widthFactor)
+        public static ObjectId EnsureTextStyle(Database db, string style, ColorIndex first, ColorIndex second, double widthFactor)
         {
-            return ApplyScale(db, style, "txt.shx", widthFactor);
+            return EnsureTextStyle(db, style, "txt.shx", widthFactor);
         }
 
         /// <summary>
         /// Id of dimension style <paramref name="name"/>, created if missing, with its overall scale set to <paramref name="size"/>.
         /// </summary>
-        public static ObjectId getDimStyle(Database db, string name, double size)
+        public static ObjectId EnsureDimStyle(Database db, string name, double size)
         {
             using (Transaction tr = db.TransactionManager.StartTransaction())
             {
@@ -298,11 +263,6 @@ namespace App.Drawing
                 tr.Commit();
                 return dstr.ObjectId;
             }
-        }
-
-        public static ObjectId ApplySize(Database db, string name, double size)
-        {
-            return getDimStyle(db, name, size);
         }
 
         #endregion
@@ -347,27 +307,7 @@ namespace App.Drawing
             return ids;
         }
 
-        public static ObjectId AddEntity(Database db, Entity ent)
-        {
-            return AddToModelSpace(db, ent);
-        }
-
-        public static ObjectId AppendEntity(Database db, Entity ent)
-        {
-            return AddToModelSpace(db, ent);
-        }
-
-        public static ObjectId bcr(Database db, Entity ent)
-        {
-            return AddToModelSpace(db, ent);
-        }
-
-        public static ObjectId AddEntityToDbDefalutLayer(Database db, Entity ent)
-        {
-            return AddToModelSpace(db, ent);
-        }
-
-        public static ObjectId addEntityToCurrentSpace(Database db, Entity ent)
+        public static ObjectId AddToCurrentSpace(Database db, Entity ent)
         {
             return AddToSpace(db, db.CurrentSpaceId, ent);
         }
@@ -385,7 +325,7 @@ namespace App.Drawing
         /// <summary>
         /// Line from <paramref name="p1"/> to <paramref name="p2"/> moved sideways by <paramref name="offset"/>.
         /// </summary>
-        public static ObjectId bcs(Database db, Point3d p1, Point3d p2, string layer, double offset)
+        public static ObjectId AddOffsetLine(Database db, Point3d p1, Point3d p2, string layer, double offset)
         {
             Line line = new Line(p1, p2);
             Entity ent = offset == 0 ? line : (Entity)line.GetOffsetCurves(offset)[0];
@@ -431,7 +371,7 @@ namespace App.Drawing
         /// Two-vertex polyline from <paramref name="start"/> to <paramref name="end"/>, <paramref name="startWidth"/> wide at the start
         /// and <paramref name="endWidth"/> at the end.
         /// </summary>
-        public static ObjectId CreateLength(Database db, string layer, Point3d start, Point3d end, double startWidth, double endWidth)
+        public static ObjectId AddPolyline(Database db, string layer, Point3d start, Point3d end, double startWidth, double endWidth)
         {
             Polyline pl = new Polyline();
             pl.AddVertexAt(0, new Point2d(start.X, start.Y), 0, startWidth, endWidth);
@@ -439,16 +379,11 @@ namespace App.Drawing
             return AddOnLayer(db, layer, pl);
         }
 
-        public static ObjectId AddDimensionLine(Database db, string layer, Point3d start, Point3d end, double startWidth, double endWidth)
-        {
-            return CreateLength(db, layer, start, end, startWidth, endWidth);
-        }
-
         /// <summary>
         /// Polyline through <paramref name="points"/>, <paramref name="width"/> wide, closed when <paramref name="closed"/>
         /// (EIDDXQF splits a closed polyline into two closed ones with it).
         /// </summary>
-        public static ObjectId CreateLength(Database db, string layer, Point2dCollection points, double width, bool closed)
+        public static ObjectId AddPolyline(Database db, string layer, Point2dCollection points, double width, bool closed)
         {
             Polyline pl = new Polyline();
             for (int i = 0; i < points.Count; i++)

@@ -30,7 +30,7 @@ namespace App.Drawing
             PromptSelectionResult ssPrompt = ed.SelectImplied();
             if (ssPrompt.Status != PromptStatus.OK)
             {
-                EntityHelpers.Set_layer(db, "0");
+                EntityHelpers.SetCurrentLayer(db, "0");
                 return;
             }
             SelectionSet ss = ssPrompt.Value;
@@ -39,7 +39,7 @@ namespace App.Drawing
                 foreach (ObjectId id in ss.GetObjectIds())
                 {
                     Entity ent = trans.GetObject(id, OpenMode.ForRead) as Entity;
-                    EntityHelpers.Set_layer(db, ent.Layer);
+                    EntityHelpers.SetCurrentLayer(db, ent.Layer);
                 }
                 trans.Commit();
             }
@@ -394,7 +394,7 @@ namespace App.Drawing
                 }
                 foreach (KeyValuePair<string, string> str in lst_dic)
                 {
-                    EntityHelpers.Set_FreezeLayer(db, str.Key, str.Value);
+                    EntityHelpers.RenameLayer(db, str.Key, str.Value);
                 }
             }
         }
@@ -473,7 +473,7 @@ namespace App.Drawing
                     if (lyrname.Contains("B|"))
                     {
                         str = lyrname.Split("|".ToCharArray())[1];
-                        EntityHelpers.Set_EntityLayer(db, str, lyrname, true, true, true, true);
+                        EntityHelpers.MoveEntitiesToLayer(db, str, lyrname, true, true, true, true);
                     }
                 }
                 trans.Commit();
@@ -506,7 +506,7 @@ namespace App.Drawing
                     if (lyrname.Contains("B|"))
                     {
                         str = lyrname.Split("|".ToCharArray())[1];
-                        EntityHelpers.Set_EntityLayer(db, str, lyrname, true, true, true, true);
+                        EntityHelpers.MoveEntitiesToLayer(db, str, lyrname, true, true, true, true);
                     }
                 }
                 trans.Commit();
@@ -541,7 +541,7 @@ namespace App.Drawing
                         string[] lyr_split = lyrname.Split('$');
                         int lyr_len = lyr_split.Length;
                         string name = lyr_split[lyr_len - 1];
-                        EntityHelpers.Set_EntityLayer(db, name, lyrname, true, true, true, true);
+                        EntityHelpers.MoveEntitiesToLayer(db, name, lyrname, true, true, true, true);
                     }
                 }
                 trans.Commit();

@@ -143,7 +143,7 @@ namespace App.Drawing
                             plUnico.AddVertexAt(1, new Point2d(pts[1].X, pts[1].Y), 0, 0, 0);
 
                             CadExtensions.SetLayer(plUnico, Config.StringTable.Get(148));
-                            lyrLineId = EntityHelpers.AddEntity(db, plUnico);
+                            lyrLineId = EntityHelpers.AddToModelSpace(db, plUnico);
 
                         }
                         else
@@ -226,7 +226,7 @@ namespace App.Drawing
                             plUnico.AddVertexAt(1, new Point2d(pts[1].X, pts[1].Y), 0, 0, 0);
 
                             CadExtensions.SetLayer(plUnico, Config.StringTable.Get(96));
-                            lyrLineId = EntityHelpers.AddEntity(db, plUnico);
+                            lyrLineId = EntityHelpers.AddToModelSpace(db, plUnico);
 
                         }
                         else
@@ -296,11 +296,11 @@ namespace App.Drawing
                     double quotetxtAxis = (DrawingSettings.PageWidth / 100) * 30;
                     if (CadExtensions2.MatchesStoredPattern(DrawingSettings.LastMessage))
                     {
-                        ObjectId rettaId = EntityHelpers.AddDimensionLine(db, Config.StringTable.Get(140), new Point3d(insertionPoint.X - quotetxtlhd, insertionPoint.Y - quoteblockLength, 0), new Point3d(insertionPoint.X + txtWdh + quoteLengthExt, insertionPoint.Y - quoteblockLength, 0), quotetxtAxis, quotetxtAxis);
+                        ObjectId rettaId = EntityHelpers.AddPolyline(db, Config.StringTable.Get(140), new Point3d(insertionPoint.X - quotetxtlhd, insertionPoint.Y - quoteblockLength, 0), new Point3d(insertionPoint.X + txtWdh + quoteLengthExt, insertionPoint.Y - quoteblockLength, 0), quotetxtAxis, quotetxtAxis);
                     }
                     else
                     {
-                        ObjectId rettaId = EntityHelpers.AddDimensionLine(db, Config.StringTable.Get(140), new Point3d(insertionPoint.X - quotetxtlhd, insertionPoint.Y - quoteblockLength, 0), new Point3d(insertionPoint.X + txtWdh + (quoteLengthExt * 0.7), insertionPoint.Y - quoteblockLength, 0), quotetxtAxis, quotetxtAxis);
+                        ObjectId rettaId = EntityHelpers.AddPolyline(db, Config.StringTable.Get(140), new Point3d(insertionPoint.X - quotetxtlhd, insertionPoint.Y - quoteblockLength, 0), new Point3d(insertionPoint.X + txtWdh + (quoteLengthExt * 0.7), insertionPoint.Y - quoteblockLength, 0), quotetxtAxis, quotetxtAxis);
 
                     }
                     ObjectId testoId = EntityHelpers.AddText(db, Config.StringTable.Get(2188), Config.StringTable.Get(96), ((DrawingSettings.PageWidth / 100) * DrawingSettings.DpiValue), AttachmentPoint.BottomLeft, 0, 0, new Point3d(insertionPoint.X, insertionPoint.Y - quoteblockHeight - (DrawingSettings.PageWidth / 100) * DrawingSettings.DpiValue, 0), Config.StringTable.Get(64), 0.7);

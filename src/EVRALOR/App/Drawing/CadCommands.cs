@@ -52,7 +52,7 @@ namespace  App.Drawing
 
                 using (AcTransaction tr = db.TransactionManager.StartTransaction())
                 {
-                    EntityHelpers.setLayer(db, DrawingSettings.KeyTwenty, "CONTINUOUS", 3, Autodesk.AutoCAD.DatabaseServices.LineWeight.LineWeight015, true, "0");
+                    EntityHelpers.EnsureLayer(db, DrawingSettings.KeyTwenty, "CONTINUOUS", 3, Autodesk.AutoCAD.DatabaseServices.LineWeight.LineWeight015, true, "0");
 
                     PreviewAlignedDimension = new Autodesk.AutoCAD.DatabaseServices.AlignedDimension();
                     CadExtensions.SetLayer(PreviewAlignedDimension, DrawingSettings.KeyTwenty);
@@ -60,19 +60,19 @@ namespace  App.Drawing
 
                     if (CadExtensions2.ToInt(DrawingSettings.PageWidth) == 25)
                     {
-                        PreviewAlignedDimension.DimensionStyle = EntityHelpers.getDimStyle(db, DrawingSettings.KeyOne, DrawingSettings.DpiValue * 0.25);
+                        PreviewAlignedDimension.DimensionStyle = EntityHelpers.EnsureDimStyle(db, DrawingSettings.KeyOne, DrawingSettings.DpiValue * 0.25);
                     }
                     else if (CadExtensions2.ToInt(DrawingSettings.PageWidth) == 50)
                     {
-                        PreviewAlignedDimension.DimensionStyle = EntityHelpers.getDimStyle(db, DrawingSettings.KeyTwo, DrawingSettings.DpiValue * 0.5);
+                        PreviewAlignedDimension.DimensionStyle = EntityHelpers.EnsureDimStyle(db, DrawingSettings.KeyTwo, DrawingSettings.DpiValue * 0.5);
                     }
                     else if (CadExtensions2.ToInt(DrawingSettings.PageWidth) == 150)
                     {
-                        PreviewAlignedDimension.DimensionStyle = EntityHelpers.getDimStyle(db, DrawingSettings.KeyFour, DrawingSettings.DpiValue * 1.5);
+                        PreviewAlignedDimension.DimensionStyle = EntityHelpers.EnsureDimStyle(db, DrawingSettings.KeyFour, DrawingSettings.DpiValue * 1.5);
                     }
                     else
                     {
-                        PreviewAlignedDimension.DimensionStyle = EntityHelpers.getDimStyle(db, DrawingSettings.KeyThree, DrawingSettings.DpiValue);
+                        PreviewAlignedDimension.DimensionStyle = EntityHelpers.EnsureDimStyle(db, DrawingSettings.KeyThree, DrawingSettings.DpiValue);
                     }
 
                     Autodesk.AutoCAD.EditorInput.PromptResult resx = ed.Drag(this);
@@ -80,7 +80,7 @@ namespace  App.Drawing
                     if (resx.Status == Autodesk.AutoCAD.EditorInput.PromptStatus.OK)
                     {
                         CadExtensions.SetColorIndex(PreviewAlignedDimension, 256);
-                        EntityHelpers.addEntityToCurrentSpace(db, PreviewAlignedDimension);
+                        EntityHelpers.AddToCurrentSpace(db, PreviewAlignedDimension);
                         tr.TransactionManager.QueueForGraphicsFlush();
                         tr.Commit();
                     }
@@ -170,7 +170,7 @@ namespace  App.Drawing
 
                 using (AcTransaction tr = db.TransactionManager.StartTransaction())
                 {
-                    EntityHelpers.setLayer(db, DrawingSettings.KeyTwenty, "CONTINUOUS", 3, Autodesk.AutoCAD.DatabaseServices.LineWeight.LineWeight015, true, "0");
+                    EntityHelpers.EnsureLayer(db, DrawingSettings.KeyTwenty, "CONTINUOUS", 3, Autodesk.AutoCAD.DatabaseServices.LineWeight.LineWeight015, true, "0");
 
                     PreviewRotatedDimension = new Autodesk.AutoCAD.DatabaseServices.RotatedDimension();
                     CadExtensions.SetLayer(PreviewRotatedDimension, DrawingSettings.KeyTwenty);
@@ -178,19 +178,19 @@ namespace  App.Drawing
 
                     if (CadExtensions2.ToInt(DrawingSettings.PageWidth) == 25)
                     {
-                        PreviewRotatedDimension.DimensionStyle = EntityHelpers.getDimStyle(db, DrawingSettings.KeyOne, DrawingSettings.DpiValue * 0.25);
+                        PreviewRotatedDimension.DimensionStyle = EntityHelpers.EnsureDimStyle(db, DrawingSettings.KeyOne, DrawingSettings.DpiValue * 0.25);
                     }
                     else if (CadExtensions2.ToInt(DrawingSettings.PageWidth) == 50)
                     {
-                        PreviewRotatedDimension.DimensionStyle = EntityHelpers.getDimStyle(db, DrawingSettings.KeyTwo, DrawingSettings.DpiValue * 0.5);
+                        PreviewRotatedDimension.DimensionStyle = EntityHelpers.EnsureDimStyle(db, DrawingSettings.KeyTwo, DrawingSettings.DpiValue * 0.5);
                     }
                     else if (CadExtensions2.ToInt(DrawingSettings.PageWidth) == 150)
                     {
-                        PreviewRotatedDimension.DimensionStyle = EntityHelpers.getDimStyle(db, DrawingSettings.KeyFour, DrawingSettings.DpiValue * 1.5);
+                        PreviewRotatedDimension.DimensionStyle = EntityHelpers.EnsureDimStyle(db, DrawingSettings.KeyFour, DrawingSettings.DpiValue * 1.5);
                     }
                     else
                     {
-                        PreviewRotatedDimension.DimensionStyle = EntityHelpers.getDimStyle(db, DrawingSettings.KeyThree, DrawingSettings.DpiValue);
+                        PreviewRotatedDimension.DimensionStyle = EntityHelpers.EnsureDimStyle(db, DrawingSettings.KeyThree, DrawingSettings.DpiValue);
                     }
 
 
@@ -200,7 +200,7 @@ namespace  App.Drawing
                     if (resx.Status == Autodesk.AutoCAD.EditorInput.PromptStatus.OK)
                     {
                         CadExtensions.SetColorIndex(PreviewRotatedDimension, 256);
-                        EntityHelpers.addEntityToCurrentSpace(db, PreviewRotatedDimension);
+                        EntityHelpers.AddToCurrentSpace(db, PreviewRotatedDimension);
                         tr.TransactionManager.QueueForGraphicsFlush();
                         tr.Commit();
                     }
@@ -373,7 +373,7 @@ namespace  App.Drawing
                 AngularSecondArcPoint = Point3dExtensions.MoveTowards(AngularSecondVertex, Point3dExtensions.GetMidpoint(ps2, pe2), delta, true);
                 using (AcTransaction tr = db.TransactionManager.StartTransaction())
                 {
-                    EntityHelpers.setLayer(db, DrawingSettings.KeyTwenty, "CONTINUOUS", 3, Autodesk.AutoCAD.DatabaseServices.LineWeight.LineWeight015, true, "0");
+                    EntityHelpers.EnsureLayer(db, DrawingSettings.KeyTwenty, "CONTINUOUS", 3, Autodesk.AutoCAD.DatabaseServices.LineWeight.LineWeight015, true, "0");
 
                     PreviewAngularDimension = new Autodesk.AutoCAD.DatabaseServices.LineAngularDimension2();
                     CadExtensions.SetLayer(PreviewAngularDimension, DrawingSettings.KeyTwenty);
@@ -381,19 +381,19 @@ namespace  App.Drawing
 
                     if (CadExtensions2.ToInt(DrawingSettings.PageWidth) == 25)
                     {
-                        PreviewAngularDimension.DimensionStyle = EntityHelpers.getDimStyle(db, DrawingSettings.KeyOne, DrawingSettings.DpiValue * 0.25);
+                        PreviewAngularDimension.DimensionStyle = EntityHelpers.EnsureDimStyle(db, DrawingSettings.KeyOne, DrawingSettings.DpiValue * 0.25);
                     }
                     else if (CadExtensions2.ToInt(DrawingSettings.PageWidth) == 50)
                     {
-                        PreviewAngularDimension.DimensionStyle = EntityHelpers.getDimStyle(db, DrawingSettings.KeyTwo, DrawingSettings.DpiValue * 0.5);
+                        PreviewAngularDimension.DimensionStyle = EntityHelpers.EnsureDimStyle(db, DrawingSettings.KeyTwo, DrawingSettings.DpiValue * 0.5);
                     }
                     else if (CadExtensions2.ToInt(DrawingSettings.PageWidth) == 150)
                     {
-                        PreviewAngularDimension.DimensionStyle = EntityHelpers.getDimStyle(db, DrawingSettings.KeyFour, DrawingSettings.DpiValue * 1.5);
+                        PreviewAngularDimension.DimensionStyle = EntityHelpers.EnsureDimStyle(db, DrawingSettings.KeyFour, DrawingSettings.DpiValue * 1.5);
                     }
                     else
                     {
-                        PreviewAngularDimension.DimensionStyle = EntityHelpers.getDimStyle(db, DrawingSettings.KeyThree, DrawingSettings.DpiValue);
+                        PreviewAngularDimension.DimensionStyle = EntityHelpers.EnsureDimStyle(db, DrawingSettings.KeyThree, DrawingSettings.DpiValue);
                     }
 
                     Autodesk.AutoCAD.EditorInput.PromptResult resx = ed.Drag(this);
@@ -401,7 +401,7 @@ namespace  App.Drawing
                     if (resx.Status == Autodesk.AutoCAD.EditorInput.PromptStatus.OK)
                     {
                         CadExtensions.SetColorIndex(PreviewAngularDimension, 256);
-                        EntityHelpers.addEntityToCurrentSpace(db, PreviewAngularDimension);
+                        EntityHelpers.AddToCurrentSpace(db, PreviewAngularDimension);
                         tr.TransactionManager.QueueForGraphicsFlush();
                         tr.Commit();
                     }

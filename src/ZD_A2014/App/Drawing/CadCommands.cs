@@ -32,8 +32,8 @@ namespace App.Drawing
                 }
                 using (Transaction tr = db.TransactionManager.StartTransaction())
                 {
-                    EntityHelpers.CreateLayer(db, DrawingSettings.KeyTwentySeven, "Continuous", 4, LineWeight.LineWeight015, true, "Normal");
-                    EntityHelpers.CreateLayer(db, DrawingSettings.KeyTwentyOne, "Continuous", 230, LineWeight.LineWeight015, true, "Çizgitipi");
+                    EntityHelpers.EnsureLayer(db, DrawingSettings.KeyTwentySeven, "Continuous", 4, LineWeight.LineWeight015, true, "Normal");
+                    EntityHelpers.EnsureLayer(db, DrawingSettings.KeyTwentyOne, "Continuous", 230, LineWeight.LineWeight015, true, "Çizgitipi");
                     isActive = true;
                     while (isActive)
                     {
@@ -196,7 +196,7 @@ namespace App.Drawing
                 }
                 using (Transaction tr = db.TransactionManager.StartTransaction())
                 {
-                    EntityHelpers.CreateLayer(db, DrawingSettings.KeyTwentySeven, "Continuous", 4, LineWeight.LineWeight015, true, "Normal");
+                    EntityHelpers.EnsureLayer(db, DrawingSettings.KeyTwentySeven, "Continuous", 4, LineWeight.LineWeight015, true, "Normal");
                     isSampling = true;
                     while (isSampling)
                     {
@@ -350,7 +350,7 @@ namespace App.Drawing
                 }
                 using (Transaction tr = db.TransactionManager.StartTransaction())
                 {
-                    EntityHelpers.CreateLayer(db, DrawingSettings.KeyTwentyFive, "Continuous", 1, LineWeight.LineWeight050, true, "Gizli");
+                    EntityHelpers.EnsureLayer(db, DrawingSettings.KeyTwentyFive, "Continuous", 1, LineWeight.LineWeight050, true, "Gizli");
                     isSampling = true;
                     while (isSampling)
                     {
@@ -440,7 +440,7 @@ namespace App.Drawing
                 baseLine.StartPoint = firstPoint;
                 baseLine.EndPoint = secondPoint;
                 baseLine.Color = Color.FromColorIndex(ColorMethod.ByColor, 252);
-                j = EntityHelpers.CurrentEntityTextStyle(db, TextUnit.Standard.ToString());
+                j = EntityHelpers.GetTextStyleId(db, TextUnit.Standard.ToString());
                 firstLabel.TextStyleId = j;
                 secondLabel.TextStyleId = j;
                 firstLabel.Oblique = 0;

@@ -141,12 +141,12 @@ namespace App.Drawing
             #region 过程
             Document doc = Application.DocumentManager.MdiActiveDocument;  //AutoCAD中的图形文件文档
             Database db = doc.Database;
-            EntityHelpers.ApplyScale(db, DrawingSettings.KeyFive, ColorIndex.ByBlock, ColorIndex.Red, 0.7);
-            EntityHelpers.ApplyScale(db, DrawingSettings.KeySix, ColorIndex.ByBlock, ColorIndex.Red, 0.7);
-            EntityHelpers.ApplyScale(db, DrawingSettings.KeySeven, ColorIndex.ByBlock, ColorIndex.Red, 0.7);
-            EntityHelpers.ApplyScale(db, DrawingSettings.KeyEight, ColorIndex.White, ColorIndex.Red, 0.7);
-            EntityHelpers.ApplyScale(db, DrawingSettings.KeyNine, Config.StringTable.Get(3132), 1.0);
-            EntityHelpers.ApplyScale(db, DrawingSettings.KeyTen, Config.StringTable.Get(3136), 0.7);
+            EntityHelpers.EnsureTextStyle(db, DrawingSettings.KeyFive, ColorIndex.ByBlock, ColorIndex.Red, 0.7);
+            EntityHelpers.EnsureTextStyle(db, DrawingSettings.KeySix, ColorIndex.ByBlock, ColorIndex.Red, 0.7);
+            EntityHelpers.EnsureTextStyle(db, DrawingSettings.KeySeven, ColorIndex.ByBlock, ColorIndex.Red, 0.7);
+            EntityHelpers.EnsureTextStyle(db, DrawingSettings.KeyEight, ColorIndex.White, ColorIndex.Red, 0.7);
+            EntityHelpers.EnsureTextStyle(db, DrawingSettings.KeyNine, Config.StringTable.Get(3132), 1.0);
+            EntityHelpers.EnsureTextStyle(db, DrawingSettings.KeyTen, Config.StringTable.Get(3136), 0.7);
             #endregion
         }
 
@@ -155,10 +155,10 @@ namespace App.Drawing
             #region 过程
             Document doc = Application.DocumentManager.MdiActiveDocument;
             Database db = doc.Database;
-            EntityHelpers.ApplySize(db, DrawingSettings.KeyOne, 75.0);
-            EntityHelpers.ApplySize(db, DrawingSettings.KeyTwo, 150.0);
-            EntityHelpers.ApplySize(db, DrawingSettings.KeyThree, 300.0);
-            EntityHelpers.ApplySize(db, DrawingSettings.KeyFour, 375.0);
+            EntityHelpers.EnsureDimStyle(db, DrawingSettings.KeyOne, 75.0);
+            EntityHelpers.EnsureDimStyle(db, DrawingSettings.KeyTwo, 150.0);
+            EntityHelpers.EnsureDimStyle(db, DrawingSettings.KeyThree, 300.0);
+            EntityHelpers.EnsureDimStyle(db, DrawingSettings.KeyFour, 375.0);
             #endregion
         }
         #endregion
