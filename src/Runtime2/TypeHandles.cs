@@ -41,15 +41,5 @@ namespace Runtime2
                     throw new ArgumentOutOfRangeException(nameof(token));
             }
         }
-
-        internal static RuntimeTypeHandle GetTypeHandle(int token)
-        {
-            return Resolve(token);
-        }
-
-        internal static RuntimeTypeHandle e53w34m968awCm9P85taUZe(int token)
-        {
-            return Resolve(token);
-        }
     }
 }

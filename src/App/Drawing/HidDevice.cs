@@ -3659,7 +3659,7 @@ namespace App.Drawing
 
         static HidDevice()
         {
-            LicenseManager.Validate(Type.GetTypeFromHandle(Runtime2.TypeHandles.GetTypeHandle(33554467)));
+            LicenseManager.Validate(Type.GetTypeFromHandle(Runtime2.TypeHandles.Resolve(33554467)));
         }
     }
 }

@@ -13,42 +13,42 @@ namespace App.Licensing
         {
             try
             {
-                if (oInfo == System.Type.GetTypeFromHandle(Runtime2.TypeHandles.e53w34m968awCm9P85taUZe(16777231)))
+                if (oInfo == System.Type.GetTypeFromHandle(Runtime2.TypeHandles.Resolve(16777231)))
                 {
                     AssemblyCompanyAttribute attr = (AssemblyCompanyAttribute)p.GetCustomAttributes(oInfo, false)[0];
                     return attr.Company.ToString();
                 }
-                else if (oInfo == System.Type.GetTypeFromHandle(Runtime2.TypeHandles.e53w34m968awCm9P85taUZe(16777233)))
+                else if (oInfo == System.Type.GetTypeFromHandle(Runtime2.TypeHandles.Resolve(16777233)))
                 {
                     AssemblyCopyrightAttribute attr = (AssemblyCopyrightAttribute)p.GetCustomAttributes(oInfo, false)[0];
                     return attr.Copyright.ToString();
                 }
-                else if (oInfo == System.Type.GetTypeFromHandle(Runtime2.TypeHandles.e53w34m968awCm9P85taUZe(16777229)))
+                else if (oInfo == System.Type.GetTypeFromHandle(Runtime2.TypeHandles.Resolve(16777229)))
                 {
                     AssemblyDescriptionAttribute attr = (AssemblyDescriptionAttribute)p.GetCustomAttributes(oInfo, false)[0];
                     return attr.Description.ToString();
                 }
-                else if (oInfo == System.Type.GetTypeFromHandle(Runtime2.TypeHandles.e53w34m968awCm9P85taUZe(16777232)))
+                else if (oInfo == System.Type.GetTypeFromHandle(Runtime2.TypeHandles.Resolve(16777232)))
                 {
                     AssemblyProductAttribute attr = (AssemblyProductAttribute)p.GetCustomAttributes(oInfo, false)[0];
                     return attr.Product.ToString();
                 }
-                else if (oInfo == System.Type.GetTypeFromHandle(Runtime2.TypeHandles.e53w34m968awCm9P85taUZe(16777227)))
+                else if (oInfo == System.Type.GetTypeFromHandle(Runtime2.TypeHandles.Resolve(16777227)))
                 {
                     AssemblyTitleAttribute attr = (AssemblyTitleAttribute)p.GetCustomAttributes(oInfo, false)[0];
                     return attr.Title.ToString();
                 }
-                else if (oInfo == System.Type.GetTypeFromHandle(Runtime2.TypeHandles.e53w34m968awCm9P85taUZe(16777234)))
+                else if (oInfo == System.Type.GetTypeFromHandle(Runtime2.TypeHandles.Resolve(16777234)))
                 {
                     AssemblyTrademarkAttribute attr = (AssemblyTrademarkAttribute)p.GetCustomAttributes(oInfo, false)[0];
                     return attr.Trademark.ToString();
                 }
-                else if (oInfo == System.Type.GetTypeFromHandle(Runtime2.TypeHandles.e53w34m968awCm9P85taUZe(16777661)))
+                else if (oInfo == System.Type.GetTypeFromHandle(Runtime2.TypeHandles.Resolve(16777661)))
                 {
                     System.Version p2 = p.GetName().Version;
                     return p2.ToString().Replace(Config.StringTable.Get(4984), "").Replace(Config.StringTable.Get(4988), "");
                 }
-                else if (oInfo == System.Type.GetTypeFromHandle(Runtime2.TypeHandles.e53w34m968awCm9P85taUZe(16777619)))
+                else if (oInfo == System.Type.GetTypeFromHandle(Runtime2.TypeHandles.Resolve(16777619)))
                 {
                     return p.GetName().Name;
                 }
@@ -65,7 +65,7 @@ namespace App.Licensing
             {
                 try
                 {
-                    Type[] tlist = System.Type.GetTypeFromHandle(Runtime2.TypeHandles.e53w34m968awCm9P85taUZe(33554548)).Assembly.GetTypes();
+                    Type[] tlist = System.Type.GetTypeFromHandle(Runtime2.TypeHandles.Resolve(33554548)).Assembly.GetTypes();
                     for (int i = 0; i<tlist.Length; i++)
                     {
                         foreach(object o in tlist[i].GetCustomAttributes(false))

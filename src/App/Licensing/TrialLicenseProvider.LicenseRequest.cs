@@ -19,7 +19,7 @@ namespace App.Licensing {
             if (byy == default(LicenseBlock)) {
               reader = new System.IO.BinaryReader(
                   System.Type.GetTypeFromHandle(
-                      Runtime2.TypeHandles.e53w34m968awCm9P85taUZe
+                      Runtime2.TypeHandles.Resolve
                       (0x0200006E)).Assembly
                   .GetManifestResourceStream(Config.StringTable.Get(0x000014D8)));
               reader.BaseStream.Position = 0L;
