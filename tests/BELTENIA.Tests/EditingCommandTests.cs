@@ -263,13 +263,13 @@ namespace BELTENIA.Tests
         [Fact]
         public void T11ListsTextStylesAndTheirFontFiles()
         {
-            string font = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "issue6.shx");
+            string font = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "hztxt.shx");
             File.WriteAllText(font, "");
             HostRun.Run();
             using (Transaction t = HostRun.Db.TransactionManager.StartTransaction())
             {
                 var styles = (TextStyleTable)t.GetObject(HostRun.Db.TextStyleTableId, OpenMode.ForWrite);
-                styles.Add(new TextStyleTableRecord { Name = "HZ", FileName = "issue6.shx" });
+                styles.Add(new TextStyleTableRecord { Name = "HZ", FileName = "hztxt.shx" });
                 t.Commit();
             }
             string output = HostRun.Continue("t11");
