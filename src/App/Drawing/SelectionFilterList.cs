@@ -19,15 +19,10 @@ namespace App.Drawing
             Add(new TypedValue((int)code, value));
         }
 
-        public void sa(DxfCode code, object value)
-        {
-            AddFilter(code, value);
-        }
-
         /// <summary>
         /// Filters on the object type: its DXF name under group code 0.
         /// </summary>
-        public void sa(Type type)
+        public void AddTypeFilter(Type type)
         {
             AddFilter(DxfCode.Start, RXClass.GetClass(type).DxfName);
         }

@@ -32,31 +32,31 @@ namespace App.Drawing
                 if (typeOperator.SelectedIndex == 0)
                 {
                     if (typeText.Text == Config.StringTable.Get(40))
-                        DrawingSettings.FilterValues.sa(typeof(LayerTableRecord));
+                        DrawingSettings.FilterValues.AddTypeFilter(typeof(LayerTableRecord));
                     else if (typeText.Text == Config.StringTable.Get(3156))
-                        DrawingSettings.FilterValues.sa(typeof(BlockTableRecord));
+                        DrawingSettings.FilterValues.AddTypeFilter(typeof(BlockTableRecord));
                     else if (typeText.Text == Config.StringTable.Get(3160))
-                        DrawingSettings.FilterValues.sa(typeof(TextStyleTableRecord));
+                        DrawingSettings.FilterValues.AddTypeFilter(typeof(TextStyleTableRecord));
                 }
                 else if (typeOperator.SelectedIndex == 1)
                 {
                     if (typeText.Text == Config.StringTable.Get(40))
                     {
-                        DrawingSettings.FilterValues.sa(DxfCode.Operator, Config.StringTable.Get(4124));
-                        DrawingSettings.FilterValues.sa(typeof(LayerTableRecord));
-                        DrawingSettings.FilterValues.sa(DxfCode.Operator, Config.StringTable.Get(4128));
+                        DrawingSettings.FilterValues.AddFilter(DxfCode.Operator, Config.StringTable.Get(4124));
+                        DrawingSettings.FilterValues.AddTypeFilter(typeof(LayerTableRecord));
+                        DrawingSettings.FilterValues.AddFilter(DxfCode.Operator, Config.StringTable.Get(4128));
                     }
                     else if (typeText.Text == Config.StringTable.Get(3156))
                     {
-                        DrawingSettings.FilterValues.sa(DxfCode.Operator, Config.StringTable.Get(4124));
-                        DrawingSettings.FilterValues.sa(typeof(BlockTableRecord));
-                        DrawingSettings.FilterValues.sa(DxfCode.Operator, Config.StringTable.Get(4128));
+                        DrawingSettings.FilterValues.AddFilter(DxfCode.Operator, Config.StringTable.Get(4124));
+                        DrawingSettings.FilterValues.AddTypeFilter(typeof(BlockTableRecord));
+                        DrawingSettings.FilterValues.AddFilter(DxfCode.Operator, Config.StringTable.Get(4128));
                     }
                     else if (typeText.Text == Config.StringTable.Get(3160))
                     {
-                        DrawingSettings.FilterValues.sa(DxfCode.Operator, Config.StringTable.Get(4124));
-                        DrawingSettings.FilterValues.sa(typeof(TextStyleTableRecord));
-                        DrawingSettings.FilterValues.sa(DxfCode.Operator, Config.StringTable.Get(4128));
+                        DrawingSettings.FilterValues.AddFilter(DxfCode.Operator, Config.StringTable.Get(4124));
+                        DrawingSettings.FilterValues.AddTypeFilter(typeof(TextStyleTableRecord));
+                        DrawingSettings.FilterValues.AddFilter(DxfCode.Operator, Config.StringTable.Get(4128));
                     }
                 }
             }
@@ -65,13 +65,13 @@ namespace App.Drawing
             {
                 if (layerOperator.SelectedIndex == 0)
                 {
-                    DrawingSettings.FilterValues.sa(DxfCode.LayerName, layerText.Text);
+                    DrawingSettings.FilterValues.AddFilter(DxfCode.LayerName, layerText.Text);
                 }
                 else if (layerOperator.SelectedIndex == 1)
                 {
-                    DrawingSettings.FilterValues.sa(DxfCode.Operator, Config.StringTable.Get(4124));
-                    DrawingSettings.FilterValues.sa(DxfCode.LayerName, layerText.Text);
-                    DrawingSettings.FilterValues.sa(DxfCode.Operator, Config.StringTable.Get(4128));
+                    DrawingSettings.FilterValues.AddFilter(DxfCode.Operator, Config.StringTable.Get(4124));
+                    DrawingSettings.FilterValues.AddFilter(DxfCode.LayerName, layerText.Text);
+                    DrawingSettings.FilterValues.AddFilter(DxfCode.Operator, Config.StringTable.Get(4128));
                 }
             }
 
@@ -79,13 +79,13 @@ namespace App.Drawing
             {
                 if (colorOperator.SelectedIndex == 0)
                 {
-                    DrawingSettings.FilterValues.sa(DxfCode.Color, colorText.Text);
+                    DrawingSettings.FilterValues.AddFilter(DxfCode.Color, colorText.Text);
                 }
                 else if (colorOperator.SelectedIndex == 1)
                 {
-                    DrawingSettings.FilterValues.sa(DxfCode.Operator, Config.StringTable.Get(4124));
-                    DrawingSettings.FilterValues.sa(DxfCode.Color, colorText.Text);
-                    DrawingSettings.FilterValues.sa(DxfCode.Operator, Config.StringTable.Get(4128));
+                    DrawingSettings.FilterValues.AddFilter(DxfCode.Operator, Config.StringTable.Get(4124));
+                    DrawingSettings.FilterValues.AddFilter(DxfCode.Color, colorText.Text);
+                    DrawingSettings.FilterValues.AddFilter(DxfCode.Operator, Config.StringTable.Get(4128));
                 }
             }
 
@@ -93,13 +93,13 @@ namespace App.Drawing
             {
                 if (contentOperator.SelectedIndex == 0)
                 {
-                    DrawingSettings.FilterValues.sa(DxfCode.Text, contentText.Text);
+                    DrawingSettings.FilterValues.AddFilter(DxfCode.Text, contentText.Text);
                 }
                 else if (contentOperator.SelectedIndex == 1)
                 {
-                    DrawingSettings.FilterValues.sa(DxfCode.Operator, Config.StringTable.Get(4124));
-                    DrawingSettings.FilterValues.sa(DxfCode.Text, contentText.Text);
-                    DrawingSettings.FilterValues.sa(DxfCode.Operator, Config.StringTable.Get(4128));
+                    DrawingSettings.FilterValues.AddFilter(DxfCode.Operator, Config.StringTable.Get(4124));
+                    DrawingSettings.FilterValues.AddFilter(DxfCode.Text, contentText.Text);
+                    DrawingSettings.FilterValues.AddFilter(DxfCode.Operator, Config.StringTable.Get(4128));
                 }
             }
 
@@ -107,12 +107,12 @@ namespace App.Drawing
             {
                 if (heightOperator.SelectedIndex == 0)
                 {
-                    DrawingSettings.FilterValues.sa(DxfCode.TxtSize, heightText.Text);
+                    DrawingSettings.FilterValues.AddFilter(DxfCode.TxtSize, heightText.Text);
                 }
                 else if (heightOperator.SelectedIndex == 1)
                 {
-                    DrawingSettings.FilterValues.sa(DxfCode.Operator, Config.StringTable.Get(4132));
-                    DrawingSettings.FilterValues.sa(DxfCode.TxtSize, heightText.Text);
+                    DrawingSettings.FilterValues.AddFilter(DxfCode.Operator, Config.StringTable.Get(4132));
+                    DrawingSettings.FilterValues.AddFilter(DxfCode.TxtSize, heightText.Text);
                 }
             }
 
@@ -142,8 +142,8 @@ namespace App.Drawing
             {
                 if (styleNameOperator.SelectedIndex == 0)
                 {
-                    DrawingSettings.FilterValues.sa(DxfCode.Operator, Config.StringTable.Get(4136));
-                    DrawingSettings.FilterValues.sa(DxfCode.BlockName, styleNameText.Text);
+                    DrawingSettings.FilterValues.AddFilter(DxfCode.Operator, Config.StringTable.Get(4136));
+                    DrawingSettings.FilterValues.AddFilter(DxfCode.BlockName, styleNameText.Text);
                 }
             }
 
