@@ -136,7 +136,7 @@ namespace App.Drawing
                                     text.TextString = text.TextString.Replace(StringTable.Get(4680), StringTable.Get(1752));
                                 }
 
-                                if (CadExtensions2.IsAffirmativeAnswer(text.TextString))
+                                if (ValueExtensions.IsAffirmativeAnswer(text.TextString))
                                 {
                                     DrawingSettings.GroupLabel = text.TextString;
                                     ValuePickerForm valueForm = new ValuePickerForm() { StartPosition = FormStartPosition.CenterScreen };

@@ -55,7 +55,7 @@ namespace App.Drawing
             pdo.DefaultValue = 10;                  //默认值设置为10
             PromptDoubleResult dres = ed.GetDouble(pdo);
 
-            int maxd = CadExtensions2.ToInt(dres.Value);
+            int maxd = ValueExtensions.ToInt(dres.Value);
 
             if (maxd == 0)
             {
@@ -206,9 +206,9 @@ namespace App.Drawing
             List<int> intList = new List<int>();
             for (int ii = 0; ii < strs.Length; ii++)
             {
-                if (CadExtensions2.IsInteger(strs[ii]))
+                if (ValueExtensions.IsInteger(strs[ii]))
                 {
-                    intList.Add(CadExtensions2.ParseIntOrZero(strs[ii]));
+                    intList.Add(ValueExtensions.ParseIntOrZero(strs[ii]));
                 }
             }
 
@@ -221,10 +221,10 @@ namespace App.Drawing
                 int idmax = -10000;
                 foreach (DBText dbtext in dbtexts)
                 {
-                    if (CadExtensions2.IsNumeric(dbtext.TextString))
+                    if (ValueExtensions.IsNumeric(dbtext.TextString))
                     {
-                        idmax = Math.Max(idmax, CadExtensions2.ParseIntOrZero(dbtext.TextString));
-                        idmin = Math.Min(idmin, CadExtensions2.ParseIntOrZero(dbtext.TextString));
+                        idmax = Math.Max(idmax, ValueExtensions.ParseIntOrZero(dbtext.TextString));
+                        idmin = Math.Min(idmin, ValueExtensions.ParseIntOrZero(dbtext.TextString));
                     }
                 }
 
@@ -243,9 +243,9 @@ namespace App.Drawing
                     foreach (DBText dbtext in dbtexts)
                     {
                         string text = dbtext.TextString;
-                        if (CadExtensions2.IsNumeric(text))
+                        if (ValueExtensions.IsNumeric(text))
                         {
-                            int num = CadExtensions2.ParseIntOrZero(text);
+                            int num = ValueExtensions.ParseIntOrZero(text);
                             if ((num < max || ii == intList.Count - 2) && num >= min)
                             {
                                 string nlayer = (dbtext.Layer) + Config.StringTable.Get(3264)

@@ -58,15 +58,15 @@ namespace  App.Drawing
                     CadExtensions.SetLayer(PreviewAlignedDimension, DrawingSettings.KeyTwenty);
                     CadExtensions.SetColorIndex(PreviewAlignedDimension, 3);
 
-                    if (CadExtensions2.ToInt(DrawingSettings.PageWidth) == 25)
+                    if (ValueExtensions.ToInt(DrawingSettings.PageWidth) == 25)
                     {
                         PreviewAlignedDimension.DimensionStyle = EntityHelpers.EnsureDimStyle(db, DrawingSettings.KeyOne, DrawingSettings.DpiValue * 0.25);
                     }
-                    else if (CadExtensions2.ToInt(DrawingSettings.PageWidth) == 50)
+                    else if (ValueExtensions.ToInt(DrawingSettings.PageWidth) == 50)
                     {
                         PreviewAlignedDimension.DimensionStyle = EntityHelpers.EnsureDimStyle(db, DrawingSettings.KeyTwo, DrawingSettings.DpiValue * 0.5);
                     }
-                    else if (CadExtensions2.ToInt(DrawingSettings.PageWidth) == 150)
+                    else if (ValueExtensions.ToInt(DrawingSettings.PageWidth) == 150)
                     {
                         PreviewAlignedDimension.DimensionStyle = EntityHelpers.EnsureDimStyle(db, DrawingSettings.KeyFour, DrawingSettings.DpiValue * 1.5);
                     }
@@ -176,15 +176,15 @@ namespace  App.Drawing
                     CadExtensions.SetLayer(PreviewRotatedDimension, DrawingSettings.KeyTwenty);
                     CadExtensions.SetColorIndex(PreviewRotatedDimension, 3);
 
-                    if (CadExtensions2.ToInt(DrawingSettings.PageWidth) == 25)
+                    if (ValueExtensions.ToInt(DrawingSettings.PageWidth) == 25)
                     {
                         PreviewRotatedDimension.DimensionStyle = EntityHelpers.EnsureDimStyle(db, DrawingSettings.KeyOne, DrawingSettings.DpiValue * 0.25);
                     }
-                    else if (CadExtensions2.ToInt(DrawingSettings.PageWidth) == 50)
+                    else if (ValueExtensions.ToInt(DrawingSettings.PageWidth) == 50)
                     {
                         PreviewRotatedDimension.DimensionStyle = EntityHelpers.EnsureDimStyle(db, DrawingSettings.KeyTwo, DrawingSettings.DpiValue * 0.5);
                     }
-                    else if (CadExtensions2.ToInt(DrawingSettings.PageWidth) == 150)
+                    else if (ValueExtensions.ToInt(DrawingSettings.PageWidth) == 150)
                     {
                         PreviewRotatedDimension.DimensionStyle = EntityHelpers.EnsureDimStyle(db, DrawingSettings.KeyFour, DrawingSettings.DpiValue * 1.5);
                     }
@@ -366,7 +366,7 @@ namespace  App.Drawing
 
                 Autodesk.AutoCAD.DatabaseServices.Line l1 = new Autodesk.AutoCAD.DatabaseServices.Line(ps1, pe1);
                 Autodesk.AutoCAD.DatabaseServices.Line l2 = new Autodesk.AutoCAD.DatabaseServices.Line(ps2, pe2);
-                AngularIntersectionPoint = CadExtensions2.IntersectionPoint(l1, l2);
+                AngularIntersectionPoint = ValueExtensions.IntersectionPoint(l1, l2);
                 AngularSecondVertex = AngularIntersectionPoint;
                 double delta = AngularIntersectionPoint.DistanceTo(pt1);
                 AngularFirstArcPoint = Point3dExtensions.MoveTowards(AngularIntersectionPoint, Point3dExtensions.GetMidpoint(ps1, pe1), delta, true);
@@ -379,15 +379,15 @@ namespace  App.Drawing
                     CadExtensions.SetLayer(PreviewAngularDimension, DrawingSettings.KeyTwenty);
                     CadExtensions.SetColorIndex(PreviewAngularDimension, 3);
 
-                    if (CadExtensions2.ToInt(DrawingSettings.PageWidth) == 25)
+                    if (ValueExtensions.ToInt(DrawingSettings.PageWidth) == 25)
                     {
                         PreviewAngularDimension.DimensionStyle = EntityHelpers.EnsureDimStyle(db, DrawingSettings.KeyOne, DrawingSettings.DpiValue * 0.25);
                     }
-                    else if (CadExtensions2.ToInt(DrawingSettings.PageWidth) == 50)
+                    else if (ValueExtensions.ToInt(DrawingSettings.PageWidth) == 50)
                     {
                         PreviewAngularDimension.DimensionStyle = EntityHelpers.EnsureDimStyle(db, DrawingSettings.KeyTwo, DrawingSettings.DpiValue * 0.5);
                     }
-                    else if (CadExtensions2.ToInt(DrawingSettings.PageWidth) == 150)
+                    else if (ValueExtensions.ToInt(DrawingSettings.PageWidth) == 150)
                     {
                         PreviewAngularDimension.DimensionStyle = EntityHelpers.EnsureDimStyle(db, DrawingSettings.KeyFour, DrawingSettings.DpiValue * 1.5);
                     }
@@ -509,7 +509,7 @@ namespace  App.Drawing
 
                             if (ClonedRotatedDimensions.Count > 0)
                             {
-                                if (CadExtensions2.IsWithin(CadExtensions2.RadiansToDegrees(ClonedRotatedDimensions[0].Rotation), 0.0, 2.0))
+                                if (ValueExtensions.IsWithin(ValueExtensions.RadiansToDegrees(ClonedRotatedDimensions[0].Rotation), 0.0, 2.0))
                                 {
                                     foreach (Autodesk.AutoCAD.DatabaseServices.RotatedDimension en in RotatedDimensions)
                                     {

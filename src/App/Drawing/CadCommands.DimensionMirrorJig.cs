@@ -48,7 +48,7 @@ namespace App.Drawing
                         }
                         if (ClonedRotatedDimensions.Count > 0)
                         {
-                            if (CadExtensions2.IsWithin(CadExtensions2.RadiansToDegrees(ClonedRotatedDimensions[0].Rotation), 0.0, 2.0))
+                            if (ValueExtensions.IsWithin(ValueExtensions.RadiansToDegrees(ClonedRotatedDimensions[0].Rotation), 0.0, 2.0))
                             {
                                 foreach (var dim in ClonedRotatedDimensions)
                                 {

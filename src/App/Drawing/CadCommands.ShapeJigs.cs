@@ -151,7 +151,7 @@ namespace App.Drawing
                         oppositePoint = new Point3d(minpoint.X, sidePoint.Y, firstCorner.Z);
                     }
 
-                    int cirNum = CadExtensions2.ToInt(firstCorner.DistanceTo(secondCorner));
+                    int cirNum = ValueExtensions.ToInt(firstCorner.DistanceTo(secondCorner));
                     if (cirNum > 50)
                     {
                         //把每条边都进行等分

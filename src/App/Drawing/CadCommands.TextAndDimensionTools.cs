@@ -53,7 +53,7 @@ namespace App.Drawing
                 List<RotatedDimension> rLstSorted = new List<RotatedDimension>();
                 if (rLst.Count > 1)//Sortuje RotatedDimensions.
                 {
-                    if (CadExtensions2.IsWithin(CadExtensions2.RadiansToDegrees(rLst[0].Rotation), 0.0, 2.0))//Względem X
+                    if (ValueExtensions.IsWithin(ValueExtensions.RadiansToDegrees(rLst[0].Rotation), 0.0, 2.0))//Względem X
                     {
                         rLstSorted = rLst.OrderByDescending(x => x.XLine1Point.X).ToList();
                     }

@@ -192,7 +192,7 @@ namespace App.Drawing
             using (Transaction tr = db.TransactionManager.StartTransaction())
             {
                 // 判断是否是横标注
-                if (CadExtensions2.IsWithin(CadExtensions2.RadiansToDegrees(aDimensionList[0].Rotation), 0, 1))
+                if (ValueExtensions.IsWithin(ValueExtensions.RadiansToDegrees(aDimensionList[0].Rotation), 0, 1))
                 {
                     double mindistance = 1e6;
                     bool flag = false;
@@ -409,7 +409,7 @@ namespace App.Drawing
                 Point3d point3, point3_2, point3_12, point3_22;
 
                 // 判断是横标注还是纵标注
-                if (CadExtensions2.IsWithin(CadExtensions2.RadiansToDegrees(dimension.Rotation), 0, 1))
+                if (ValueExtensions.IsWithin(ValueExtensions.RadiansToDegrees(dimension.Rotation), 0, 1))
                 {
                     point3 = new Point3d(dimension.XLine1Point.X, dimension.DimLinePoint.Y, dimension.DimLinePoint.Z);
 
@@ -578,11 +578,11 @@ namespace App.Drawing
             #region 这是常数变量区域
 
             double value1;
-            if (CadExtensions2.MatchesStoredPattern(astring))
+            if (ValueExtensions.MatchesStoredPattern(astring))
             {
-                if (CadExtensions2.CountWideChars(astring) == 1)
+                if (ValueExtensions.CountWideChars(astring) == 1)
                     value1 = 2.3;
-                else if (CadExtensions2.CountWideChars(astring) == 2)
+                else if (ValueExtensions.CountWideChars(astring) == 2)
                     value1 = 1.6;
                 else
                     value1 = 1.35;

@@ -496,7 +496,7 @@ namespace App.Drawing
                     else if (m_entity.GetType() == typeof(AlignedDimension))
                     {
                         double a = Point3dExtensions.GetMinAngleBetween(m_MovingDimA.XLine1Point, m_MovingDimA.XLine2Point);
-                        if (CadExtensions2.IsWithin(a, 0, 0.01) || CadExtensions2.IsWithin(a, Math.PI / 2, 0.001))
+                        if (ValueExtensions.IsWithin(a, 0, 0.01) || ValueExtensions.IsWithin(a, Math.PI / 2, 0.001))
                         {
                             MoveAlignDim();
                         }
@@ -508,7 +508,7 @@ namespace App.Drawing
                     else if (m_entity.GetType() == typeof(RotatedDimension))
                     {
                         double b = Point3dExtensions.GetMinAngleBetween(m_MovingDimR.XLine1Point, m_MovingDimR.XLine2Point);
-                        if (CadExtensions2.IsWithin(b, 0, 0.01) || CadExtensions2.IsWithin(b, Math.PI / 2, 0.001))
+                        if (ValueExtensions.IsWithin(b, 0, 0.01) || ValueExtensions.IsWithin(b, Math.PI / 2, 0.001))
                         {
                             MoveRotateDim();
                         }
@@ -664,7 +664,7 @@ namespace App.Drawing
 
                 double angle = Point3dExtensions.GetMinAngleBetween(m_MovingDimA.XLine1Point, m_MovingDimA.XLine2Point);
 
-                if (CadExtensions2.IsWithin(angle, Math.PI / 2, 0.001))
+                if (ValueExtensions.IsWithin(angle, Math.PI / 2, 0.001))
                 {
                     if (Point3dExtensions.IsNearAlignedDimension(ptStart, m_MovingDimA))
                     {
@@ -677,7 +677,7 @@ namespace App.Drawing
                     }
                     txt.TextString = deltaX.ToString("#");
                 }
-                else if (CadExtensions2.IsWithin(angle, 0, 0.001))
+                else if (ValueExtensions.IsWithin(angle, 0, 0.001))
                 {
                     if (Point3dExtensions.IsNearAlignedDimension(ptStart, m_MovingDimA))
                     {
@@ -708,7 +708,7 @@ namespace App.Drawing
 
                 double angle = Point3dExtensions.GetMinAngleBetween(m_MovingDimR.XLine1Point, m_MovingDimR.XLine2Point);
 
-                if (CadExtensions2.IsWithin(angle, Math.PI / 2, 0.001))//90度时
+                if (ValueExtensions.IsWithin(angle, Math.PI / 2, 0.001))//90度时
                 {
                     if (Point3dExtensions.IsNearDimensionLine(ptStart, m_MovingDimR))
                     {
@@ -721,7 +721,7 @@ namespace App.Drawing
                     }
                     txt.TextString = deltaX.ToString("#");
                 }
-                else if (CadExtensions2.IsWithin(angle, 0, 0.001))//0度时
+                else if (ValueExtensions.IsWithin(angle, 0, 0.001))//0度时
                 {
                     if (Point3dExtensions.IsNearDimensionLine(ptStart, m_MovingDimR))
                     {
@@ -1137,7 +1137,7 @@ namespace App.Drawing
                     int bef = 0, aft = 0;
                     for (int i = 0; i < plypts.Count - 1; i++)
                     {
-                        if (CadExtensions2.IsBetween(currentClosePt, plypts[i], plypts[i + 1]))
+                        if (ValueExtensions.IsBetween(currentClosePt, plypts[i], plypts[i + 1]))
                         {
                             vertxIndex = i;
                         }
@@ -1145,7 +1145,7 @@ namespace App.Drawing
                     plypts.Insert(vertxIndex + 1, currentClosePt);
                     for (int i = 0; i < plypts.Count - 1; i++)
                     {
-                        if (CadExtensions2.IsBetween(currentClosePt2, plypts[i], plypts[i + 1]))
+                        if (ValueExtensions.IsBetween(currentClosePt2, plypts[i], plypts[i + 1]))
                         {
                             vertxIndex = i;
                         }
@@ -1230,42 +1230,42 @@ namespace App.Drawing
                                 ent.UpgradeOpen();
                                 DBText txt = ent as DBText;
 
-                                if (CadExtensions2.IsNumeric(txt.TextString))
+                                if (ValueExtensions.IsNumeric(txt.TextString))
                                 {
                                     EntityExtensions.SetColorIndex(tempId, (short)DrawingSettings.FirstPage);
                                     if (DrawingSettings.PagesPerRow == 0)
                                     {
-                                        int number = (int)(CadExtensions2.ParseFloatOrZero(txt.TextString) + DrawingSettings.LineWeight);
+                                        int number = (int)(ValueExtensions.ParseFloatOrZero(txt.TextString) + DrawingSettings.LineWeight);
                                         if (DrawingSettings.CurrentPage == 1) number = Math.Max(number, DrawingSettings.SkippedCount);
                                         txt.TextString = number.ToString();
                                     }
                                     else if (DrawingSettings.PagesPerRow == 1)
                                     {
-                                        float number = (float)(CadExtensions2.ParseFloatOrZero(txt.TextString) + DrawingSettings.LineWeight);
+                                        float number = (float)(ValueExtensions.ParseFloatOrZero(txt.TextString) + DrawingSettings.LineWeight);
                                         if (DrawingSettings.CurrentPage == 1) number = Math.Max(number, (float)DrawingSettings.SkippedCount);
                                         txt.TextString = number.ToString("0.0");
                                     }
                                     else if (DrawingSettings.PagesPerRow == 2)
                                     {
-                                        float number = (float)(CadExtensions2.ParseFloatOrZero(txt.TextString) + DrawingSettings.LineWeight);
+                                        float number = (float)(ValueExtensions.ParseFloatOrZero(txt.TextString) + DrawingSettings.LineWeight);
                                         if (DrawingSettings.CurrentPage == 1) number = Math.Max(number, (float)DrawingSettings.SkippedCount);
                                         txt.TextString = number.ToString("0.00");
                                     }
                                     else if (DrawingSettings.PagesPerRow == 3)
                                     {
-                                        float number = (float)(CadExtensions2.ParseFloatOrZero(txt.TextString) + DrawingSettings.LineWeight);
+                                        float number = (float)(ValueExtensions.ParseFloatOrZero(txt.TextString) + DrawingSettings.LineWeight);
                                         if (DrawingSettings.CurrentPage == 1) number = Math.Max(number, (float)DrawingSettings.SkippedCount);
                                         txt.TextString = number.ToString("0.000");
                                     }
                                     else if (DrawingSettings.PagesPerRow == 4)
                                     {
-                                        float number = (float)(CadExtensions2.ParseFloatOrZero(txt.TextString) + DrawingSettings.LineWeight);
+                                        float number = (float)(ValueExtensions.ParseFloatOrZero(txt.TextString) + DrawingSettings.LineWeight);
                                         if (DrawingSettings.CurrentPage == 1) number = Math.Max(number, (float)DrawingSettings.SkippedCount);
                                         txt.TextString = number.ToString("0.0000");
                                     }
                                     else
                                     {
-                                        float number = (float)(CadExtensions2.ParseFloatOrZero(txt.TextString) + DrawingSettings.LineWeight);
+                                        float number = (float)(ValueExtensions.ParseFloatOrZero(txt.TextString) + DrawingSettings.LineWeight);
                                         if (DrawingSettings.CurrentPage == 1) number = Math.Max(number, (float)DrawingSettings.SkippedCount);
                                         txt.TextString = number.ToString();
                                     }
@@ -1355,7 +1355,7 @@ namespace App.Drawing
                     plypt.Add(pl);
                 }
 
-                List<Point3d> ptCollection = CadExtensions2.ChainPolylineVertices(plypt);
+                List<Point3d> ptCollection = ValueExtensions.ChainPolylineVertices(plypt);
 
                 //坐标堆叠后生成图元
                 foreach (Point3d pt in ptCollection) ply.AddVertexAt(0, CadExtensions.ToPoint2d(pt), 0, width, width);

@@ -431,7 +431,7 @@ namespace App.Drawing
                     y = ent.Bounds.HasValue ? System.Math.Min(y, ent.Bounds.Value.MinPoint.Y - 500) : y;
                 }
                 Line sample = new Line(new Point3d(0, y, 0), new Point3d(2000, y, 0));
-                sample.ColorIndex = (short)CadExtensions2.ParseIntOrZero(colour);
+                sample.ColorIndex = (short)ValueExtensions.ParseIntOrZero(colour);
                 GetLinetypeId(db, tr, linetype);
                 sample.Linetype = linetype;
                 tr.Commit();

@@ -22,7 +22,7 @@ namespace App.Drawing
 
         public static void SetSystemVariableValue(string value)
         {
-            if (value.Length <= 34 && !value.Contains(Config.StringTable.Get(4584)) && !CadExtensions2.IsBlank(value) && value != GetSystemVariableValue()) Autodesk.AutoCAD.ApplicationServices.Core.Application.SetSystemVariable(Config.StringTable.Get(4580), value);
+            if (value.Length <= 34 && !value.Contains(Config.StringTable.Get(4584)) && !ValueExtensions.IsBlank(value) && value != GetSystemVariableValue()) Autodesk.AutoCAD.ApplicationServices.Core.Application.SetSystemVariable(Config.StringTable.Get(4580), value);
         }
 
         public static void ApplyHatchPattern(this Hatch hatch, HatchPatternType patternType, string patternName, bool associative)

@@ -42,11 +42,11 @@ namespace App.Drawing
             else if (selectedRadioButton.Checked)
                 DrawingSettings.SeparatorText = Config.StringTable.Get(36);
 
-            DrawingSettings.LineWeight = CadExtensions2.ParseFloatOrZero(valueTextBox.Text);
-            DrawingSettings.PagesPerRow = CadExtensions2.ParseIntOrZero(perRowTextBox.Text);
+            DrawingSettings.LineWeight = ValueExtensions.ParseFloatOrZero(valueTextBox.Text);
+            DrawingSettings.PagesPerRow = ValueExtensions.ParseIntOrZero(perRowTextBox.Text);
             if (firstPageCheckBox.Checked)
             {
-                DrawingSettings.FirstPage = CadExtensions2.ParseIntOrZero(firstPageTextBox.Text);
+                DrawingSettings.FirstPage = ValueExtensions.ParseIntOrZero(firstPageTextBox.Text);
                 DrawingSettings.PagesPerColumn = 1;
             }
 
@@ -60,7 +60,7 @@ namespace App.Drawing
             if (skipCheckBox.Checked)
             {
                 DrawingSettings.CurrentPage = 1;
-                DrawingSettings.SkippedCount = CadExtensions2.ParseIntOrZero(skipTextBox.Text);
+                DrawingSettings.SkippedCount = ValueExtensions.ParseIntOrZero(skipTextBox.Text);
             }
             else
             {

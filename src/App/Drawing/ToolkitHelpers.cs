@@ -43,10 +43,10 @@ namespace App.Drawing
                 byte fd = 01;
                 pr.ReadDeviceInfo(ref fy, ref fm, ref fd, DrawingSettings.DefaultPrefix);
                 string fdate = fy.ToString() + @"/" + fm.ToString("00") + @"/" + fd.ToString("00");
-                double dfdate = CadExtensions2.ParseIntOrZero(fdate);
+                double dfdate = ValueExtensions.ParseIntOrZero(fdate);
 
                 DateTime localDate = DateTime.Now;
-                int iy = CadExtensions2.ParseIntOrZero(localDate.ToString(@"yyyyMMdd"));
+                int iy = ValueExtensions.ParseIntOrZero(localDate.ToString(@"yyyyMMdd"));
                 if (iy > dfdate)
                 {
                     h1 = 1;
@@ -55,10 +55,10 @@ namespace App.Drawing
             }
             else h1 = 1;
 
-            h2 = CadExtensions2.ParseIntOrZero(DrawingSettings.SupportEmail);
+            h2 = ValueExtensions.ParseIntOrZero(DrawingSettings.SupportEmail);
             DateTime utcDate = DateTime.Now;
-            h3 = CadExtensions2.ParseIntOrZero(utcDate.ToString(@"yyyyMMdd"));
-            int ihour = CadExtensions2.ParseIntOrZero(utcDate.ToString(@"HH"));
+            h3 = ValueExtensions.ParseIntOrZero(utcDate.ToString(@"yyyyMMdd"));
+            int ihour = ValueExtensions.ParseIntOrZero(utcDate.ToString(@"HH"));
             if (h3 < h2) { h2 = 0; DrawingSettings.DisplayMode = LicenseStatus.Notverified; }
             else
             {
@@ -85,10 +85,10 @@ namespace App.Drawing
 
                 return true;
             }
-            h2 = CadExtensions2.ParseIntOrZero(DrawingSettings.SupportEmail);
-            h3 = CadExtensions2.ParseIntOrZero(GetNetworkDate());
+            h2 = ValueExtensions.ParseIntOrZero(DrawingSettings.SupportEmail);
+            h3 = ValueExtensions.ParseIntOrZero(GetNetworkDate());
 
-            int ihour = CadExtensions2.ParseIntOrZero(GetNetworkTime());
+            int ihour = ValueExtensions.ParseIntOrZero(GetNetworkTime());
 
             if (h3 < h2)
             {
@@ -116,11 +116,11 @@ namespace App.Drawing
 
             Editor ed = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument.Editor;
 
-            int h2 = CadExtensions2.ParseIntOrZero(DrawingSettings.SupportEmail);
+            int h2 = ValueExtensions.ParseIntOrZero(DrawingSettings.SupportEmail);
             string t1 = DrawingSettings.ServerUrl;
             string t2 = DrawingSettings.ContactName;
-            int h3 = CadExtensions2.ParseIntOrZero(GetNetworkDate());
-            int ihour = CadExtensions2.ParseIntOrZero(GetNetworkTime());
+            int h3 = ValueExtensions.ParseIntOrZero(GetNetworkDate());
+            int ihour = ValueExtensions.ParseIntOrZero(GetNetworkTime());
 
             HidDevice pr = new HidDevice();
 
@@ -163,7 +163,7 @@ namespace App.Drawing
 
         public static void WarnIfExpired()
         {
-            int h3 = CadExtensions2.ParseIntOrZero(GetNetworkDate());
+            int h3 = ValueExtensions.ParseIntOrZero(GetNetworkDate());
             if (h3 > DrawingSettings.LicenseEndStamp)
             {
                 DrawingSettings.DefaultRows = 1;
@@ -228,9 +228,9 @@ namespace App.Drawing
                 ck.WriteInt(@"RibbonPanel", Config.StringTable.Get(660), DrawingSettings.StartIndex);
                 ck.WriteInt(@"RibbonPanel", Config.StringTable.Get(664), DrawingSettings.StepSize);
                 ck.WriteInt(@"RibbonPanel", Config.StringTable.Get(668), DrawingSettings.RepeatCount);
-                ck.WriteString(@"RibbonPanel", Config.StringTable.Get(672), CadExtensions2.JoinTrimmed(DrawingSettings.TagNames, ','));
-                ck.WriteString(@"Copyright", Config.StringTable.Get(680), CadExtensions2.JoinTrimmed(DrawingSettings.GroupTitles, ','));
-                ck.WriteString(@"Copyright", Config.StringTable.Get(684), CadExtensions2.JoinTrimmed(DrawingSettings.GroupNames, ','));
+                ck.WriteString(@"RibbonPanel", Config.StringTable.Get(672), ValueExtensions.JoinTrimmed(DrawingSettings.TagNames, ','));
+                ck.WriteString(@"Copyright", Config.StringTable.Get(680), ValueExtensions.JoinTrimmed(DrawingSettings.GroupTitles, ','));
+                ck.WriteString(@"Copyright", Config.StringTable.Get(684), ValueExtensions.JoinTrimmed(DrawingSettings.GroupNames, ','));
                 ck.WriteInt(@"Secured", Config.StringTable.Get(692), DrawingSettings.AngleDegrees);
                 ck.WriteInt(@"Secured", Config.StringTable.Get(696), DrawingSettings.ColumnIndex);
                 ck.WriteInt(@"Secured", Config.StringTable.Get(700), DrawingSettings.MaxWidth);
@@ -245,7 +245,7 @@ namespace App.Drawing
                 IniFile ck = new IniFile(DrawingSettings.HeaderText + @"/" + DrawingSettings.FooterText);
                 DrawingSettings.DpiValue = ck.ReadInt(@"RibbonTab", Config.StringTable.Get(632), 300);
                 DrawingSettings.PageWidth = ck.ReadInt(@"RibbonTab", Config.StringTable.Get(704), 100);
-                DrawingSettings.LineSpacing = CadExtensions2.ParseDoubleOrZero(ck.ReadString(@"RibbonTab", Config.StringTable.Get(636), Config.StringTable.Get(708)));
+                DrawingSettings.LineSpacing = ValueExtensions.ParseDoubleOrZero(ck.ReadString(@"RibbonTab", Config.StringTable.Get(636), Config.StringTable.Get(708)));
                 DrawingSettings.OffsetX = ck.ReadInt(@"RibbonTab", Config.StringTable.Get(620), 0);
 
                 DrawingSettings.SelectionMode = ck.ReadInt(@"RibbonPanel", Config.StringTable.Get(648), 0);
@@ -256,12 +256,12 @@ namespace App.Drawing
                 DrawingSettings.RepeatCount = ck.ReadInt(@"RibbonPanel", Config.StringTable.Get(668), 1);
                 DrawingSettings.TagNames = SplitTrimmed(ck.ReadString(@"RibbonPanel", Config.StringTable.Get(672), @""), ',');
 
-                DrawingSettings.AngleDegrees = CadExtensions2.ParseIntOrZero(ck.ReadString(@"Secured", Config.StringTable.Get(692), Config.StringTable.Get(712)));
-                DrawingSettings.ColumnIndex = CadExtensions2.ParseIntOrZero(ck.ReadString(@"Secured", Config.StringTable.Get(696), Config.StringTable.Get(716)));
-                DrawingSettings.MaxWidth = CadExtensions2.ParseIntOrZero(ck.ReadString(@"Secured", Config.StringTable.Get(700), Config.StringTable.Get(720)));
+                DrawingSettings.AngleDegrees = ValueExtensions.ParseIntOrZero(ck.ReadString(@"Secured", Config.StringTable.Get(692), Config.StringTable.Get(712)));
+                DrawingSettings.ColumnIndex = ValueExtensions.ParseIntOrZero(ck.ReadString(@"Secured", Config.StringTable.Get(696), Config.StringTable.Get(716)));
+                DrawingSettings.MaxWidth = ValueExtensions.ParseIntOrZero(ck.ReadString(@"Secured", Config.StringTable.Get(700), Config.StringTable.Get(720)));
 
-                DrawingSettings.GroupNames = CadExtensions2.SplitToStrings(ck.ReadString(@"Copyright", Config.StringTable.Get(684), @""), ',');
-                DrawingSettings.GroupTitles = CadExtensions2.SplitToStrings(ck.ReadString(@"Copyright", Config.StringTable.Get(680), @""), ',');
+                DrawingSettings.GroupNames = ValueExtensions.SplitToStrings(ck.ReadString(@"Copyright", Config.StringTable.Get(684), @""), ',');
+                DrawingSettings.GroupTitles = ValueExtensions.SplitToStrings(ck.ReadString(@"Copyright", Config.StringTable.Get(680), @""), ',');
             }
         }
 
@@ -304,7 +304,7 @@ namespace App.Drawing
                     layer.Id = id++;
                     layer.Name = parts[0].Trim();
                     layer.LinetypeName = parts[1].Trim();
-                    layer.ColorIndex = (short)CadExtensions2.ParseIntOrZero(parts[2].Trim());
+                    layer.ColorIndex = (short)ValueExtensions.ParseIntOrZero(parts[2].Trim());
                     string weight = parts[3].Trim();
                     if (weight == Config.StringTable.Get(740)) layer.LineWeight = LineWeight.LineWeight000;
                     else if (weight == Config.StringTable.Get(744)) layer.LineWeight = LineWeight.LineWeight005;
@@ -385,7 +385,7 @@ namespace App.Drawing
                     style.FontName = parts[0].Trim();
                     style.StyleName = parts[1].Trim();
                     style.BigFontName = parts[2].Trim();
-                    style.Height = CadExtensions2.ParseDoubleOrZero(parts[3].Trim());
+                    style.Height = ValueExtensions.ParseDoubleOrZero(parts[3].Trim());
                     DrawingSettings.PageGroups.Add(style);
                 }
                 else if (parts.Length == 3)
@@ -394,7 +394,7 @@ namespace App.Drawing
                     style.FontName = parts[0].Trim();
                     style.StyleName = parts[1].Trim();
                     style.BigFontName = "";
-                    style.Height = CadExtensions2.ParseDoubleOrZero(parts[2].Trim());
+                    style.Height = ValueExtensions.ParseDoubleOrZero(parts[2].Trim());
                     DrawingSettings.PageGroups.Add(style);
                 }
             }

@@ -294,7 +294,7 @@ namespace App.Drawing
                     double quoteLengthExt = (DrawingSettings.PageWidth / 100) * 100;
                     double quoteblockAxis = (DrawingSettings.PageWidth / 100) * 200;
                     double quotetxtAxis = (DrawingSettings.PageWidth / 100) * 30;
-                    if (CadExtensions2.MatchesStoredPattern(DrawingSettings.LastMessage))
+                    if (ValueExtensions.MatchesStoredPattern(DrawingSettings.LastMessage))
                     {
                         ObjectId rettaId = EntityHelpers.AddPolyline(db, Config.StringTable.Get(140), new Point3d(insertionPoint.X - quotetxtlhd, insertionPoint.Y - quoteblockLength, 0), new Point3d(insertionPoint.X + txtWdh + quoteLengthExt, insertionPoint.Y - quoteblockLength, 0), quotetxtAxis, quotetxtAxis);
                     }

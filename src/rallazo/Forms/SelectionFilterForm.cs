@@ -123,18 +123,18 @@ namespace App.Drawing
                 if (valueOperator.SelectedIndex == 0)
                 {
                     DrawingSettings.ExtraText = Config.StringTable.Get(1964);
-                    DrawingSettings.MinY = CadExtensions2.ParseFloatOrZero(valueText.Text);
+                    DrawingSettings.MinY = ValueExtensions.ParseFloatOrZero(valueText.Text);
                 }
                 else if (valueOperator.SelectedIndex == 1)
                 {
                     DrawingSettings.ExtraText = Config.StringTable.Get(2116);
-                    DrawingSettings.MinY = CadExtensions2.ParseFloatOrZero(valueText.Text);
+                    DrawingSettings.MinY = ValueExtensions.ParseFloatOrZero(valueText.Text);
                 }
                 else if (valueOperator.SelectedIndex == 2)
                 {
                     DrawingSettings.ExtraText = Config.StringTable.Get(36);
-                    DrawingSettings.MinY = CadExtensions2.ParseFloatOrZero(valueText.Text);
-                    DrawingSettings.MinZ = CadExtensions2.ParseFloatOrZero(value2Text.Text);
+                    DrawingSettings.MinY = ValueExtensions.ParseFloatOrZero(valueText.Text);
+                    DrawingSettings.MinZ = ValueExtensions.ParseFloatOrZero(value2Text.Text);
                 }
             }
 
@@ -222,7 +222,7 @@ namespace App.Drawing
                 heightText.Text = DrawingSettings.MinX.ToString();
                 contentOperator.SelectedIndex = 0;
                 heightOperator.SelectedIndex = 0;
-                if (CadExtensions2.IsNumeric(contentText.Text))
+                if (ValueExtensions.IsNumeric(contentText.Text))
                 {
                     valueCheck.Enabled = true;
                     valueOperator.Enabled = true;

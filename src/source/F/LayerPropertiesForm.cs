@@ -86,7 +86,7 @@ namespace App.Drawing
             this.LinetypeName = this.textLinetype.Text.Trim();
             this.Description = this.textDescription.Text.Trim();
             this.IsPlottable = this.checkPlottable.Checked;
-            this.ColorIndex = (short)CadExtensions2.ParseIntOrZero(this.textColor.Text.Trim());
+            this.ColorIndex = (short)ValueExtensions.ParseIntOrZero(this.textColor.Text.Trim());
             this.Close();
         }
 

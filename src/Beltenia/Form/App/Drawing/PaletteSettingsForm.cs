@@ -122,10 +122,10 @@ namespace App.Drawing
                 DrawingSettings.OffsetX = 0;
             else DrawingSettings.OffsetX = 1;
 
-            DrawingSettings.DpiValue = CadExtensions2.ParseIntOrZero(txPartHigh.Text);
-            DrawingSettings.LineSpacing = CadExtensions2.ParseDoubleOrZero(txPartWidth.Text);
+            DrawingSettings.DpiValue = ValueExtensions.ParseIntOrZero(txPartHigh.Text);
+            DrawingSettings.LineSpacing = ValueExtensions.ParseDoubleOrZero(txPartWidth.Text);
 
-            DrawingSettings.PageWidth = CadExtensions2.ParseIntOrZero(txSpecHigh.Text);
+            DrawingSettings.PageWidth = ValueExtensions.ParseIntOrZero(txSpecHigh.Text);
             DrawingSettings.PageItems = new List<LayerInfo>();
             foreach (DataGridViewRow row in dgPartFeature.Rows)
             {
@@ -133,7 +133,7 @@ namespace App.Drawing
                 {
                     LayerInfo PartFeature = new LayerInfo();
                     PartFeature.Name = row.Cells[1].Value.ToString().Trim();
-                    PartFeature.ColorIndex = (short)CadExtensions2.ParseIntOrZero(row.Cells[2].Value.ToString().Trim());
+                    PartFeature.ColorIndex = (short)ValueExtensions.ParseIntOrZero(row.Cells[2].Value.ToString().Trim());
                     PartFeature.LinetypeName = row.Cells[3].Value.ToString().Trim();
                     string strTmp = row.Cells[4].Value.ToString().Trim();
                     if (strTmp == Config.StringTable.Get(740)) PartFeature.LineWeight = LineWeight.LineWeight000;
@@ -341,7 +341,7 @@ namespace App.Drawing
         {
             if (iSelectDGVPF >= dgPartFeature.Rows.Count) return;
             String strPartCode = dgPartFeature.Rows[iSelectDGVPF].Cells[1].Value.ToString();
-            int iTextSize = CadExtensions2.ParseIntOrZero(dgPartFeature.Rows[iSelectDGVPF].Cells[2].Value.ToString());
+            int iTextSize = ValueExtensions.ParseIntOrZero(dgPartFeature.Rows[iSelectDGVPF].Cells[2].Value.ToString());
             String strTextHigh = dgPartFeature.Rows[iSelectDGVPF].Cells[3].Value.ToString();
             String strTextWid = dgPartFeature.Rows[iSelectDGVPF].Cells[4].Value.ToString();
             bool strAlign;
