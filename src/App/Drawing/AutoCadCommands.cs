@@ -249,7 +249,7 @@ namespace App.Drawing
     }
     public struct RecordWithBlock
     {
-        public Int32 Code;
+        public Int32 Size;
         public FixedByteBlock Header;
         public Int32 Length;
         public IntPtr Handle;
@@ -284,10 +284,10 @@ namespace App.Drawing
     }
     public struct WordFlags
     {
-        public Int32 Id;
-        public UInt16 Major;
-        public UInt16 Minor;
-        public UInt16 Revision;
+        public Int32 Size;
+        public UInt16 VendorId;
+        public UInt16 ProductId;
+        public UInt16 VersionNumber;
 
         static WordFlags()
         {
@@ -300,7 +300,7 @@ namespace App.Drawing
         public short Top;
         public short Right;
         public short Bottom;
-        public short Scale;
+        public short FeatureReportByteLength;
         [MarshalAs(UnmanagedType.ByValArray, SizeConst = 16)]
         public short[] Table;
         public short Reserved1;

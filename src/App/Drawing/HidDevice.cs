@@ -374,7 +374,7 @@ namespace App.Drawing
             {
                 return false;
             }
-            interfaceData.Code = Marshal.SizeOf(interfaceData);
+            interfaceData.Size = Marshal.SizeOf(interfaceData);
             while (SetupDiEnumDeviceInterfaces(deviceInfo, 0, ref hidGuid, memberIndex, ref interfaceData))
             {
                 if (GetLastError() == 0x103)
@@ -401,9 +401,9 @@ namespace App.Drawing
                 {
                     if (HidD_GetAttributes(handle, ref attributes))
                     {
-                        bool matches = (attributes.Minor == ProductId1 && attributes.Major == VendorId1)
-                            || (attributes.Minor == ProductId2 && attributes.Major == VendorId2)
-                            || (attributes.Minor == ProductId3 && attributes.Major == VendorId3);
+                        bool matches = (attributes.ProductId == ProductId1 && attributes.VendorId == VendorId1)
+                            || (attributes.ProductId == ProductId2 && attributes.VendorId == VendorId2)
+                            || (attributes.ProductId == ProductId3 && attributes.VendorId == VendorId3);
                         if (matches)
                         {
                             if (index == count)
@@ -439,7 +439,7 @@ namespace App.Drawing
             }
             bool result = true;
             report[0] = 1;
-            bool success = HidD_GetFeature(handle, report, caps.Scale);
+            bool success = HidD_GetFeature(handle, report, caps.FeatureReportByteLength);
             if (success)
             {
                 for (int i = 0; i < length; i++)
@@ -472,7 +472,7 @@ namespace App.Drawing
             {
                 report[i + 1] = buffer[i + 1];
             }
-            bool success = HidD_SetFeature(handle, report, caps.Scale);
+            bool success = HidD_SetFeature(handle, report, caps.FeatureReportByteLength);
             result &= success;
             HidD_FreePreparsedData(preparsedData);
             return result;
@@ -1858,7 +1858,7 @@ namespace App.Drawing
                 return -93;
             }
             HidD_FreePreparsedData(preparsedData);
-            size = caps.Scale - 5;
+            size = caps.FeatureReportByteLength - 5;
             return 0;
         }
 
