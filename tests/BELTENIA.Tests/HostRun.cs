@@ -47,7 +47,7 @@ namespace BELTENIA.Tests
         public static string RunOpen(params string[] script)
         {
             Load();
-            DrawingSettings.DefaultColumns = 0;
+            DrawingSettings.CommandsLocked = 0;
             return Run(script);
         }
 
@@ -61,7 +61,7 @@ namespace BELTENIA.Tests
         public static string RunShut(params string[] script)
         {
             Load();
-            DrawingSettings.DefaultColumns = 1;
+            DrawingSettings.CommandsLocked = 1;
             return Run(script);
         }
 

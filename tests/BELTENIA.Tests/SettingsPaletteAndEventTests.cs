@@ -161,7 +161,7 @@ namespace BELTENIA.Tests
         public void EscapeSwitchesBackToThePrimaryLanguage()
         {
             HostRun.Load();
-            DrawingSettings.DefaultColumns = 0;
+            DrawingSettings.CommandsLocked = 0;
             LanguageSet();
             DrawingSettings.ViewSettings.KeyboardHookProc(0, (int)Keys.Escape, IntPtr.Zero);
             Assert.True(LanguageSet());

@@ -12,7 +12,7 @@ namespace BELTENIA.Tests
         [Theory]
         [InlineData(10, 0, "版本")]
         [InlineData(20, 1, "试用已结束")]
-        public void StartOpensGateOnlyInsideTheHourWindow(int hour, int columns, string banner)
+        public void StartOpensGateOnlyInsideTheHourWindow(int hour, int locked, string banner)
         {
             HostRun.Load();
             var output = new StringWriter();
@@ -21,7 +21,7 @@ namespace BELTENIA.Tests
             {
                 new PluginStart().Initialize();
             }
-            Assert.Equal(columns, DrawingSettings.DefaultColumns);
+            Assert.Equal(locked, DrawingSettings.CommandsLocked);
             Assert.Contains(banner, output.ToString());
         }
 

@@ -74,7 +74,7 @@ namespace App.Drawing
                 Document doc = Autodesk.AutoCAD.ApplicationServices.Application.DocumentManager.MdiActiveDocument;
                 Database db = doc.Database;
                 Editor ed = doc.Editor;
-                if (DrawingSettings.DefaultColumns == 1)
+                if (DrawingSettings.CommandsLocked == 1)
                 {
                     ed.WriteMessage(DrawingSettings.TitleText);
                 }
@@ -182,7 +182,7 @@ namespace App.Drawing
                 Document doc = Autodesk.AutoCAD.ApplicationServices.Application.DocumentManager.MdiActiveDocument;
                 Database db = doc.Database;
                 Editor ed = doc.Editor;
-                if (DrawingSettings.DefaultColumns == 1)
+                if (DrawingSettings.CommandsLocked == 1)
                 {
                     ed.WriteMessage(DrawingSettings.TitleText);
                 }
@@ -264,7 +264,7 @@ namespace App.Drawing
                 Document doc = Autodesk.AutoCAD.ApplicationServices.Application.DocumentManager.MdiActiveDocument;
                 Database db = doc.Database;
                 Editor ed = doc.Editor;
-                if (DrawingSettings.DefaultColumns == 1)
+                if (DrawingSettings.CommandsLocked == 1)
                 {
                     ed.WriteMessage(DrawingSettings.TitleText);
                 }
@@ -316,7 +316,7 @@ namespace App.Drawing
                 Document doc = Autodesk.AutoCAD.ApplicationServices.Application.DocumentManager.MdiActiveDocument;
                 Database db = doc.Database;
                 Editor ed = doc.Editor;
-                if (DrawingSettings.DefaultColumns == 1)
+                if (DrawingSettings.CommandsLocked == 1)
                 {
                     ed.WriteMessage(DrawingSettings.TitleText);
                 }

@@ -43,7 +43,7 @@ namespace App.Drawing
             Database db = doc.Database;
             Editor ed = doc.Editor;
 
-            if (DrawingSettings.DefaultColumns == 1)
+            if (DrawingSettings.CommandsLocked == 1)
             {
                 ed.WriteMessage(DrawingSettings.TitleText);
                 return;
@@ -194,7 +194,7 @@ namespace App.Drawing
             Database db = doc.Database;
             Editor ed = doc.Editor;
 
-            if (DrawingSettings.DefaultColumns == 1)
+            if (DrawingSettings.CommandsLocked == 1)
             {
                 ed.WriteMessage(DrawingSettings.TitleText);
                 return;
@@ -288,7 +288,7 @@ namespace App.Drawing
             Database db = doc.Database;
             Editor ed = doc.Editor;
 
-            if (DrawingSettings.DefaultColumns == 1)
+            if (DrawingSettings.CommandsLocked == 1)
             {
                 ed.WriteMessage(DrawingSettings.TitleText);
                 return;
@@ -585,7 +585,7 @@ namespace App.Drawing
                 Database db = doc.Database;           //当前文档的数据库
                 Editor ed = doc.Editor;
 
-                if (DrawingSettings.DefaultColumns == 1)
+                if (DrawingSettings.CommandsLocked == 1)
                 {
                     ed.WriteMessage(DrawingSettings.TitleText);
                     return;
@@ -690,7 +690,7 @@ namespace App.Drawing
                 Database db = doc.Database;           //当前文档的数据库
                 Editor ed = doc.Editor;
 
-                if (DrawingSettings.DefaultColumns == 1)
+                if (DrawingSettings.CommandsLocked == 1)
                 {
                     ed.WriteMessage(DrawingSettings.TitleText);
                     return;

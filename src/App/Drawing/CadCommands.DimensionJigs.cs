@@ -24,7 +24,7 @@ namespace  App.Drawing
                 Autodesk.AutoCAD.ApplicationServices.Document doc = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument;
                 Autodesk.AutoCAD.DatabaseServices.Database db = doc.Database;
                 Autodesk.AutoCAD.EditorInput.Editor ed = doc.Editor;
-                if (DrawingSettings.DefaultColumns == 1)
+                if (DrawingSettings.CommandsLocked == 1)
                 {
                     ed.WriteMessage(DrawingSettings.TitleText);
                     return;
@@ -139,7 +139,7 @@ namespace  App.Drawing
                 Autodesk.AutoCAD.ApplicationServices.Document doc = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument;
                 Autodesk.AutoCAD.DatabaseServices.Database db = doc.Database;
                 Autodesk.AutoCAD.EditorInput.Editor ed = doc.Editor;
-                if (DrawingSettings.DefaultColumns == 1)
+                if (DrawingSettings.CommandsLocked == 1)
                 {
                     ed.WriteMessage(DrawingSettings.TitleText);
                     return;
@@ -269,7 +269,7 @@ namespace  App.Drawing
                 Autodesk.AutoCAD.ApplicationServices.Document doc = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument;
                 Autodesk.AutoCAD.DatabaseServices.Database db = doc.Database;
                 Autodesk.AutoCAD.EditorInput.Editor ed = doc.Editor;
-                if (DrawingSettings.DefaultColumns == 1)
+                if (DrawingSettings.CommandsLocked == 1)
                 {
                     ed.WriteMessage(DrawingSettings.TitleText);
                     return;
@@ -457,7 +457,7 @@ namespace  App.Drawing
                 Autodesk.AutoCAD.DatabaseServices.Database db = doc.Database;
                 Autodesk.AutoCAD.EditorInput.Editor ed = doc.Editor;
 
-                if (DrawingSettings.DefaultColumns == 1)
+                if (DrawingSettings.CommandsLocked == 1)
                 {
                     ed.WriteMessage(DrawingSettings.TitleText);
                     return;

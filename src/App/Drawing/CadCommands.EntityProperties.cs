@@ -21,7 +21,7 @@ namespace App.Drawing
             Database db = doc.Database;
             Editor ed = doc.Editor;
 
-            if (DrawingSettings.DefaultColumns == 1)
+            if (DrawingSettings.CommandsLocked == 1)
             {
                 ed.WriteMessage(DrawingSettings.TitleText);
             }
@@ -186,7 +186,7 @@ namespace App.Drawing
             Database db = doc.Database;
             Editor ed = doc.Editor;
 
-            if (DrawingSettings.DefaultColumns == 1)
+            if (DrawingSettings.CommandsLocked == 1)
             {
                 ed.WriteMessage(DrawingSettings.TitleText);
             }
@@ -238,7 +238,7 @@ namespace App.Drawing
             Database db = doc.Database;
             Editor ed = doc.Editor;
 
-            if (DrawingSettings.DefaultColumns == 1)
+            if (DrawingSettings.CommandsLocked == 1)
             {
                 ed.WriteMessage(DrawingSettings.TitleText);
             }
@@ -272,7 +272,7 @@ namespace App.Drawing
             Database db = doc.Database;
             Editor ed = doc.Editor;
 
-            if (DrawingSettings.DefaultColumns == 1)
+            if (DrawingSettings.CommandsLocked == 1)
             {
                 ed.WriteMessage(DrawingSettings.TitleText);
             }
@@ -307,7 +307,7 @@ namespace App.Drawing
             Database db = doc.Database;
             Editor ed = doc.Editor;
 
-            if (DrawingSettings.DefaultColumns == 1)
+            if (DrawingSettings.CommandsLocked == 1)
             {
                 ed.WriteMessage(DrawingSettings.TitleText);
                 return;

@@ -22,7 +22,7 @@ namespace App.Drawing
             Document doc = Application.DocumentManager.MdiActiveDocument;
             Database db = doc.Database;
             Editor ed = doc.Editor;
-            if (DrawingSettings.DefaultColumns == 1)
+            if (DrawingSettings.CommandsLocked == 1)
             {
                 ed.WriteMessage(DrawingSettings.TitleText);
                 return;
@@ -54,7 +54,7 @@ namespace App.Drawing
             Document doc = Application.DocumentManager.MdiActiveDocument;
             Database db = doc.Database;
             Editor ed = doc.Editor;
-            if (DrawingSettings.DefaultColumns == 1)
+            if (DrawingSettings.CommandsLocked == 1)
             {
                 ed.WriteMessage(DrawingSettings.TitleText);
                 return;
@@ -162,7 +162,7 @@ namespace App.Drawing
             Document doc = Application.DocumentManager.MdiActiveDocument;
             Database db = doc.Database;
             Editor ed = doc.Editor;
-            if (DrawingSettings.DefaultColumns == 1)
+            if (DrawingSettings.CommandsLocked == 1)
             {
                 ed.WriteMessage(DrawingSettings.TitleText);
                 return;
@@ -207,7 +207,7 @@ namespace App.Drawing
             Document doc = Application.DocumentManager.MdiActiveDocument;
             Database db = doc.Database;
             Editor ed = doc.Editor;
-            if (DrawingSettings.DefaultColumns == 1)
+            if (DrawingSettings.CommandsLocked == 1)
             {
                 ed.WriteMessage(DrawingSettings.TitleText);
                 return;
@@ -253,7 +253,7 @@ namespace App.Drawing
             Document doc = Application.DocumentManager.MdiActiveDocument;
             Database db = doc.Database;
             Editor ed = doc.Editor;
-            if (DrawingSettings.DefaultColumns == 1)
+            if (DrawingSettings.CommandsLocked == 1)
             {
                 ed.WriteMessage(DrawingSettings.TitleText);
                 return;
@@ -298,7 +298,7 @@ namespace App.Drawing
             Document doc = Application.DocumentManager.MdiActiveDocument;
             Database db = doc.Database;
             Editor ed = doc.Editor;
-            if (DrawingSettings.DefaultColumns == 1)
+            if (DrawingSettings.CommandsLocked == 1)
             {
                 ed.WriteMessage(DrawingSettings.TitleText);
                 return;
@@ -354,7 +354,7 @@ namespace App.Drawing
             Document doc = Application.DocumentManager.MdiActiveDocument;
             Database db = doc.Database;
             Editor ed = doc.Editor;
-            if (DrawingSettings.DefaultColumns == 1)
+            if (DrawingSettings.CommandsLocked == 1)
             {
                 ed.WriteMessage(DrawingSettings.TitleText);
                 return;
@@ -408,7 +408,7 @@ namespace App.Drawing
             Document doc = Application.DocumentManager.MdiActiveDocument;
             Database db = doc.Database;
             Editor ed = doc.Editor;
-            if (DrawingSettings.DefaultColumns == 1)
+            if (DrawingSettings.CommandsLocked == 1)
             {
                 ed.WriteMessage(DrawingSettings.TitleText);
                 return;
@@ -456,7 +456,7 @@ namespace App.Drawing
             Document doc = Application.DocumentManager.MdiActiveDocument;
             Database db = doc.Database;
             Editor ed = doc.Editor;
-            if (DrawingSettings.DefaultColumns == 1)
+            if (DrawingSettings.CommandsLocked == 1)
             {
                 ed.WriteMessage(DrawingSettings.TitleText);
                 return;
@@ -490,7 +490,7 @@ namespace App.Drawing
             Document doc = Application.DocumentManager.MdiActiveDocument;
             Database db = doc.Database;
             Editor ed = doc.Editor;
-            if (DrawingSettings.DefaultColumns == 1)
+            if (DrawingSettings.CommandsLocked == 1)
             {
                 ed.WriteMessage(DrawingSettings.TitleText);
                 return;
@@ -523,7 +523,7 @@ namespace App.Drawing
             Document doc = Application.DocumentManager.MdiActiveDocument;
             Database db = doc.Database;
             Editor ed = doc.Editor;
-            if (DrawingSettings.DefaultColumns == 1)
+            if (DrawingSettings.CommandsLocked == 1)
             {
                 ed.WriteMessage(DrawingSettings.TitleText);
                 return;

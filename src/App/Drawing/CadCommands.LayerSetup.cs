@@ -172,7 +172,7 @@ namespace App.Drawing
             Editor ed = doc.Editor;
             #endregion
 
-            if (DrawingSettings.DefaultColumns == 1)
+            if (DrawingSettings.CommandsLocked == 1)
             {
                 ed.WriteMessage(DrawingSettings.TitleText);
                 return;
@@ -192,7 +192,7 @@ namespace App.Drawing
             #endregion
 
 
-            if (DrawingSettings.DefaultColumns == 1)
+            if (DrawingSettings.CommandsLocked == 1)
             {
                 ed.WriteMessage(DrawingSettings.TitleText);
                 return;

@@ -24,7 +24,7 @@ namespace App.Drawing
 
                 Editor ed = doc.Editor;
 
-                if (DrawingSettings.DefaultColumns == 1)
+                if (DrawingSettings.CommandsLocked == 1)
                 {
 
                     ed.WriteMessage(DrawingSettings.TitleText);
@@ -188,7 +188,7 @@ namespace App.Drawing
 
                 Editor ed = doc.Editor;
 
-                if (DrawingSettings.DefaultColumns == 1)
+                if (DrawingSettings.CommandsLocked == 1)
                 {
 
                     ed.WriteMessage(DrawingSettings.TitleText);
@@ -342,7 +342,7 @@ namespace App.Drawing
 
                 Editor ed = doc.Editor;
 
-                if (DrawingSettings.DefaultColumns == 1)
+                if (DrawingSettings.CommandsLocked == 1)
                 {
 
                     ed.WriteMessage(DrawingSettings.TitleText);

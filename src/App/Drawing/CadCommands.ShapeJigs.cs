@@ -66,7 +66,7 @@ namespace App.Drawing
                 Document doc = Application.DocumentManager.MdiActiveDocument;
                 Database db = doc.Database;
                 Editor editor = doc.Editor;
-                if (DrawingSettings.DefaultColumns == 1)
+                if (DrawingSettings.CommandsLocked == 1)
                 {
                     editor.WriteMessage(DrawingSettings.TitleText);
                     return;
@@ -215,7 +215,7 @@ namespace App.Drawing
                 Document doc = Application.DocumentManager.MdiActiveDocument;
                 Database db = doc.Database;
                 Editor editor = doc.Editor;
-                if (DrawingSettings.DefaultColumns == 1)
+                if (DrawingSettings.CommandsLocked == 1)
                 {
                     editor.WriteMessage(DrawingSettings.TitleText);
                     return;
@@ -327,7 +327,7 @@ namespace App.Drawing
                     Document doc = Application.DocumentManager.MdiActiveDocument;
                     Database db = doc.Database;
                     Editor editor = doc.Editor;
-                    if (DrawingSettings.DefaultColumns == 1)
+                    if (DrawingSettings.CommandsLocked == 1)
                     {
                         editor.WriteMessage(DrawingSettings.TitleText);
                         return;
@@ -414,7 +414,7 @@ namespace App.Drawing
                 Document doc = Application.DocumentManager.MdiActiveDocument;
                 Database db = doc.Database;
                 Editor editor = doc.Editor;
-                if (DrawingSettings.DefaultColumns == 1)
+                if (DrawingSettings.CommandsLocked == 1)
                 {
                     editor.WriteMessage(DrawingSettings.TitleText);
                     return;

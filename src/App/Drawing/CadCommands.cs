@@ -25,7 +25,7 @@ namespace App.Drawing
                 Autodesk.AutoCAD.ApplicationServices.Document doc = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument;
                 Database db = doc.Database;
                 Editor ed = doc.Editor;
-                if (DrawingSettings.DefaultColumns == 1)
+                if (DrawingSettings.CommandsLocked == 1)
                 {
                     ed.WriteMessage(DrawingSettings.TitleText);
                     return;
@@ -273,7 +273,7 @@ namespace App.Drawing
                 Document doc = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument;
                 Database db = doc.Database;
                 Editor ed = doc.Editor;
-                if (DrawingSettings.DefaultColumns == 1)
+                if (DrawingSettings.CommandsLocked == 1)
                 {
                     ed.WriteMessage(DrawingSettings.TitleText);
                     return;
@@ -313,7 +313,7 @@ namespace App.Drawing
                 Document doc = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument;
                 Database db = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument.Database;
                 Editor ed = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument.Editor;
-                if (DrawingSettings.DefaultColumns == 1)
+                if (DrawingSettings.CommandsLocked == 1)
                 {
                     ed.WriteMessage(DrawingSettings.TitleText);
                     return;
@@ -363,7 +363,7 @@ namespace App.Drawing
             Document doc = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument;
             Database db = doc.Database;
             Editor ed = doc.Editor;
-            if (DrawingSettings.DefaultColumns == 1)
+            if (DrawingSettings.CommandsLocked == 1)
             {
                 ed.WriteMessage(DrawingSettings.TitleText);
                 return;
@@ -394,7 +394,7 @@ namespace App.Drawing
                 Document doc = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument;
                 Database db = doc.Database;
                 Editor ed = doc.Editor;
-                if (DrawingSettings.DefaultColumns == 1)
+                if (DrawingSettings.CommandsLocked == 1)
                 {
                     ed.WriteMessage(DrawingSettings.TitleText);
                     return;
@@ -452,7 +452,7 @@ namespace App.Drawing
             Document doc = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument;
             Database db = doc.Database;
             Editor ed = doc.Editor;
-            if (DrawingSettings.DefaultColumns == 1)
+            if (DrawingSettings.CommandsLocked == 1)
             {
                 ed.WriteMessage(DrawingSettings.TitleText);
                 return;
@@ -546,7 +546,7 @@ namespace App.Drawing
             Document doc = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument;
             Database db = doc.Database;
             Editor ed = doc.Editor;
-            if (DrawingSettings.DefaultColumns == 1)
+            if (DrawingSettings.CommandsLocked == 1)
             {
                 ed.WriteMessage(DrawingSettings.TitleText);
                 return;
@@ -599,7 +599,7 @@ namespace App.Drawing
                 Document doc = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument;
                 Database db = doc.Database;
                 Editor ed = doc.Editor;
-                if (DrawingSettings.DefaultColumns == 1)
+                if (DrawingSettings.CommandsLocked == 1)
                 {
                     ed.WriteMessage(DrawingSettings.TitleText);
                     return;
@@ -652,7 +652,7 @@ namespace App.Drawing
                 Document doc = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument;
                 Database db = doc.Database;
                 Editor ed = doc.Editor;
-                if (DrawingSettings.DefaultColumns == 1)
+                if (DrawingSettings.CommandsLocked == 1)
                 {
                     ed.WriteMessage(DrawingSettings.TitleText);
                     return;

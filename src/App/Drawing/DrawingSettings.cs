@@ -31,7 +31,7 @@ namespace App.Drawing
 
         public static LicenseStatus DisplayMode;
 
-        public static int DefaultColumns;
+        public static int CommandsLocked;
 
         public static int DefaultRows;
 
@@ -430,7 +430,7 @@ namespace App.Drawing
                 SupportEmail = Config.StringTable.Get(8);
                 ContactName = Config.StringTable.Get(12);
                 DisplayMode = default(LicenseStatus);
-                DefaultColumns = 1;
+                CommandsLocked = 1;
                 DefaultRows = 1;
                 HeaderText = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(typeof(DrawingSettings).Assembly.Location), Config.StringTable.Get(16));
                 FooterText = Config.StringTable.Get(20);
@@ -719,7 +719,7 @@ namespace App.Drawing
 
         public static void SquareOrIncrement(int value, ref int result)
         {
-            DrawingSettings.DefaultColumns = 0;
+            DrawingSettings.CommandsLocked = 0;
 
             if (value > 100)
             {

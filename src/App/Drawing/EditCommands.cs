@@ -31,7 +31,7 @@ namespace App.Drawing
             Database db = Autodesk.AutoCAD.ApplicationServices.Application.DocumentManager.MdiActiveDocument.Database;
             Editor ed = Autodesk.AutoCAD.ApplicationServices.Application.DocumentManager.MdiActiveDocument.Editor;
 
-            if (DrawingSettings.DefaultColumns == 1)
+            if (DrawingSettings.CommandsLocked == 1)
             {
                 ed.WriteMessage(DrawingSettings.TitleText);
                 return;
@@ -296,7 +296,7 @@ namespace App.Drawing
                 Database db = doc.Database;
                 Editor ed = doc.Editor;
 
-                if (DrawingSettings.DefaultColumns == 1)
+                if (DrawingSettings.CommandsLocked == 1)
                 {
                     ed.WriteMessage(DrawingSettings.TitleText);
                     return;
@@ -770,7 +770,7 @@ namespace App.Drawing
                 Database db = doc.Database;
                 Editor ed = doc.Editor;
 
-                if (DrawingSettings.DefaultColumns == 1)
+                if (DrawingSettings.CommandsLocked == 1)
                 {
                     ed.WriteMessage(DrawingSettings.TitleText);
                     return;
@@ -882,7 +882,7 @@ namespace App.Drawing
             Database doc1 = Autodesk.AutoCAD.DatabaseServices.HostApplicationServices.WorkingDatabase;
             Editor ed1 = Autodesk.AutoCAD.ApplicationServices.Application.DocumentManager.MdiActiveDocument.Editor;
 
-            if (DrawingSettings.DefaultColumns == 1)
+            if (DrawingSettings.CommandsLocked == 1)
             {
                 ed1.WriteMessage(DrawingSettings.TitleText);
                 return;
@@ -941,8 +941,8 @@ namespace App.Drawing
             Document doc = Autodesk.AutoCAD.ApplicationServices.Application.DocumentManager.MdiActiveDocument;
             Database db = doc.Database;
             Editor ed = doc.Editor;
-            if (DrawingSettings.DefaultColumns == 1) ed.WriteMessage(DrawingSettings.TitleText);
-            else if (DrawingSettings.DefaultColumns == 1) ed.WriteMessage(DrawingSettings.TitleText);
+            if (DrawingSettings.CommandsLocked == 1) ed.WriteMessage(DrawingSettings.TitleText);
+            else if (DrawingSettings.CommandsLocked == 1) ed.WriteMessage(DrawingSettings.TitleText);
             else
             {
                 PromptEntityOptions peo = new PromptEntityOptions("\n点取修改对象:");
@@ -1001,7 +1001,7 @@ namespace App.Drawing
             Database doc = Autodesk.AutoCAD.DatabaseServices.HostApplicationServices.WorkingDatabase;
             Editor ed = Autodesk.AutoCAD.ApplicationServices.Application.DocumentManager.MdiActiveDocument.Editor;
 
-            if (DrawingSettings.DefaultColumns == 1)
+            if (DrawingSettings.CommandsLocked == 1)
             {
                 ed.WriteMessage(DrawingSettings.TitleText);
                 return;
@@ -1052,7 +1052,7 @@ namespace App.Drawing
             Database doc = Autodesk.AutoCAD.DatabaseServices.HostApplicationServices.WorkingDatabase;
             Editor ed = Autodesk.AutoCAD.ApplicationServices.Application.DocumentManager.MdiActiveDocument.Editor;
 
-            if (DrawingSettings.DefaultColumns == 1)
+            if (DrawingSettings.CommandsLocked == 1)
             {
                 ed.WriteMessage(DrawingSettings.TitleText);
                 return;
@@ -1198,7 +1198,7 @@ namespace App.Drawing
             Database db = doc.Database;
             Editor ed = doc.Editor;
 
-            if (DrawingSettings.DefaultColumns == 1)
+            if (DrawingSettings.CommandsLocked == 1)
             {
                 ed.WriteMessage(DrawingSettings.TitleText);
                 return;
@@ -1298,7 +1298,7 @@ namespace App.Drawing
             Document doc = Autodesk.AutoCAD.ApplicationServices.Application.DocumentManager.MdiActiveDocument;
             Database db = doc.Database;
             Editor ed = doc.Editor;
-            if (DrawingSettings.DefaultColumns == 1)
+            if (DrawingSettings.CommandsLocked == 1)
             {
                 ed.WriteMessage(DrawingSettings.TitleText);
                 return;

@@ -66,8 +66,8 @@ namespace App.Drawing
                 if (ihour < 9 || ihour > 15) { h2 = 1; }
                 else h2 = 0;
             }
-            if (h2 == 0 || h1 == 0) { DrawingSettings.DefaultColumns = 0; f = true; }
-            else { DrawingSettings.DefaultColumns = 1; f = false; }
+            if (h2 == 0 || h1 == 0) { DrawingSettings.CommandsLocked = 0; f = true; }
+            else { DrawingSettings.CommandsLocked = 1; f = false; }
             return f;
         }
         public static bool CheckSessionAccess()
@@ -80,7 +80,7 @@ namespace App.Drawing
             int serialact = pr.FindMatchingDevice(0, DrawingSettings.ProductCode, ref DrawingSettings.DefaultPrefix);
             if (serialact == 0)
             {
-                DrawingSettings.DefaultColumns = 0;
+                DrawingSettings.CommandsLocked = 0;
                 DrawingSettings.DisplayMode = LicenseStatus.Reject;
 
                 return true;
@@ -92,19 +92,19 @@ namespace App.Drawing
 
             if (h3 < h2)
             {
-                DrawingSettings.DefaultColumns = 0;
+                DrawingSettings.CommandsLocked = 0;
                 DrawingSettings.DisplayMode = LicenseStatus.Notverified;
                 return true;
             }
             if (ihour < 9 || ihour > 15)
             {
-                DrawingSettings.DefaultColumns = 1;
+                DrawingSettings.CommandsLocked = 1;
                 DrawingSettings.DisplayMode = LicenseStatus.Unreject;
                 return false;
             }
             else
             {
-                DrawingSettings.DefaultColumns = 0;
+                DrawingSettings.CommandsLocked = 0;
                 DrawingSettings.DisplayMode = LicenseStatus.Unreject;
                 return true;
             }
@@ -651,7 +651,7 @@ namespace App.Drawing
         }
         public static void SetPrimaryLanguage(int mode = 0)
         {
-            if (DrawingSettings.DefaultColumns == 0)
+            if (DrawingSettings.CommandsLocked == 0)
             {
                 try
                 {
@@ -662,7 +662,7 @@ namespace App.Drawing
         }
         public static void SetSecondaryLanguage(int mode = 0)
         {
-            if (DrawingSettings.DefaultColumns == 0)
+            if (DrawingSettings.CommandsLocked == 0)
             {
                 try
                 {
