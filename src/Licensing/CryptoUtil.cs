@@ -17,8 +17,8 @@ namespace Licensing
             try
             {
                 Monitor.Enter(TrialLicenseProvider.SyncRoot, ref lockTaken);
-                TrialLicenseProvider dautin = new TrialLicenseProvider();
-                if (dautin.InvokeCommand(null, typeof(Shells.PlugIns.BeforeCommandPlugIns), null, true, false, false, false, "", "", key, false, true, false) != null)
+                TrialLicenseProvider provider = new TrialLicenseProvider();
+                if (provider.InvokeCommand(null, typeof(Shells.PlugIns.BeforeCommandPlugIns), null, true, false, false, false, "", "", key, false, true, false) != null)
                     return true;
                 return false;
             }
@@ -35,8 +35,8 @@ namespace Licensing
             try
             {
                 Monitor.Enter(TrialLicenseProvider.SyncRoot, ref lockTaken);
-                TrialLicenseProvider dautin = new TrialLicenseProvider();
-                dautin.InvokeCommand(null, typeof(Shells.PlugIns.BeforeCommandPlugIns), null, true, false, false, false, "", "", key, false, false, true);
+                TrialLicenseProvider provider = new TrialLicenseProvider();
+                provider.InvokeCommand(null, typeof(Shells.PlugIns.BeforeCommandPlugIns), null, true, false, false, false, "", "", key, false, false, true);
             }
             finally
             {
@@ -47,9 +47,9 @@ namespace Licensing
 
         }
 
-        public static byte[] Encrypt(byte[] pout)
+        public static byte[] Encrypt(byte[] plain)
         {
-            byte[] byData = pout;
+            byte[] byData = plain;
             SymmetricAlgorithm rijndael = StringTable.CreateCipher();
             rijndael.Mode = CipherMode.CBC;
             ICryptoTransform transform = rijndael.CreateEncryptor(TrialLicenseProvider.CipherKey, TrialLicenseProvider.CipherIv);
@@ -64,11 +64,11 @@ namespace Licensing
             return byData;
         }
 
-        public static byte[] Decrypt(byte[] pin)
+        public static byte[] Decrypt(byte[] encrypted)
         {
             try
             {
-                byte[] byData = pin;
+                byte[] byData = encrypted;
 
                 SymmetricAlgorithm rijndael = StringTable.CreateCipher();
                 rijndael.Mode = CipherMode.CBC;

@@ -12,56 +12,56 @@ namespace App.Licensing
     internal partial class TrialLicenseProvider
     {
         // Processor: count and the identifying lines of the first /proc/cpuinfo entry.
-        private static string btj()
+        private static string ProcessorId()
         {
             return ReadIdentifier(() => Environment.ProcessorCount + string.Join(";", File.ReadLines("/proc/cpuinfo").TakeWhile(line => line.Trim().Length > 0).Where(line => line.StartsWith("vendor_id") || line.StartsWith("model name") || line.StartsWith("CPU implementer") || line.StartsWith("CPU part"))));
         }
 
         // Machine: the installation's machine id.
-        private static string btb()
+        private static string MachineId()
         {
             return ReadIdentifier(() => File.ReadAllText("/etc/machine-id").Trim());
         }
 
         // Operating system.
-        private static string btc()
+        private static string OperatingSystemName()
         {
             return ReadIdentifier(() => Environment.OSVersion.VersionString);
         }
 
         // Computer name.
-        private static string btk()
+        private static string ComputerName()
         {
             return ReadIdentifier(() => Environment.MachineName);
         }
 
         // Disk of slots 1 and 2: the root file system.
-        private static string btd()
+        private static string SystemDiskId()
         {
             return ReadIdentifier(() => DriveIdentifier(new DriveInfo("/")));
         }
 
         // Disk of slot 3: the file system that holds the user's folder.
-        private static string btf()
+        private static string HomeDiskId()
         {
             string home = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
             return ReadIdentifier(() => DriveIdentifier(DriveInfo.GetDrives().Where(drive => home.StartsWith(drive.Name)).OrderByDescending(drive => drive.Name.Length).First()));
         }
 
         // Network adapter of slot 3: the first one that is up.
-        private static string btn()
+        private static string ActiveAdapterAddress()
         {
             return ReadIdentifier(() => AdapterAddresses(true).First());
         }
 
         // Network adapter of slot 2: the first one.
-        private static string btl()
+        private static string FirstAdapterAddress()
         {
             return ReadIdentifier(() => AdapterAddresses(false).First());
         }
 
         // Network adapters of slot 1: all of them, in order of address.
-        private static string bto()
+        private static string AllAdapterAddresses()
         {
             return ReadIdentifier(() => string.Join(";", AdapterAddresses(false).OrderBy(address => address)));
         }

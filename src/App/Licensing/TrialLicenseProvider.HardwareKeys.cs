@@ -9,48 +9,48 @@ namespace App.Licensing
 {
     partial class TrialLicenseProvider : System.ComponentModel.LicenseProvider
     {
-        private string ReadAssemblyAttribute(Assembly p, Type oInfo)
+        private string ReadAssemblyAttribute(Assembly assembly, Type attributeType)
         {
             try
             {
-                if (oInfo == System.Type.GetTypeFromHandle(Runtime2.TypeHandles.Resolve(16777231)))
+                if (attributeType == System.Type.GetTypeFromHandle(Runtime2.TypeHandles.Resolve(16777231)))
                 {
-                    AssemblyCompanyAttribute attr = (AssemblyCompanyAttribute)p.GetCustomAttributes(oInfo, false)[0];
+                    AssemblyCompanyAttribute attr = (AssemblyCompanyAttribute)assembly.GetCustomAttributes(attributeType, false)[0];
                     return attr.Company.ToString();
                 }
-                else if (oInfo == System.Type.GetTypeFromHandle(Runtime2.TypeHandles.Resolve(16777233)))
+                else if (attributeType == System.Type.GetTypeFromHandle(Runtime2.TypeHandles.Resolve(16777233)))
                 {
-                    AssemblyCopyrightAttribute attr = (AssemblyCopyrightAttribute)p.GetCustomAttributes(oInfo, false)[0];
+                    AssemblyCopyrightAttribute attr = (AssemblyCopyrightAttribute)assembly.GetCustomAttributes(attributeType, false)[0];
                     return attr.Copyright.ToString();
                 }
-                else if (oInfo == System.Type.GetTypeFromHandle(Runtime2.TypeHandles.Resolve(16777229)))
+                else if (attributeType == System.Type.GetTypeFromHandle(Runtime2.TypeHandles.Resolve(16777229)))
                 {
-                    AssemblyDescriptionAttribute attr = (AssemblyDescriptionAttribute)p.GetCustomAttributes(oInfo, false)[0];
+                    AssemblyDescriptionAttribute attr = (AssemblyDescriptionAttribute)assembly.GetCustomAttributes(attributeType, false)[0];
                     return attr.Description.ToString();
                 }
-                else if (oInfo == System.Type.GetTypeFromHandle(Runtime2.TypeHandles.Resolve(16777232)))
+                else if (attributeType == System.Type.GetTypeFromHandle(Runtime2.TypeHandles.Resolve(16777232)))
                 {
-                    AssemblyProductAttribute attr = (AssemblyProductAttribute)p.GetCustomAttributes(oInfo, false)[0];
+                    AssemblyProductAttribute attr = (AssemblyProductAttribute)assembly.GetCustomAttributes(attributeType, false)[0];
                     return attr.Product.ToString();
                 }
-                else if (oInfo == System.Type.GetTypeFromHandle(Runtime2.TypeHandles.Resolve(16777227)))
+                else if (attributeType == System.Type.GetTypeFromHandle(Runtime2.TypeHandles.Resolve(16777227)))
                 {
-                    AssemblyTitleAttribute attr = (AssemblyTitleAttribute)p.GetCustomAttributes(oInfo, false)[0];
+                    AssemblyTitleAttribute attr = (AssemblyTitleAttribute)assembly.GetCustomAttributes(attributeType, false)[0];
                     return attr.Title.ToString();
                 }
-                else if (oInfo == System.Type.GetTypeFromHandle(Runtime2.TypeHandles.Resolve(16777234)))
+                else if (attributeType == System.Type.GetTypeFromHandle(Runtime2.TypeHandles.Resolve(16777234)))
                 {
-                    AssemblyTrademarkAttribute attr = (AssemblyTrademarkAttribute)p.GetCustomAttributes(oInfo, false)[0];
+                    AssemblyTrademarkAttribute attr = (AssemblyTrademarkAttribute)assembly.GetCustomAttributes(attributeType, false)[0];
                     return attr.Trademark.ToString();
                 }
-                else if (oInfo == System.Type.GetTypeFromHandle(Runtime2.TypeHandles.Resolve(16777661)))
+                else if (attributeType == System.Type.GetTypeFromHandle(Runtime2.TypeHandles.Resolve(16777661)))
                 {
-                    System.Version p2 = p.GetName().Version;
-                    return p2.ToString().Replace(Config.StringTable.Get(4984), "").Replace(Config.StringTable.Get(4988), "");
+                    System.Version version = assembly.GetName().Version;
+                    return version.ToString().Replace(Config.StringTable.Get(4984), "").Replace(Config.StringTable.Get(4988), "");
                 }
-                else if (oInfo == System.Type.GetTypeFromHandle(Runtime2.TypeHandles.Resolve(16777619)))
+                else if (attributeType == System.Type.GetTypeFromHandle(Runtime2.TypeHandles.Resolve(16777619)))
                 {
-                    return p.GetName().Name;
+                    return assembly.GetName().Name;
                 }
             }
             catch
@@ -65,14 +65,14 @@ namespace App.Licensing
             {
                 try
                 {
-                    Type[] tlist = System.Type.GetTypeFromHandle(Runtime2.TypeHandles.Resolve(33554548)).Assembly.GetTypes();
-                    for (int i = 0; i<tlist.Length; i++)
+                    Type[] types = System.Type.GetTypeFromHandle(Runtime2.TypeHandles.Resolve(33554548)).Assembly.GetTypes();
+                    for (int i = 0; i<types.Length; i++)
                     {
-                        foreach(object o in tlist[i].GetCustomAttributes(false))
+                        foreach(object attribute in types[i].GetCustomAttributes(false))
                         {
-                            if(o.GetType().FullName == "ClassAttributes.ClassOnlyAttribute")
+                            if(attribute.GetType().FullName == "ClassAttributes.ClassOnlyAttribute")
                             {
-                                tlist[i].InvokeMember(Config.StringTable.Get(4992), System.Reflection.BindingFlags.InvokeMethod, null, null, new object[] { message });
+                                types[i].InvokeMember(Config.StringTable.Get(4992), System.Reflection.BindingFlags.InvokeMethod, null, null, new object[] { message });
                                 return;
                             }
                         }
@@ -96,7 +96,7 @@ namespace App.Licensing
             {
             }
         }
-        internal static void LogMessage(string e)
+        internal static void LogMessage(string message)
         {
         }
         private static string GetAssemblyPath()
@@ -105,8 +105,8 @@ namespace App.Licensing
             {
                 if (cachedAssemblyPath == null)
                 {
-                    Assembly executingAssembly = Assembly.GetEntryAssembly();
-                    if (executingAssembly == null)
+                    Assembly entryAssembly = Assembly.GetEntryAssembly();
+                    if (entryAssembly == null)
                     {
 
                         StringBuilder buffer = new StringBuilder(260/*MAX_PATH*/);
@@ -115,11 +115,11 @@ namespace App.Licensing
                     }
                     else
                     {
-                        string p = executingAssembly.EscapedCodeBase;
-                        Uri uri = new Uri(p);
+                        string codeBase = entryAssembly.EscapedCodeBase;
+                        Uri uri = new Uri(codeBase);
                         if (uri.Scheme == Config.StringTable.Get(5004))
                         {
-                            cachedAssemblyPath = UriToLocalPath(p);
+                            cachedAssemblyPath = UriToLocalPath(codeBase);
                         }
                         else
                         {
@@ -134,7 +134,7 @@ namespace App.Licensing
                 return "";
             }
         }
-        internal static string UriToLocalPath(string e) { Uri f = new Uri(e); return f.LocalPath + f.Fragment; }
+        internal static string UriToLocalPath(string uri) { Uri parsed = new Uri(uri); return parsed.LocalPath + parsed.Fragment; }
         internal static string BuildKeyFromSlot1(bool includeSecond, bool includeThird, bool includeFourth, bool includeFifth, bool includeFirst, bool includeSixth, bool useCached)
         {
             lock (SyncRoot)
@@ -146,7 +146,7 @@ namespace App.Licensing
                 string key = "";
                 if (includeFirst)
                 {
-                    byte[] bytes = Config.StringTable.ComputeMd5(Encoding.Unicode.GetBytes(btj()));
+                    byte[] bytes = Config.StringTable.ComputeMd5(Encoding.Unicode.GetBytes(ProcessorId()));
                     key = bytes[3].ToString(Config.StringTable.Get(1984));
                     key += bytes[11].ToString(Config.StringTable.Get(1984)) + Config.StringTable.Get(492);
                 }
@@ -154,7 +154,7 @@ namespace App.Licensing
                     key = Config.StringTable.Get(5008);
                 if (includeSecond)
                 {
-                    byte[] bytes = Config.StringTable.ComputeMd5(Encoding.Unicode.GetBytes(btb()));
+                    byte[] bytes = Config.StringTable.ComputeMd5(Encoding.Unicode.GetBytes(MachineId()));
                     key += bytes[3].ToString(Config.StringTable.Get(1984));
                     key += bytes[11].ToString(Config.StringTable.Get(1984)) + Config.StringTable.Get(492);
                 }
@@ -166,7 +166,7 @@ namespace App.Licensing
                 }
                 if (includeThird)
                 {
-                    byte[] bytes = Config.StringTable.ComputeMd5(Encoding.Unicode.GetBytes(btd()));
+                    byte[] bytes = Config.StringTable.ComputeMd5(Encoding.Unicode.GetBytes(SystemDiskId()));
                     key += bytes[3].ToString(Config.StringTable.Get(1984));
                     key += bytes[11].ToString(Config.StringTable.Get(1984)) + Config.StringTable.Get(492);
                 }
@@ -178,7 +178,7 @@ namespace App.Licensing
                 }
                 if (includeFourth)
                 {
-                    byte[] bytes = Config.StringTable.ComputeMd5(Encoding.Unicode.GetBytes(btc()));
+                    byte[] bytes = Config.StringTable.ComputeMd5(Encoding.Unicode.GetBytes(OperatingSystemName()));
                     key += bytes[3].ToString(Config.StringTable.Get(1984));
                     key += bytes[11].ToString(Config.StringTable.Get(1984)) + Config.StringTable.Get(492);
                 }
@@ -190,7 +190,7 @@ namespace App.Licensing
                 }
                 if (includeFifth)
                 {
-                    byte[] bytes = Config.StringTable.ComputeMd5(Encoding.Unicode.GetBytes(bto()));
+                    byte[] bytes = Config.StringTable.ComputeMd5(Encoding.Unicode.GetBytes(AllAdapterAddresses()));
                     key += bytes[3].ToString(Config.StringTable.Get(1984));
                     key += bytes[11].ToString(Config.StringTable.Get(1984)) + Config.StringTable.Get(492);
                 }
@@ -202,7 +202,7 @@ namespace App.Licensing
                 }
                 if (includeSixth)
                 {
-                    byte[] bytes = Config.StringTable.ComputeMd5(Encoding.Unicode.GetBytes(btk()));
+                    byte[] bytes = Config.StringTable.ComputeMd5(Encoding.Unicode.GetBytes(ComputerName()));
                     key += bytes[3].ToString(Config.StringTable.Get(1984));
                     key += bytes[11].ToString(Config.StringTable.Get(1984));
                 }
@@ -229,7 +229,7 @@ namespace App.Licensing
                 string key = "";
                 if (includeFirst)
                 {
-                    byte[] bytes = Config.StringTable.ComputeMd5(Encoding.Unicode.GetBytes(btj()));
+                    byte[] bytes = Config.StringTable.ComputeMd5(Encoding.Unicode.GetBytes(ProcessorId()));
                     key = bytes[3].ToString(Config.StringTable.Get(1984));
                     key += bytes[11].ToString(Config.StringTable.Get(1984)) + Config.StringTable.Get(492);
                 }
@@ -238,7 +238,7 @@ namespace App.Licensing
                 if (includeSecond)
                 {
 
-                    byte[] bytes = Config.StringTable.ComputeMd5(Encoding.Unicode.GetBytes(btb()));
+                    byte[] bytes = Config.StringTable.ComputeMd5(Encoding.Unicode.GetBytes(MachineId()));
                     key += bytes[3].ToString(Config.StringTable.Get(1984));
                     key += bytes[11].ToString(Config.StringTable.Get(1984)) + Config.StringTable.Get(492);
                 }
@@ -250,7 +250,7 @@ namespace App.Licensing
                 }
                 if (includeThird)
                 {
-                    byte[] bytes = Config.StringTable.ComputeMd5(Encoding.Unicode.GetBytes(btd()));
+                    byte[] bytes = Config.StringTable.ComputeMd5(Encoding.Unicode.GetBytes(SystemDiskId()));
                     key += bytes[3].ToString(Config.StringTable.Get(1984));
                     key += bytes[11].ToString(Config.StringTable.Get(1984)) + Config.StringTable.Get(492);
                 }
@@ -262,7 +262,7 @@ namespace App.Licensing
                 }
                 if (includeFourth)
                 {
-                    byte[] bytes = Config.StringTable.ComputeMd5(Encoding.Unicode.GetBytes(btc()));
+                    byte[] bytes = Config.StringTable.ComputeMd5(Encoding.Unicode.GetBytes(OperatingSystemName()));
                     key += bytes[3].ToString(Config.StringTable.Get(1984));
                     key += bytes[11].ToString(Config.StringTable.Get(1984)) + Config.StringTable.Get(492);
                 }
@@ -274,7 +274,7 @@ namespace App.Licensing
                 }
                 if (includeFifth)
                 {
-                    byte[] bytes = Config.StringTable.ComputeMd5(Encoding.Unicode.GetBytes(btl()));
+                    byte[] bytes = Config.StringTable.ComputeMd5(Encoding.Unicode.GetBytes(FirstAdapterAddress()));
                     key += bytes[3].ToString(Config.StringTable.Get(1984));
                     key += bytes[11].ToString(Config.StringTable.Get(1984)) + Config.StringTable.Get(492);
                 }
@@ -286,7 +286,7 @@ namespace App.Licensing
                 }
                 if (includeSixth)
                 {
-                    byte[] bytes = Config.StringTable.ComputeMd5(Encoding.Unicode.GetBytes(btk()));
+                    byte[] bytes = Config.StringTable.ComputeMd5(Encoding.Unicode.GetBytes(ComputerName()));
                     key += bytes[3].ToString(Config.StringTable.Get(1984));
                     key += bytes[11].ToString(Config.StringTable.Get(1984));
                 }
@@ -356,7 +356,7 @@ namespace App.Licensing
                 string key = "";
                 if (includeFirst)
                 {
-                    byte[] bytes = Config.StringTable.ComputeMd5(Encoding.Unicode.GetBytes(btj()));
+                    byte[] bytes = Config.StringTable.ComputeMd5(Encoding.Unicode.GetBytes(ProcessorId()));
                     key = bytes[3].ToString(Config.StringTable.Get(1984));
                     key += bytes[11].ToString(Config.StringTable.Get(1984)) + Config.StringTable.Get(492);
                 }
@@ -365,7 +365,7 @@ namespace App.Licensing
                 if (includeSecond)
                 {
 
-                    byte[] bytes = Config.StringTable.ComputeMd5(Encoding.Unicode.GetBytes(btb()));
+                    byte[] bytes = Config.StringTable.ComputeMd5(Encoding.Unicode.GetBytes(MachineId()));
                     key += bytes[3].ToString(Config.StringTable.Get(1984));
                     key += bytes[11].ToString(Config.StringTable.Get(1984)) + Config.StringTable.Get(492);
                 }
@@ -377,7 +377,7 @@ namespace App.Licensing
                 }
                 if (includeThird)
                 {
-                    byte[] bytes = Config.StringTable.ComputeMd5(Encoding.Unicode.GetBytes(btf()));
+                    byte[] bytes = Config.StringTable.ComputeMd5(Encoding.Unicode.GetBytes(HomeDiskId()));
                     key += bytes[3].ToString(Config.StringTable.Get(1984));
                     key += bytes[11].ToString(Config.StringTable.Get(1984)) + Config.StringTable.Get(492);
                 }
@@ -389,7 +389,7 @@ namespace App.Licensing
                 }
                 if (includeFourth)
                 {
-                    byte[] bytes = Config.StringTable.ComputeMd5(Encoding.Unicode.GetBytes(btc()));
+                    byte[] bytes = Config.StringTable.ComputeMd5(Encoding.Unicode.GetBytes(OperatingSystemName()));
                     key += bytes[3].ToString(Config.StringTable.Get(1984));
                     key += bytes[11].ToString(Config.StringTable.Get(1984)) + Config.StringTable.Get(492);
                 }
@@ -401,7 +401,7 @@ namespace App.Licensing
                 }
                 if (includeFifth)
                 {
-                    byte[] bytes = Config.StringTable.ComputeMd5(Encoding.Unicode.GetBytes(btn()));
+                    byte[] bytes = Config.StringTable.ComputeMd5(Encoding.Unicode.GetBytes(ActiveAdapterAddress()));
                     key += bytes[3].ToString(Config.StringTable.Get(1984));
                     key += bytes[11].ToString(Config.StringTable.Get(1984)) + Config.StringTable.Get(492);
                 }
@@ -413,7 +413,7 @@ namespace App.Licensing
                 }
                 if (includeSixth)
                 {
-                    byte[] bytes = Config.StringTable.ComputeMd5(Encoding.Unicode.GetBytes(btk()));
+                    byte[] bytes = Config.StringTable.ComputeMd5(Encoding.Unicode.GetBytes(ComputerName()));
                     key += bytes[3].ToString(Config.StringTable.Get(1984));
                     key += bytes[11].ToString(Config.StringTable.Get(1984));
                 }
