@@ -96,13 +96,13 @@ namespace App.Licensing
             }
             if (state == LicenseState3.Licensed || state == LicenseState3.Evaluation)
             {
-                if (request.bxj && !checkOnly)
+                if (request.LimitsExecutions && !checkOnly)
                 {
                     data.Executions++;
                     PersistLicenseState(ref data, typeof(TrialLicenseProvider), true, null);
                 }
                 Process process = Process.GetCurrentProcess();
-                if ((request.bxf && (DateTime.Now - data.FirstRun).TotalDays > request.bxg) || (request.bxh && DateTime.Now > request.bxi) || (request.bxj && data.Executions > request.bxk) || (request.bxl && (DateTime.Now - process.StartTime).TotalMinutes > request.bxm) || (request.bxp && Process.GetProcessesByName(process.ProcessName).Length > request.bxq))
+                if ((request.ExpiresAfterDays && (DateTime.Now - data.FirstRun).TotalDays > request.ExpirationDays) || (request.ExpiresOnDate && DateTime.Now > request.ExpirationDate) || (request.LimitsExecutions && data.Executions > request.MaxExecutions) || (request.LimitsRuntime && (DateTime.Now - process.StartTime).TotalMinutes > request.MaxRuntimeMinutes) || (request.LimitsInstances && Process.GetProcessesByName(process.ProcessName).Length > request.MaxInstances))
                 {
                     state = LicenseState3.EvaluationExpired;
                 }
@@ -130,10 +130,10 @@ namespace App.Licensing
                 session.SetIsValidated(true);
                 session.SetIsEvaluation(licence == null);
                 session.SetIsTrialExpired(state == LicenseState3.EvaluationExpired);
-                session.ExpirationDays = request.bxg;
-                session.Executions = request.bxk;
-                session.Runtime = request.bxm;
-                session.Instances = request.bxq;
+                session.ExpirationDays = request.ExpirationDays;
+                session.Executions = request.MaxExecutions;
+                session.Runtime = request.MaxRuntimeMinutes;
+                session.Instances = request.MaxInstances;
                 session.HardwareID = BuildLicenseKey(true, true, true, true, true, true);
             }
             return state;

@@ -2,7 +2,7 @@ namespace App.Licensing {
   internal partial class TrialLicenseProvider : System.ComponentModel.LicenseProvider {
     internal partial class LicenseRequest {
       [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-      internal static bool ValidateLicenseData(byte[] e) {
+      internal static bool ValidateLicenseData(byte[] licence) {
         System.IO.BinaryReader reader;
         byte[] encrypted, key, iv;
         System.Security.Cryptography.SymmetricAlgorithm algorithm;
@@ -16,7 +16,7 @@ namespace App.Licensing {
         byte[] signature, payload;
         try {
           try {
-            if (byy == default(LicenseBlock)) {
+            if (SigningKey == default(LicenseBlock)) {
               reader = new System.IO.BinaryReader(
                   System.Type.GetTypeFromHandle(
                       Runtime2.TypeHandles.Resolve
@@ -39,39 +39,39 @@ namespace App.Licensing {
               output.Close();
               cryptoStream.Close();
               reader.Close();
-              byy = new LicenseBlock(0x400);
+              SigningKey = new LicenseBlock(0x400);
               offset = 0;
-              byy.KOEIJIBABDJJLLBNJBCDEMLFOMNGBJDFMAMC = new LicenseBuffer(bza(ref offset,
+              SigningKey.Modulus = new LicenseBuffer(ReadKeyChunk(ref offset,
                 decrypted));
-              byy.HGIALNIAEOHIFAHHMDNOJPOFJEPFNKNEIEGO = new LicenseBuffer(bza(ref offset,
+              SigningKey.Exponent = new LicenseBuffer(ReadKeyChunk(ref offset,
                 decrypted));
               if (offset < decrypted.Length - 0x01)
                 {
-                  byy.AANGLIAFKJDPMHPFACCOPKKGKKKNCPIDNKBH = new LicenseBuffer(bza(ref offset,
+                  SigningKey.PrivatePart1 = new LicenseBuffer(ReadKeyChunk(ref offset,
                     decrypted));
-                  byy.AKGFEJDJDLFNMLCIGHCEHPLAJLOAOEAAPHHP = new LicenseBuffer(bza(ref offset,
+                  SigningKey.PrivatePart2 = new LicenseBuffer(ReadKeyChunk(ref offset,
                     decrypted));
-                  byy.DCCCAPKNOEGMHJKKENGPHAJDBOGJNIGDBGHO = new LicenseBuffer(bza(ref offset,
+                  SigningKey.PrivatePart3 = new LicenseBuffer(ReadKeyChunk(ref offset,
                     decrypted));
-                  byy.FNAKIAFBBJEIDCMHJFKFGOOCJLAPBJNIGKKA = new LicenseBuffer(bza(ref offset,
+                  SigningKey.PrivatePart4 = new LicenseBuffer(ReadKeyChunk(ref offset,
                     decrypted));
-                  byy.CFGMFAFHALFOGOLGBNKIJAADNHMDLNFOJKMJ = new LicenseBuffer(bza(ref offset,
+                  SigningKey.PrivatePart5 = new LicenseBuffer(ReadKeyChunk(ref offset,
                     decrypted));
-                  byy.GKMNIOHIKHNIDNFMMAFDIMNGDMDOENPGJMEE = new LicenseBuffer(bza(ref offset,
+                  SigningKey.PrivatePart6 = new LicenseBuffer(ReadKeyChunk(ref offset,
                     decrypted));
                 }
             }
           } catch {
           }
-          if (e == default(byte[]))
+          if (licence == default(byte[]))
             return false;
-          stream = new System.IO.MemoryStream(e);
+          stream = new System.IO.MemoryStream(licence);
           dataReader = new System.IO.BinaryReader(stream);
           stream.Position = 0L;
           signature = dataReader.ReadBytes(dataReader.ReadInt32());
           payload = dataReader.ReadBytes((int)(stream.Length - 0x04L - signature.Length));
           dataReader.Close();
-          if (TrialLicenseProvider.bsq(byy,
+          if (TrialLicenseProvider.VerifyRsaSignature(SigningKey,
                      payload,
                      signature))
             return true;
@@ -80,9 +80,9 @@ namespace App.Licensing {
           return false;
         }
       }
-      internal bool ParseSettings(byte[] e) {
+      internal bool ParseSettings(byte[] licence) {
         try {
-          System.IO.MemoryStream stream = new System.IO.MemoryStream(e);
+          System.IO.MemoryStream stream = new System.IO.MemoryStream(licence);
           System.IO.BinaryReader reader = new System.IO.BinaryReader(stream);
           stream.Position = 0L;
           byte[] signature = reader.ReadBytes(reader.ReadInt32());
@@ -92,7 +92,7 @@ namespace App.Licensing {
                                                               0,
                                                               payload.Length);
           bwd.Clear();
-          byx.Clear();
+          extraSettings.Clear();
           string settings = text;
           char[] separators;
           separators = new[] {
@@ -259,37 +259,37 @@ namespace App.Licensing {
                                      out index)) {
                 switch (index) {
                 case 0x00:
-                  bwh = ParseBool(parts[i * 0x02 + 0x01]);
+                  checkSegment4 = ParseBool(parts[i * 0x02 + 0x01]);
                   continue;
                 case 0x01:
-                  bwi = ParseBool(parts[i * 0x02 + 0x01]);
+                  checkSegment5 = ParseBool(parts[i * 0x02 + 0x01]);
                   continue;
                 case 0x02:
-                  bwj = DecodeString(parts[i * 0x02 + 0x01]);
+                  hardwareKey = DecodeString(parts[i * 0x02 + 0x01]);
                   continue;
                 case 0x03:
-                  bwk = DecodeString(parts[i * 0x02 + 0x01]);
+                  serverUrl = DecodeString(parts[i * 0x02 + 0x01]);
                   continue;
                 case 0x04:
-                  bwl = ParseBool(parts[i * 0x02 + 0x01]);
+                  checkSegment6 = ParseBool(parts[i * 0x02 + 0x01]);
                   continue;
                 case 0x05:
-                  bwe = ParseBool(parts[i * 0x02 + 0x01]);
+                  checkSegment1 = ParseBool(parts[i * 0x02 + 0x01]);
                   continue;
                 case 0x06:
-                  bwf = ParseBool(parts[i * 0x02 + 0x01]);
+                  checkSegment2 = ParseBool(parts[i * 0x02 + 0x01]);
                   continue;
                 case 0x07:
-                  bwg = ParseBool(parts[i * 0x02 + 0x01]);
+                  checkSegment3 = ParseBool(parts[i * 0x02 + 0x01]);
                   continue;
                 case 0x08:
-                  bwm = ParseBool(parts[i * 0x02 + 0x01]);
+                  showHardFailureMessage = ParseBool(parts[i * 0x02 + 0x01]);
                   continue;
                 case 0x09:
-                  bwn = ParseBool(parts[i * 0x02 + 0x01]);
+                  showSoftFailureMessage = ParseBool(parts[i * 0x02 + 0x01]);
                   continue;
                 case 0x0A:
-                  bwo = ParseBool(parts[i * 0x02 + 0x01]);
+                  terminateOnFailure = ParseBool(parts[i * 0x02 + 0x01]);
                   continue;
                 case 0x0B:
                   bwq = ParseBool(parts[i * 0x02 + 0x01]);
@@ -304,7 +304,7 @@ namespace App.Licensing {
                   bwt = ParseBool(parts[i * 0x02 + 0x01]);
                   continue;
                 case 0x0F:
-                  bwu = DecodeString(parts[i * 0x02 + 0x01]);
+                  serviceUrl = DecodeString(parts[i * 0x02 + 0x01]);
                   continue;
                 case 0x10:
                   bwp = ParseBool(parts[i * 0x02 + 0x01]);
@@ -319,16 +319,16 @@ namespace App.Licensing {
                   bwx = ParseBool(parts[i * 0x02 + 0x01]);
                   continue;
                 case 0x14:
-                  bwy = DecodeString(parts[i * 0x02 + 0x01]);
+                  hardFailureMessage = DecodeString(parts[i * 0x02 + 0x01]);
                   continue;
                 case 0x15:
                   bwz = ParseBool(parts[i * 0x02 + 0x01]);
                   continue;
                 case 0x16:
-                  bxa = ParseInt(parts[i * 0x02 + 0x01]);
+                  mismatchTolerance = ParseInt(parts[i * 0x02 + 0x01]);
                   continue;
                 case 0x17:
-                  bxb = DecodeString(parts[i * 0x02 + 0x01]);
+                  softFailureMessage = DecodeString(parts[i * 0x02 + 0x01]);
                   continue;
                 case 0x18:
                   bxc = ParseInt(parts[i * 0x02 + 0x01]);
@@ -340,28 +340,28 @@ namespace App.Licensing {
                   bxe = ParseBool(parts[i * 0x02 + 0x01]);
                   continue;
                 case 0x1B:
-                  bxf = ParseBool(parts[i * 0x02 + 0x01]);
+                  ExpiresAfterDays = ParseBool(parts[i * 0x02 + 0x01]);
                   continue;
                 case 0x1C:
-                  bxg = ParseInt(parts[i * 0x02 + 0x01]);
+                  ExpirationDays = ParseInt(parts[i * 0x02 + 0x01]);
                   continue;
                 case 0x1D:
-                  bxh = ParseBool(parts[i * 0x02 + 0x01]);
+                  ExpiresOnDate = ParseBool(parts[i * 0x02 + 0x01]);
                   continue;
                 case 0x1E:
-                  bxi = ParseDate(parts[i * 0x02 + 0x01]);
+                  ExpirationDate = ParseDate(parts[i * 0x02 + 0x01]);
                   continue;
                 case 0x1F:
-                  bxj = ParseBool(parts[i * 0x02 + 0x01]);
+                  LimitsExecutions = ParseBool(parts[i * 0x02 + 0x01]);
                   continue;
                 case 0x20:
-                  bxk = ParseInt(parts[i * 0x02 + 0x01]);
+                  MaxExecutions = ParseInt(parts[i * 0x02 + 0x01]);
                   continue;
                 case 0x21:
-                  bxl = ParseBool(parts[i * 0x02 + 0x01]);
+                  LimitsRuntime = ParseBool(parts[i * 0x02 + 0x01]);
                   continue;
                 case 0x22:
-                  bxm = ParseInt(parts[i * 0x02 + 0x01]);
+                  MaxRuntimeMinutes = ParseInt(parts[i * 0x02 + 0x01]);
                   continue;
                 case 0x23:
                   bxn = ParseBool(parts[i * 0x02 + 0x01]);
@@ -370,10 +370,10 @@ namespace App.Licensing {
                   bxo = ParseInt(parts[i * 0x02 + 0x01]);
                   continue;
                 case 0x25:
-                  bxp = ParseBool(parts[i * 0x02 + 0x01]);
+                  LimitsInstances = ParseBool(parts[i * 0x02 + 0x01]);
                   continue;
                 case 0x26:
-                  bxq = ParseInt(parts[i * 0x02 + 0x01]);
+                  MaxInstances = ParseInt(parts[i * 0x02 + 0x01]);
                   continue;
                 case 0x27:
                   bxr = ParseBool(parts[i * 0x02 + 0x01]);
@@ -484,42 +484,42 @@ namespace App.Licensing {
                 };
                 var pairs = extraText.Split(extraSeparators);
                 for (int j = 0; j < pairs.Length / 0x02; j++)
-                  byx.Add(pairs[j * 0x02].Replace(Config.StringTable.Get(0x000015FC), Config.StringTable.Get(0x00000948)),
+                  extraSettings.Add(pairs[j * 0x02].Replace(Config.StringTable.Get(0x000015FC), Config.StringTable.Get(0x00000948)),
                           pairs[j * 0x02 + 0x01].Replace(Config.StringTable.Get(0x000015FC), Config.StringTable.Get(0x00000948)));
               }
             }
           }
-          if (bxf || bxh || bxj || bxl || bxn || bxp)
+          if (ExpiresAfterDays || ExpiresOnDate || LimitsExecutions || LimitsRuntime || bxn || LimitsInstances)
             bxr = false;
         } catch {
           return false;
         }
         return true;
       }
-      internal bool ParseBool(string e) {
-        if (e == Config.StringTable.Get(0x00000784))
+      internal bool ParseBool(string value) {
+        if (value == Config.StringTable.Get(0x00000784))
           return true;
         return false;
       }
-      internal int ParseInt(string e) => System.Convert.ToInt32(e);
-      internal string DecodeString(string e) {
-        if (e.Length != 0) {
-          byte[] x = System.Convert.FromBase64String(e);
-          return System.Text.Encoding.Unicode.GetString(x,
+      internal int ParseInt(string value) => System.Convert.ToInt32(value);
+      internal string DecodeString(string value) {
+        if (value.Length != 0) {
+          byte[] bytes = System.Convert.FromBase64String(value);
+          return System.Text.Encoding.Unicode.GetString(bytes,
                                                         0,
-                                                        x.Length).Trim();
+                                                        bytes.Length).Trim();
         }
         return "";
       }
-      internal System.DateTime ParseDate(string e) {
-        string x = e.Substring(0,
+      internal System.DateTime ParseDate(string value) {
+        string year = value.Substring(0,
                                4);
-        string y = e.Substring(4,
+        string month = value.Substring(4,
                                2);
-        string day = e.Substring(6,
+        string day = value.Substring(6,
                                  2);
-        return new System.DateTime(System.Convert.ToInt32(x),
-                                   System.Convert.ToInt32(y),
+        return new System.DateTime(System.Convert.ToInt32(year),
+                                   System.Convert.ToInt32(month),
                                    System.Convert.ToInt32(day));
       }
       static LicenseRequest() {
@@ -528,8 +528,8 @@ namespace App.Licensing {
       internal static bool AlwaysFalse() => false;
     }
     internal partial class LicenseCipherClient {
-      private object innerLicense;
-      public LicenseCipherClient(string e) => innerLicense = new APDEKCOCOCGFCKONGGANOFFMEFCINDLJINCI(e);
+      private object webService;
+      public LicenseCipherClient(string url) => webService = new LicenseWebService(url);
     }
   }
 }

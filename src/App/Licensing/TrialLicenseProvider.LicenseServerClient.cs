@@ -15,7 +15,7 @@ namespace App.Licensing
         {
             internal byte[] Exchange(byte[] message)
             {
-                return ((APDEKCOCOCGFCKONGGANOFFMEFCINDLJINCI)innerLicense).Transform(message);
+                return ((LicenseWebService)webService).Transform(message);
             }
 
             internal byte[] Transform(byte[] message)
@@ -26,9 +26,9 @@ namespace App.Licensing
 
         // SOAP proxy of the licence server's web service: one method taking and giving bytes.
         [WebServiceBinding(Name = "LicenseServiceSoap", Namespace = "http://tempuri.org/")]
-        internal class APDEKCOCOCGFCKONGGANOFFMEFCINDLJINCI : SoapHttpClientProtocol
+        internal class LicenseWebService : SoapHttpClientProtocol
         {
-            internal APDEKCOCOCGFCKONGGANOFFMEFCINDLJINCI(string url)
+            internal LicenseWebService(string url)
             {
                 Url = url;
             }

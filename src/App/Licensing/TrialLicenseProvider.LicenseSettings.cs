@@ -7,10 +7,10 @@ namespace App.Licensing
     internal partial class TrialLicenseProvider
     {
         // The public key that signs licences and server replies, read once from the embedded resource.
-        internal static LicenseBlock byy;
+        internal static LicenseBlock SigningKey;
 
         // Reads one chunk of the key resource: an Int32 length, then that many bytes.
-        internal static byte[] bza(ref int offset, byte[] data)
+        internal static byte[] ReadKeyChunk(ref int offset, byte[] data)
         {
             int length = BitConverter.ToInt32(data, offset);
             byte[] chunk = new byte[length];
@@ -20,17 +20,17 @@ namespace App.Licensing
         }
 
         // Verifies an RSA signature (PKCS#1, SHA-1) of the payload with the public part of the key.
-        internal static bool bsq(LicenseBlock key, byte[] payload, byte[] signature)
+        internal static bool VerifyRsaSignature(LicenseBlock key, byte[] payload, byte[] signature)
         {
-            if (key == null || key.KOEIJIBABDJJLLBNJBCDEMLFOMNGBJDFMAMC == null || key.HGIALNIAEOHIFAHHMDNOJPOFJEPFNKNEIEGO == null)
+            if (key == null || key.Modulus == null || key.Exponent == null)
             {
                 return false;
             }
             using (RSACryptoServiceProvider rsa = new RSACryptoServiceProvider())
             {
                 RSAParameters parameters = new RSAParameters();
-                parameters.Modulus = key.KOEIJIBABDJJLLBNJBCDEMLFOMNGBJDFMAMC.Value;
-                parameters.Exponent = key.HGIALNIAEOHIFAHHMDNOJPOFJEPFNKNEIEGO.Value;
+                parameters.Modulus = key.Modulus.Value;
+                parameters.Exponent = key.Exponent.Value;
                 rsa.ImportParameters(parameters);
                 return rsa.VerifyData(payload, new SHA1CryptoServiceProvider(), signature);
             }
@@ -40,14 +40,14 @@ namespace App.Licensing
         internal class LicenseBlock
         {
             internal int Bits;
-            internal LicenseBuffer KOEIJIBABDJJLLBNJBCDEMLFOMNGBJDFMAMC;
-            internal LicenseBuffer HGIALNIAEOHIFAHHMDNOJPOFJEPFNKNEIEGO;
-            internal LicenseBuffer AANGLIAFKJDPMHPFACCOPKKGKKKNCPIDNKBH;
-            internal LicenseBuffer AKGFEJDJDLFNMLCIGHCEHPLAJLOAOEAAPHHP;
-            internal LicenseBuffer DCCCAPKNOEGMHJKKENGPHAJDBOGJNIGDBGHO;
-            internal LicenseBuffer FNAKIAFBBJEIDCMHJFKFGOOCJLAPBJNIGKKA;
-            internal LicenseBuffer CFGMFAFHALFOGOLGBNKIJAADNHMDLNFOJKMJ;
-            internal LicenseBuffer GKMNIOHIKHNIDNFMMAFDIMNGDMDOENPGJMEE;
+            internal LicenseBuffer Modulus;
+            internal LicenseBuffer Exponent;
+            internal LicenseBuffer PrivatePart1;
+            internal LicenseBuffer PrivatePart2;
+            internal LicenseBuffer PrivatePart3;
+            internal LicenseBuffer PrivatePart4;
+            internal LicenseBuffer PrivatePart5;
+            internal LicenseBuffer PrivatePart6;
 
             internal LicenseBlock(int bits)
             {
@@ -71,21 +71,21 @@ namespace App.Licensing
             // The settings ParseSettings reads from a signed licence; the named members below are the
             // settings the licence checks use.
             List<string> bwd = new List<string>();
-            Dictionary<string, string> byx = new Dictionary<string, string>();
-            bool bwe, bwf, bwg, bwh, bwi, bwl, bwm, bwn, bwo, bwp, bwq, bwr, bws, bwt, bwv, bww, bwx, bwz, bxe;
-            internal bool bxf, bxh, bxj, bxl, bxn, bxp, bxr;
+            Dictionary<string, string> extraSettings = new Dictionary<string, string>();
+            bool checkSegment1, checkSegment2, checkSegment3, checkSegment4, checkSegment5, checkSegment6, showHardFailureMessage, showSoftFailureMessage, terminateOnFailure, bwp, bwq, bwr, bws, bwt, bwv, bww, bwx, bwz, bxe;
+            internal bool ExpiresAfterDays, ExpiresOnDate, LimitsExecutions, LimitsRuntime, bxn, LimitsInstances, bxr;
             bool bxs, bxt, bxu, bxv, bxw, bxx, bxy, bxz, bya, byb, byc, byd, bye, byf, byg, byh, byt;
-            string bwj, bwk, bwu, bwy, bxb, byi, byj, byk, byl, bym, byn, byo, byp, byq, byr, bys, byv, byw;
-            internal int bxg, bxk, bxm, bxo, bxq;
-            int bxa, bxc, bxd, byu;
-            internal DateTime bxi;
+            string hardwareKey, serverUrl, serviceUrl, hardFailureMessage, softFailureMessage, byi, byj, byk, byl, bym, byn, byo, byp, byq, byr, bys, byv, byw;
+            internal int ExpirationDays, MaxExecutions, MaxRuntimeMinutes, bxo, MaxInstances;
+            int mismatchTolerance, bxc, bxd, byu;
+            internal DateTime ExpirationDate;
 
-            internal bool CheckSegment1 { get => bwe; set => bwe = value; }
-            internal bool CheckSegment2 { get => bwf; set => bwf = value; }
-            internal bool CheckSegment3 { get => bwg; set => bwg = value; }
-            internal bool CheckSegment4 { get => bwh; set => bwh = value; }
-            internal bool CheckSegment5 { get => bwi; set => bwi = value; }
-            internal bool CheckSegment6 { get => bwl; set => bwl = value; }
+            internal bool CheckSegment1 { get => checkSegment1; set => checkSegment1 = value; }
+            internal bool CheckSegment2 { get => checkSegment2; set => checkSegment2 = value; }
+            internal bool CheckSegment3 { get => checkSegment3; set => checkSegment3 = value; }
+            internal bool CheckSegment4 { get => checkSegment4; set => checkSegment4 = value; }
+            internal bool CheckSegment5 { get => checkSegment5; set => checkSegment5 = value; }
+            internal bool CheckSegment6 { get => checkSegment6; set => checkSegment6 = value; }
 
             // LicenseBridge's option order: the segments BuildLicenseKey and CheckLicenseKey give it.
             internal bool CheckOption1 { get => CheckSegment2; set => CheckSegment2 = value; }
@@ -95,16 +95,16 @@ namespace App.Licensing
             internal bool CheckOption5 { get => CheckSegment1; set => CheckSegment1 = value; }
             internal bool CheckOption6 { get => CheckSegment6; set => CheckSegment6 = value; }
 
-            internal string HardwareKey { get => bwj; set => bwj = value; }
+            internal string HardwareKey { get => hardwareKey; set => hardwareKey = value; }
             internal string LicenseKey { get => HardwareKey; set => HardwareKey = value; }
-            internal int MismatchTolerance { get => bxa; set => bxa = value; }
-            internal bool ShowHardFailureMessage { get => bwm; set => bwm = value; }
-            internal bool ShowSoftFailureMessage { get => bwn; set => bwn = value; }
-            internal bool TerminateOnFailure { get => bwo; set => bwo = value; }
-            internal string ServerUrl { get => bwk; set => bwk = value; }
-            internal string ServiceUrl { get => bwu; set => bwu = value; }
-            internal string HardFailureMessage { get => bwy; set => bwy = value; }
-            internal string SoftFailureMessage { get => bxb; set => bxb = value; }
+            internal int MismatchTolerance { get => mismatchTolerance; set => mismatchTolerance = value; }
+            internal bool ShowHardFailureMessage { get => showHardFailureMessage; set => showHardFailureMessage = value; }
+            internal bool ShowSoftFailureMessage { get => showSoftFailureMessage; set => showSoftFailureMessage = value; }
+            internal bool TerminateOnFailure { get => terminateOnFailure; set => terminateOnFailure = value; }
+            internal string ServerUrl { get => serverUrl; set => serverUrl = value; }
+            internal string ServiceUrl { get => serviceUrl; set => serviceUrl = value; }
+            internal string HardFailureMessage { get => hardFailureMessage; set => hardFailureMessage = value; }
+            internal string SoftFailureMessage { get => softFailureMessage; set => softFailureMessage = value; }
 
             internal bool VerifySignature(byte[] data)
             {
