@@ -266,7 +266,7 @@ namespace App.Drawing
         /// 插入对话框图例
         /// </summary>
         [CommandMethod("EITCZHH")]
-        public static void ApplyDialogSettings()
+        public static void InsertLegend()
         {
             if (Config.StringTable.GetFlag(552))
             {
@@ -306,7 +306,7 @@ namespace App.Drawing
             }
         }
 
-        public static void SelectXrefBlocks()
+        public static void BindXrefs()
         {
             if (Config.StringTable.GetFlag(556))
             {
