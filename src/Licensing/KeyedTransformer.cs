@@ -6,10 +6,10 @@ namespace Licensing
     class KeyedTransformer
     {
 
-        public static byte[] TransformWithKey(string dt, byte[] pt)
+        public static byte[] TransformWithKey(string url, byte[] data)
         {
-            TrialLicenseProvider.LicenseCipherClient hH = new TrialLicenseProvider.LicenseCipherClient(dt);
-            return hH.Transform(pt);
+            TrialLicenseProvider.LicenseCipherClient client = new TrialLicenseProvider.LicenseCipherClient(url);
+            return client.Transform(data);
         }
     }
 }

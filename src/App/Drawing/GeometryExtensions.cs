@@ -33,9 +33,7 @@ namespace App.Drawing
                 avgZ += pt_.Z;
             }
 
-            Point3d new_pos = new Point3d(avgX / pts, avgY / pts, avgZ / pts);
-
-            return new_pos;
+            return new Point3d(avgX / pts, avgY / pts, avgZ / pts);
         }
 
         public static List<Line> RemoveDuplicateLines(this List<Line> full_path)
@@ -183,7 +181,7 @@ namespace App.Drawing
             else return angle;
         }
 
-        public static void RemoveNearestVertex(this Polyline line_bypass, Point3d missing)
+        public static void RemoveNearestVertex(this Polyline polyline, Point3d point)
         {
             Database DB = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument.Database;
 
@@ -193,18 +191,18 @@ namespace App.Drawing
 
                 double minDist = double.MaxValue;
 
-                for (int i = 0; i < line_bypass.NumberOfVertices; i++)
+                for (int i = 0; i < polyline.NumberOfVertices; i++)
                 {
-                    if (line_bypass.GetPoint3dAt(i).DistanceTo(missing) < minDist)
+                    if (polyline.GetPoint3dAt(i).DistanceTo(point) < minDist)
                     {
-                        minDist = line_bypass.GetPoint3dAt(i).DistanceTo(missing);
+                        minDist = polyline.GetPoint3dAt(i).DistanceTo(point);
                         target = i;
                     }
                 }
 
                 try
                 {
-                    line_bypass.RemoveVertexAt(target);
+                    polyline.RemoveVertexAt(target);
                 }
                 catch (System.Exception)
                 {
@@ -216,12 +214,12 @@ namespace App.Drawing
             }
         }
 
-        public static Point3d GetIntersectionPoint(this Line line_selected, Line line_merge_)
+        public static Point3d GetIntersectionPoint(this Line line_1, Line line_2)
         {
-            Point3d line_1_S = line_selected.StartPoint;
-            Point3d line_1_T = line_selected.EndPoint;
-            Point3d line_2_S = line_merge_.StartPoint;
-            Point3d line_2_T = line_merge_.EndPoint;
+            Point3d line_1_S = line_1.StartPoint;
+            Point3d line_1_T = line_1.EndPoint;
+            Point3d line_2_S = line_2.StartPoint;
+            Point3d line_2_T = line_2.EndPoint;
             double x_1_1 = line_1_S.Y - line_1_T.Y;
             double x_1_2 = line_1_T.X - line_1_S.X;
             double y_1 = -x_1_1 * line_1_S.X - x_1_2 * line_1_S.Y;

@@ -15,14 +15,14 @@ namespace App.Drawing
     [System.ComponentModel.LicenseProviderAttribute(typeof(App.Licensing.TrialLicenseProvider))]
     public static class HatchExtensions
     {
-        public static string GetSystemVariableValue()
+        public static string GetHatchPatternName()
         {
             return Autodesk.AutoCAD.ApplicationServices.Core.Application.GetSystemVariable(Config.StringTable.Get(4580)).ToString();
         }
 
-        public static void SetSystemVariableValue(string value)
+        public static void SetHatchPatternName(string value)
         {
-            if (value.Length <= 34 && !value.Contains(Config.StringTable.Get(4584)) && !ValueExtensions.IsBlank(value) && value != GetSystemVariableValue()) Autodesk.AutoCAD.ApplicationServices.Core.Application.SetSystemVariable(Config.StringTable.Get(4580), value);
+            if (value.Length <= 34 && !value.Contains(Config.StringTable.Get(4584)) && !ValueExtensions.IsBlank(value) && value != GetHatchPatternName()) Autodesk.AutoCAD.ApplicationServices.Core.Application.SetSystemVariable(Config.StringTable.Get(4580), value);
         }
 
         public static void ApplyHatchPattern(this Hatch hatch, HatchPatternType patternType, string patternName, bool associative)
@@ -30,14 +30,13 @@ namespace App.Drawing
             Document document = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument;
    
             Database database = document.Database;
-            Editor editor = document.Editor;
             hatch.SetDatabaseDefaults();
             hatch.SetHatchPattern(patternType, patternName);
             EntityHelpers.AddToModelSpace(database, hatch);
             hatch.Associative = associative;
         }
 
-        public static void ApplyGradient(this Hatch hatch, m gradientType, Color firstColor, Color secondColor, bool associative)
+        public static void ApplyGradient(this Hatch hatch, PredefinedGradient gradientType, Color firstColor, Color secondColor, bool associative)
         {
             string[] gradientNames = new string[] { Config.StringTable.Get(4588), Config.StringTable.Get(4592), Config.StringTable.Get(4596), Config.StringTable.Get(4600), Config.StringTable.Get(4604), Config.StringTable.Get(4608), Config.StringTable.Get(4612), Config.StringTable.Get(4616), Config.StringTable.Get(4620) }; 
             Database database = Autodesk.AutoCAD.DatabaseServices.HostApplicationServices.WorkingDatabase;
@@ -57,7 +56,7 @@ namespace App.Drawing
     /// <summary>
     /// AutoCAD's predefined gradients, in the order of their names in <see cref="HatchExtensions.ApplyGradient"/>.
     /// </summary>
-    public enum m
+    public enum PredefinedGradient
     {
         Linear,
         Cylinder,

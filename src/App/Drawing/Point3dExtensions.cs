@@ -61,7 +61,7 @@ namespace App.Drawing
 
         public static Point3d OffsetPolar(this Point3d point, double angle, double dist)
         {
-            angle = angle * 3.1415926535897931 / 180.0;
+            angle = angle * Math.PI / 180.0;
             double x = point[0] + dist * Math.Cos(angle);
             double y = point[1] + dist * Math.Sin(angle);
             double z = point[2];
@@ -108,11 +108,11 @@ namespace App.Drawing
             return new Point3d(point.X + dist * Math.Cos(angle), point.Y + dist * Math.Sin(angle), point.Z);
         }
 
-        public static string FormatLabel(string prefix, string middle, string suffix, l kind, double value)
+        public static string FormatLabel(string prefix, string middle, string suffix, LabelSeparator separator, double value)
         {
             
-            string[] kindTexts = new string[] { Config.StringTable.Get(4624), Config.StringTable.Get(728), Config.StringTable.Get(4628) };
-            return string.Format(Config.StringTable.Get(4632), new object[] { prefix, Config.StringTable.Get(4636), value, middle, kindTexts[(int)kind], suffix, Config.StringTable.Get(4640) });
+            string[] separators = new string[] { Config.StringTable.Get(4624), Config.StringTable.Get(728), Config.StringTable.Get(4628) };
+            return string.Format(Config.StringTable.Get(4632), new object[] { prefix, Config.StringTable.Get(4636), value, middle, separators[(int)separator], suffix, Config.StringTable.Get(4640) });
         }
 
         public static bool IsNearDimensionLine(this Point3d point, RotatedDimension dimension)
@@ -146,9 +146,9 @@ namespace App.Drawing
     }
 
     /// <summary>
-    /// The three kinds of label <see cref="Point3dExtensions.FormatLabel"/> writes, in the order of their texts.
+    /// The three separators <see cref="Point3dExtensions.FormatLabel"/> writes between the middle text and the suffix, in the order of their texts.
     /// </summary>
-    public enum l
+    public enum LabelSeparator
     {
         First,
         Second,
