@@ -201,13 +201,13 @@ namespace BELTENIA.Tests
             DoubleClickMonitor started = DrawingSettings.BlockReader;
             try
             {
-                CadCommands.ShowMouseTool();
+                CadCommands.InstallLeftDoubleClickMonitor();
                 DoubleClickMonitor shown = DrawingSettings.BlockReader;
-                CadCommands.HideMouseTool();
+                CadCommands.UninstallLeftDoubleClickMonitor();
                 Assert.False(MouseNativeMethods.UnhookWindowsHookEx(shown.HookHandle));
-                CadCommands.ShowMouseToolAlt();
+                CadCommands.InstallRightDoubleClickMonitor();
                 shown = DrawingSettings.BlockReader;
-                CadCommands.HideMouseToolAlt();
+                CadCommands.UninstallRightDoubleClickMonitor();
                 Assert.False(MouseNativeMethods.UnhookWindowsHookEx(shown.HookHandle));
             }
             finally

@@ -1,19 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Drawing.Drawing2D;
 
 using System.ComponentModel;
-using System.Xml.Serialization;
-using System.Runtime.CompilerServices;
-using System.CodeDom.Compiler;
-using System.CodeDom;
-using System.CodeDom.Compiler;
-using System.Web.Services.Protocols;
 
 using System.Windows.Forms;
-using System.ServiceModel;
-using System.Net.Security;
 
 using Autodesk.AutoCAD.Runtime;
 using Autodesk.AutoCAD.ApplicationServices;
@@ -21,7 +12,6 @@ using Autodesk.AutoCAD.EditorInput;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Geometry;
 using Autodesk.AutoCAD.GraphicsInterface;
-using Core = Autodesk.AutoCAD.ApplicationServices.Core;
 using Application = Autodesk.AutoCAD.ApplicationServices.Application;
 using Polyline = Autodesk.AutoCAD.DatabaseServices.Polyline;
 
@@ -55,15 +45,15 @@ namespace App.Drawing
             pdo.DefaultValue = 10;                  //默认值设置为10
             PromptDoubleResult dres = ed.GetDouble(pdo);
 
-            int maxd = ValueExtensions.ToInt(dres.Value);
+            int maxLength = ValueExtensions.ToInt(dres.Value);
 
-            if (maxd == 0)
+            if (maxLength == 0)
             {
                 ed.WriteMessage(Config.StringTable.Get(2268));
                 return;
             }
 
-            int nn = 0;
+            int erasedCount = 0;
             using (Transaction Trans = db.TransactionManager.StartTransaction())
             {
                 BlockTable bt = Trans.GetObject(db.BlockTableId, OpenMode.ForRead, false) as BlockTable;
@@ -76,7 +66,7 @@ namespace App.Drawing
                         if (ent.GetType() == typeof(Line))
                         {
                             Line line = ent as Line;
-                            if (line.Length < maxd)
+                            if (line.Length < maxLength)
                             {
                                 if (EntityHelpers.IsLayerLocked(db, ent.Layer))
                                 {
@@ -89,13 +79,13 @@ namespace App.Drawing
                                     ent.UpgradeOpen();
                                     ent.Erase();
                                 }
-                                nn++;
+                                erasedCount++;
                             }
                         }
                         else if (ent.GetType() == typeof(Polyline))
                         {
                             Polyline polyline = ent as Polyline;
-                            if (polyline.NumberOfVertices == 2 && polyline.Length < maxd)
+                            if (polyline.NumberOfVertices == 2 && polyline.Length < maxLength)
                             {
                                 if (EntityHelpers.IsLayerLocked(db, ent.Layer))
                                 {
@@ -108,7 +98,7 @@ namespace App.Drawing
                                     ent.UpgradeOpen();
                                     ent.Erase();
                                 }
-                                nn++;
+                                erasedCount++;
                             }
                         }
                     }
@@ -126,7 +116,7 @@ namespace App.Drawing
                 {
                     if (item.GetObject(OpenMode.ForRead).GetType() == typeof(BlockReference))
                     {
-                        BlockReference br = (BlockReference)item.GetObject(OpenMode.ForRead) as BlockReference;
+                        BlockReference br = item.GetObject(OpenMode.ForRead) as BlockReference;
                         BlockTableRecord blockRecord = (BlockTableRecord)Trans.GetObject(br.BlockTableRecord, OpenMode.ForRead);
 
                         foreach (ObjectId subItem in blockRecord)
@@ -135,7 +125,7 @@ namespace App.Drawing
                             if (ent.GetType() == typeof(Line))
                             {
                                 Line line = ent as Line;
-                                if (line.Length < maxd)
+                                if (line.Length < maxLength)
                                 {
                                     if (EntityHelpers.IsLayerLocked(db, ent.Layer))
                                     {
@@ -148,13 +138,13 @@ namespace App.Drawing
                                         ent.UpgradeOpen();
                                         ent.Erase();
                                     }
-                                    nn++;
+                                    erasedCount++;
                                 }
                             }
                             else if (ent.GetType() == typeof(Polyline))
                             {
                                 Polyline polyline = ent as Polyline;
-                                if (polyline.NumberOfVertices == 2 && polyline.Length < maxd)
+                                if (polyline.NumberOfVertices == 2 && polyline.Length < maxLength)
                                 {
                                     if (EntityHelpers.IsLayerLocked(db, ent.Layer))
                                     {
@@ -167,7 +157,7 @@ namespace App.Drawing
                                         ent.UpgradeOpen();
                                         ent.Erase();
                                     }
-                                    nn++;
+                                    erasedCount++;
                                 }
                             }
                         }
@@ -177,7 +167,7 @@ namespace App.Drawing
             }
 
 
-            ed.WriteMessage(Config.StringTable.Get(3236) + nn.ToString() + Config.StringTable.Get(3240) + maxd.ToString(Config.StringTable.Get(3244))
+            ed.WriteMessage(Config.StringTable.Get(3236) + erasedCount.ToString() + Config.StringTable.Get(3240) + maxLength.ToString(Config.StringTable.Get(3244))
                 + Config.StringTable.Get(3248));
             doc.SendStringToExecute(Config.StringTable.Get(1800), false, false, false);
             doc.SendStringToExecute(Config.StringTable.Get(2284), false, false, true);
@@ -430,7 +420,7 @@ namespace App.Drawing
         }
 
 
-        public static void ShowKeyPalette()
+        public static void InstallKeyboardMonitor()
         {
             DrawingSettings.ViewSettings = new KeyboardMonitor();
             DrawingSettings.ViewSettings.Install();
@@ -439,7 +429,7 @@ namespace App.Drawing
         }
 
 
-        public static void ShowMessageDialog()
+        public static void InstallMessageHook()
         {
             DrawingSettings.TextOptions = new MessageHook();
             MessageBox.Show(Config.StringTable.Get(3296));
@@ -448,7 +438,7 @@ namespace App.Drawing
         }
 
 
-        public static void ShowMouseTool()
+        public static void InstallLeftDoubleClickMonitor()
         {
             DrawingSettings.BlockReader = new DoubleClickMonitor();
             DrawingSettings.BlockReader.Install();
@@ -456,7 +446,7 @@ namespace App.Drawing
             DrawingSettings.BlockReader.LeftDoubleClick += new MouseEventHandler(DocumentEventHandlers.TrackDoubleClickCandidate);
         }
 
-        public static void ShowMouseToolAlt()
+        public static void InstallRightDoubleClickMonitor()
         {
             DrawingSettings.BlockReader = new DoubleClickMonitor();
             DrawingSettings.BlockReader.Install();
@@ -465,7 +455,7 @@ namespace App.Drawing
         }
 
 
-        public static void HideMouseTool()
+        public static void UninstallLeftDoubleClickMonitor()
         {
             DrawingSettings.BlockReader = DrawingSettings.BlockReader ?? new DoubleClickMonitor();
             DrawingSettings.BlockReader.Uninstall();
@@ -474,7 +464,7 @@ namespace App.Drawing
         }
 
 
-        public static void HideMouseToolAlt()
+        public static void UninstallRightDoubleClickMonitor()
         {
             DrawingSettings.BlockReader = DrawingSettings.BlockReader ?? new DoubleClickMonitor();
             DrawingSettings.BlockReader.Uninstall();
@@ -520,7 +510,6 @@ namespace App.Drawing
             Database db = doc.Database;
             Editor ed = doc.Editor;
 
-            HostApplicationServices hostAS = HostApplicationServices.Current;
             using (Transaction trans = db.TransactionManager.StartTransaction())
             {
                 TextStyleTable tst = db.TextStyleTableId.GetObject(OpenMode.ForRead) as TextStyleTable;
@@ -574,7 +563,7 @@ namespace App.Drawing
         [LicenseProvider(typeof(App.Licensing.TrialLicenseProvider))]
         public class AnnotationTextJig : DrawJig
         {
-            Point3d newv;
+            Point3d lastPoint;
             DBText dbtext;
 
             [CommandMethodAttribute("EIWZ")]    // "EIWZ",
@@ -592,7 +581,7 @@ namespace App.Drawing
                 }
 
                 ToolkitHelpers.SetSecondaryLanguage(0);
-                newv = new Point3d();
+                lastPoint = new Point3d();
                 dbtext = new DBText();
 
                 MultilineTextForm interactform = new MultilineTextForm();
@@ -605,7 +594,7 @@ namespace App.Drawing
                 {
                     EntityHelpers.EnsureLayer(db, DrawingSettings.KeySixteen, Config.StringTable.Get(2528), 7, LineWeight.LineWeight020, true, Config.StringTable.Get(2552), update: true);
 
-                    ObjectId sid = EntityHelpers.GetTextStyleId(db, ((TextUnit)0).ToString());
+                    ObjectId sid = EntityHelpers.GetTextStyleId(db, TextUnit.Standard.ToString());
 
                     dbtext.TextString = DrawingSettings.LastMessage;
                     EntityHelpers.EnsureLayer(db, DrawingSettings.KeySixteen);
@@ -619,8 +608,8 @@ namespace App.Drawing
                     PromptResult dr = ed.Drag(this);
                     if (dr.Status == PromptStatus.OK)
                     {
-                        ObjectId mtText = EntityHelpers.AddToModelSpace(db, dbtext);
-                        EntityExtensions.ScaleEntity(mtText, newv, DrawingSettings.PageWidth / 100.0);
+                        ObjectId textId = EntityHelpers.AddToModelSpace(db, dbtext);
+                        EntityExtensions.ScaleEntity(textId, lastPoint, DrawingSettings.PageWidth / 100.0);
                         ToolkitHelpers.SetPrimaryLanguage(0);
                         Trans.Commit();
                     }
@@ -643,15 +632,15 @@ namespace App.Drawing
                 JigPromptPointOptions optPoint = new JigPromptPointOptions(Config.StringTable.Get(4844));
                 optPoint.UserInputControls = UserInputControls.Accept3dCoordinates;
                 PromptPointResult res = prompts.AcquirePoint(optPoint);
-                newv = res.Value;
+                lastPoint = res.Value;
                 if (res.Status == PromptStatus.Cancel)
                 {
                     return SamplerStatus.Cancel;
                 }
 
-                dbtext.Position = newv;
+                dbtext.Position = lastPoint;
 
-                dbtext.AlignmentPoint = newv;
+                dbtext.AlignmentPoint = lastPoint;
 
                 // 横排或竖排切换
                 if ((Control.ModifierKeys & Keys.Control) == Keys.Control)
@@ -710,7 +699,7 @@ namespace App.Drawing
                 {
                     EntityHelpers.EnsureLayer(db, DrawingSettings.KeyFourteen, Config.StringTable.Get(2528), 44, LineWeight.LineWeight025, false, Config.StringTable.Get(2544), update: true);
 
-                    ObjectId sid = EntityHelpers.GetTextStyleId(db, ((TextUnit)0).ToString());
+                    ObjectId sid = EntityHelpers.GetTextStyleId(db, TextUnit.Standard.ToString());
 
                     textEntity.TextString = DrawingSettings.LastMessage;
                     EntityHelpers.EnsureLayer(db, DrawingSettings.KeyFourteen);
@@ -724,8 +713,8 @@ namespace App.Drawing
                     PromptResult dr = ed.Drag(this);
                     if (dr.Status == PromptStatus.OK)
                     {
-                        ObjectId mtText = EntityHelpers.AddToModelSpace(db, textEntity);
-                        EntityExtensions.ScaleEntity(mtText, lastPoint, DrawingSettings.PageWidth / 100.0);
+                        ObjectId textId = EntityHelpers.AddToModelSpace(db, textEntity);
+                        EntityExtensions.ScaleEntity(textId, lastPoint, DrawingSettings.PageWidth / 100.0);
                         ToolkitHelpers.SetPrimaryLanguage(0);
                         Trans.Commit();
                     }

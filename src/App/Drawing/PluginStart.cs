@@ -23,14 +23,14 @@ namespace App.Drawing
             ToolkitHelpers.LoadConfigFile();
             ToolkitHelpers.LoadLayerTable();
             CadCommands.RegisterDocumentEvents();
-            CadCommands.ShowKeyPalette();
+            CadCommands.InstallKeyboardMonitor();
             if (DrawingSettings.SelectionMode == 1)
             {
-                CadCommands.ShowMouseTool();
+                CadCommands.InstallLeftDoubleClickMonitor();
             }
             else if (DrawingSettings.SelectionMode == 2)
             {
-                CadCommands.ShowMouseToolAlt();
+                CadCommands.InstallRightDoubleClickMonitor();
             }
         }
 
