@@ -86,10 +86,10 @@ namespace App.Drawing
                     }
                     if (buttons == MouseButtons.Left)
                     {
-                        TimeSpan time_diferent = DateTime.Now - LastClickTime;
+                        TimeSpan elapsed = DateTime.Now - LastClickTime;
                         LastClickTime = DateTime.Now;
 
-                        if (time_diferent.TotalMilliseconds <= MouseNativeMethods.GetDoubleClickTime())
+                        if (elapsed.TotalMilliseconds <= MouseNativeMethods.GetDoubleClickTime())
                         {
                             ClickCount++;
                         }
@@ -99,7 +99,7 @@ namespace App.Drawing
                         }
                         if (ClickCount == 2)
                         {
-                            var e = new forms.MouseEventArgs(buttons, ClickCount, hookStruct.Point.ahn, hookStruct.Point.aho, 0);
+                            var e = new forms.MouseEventArgs(buttons, ClickCount, hookStruct.Point.X, hookStruct.Point.Y, 0);
                             ClickCount = 0;
 
                             if (DrawingSettings.SelectionMode == 1)
@@ -134,10 +134,10 @@ namespace App.Drawing
                     }
                     if (buttons == MouseButtons.Right)
                     {
-                        TimeSpan time_diferent = DateTime.Now - LastClickTime;
+                        TimeSpan elapsed = DateTime.Now - LastClickTime;
                         LastClickTime = DateTime.Now;
 
-                        if (time_diferent.TotalMilliseconds <= MouseNativeMethods.GetDoubleClickTime())
+                        if (elapsed.TotalMilliseconds <= MouseNativeMethods.GetDoubleClickTime())
                         {
                             ClickCount++;
                         }
@@ -147,7 +147,7 @@ namespace App.Drawing
                         }
                         if (ClickCount == 2)
                         {
-                            var e = new forms.MouseEventArgs(buttons, ClickCount, hookStruct.Point.ahn, hookStruct.Point.aho, 0);
+                            var e = new forms.MouseEventArgs(buttons, ClickCount, hookStruct.Point.X, hookStruct.Point.Y, 0);
                             ClickCount = 0;
 
                             if (DrawingSettings.SelectionMode == 2)

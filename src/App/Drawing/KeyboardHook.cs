@@ -17,17 +17,17 @@ namespace App.Drawing
         private Interop.GCHandle procedureHandle;
 
         [Interop.DllImport("user32.dll", EntryPoint = "SetWindowsHookEx")]
-        public static extern int SetWindowsHookEx(int p0, KeyboardHookProcedure p1, IntPtr p2, int p3);
+        public static extern int SetWindowsHookEx(int idHook, KeyboardHookProcedure callback, IntPtr hMod, int dwThreadId);
         [Interop.DllImport("user32.dll", EntryPoint = "UnhookWindowsHookEx")]
-        public static extern bool UnhookWindowsHookEx(int p0);
+        public static extern bool UnhookWindowsHookEx(int hook);
         [Interop.DllImport("user32.dll", EntryPoint = "CallNextHookEx")]
-        public static extern int CallNextHookEx(int p0, int p1, int p2, IntPtr p3);
+        public static extern int CallNextHookEx(int hook, int code, int wParam, IntPtr lParam);
 
         [Interop.DllImport("kernel32.dll", EntryPoint = "GetCurrentThreadId")]
         public static extern int GetCurrentThreadId();
 
         [Interop.DllImport("kernel32.dll", EntryPoint = "GetModuleHandle")]
-        public static extern IntPtr GetModuleHandle(string p0);
+        public static extern IntPtr GetModuleHandle(string moduleName);
 
 
 

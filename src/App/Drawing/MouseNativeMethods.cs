@@ -16,8 +16,8 @@ namespace App.Drawing
         [Interop.StructLayout(Interop.LayoutKind.Sequential)]
         public struct MousePoint
         {
-            public int ahn;
-            public int aho;
+            public int X;
+            public int Y;
         }
 
         [Interop.StructLayout(Interop.LayoutKind.Sequential)]

@@ -51,12 +51,12 @@ namespace App.Drawing
         public static extern int SetWindowsHookEx(int idHook, MessageHookProcedure callback, IntPtr hMod, int dwThreadId);
 
         [Interop.DllImport("user32.dll", EntryPoint = "UnhookWindowsHookEx", CharSet = Interop.CharSet.Auto, CallingConvention = Interop.CallingConvention.StdCall)]
-        public static extern bool UnhookWindowsHookEx(int p0);
+        public static extern bool UnhookWindowsHookEx(int hook);
         [Interop.DllImport("user32.dll", EntryPoint = "CallNextHookEx", CharSet = Interop.CharSet.Auto, CallingConvention = Interop.CallingConvention.StdCall)]
-        public static extern int CallNextHookEx(int p0, int p1, int p2, ref CallWndProcInfo p3);
+        public static extern int CallNextHookEx(int hook, int code, int wParam, ref CallWndProcInfo lParam);
 
         [Interop.DllImport("kernel32.dll", EntryPoint = "GetModuleHandle", CharSet = Interop.CharSet.Auto, CallingConvention = Interop.CallingConvention.StdCall)]
-        public static extern IntPtr GetModuleHandle(string p0);
+        public static extern IntPtr GetModuleHandle(string moduleName);
         [Interop.DllImport("user32.dll", EntryPoint = "GetForegroundWindow", CharSet = Interop.CharSet.Auto, CallingConvention = Interop.CallingConvention.StdCall)]
         public static extern IntPtr GetForegroundWindow();
         [Interop.DllImport("user32.dll", EntryPoint = "GetProcessHandleFromHwnd", CharSet = Interop.CharSet.Auto, CallingConvention = Interop.CallingConvention.StdCall)]
@@ -64,7 +64,7 @@ namespace App.Drawing
         [Interop.DllImport("user32.dll", EntryPoint = "GetParent", CharSet = Interop.CharSet.Auto, CallingConvention = Interop.CallingConvention.StdCall)]
         public static extern IntPtr GetParent(IntPtr hWnd);
         [Interop.DllImport("user32.dll", EntryPoint = "FindWindow", CharSet = Interop.CharSet.Auto, CallingConvention = Interop.CallingConvention.StdCall)]
-        public static extern IntPtr FindWindow(string p0, string p1);
+        public static extern IntPtr FindWindow(string className, string windowName);
         [Interop.DllImport("user32", EntryPoint = "GetWindowThreadProcessId", CharSet = Interop.CharSet.Auto, CallingConvention = Interop.CallingConvention.StdCall)]
         public static extern int GetWindowThreadProcessId(IntPtr hwnd, out int lpdwProcessId);
         [Interop.DllImport("kernel32.dll", EntryPoint = "GetProcessId", CharSet = Interop.CharSet.Auto, CallingConvention = Interop.CallingConvention.StdCall)]
