@@ -120,7 +120,7 @@ namespace App.Drawing
             this.okButton.TabIndex = 0;
             this.okButton.Text = Config.StringTable.Get(3672);
             this.okButton.UseVisualStyleBackColor = true;
-            this.okButton.Click += new System.EventHandler(this.updatedata);
+            this.okButton.Click += new System.EventHandler(this.OkButton_Click);
             // 
             // filterGroup
             // 
@@ -229,7 +229,7 @@ namespace App.Drawing
             this.cancelButton.TabIndex = 2;
             this.cancelButton.Text = Config.StringTable.Get(4044);
             this.cancelButton.UseVisualStyleBackColor = true;
-            this.cancelButton.Click += new System.EventHandler(this.cancel);
+            this.cancelButton.Click += new System.EventHandler(this.CancelButton_Click);
             // 
             // modeGroup
             // 

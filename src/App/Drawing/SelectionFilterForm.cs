@@ -18,10 +18,10 @@ namespace App.Drawing
         public SelectionFilterForm()
         {
             InitializeComponent();
-            load();
+            LoadSettings();
         }
 
-        private void updatedata(object sender, EventArgs e)
+        private void OkButton_Click(object sender, EventArgs e)
         {
             if (Config.StringTable.GetFlag(832)) return;
             DrawingSettings.FilterValues.Clear();
@@ -191,7 +191,7 @@ namespace App.Drawing
             Close();
         }
 
-        private void cancel(object sender, EventArgs e)
+        private void CancelButton_Click(object sender, EventArgs e)
         {
             DrawingSettings.SourcePath = "";
             DrawingSettings.FailedCount = 0;
@@ -200,7 +200,7 @@ namespace App.Drawing
             Close();
         }
 
-        private void load()
+        private void LoadSettings()
         {
             if (Config.StringTable.GetFlag(836)) return;
             typeText.Text = DrawingSettings.SourcePath;

@@ -43,7 +43,7 @@ namespace App.Drawing
             Close();
         }
 
-        private void OptionForm_KeyDown(object sender, KeyEventArgs e)
+        private void SuffixPickerForm_KeyDown(object sender, KeyEventArgs e)
         {
             if (e.KeyCode == Keys.Escape) Close();
             else if (e.KeyCode == Keys.Enter)
@@ -58,89 +58,89 @@ namespace App.Drawing
             textBox1.BackColor = Color.Red;
         }
 
-        private void label4_DoubleClick(object sender, EventArgs e)
+        private void textBox1_DoubleClick(object sender, EventArgs e)
         {
             DrawingSettings.LabelFormat = "";
             Close();
         }
-        private void label3_DoubleClick(object sender, EventArgs e)
+        private void LABELGB_Click(object sender, EventArgs e)
         {
             DrawingSettings.LabelFormat = DrawingSettings.LabelFormat.Split(new char[] { '/' })[0] + Config.StringTable.Get(3524);
             Close();
         }
 
-        private void label2_DoubleClick(object sender, EventArgs e)
+        private void lABELZ6_Click(object sender, EventArgs e)
         {
             DrawingSettings.LabelFormat = DrawingSettings.LabelFormat.Split(new char[] { '/' })[0] + Config.StringTable.Get(3528);
             Close();
         }
 
-        private void label7_DoubleClick(object sender, EventArgs e)
+        private void LABELGA_Click(object sender, EventArgs e)
         {
             DrawingSettings.LabelFormat = DrawingSettings.LabelFormat.Split(new char[] { '/' })[0] + Config.StringTable.Get(3532);
             Close();
         }
 
-        private void label8_DoubleClick(object sender, EventArgs e)
+        private void LABEL1_Click(object sender, EventArgs e)
         {
             DrawingSettings.LabelFormat = DrawingSettings.LabelFormat.Split(new char[] { '/' })[0] + Config.StringTable.Get(3536);
             Close();
         }
 
-        private void label9_DoubleClick(object sender, EventArgs e)
+        private void LABEL2_Click(object sender, EventArgs e)
         {
             DrawingSettings.LabelFormat = DrawingSettings.LabelFormat.Split(new char[] { '/' })[0] + Config.StringTable.Get(3540);
             Close();
         }
-        private void label10_DoubleClick(object sender, EventArgs e)
+        private void LABEL3_Click(object sender, EventArgs e)
         {
             DrawingSettings.LabelFormat = DrawingSettings.LabelFormat.Split(new char[] { '/' })[0] + Config.StringTable.Get(3544);
             Close();
         }
 
-        private void label11_DoubleClick(object sender, EventArgs e)
+        private void LABEL4_Click(object sender, EventArgs e)
         {
             DrawingSettings.LabelFormat = DrawingSettings.LabelFormat.Split(new char[] { '/' })[0] + Config.StringTable.Get(3548);
             Close();
         }
 
-        private void label12_DoubleClick(object sender, EventArgs e)
+        private void LABELBK_Click(object sender, EventArgs e)
         {
             DrawingSettings.LabelFormat = DrawingSettings.LabelFormat.Split(new char[] { '/' })[0] + Config.StringTable.Get(3552);
             Close();
         }
 
-        private void label13_DoubleClick(object sender, EventArgs e)
+        private void LABELCT_Click(object sender, EventArgs e)
         {
             DrawingSettings.LabelFormat = DrawingSettings.LabelFormat.Split(new char[] { '/' })[0] + Config.StringTable.Get(3556);
             Close();
         }
 
-        private void label14_DoubleClick(object sender, EventArgs e)
+        private void LABELZ5_Click(object sender, EventArgs e)
         {
             DrawingSettings.LabelFormat = DrawingSettings.LabelFormat.Split(new char[] { '/' })[0] + Config.StringTable.Get(3560);
             Close();
         }
 
-        private void label15_DoubleClick(object sender, EventArgs e)
+        private void LABELZ3_Click(object sender, EventArgs e)
         {
             DrawingSettings.LabelFormat = DrawingSettings.LabelFormat.Split(new char[] { '/' })[0] + Config.StringTable.Get(3564);
             Close();
         }
 
-        private void LABELz5_DoubleClick(object sender, EventArgs e)
+        private void LABELYS_Click(object sender, EventArgs e)
         {
             DrawingSettings.LabelFormat = DrawingSettings.LabelFormat.Split(new char[] { '/' })[0] + Config.StringTable.Get(3568);
             Close();
         }
 
-        private void LABELGA_DoubleClick(object sender, EventArgs e)
+        private void LABELSN_Click(object sender, EventArgs e)
         {
             DrawingSettings.LabelFormat = DrawingSettings.LabelFormat.Split(new char[] { '/' })[0] + Config.StringTable.Get(3572);
             Close();
         }
 
-        private void LABELGX_DoubleClick(object sender, EventArgs e)
+        private void LABELGA_MouseHover(object sender, EventArgs e)
         {
         }
 
@@ -181,7 +181,7 @@ namespace App.Drawing
                 this.textBox1.Name = Config.StringTable.Get(3576);
                 this.textBox1.Size = new System.Drawing.Size(236, 29);
                 this.textBox1.TabIndex = 0;
-                this.textBox1.DoubleClick += new System.EventHandler(this.label4_DoubleClick);
+                this.textBox1.DoubleClick += new System.EventHandler(this.textBox1_DoubleClick);
                 // 
                 // button1
                 // 
@@ -203,7 +203,7 @@ namespace App.Drawing
                 this.LABEL1.Size = new System.Drawing.Size(21, 14);
                 this.LABEL1.TabIndex = 2;
                 this.LABEL1.Text = Config.StringTable.Get(3592);
-                this.LABEL1.Click += new System.EventHandler(this.label8_DoubleClick);
+                this.LABEL1.Click += new System.EventHandler(this.LABEL1_Click);
                 // 
                 // LABEL2
                 // 
@@ -214,7 +214,7 @@ namespace App.Drawing
                 this.LABEL2.Size = new System.Drawing.Size(21, 14);
                 this.LABEL2.TabIndex = 3;
                 this.LABEL2.Text = Config.StringTable.Get(3600);
-                this.LABEL2.Click += new System.EventHandler(this.label9_DoubleClick);
+                this.LABEL2.Click += new System.EventHandler(this.LABEL2_Click);
                 // 
                 // LABEL3
                 // 
@@ -225,7 +225,7 @@ namespace App.Drawing
                 this.LABEL3.Size = new System.Drawing.Size(21, 14);
                 this.LABEL3.TabIndex = 4;
                 this.LABEL3.Text = Config.StringTable.Get(3608);
-                this.LABEL3.Click += new System.EventHandler(this.label10_DoubleClick);
+                this.LABEL3.Click += new System.EventHandler(this.LABEL3_Click);
                 // 
                 // LABEL4
                 // 
@@ -236,7 +236,7 @@ namespace App.Drawing
                 this.LABEL4.Size = new System.Drawing.Size(14, 14);
                 this.LABEL4.TabIndex = 5;
                 this.LABEL4.Text = Config.StringTable.Get(1956);
-                this.LABEL4.Click += new System.EventHandler(this.label11_DoubleClick);
+                this.LABEL4.Click += new System.EventHandler(this.LABEL4_Click);
                 // 
                 // LABELBK
                 // 
@@ -247,7 +247,7 @@ namespace App.Drawing
                 this.LABELBK.Size = new System.Drawing.Size(14, 14);
                 this.LABELBK.TabIndex = 6;
                 this.LABELBK.Text = Config.StringTable.Get(1952);
-                this.LABELBK.Click += new System.EventHandler(this.label12_DoubleClick);
+                this.LABELBK.Click += new System.EventHandler(this.LABELBK_Click);
                 // 
                 // LABELCT
                 // 
@@ -258,7 +258,7 @@ namespace App.Drawing
                 this.LABELCT.Size = new System.Drawing.Size(14, 14);
                 this.LABELCT.TabIndex = 7;
                 this.LABELCT.Text = Config.StringTable.Get(1948);
-                this.LABELCT.Click += new System.EventHandler(this.label13_DoubleClick);
+                this.LABELCT.Click += new System.EventHandler(this.LABELCT_Click);
                 // 
                 // LABELSN
                 // 
@@ -269,7 +269,7 @@ namespace App.Drawing
                 this.LABELSN.Size = new System.Drawing.Size(14, 14);
                 this.LABELSN.TabIndex = 8;
                 this.LABELSN.Text = Config.StringTable.Get(1932);
-                this.LABELSN.Click += new System.EventHandler(this.LABELGA_DoubleClick);
+                this.LABELSN.Click += new System.EventHandler(this.LABELSN_Click);
                 // 
                 // LABELYS
                 // 
@@ -280,7 +280,7 @@ namespace App.Drawing
                 this.LABELYS.Size = new System.Drawing.Size(14, 14);
                 this.LABELYS.TabIndex = 9;
                 this.LABELYS.Text = Config.StringTable.Get(1936);
-                this.LABELYS.Click += new System.EventHandler(this.LABELz5_DoubleClick);
+                this.LABELYS.Click += new System.EventHandler(this.LABELYS_Click);
                 // 
                 // LABELZ3
                 // 
@@ -291,7 +291,7 @@ namespace App.Drawing
                 this.LABELZ3.Size = new System.Drawing.Size(14, 14);
                 this.LABELZ3.TabIndex = 10;
                 this.LABELZ3.Text = Config.StringTable.Get(1940);
-                this.LABELZ3.Click += new System.EventHandler(this.label15_DoubleClick);
+                this.LABELZ3.Click += new System.EventHandler(this.LABELZ3_Click);
                 // 
                 // LABELZ5
                 // 
@@ -302,7 +302,7 @@ namespace App.Drawing
                 this.LABELZ5.Size = new System.Drawing.Size(14, 14);
                 this.LABELZ5.TabIndex = 11;
                 this.LABELZ5.Text = Config.StringTable.Get(1944);
-                this.LABELZ5.Click += new System.EventHandler(this.label14_DoubleClick);
+                this.LABELZ5.Click += new System.EventHandler(this.LABELZ5_Click);
                 // 
                 // LABELGA
                 // 
@@ -313,8 +313,8 @@ namespace App.Drawing
                 this.LABELGA.Size = new System.Drawing.Size(21, 14);
                 this.LABELGA.TabIndex = 12;
                 this.LABELGA.Text = Config.StringTable.Get(3644);
-                this.LABELGA.Click += new System.EventHandler(this.label7_DoubleClick);
-                this.LABELGA.MouseHover += new System.EventHandler(this.LABELGX_DoubleClick);
+                this.LABELGA.Click += new System.EventHandler(this.LABELGA_Click);
+                this.LABELGA.MouseHover += new System.EventHandler(this.LABELGA_MouseHover);
                 // 
                 // LABELGB
                 // 
@@ -325,7 +325,7 @@ namespace App.Drawing
                 this.LABELGB.Size = new System.Drawing.Size(21, 14);
                 this.LABELGB.TabIndex = 13;
                 this.LABELGB.Text = Config.StringTable.Get(3652);
-                this.LABELGB.Click += new System.EventHandler(this.label3_DoubleClick);
+                this.LABELGB.Click += new System.EventHandler(this.LABELGB_Click);
                 // 
                 // lABELZ6
                 // 
@@ -336,7 +336,7 @@ namespace App.Drawing
                 this.lABELZ6.Size = new System.Drawing.Size(21, 14);
                 this.lABELZ6.TabIndex = 14;
                 this.lABELZ6.Text = Config.StringTable.Get(3660);
-                this.lABELZ6.Click += new System.EventHandler(this.label2_DoubleClick);
+                this.lABELZ6.Click += new System.EventHandler(this.lABELZ6_Click);
                 // 
                 // SuffixPickerForm
                 // 
@@ -365,7 +365,7 @@ namespace App.Drawing
                 this.MinimizeBox = false;
                 this.Name = Config.StringTable.Get(3664);
                 this.Text = Config.StringTable.Get(3668);
-                this.KeyDown += new System.Windows.Forms.KeyEventHandler(this.OptionForm_KeyDown);
+                this.KeyDown += new System.Windows.Forms.KeyEventHandler(this.SuffixPickerForm_KeyDown);
                 this.ResumeLayout(false);
                 this.PerformLayout();
             }

@@ -31,31 +31,31 @@ namespace App.Drawing
             Close();
         }
 
-        private void label1_DoubleClick(object sender, EventArgs e)
+        private void LABELZ1_Click(object sender, EventArgs e)
         {
             DrawingSettings.GroupLabel = Config.StringTable.Get(1680);
             Close();
         }
 
-        private void label2_DoubleClick(object sender, EventArgs e)
+        private void LABELZ2_Click(object sender, EventArgs e)
         {
             DrawingSettings.GroupLabel = Config.StringTable.Get(1684);
             Close();
         }
 
-        private void label3_DoubleClick(object sender, EventArgs e)
+        private void LABELZ3_Click(object sender, EventArgs e)
         {
             DrawingSettings.GroupLabel = Config.StringTable.Get(372);
             Close();
         }
 
-        private void label4_DoubleClick(object sender, EventArgs e)
+        private void LABELZ4_Click(object sender, EventArgs e)
         {
             DrawingSettings.GroupLabel = Config.StringTable.Get(1688);
             Close();
         }
 
-        private void textBox1_KeyDown(object sender, KeyEventArgs e)
+        private void ValuePickerForm_KeyDown(object sender, KeyEventArgs e)
         {
             if(e.KeyCode == Keys.Escape) Close();
             if (e.KeyCode == Keys.Enter)
@@ -98,7 +98,7 @@ namespace App.Drawing
             this.LABELZ1.Size = new Size(40, 0x10);
             this.LABELZ1.TabIndex = 1;
             this.LABELZ1.Text = Config.StringTable.Get(1680);
-            this.LABELZ1.Click += new EventHandler(this.label1_DoubleClick);
+            this.LABELZ1.Click += new EventHandler(this.LABELZ1_Click);
             this.LABELZ2.AutoSize = true;
             this.LABELZ2.Font = new Font(Config.StringTable.Get(3484), 12F);
             this.LABELZ2.Location = new Point(0x2f, 11);
@@ -106,7 +106,7 @@ namespace App.Drawing
             this.LABELZ2.Size = new Size(40, 0x10);
             this.LABELZ2.TabIndex = 2;
             this.LABELZ2.Text = Config.StringTable.Get(1684);
-            this.LABELZ2.Click += new EventHandler(this.label2_DoubleClick);
+            this.LABELZ2.Click += new EventHandler(this.LABELZ2_Click);
             this.LABELZ3.AutoSize = true;
             this.LABELZ3.Font = new Font(Config.StringTable.Get(3484), 12F);
             this.LABELZ3.Location = new Point(0x5b, 11);
@@ -114,7 +114,7 @@ namespace App.Drawing
             this.LABELZ3.Size = new Size(0x30, 0x10);
             this.LABELZ3.TabIndex = 3;
             this.LABELZ3.Text = Config.StringTable.Get(372);
-            this.LABELZ3.Click += new EventHandler(this.label3_DoubleClick);
+            this.LABELZ3.Click += new EventHandler(this.LABELZ3_Click);
             this.LABELZ4.AutoSize = true;
             this.LABELZ4.Font = new Font(Config.StringTable.Get(3484), 12F);
             this.LABELZ4.Location = new Point(0x8f, 12);
@@ -122,7 +122,7 @@ namespace App.Drawing
             this.LABELZ4.Size = new Size(0x30, 0x10);
             this.LABELZ4.TabIndex = 4;
             this.LABELZ4.Text = Config.StringTable.Get(1688);
-            this.LABELZ4.Click += new EventHandler(this.label4_DoubleClick);
+            this.LABELZ4.Click += new EventHandler(this.LABELZ4_Click);
             this.textBox1.Font = new Font(Config.StringTable.Get(3484), 12F);
             this.textBox1.Location = new Point(11, 0x27);
             this.textBox1.Name = Config.StringTable.Get(3576);
@@ -141,7 +141,7 @@ namespace App.Drawing
             base.KeyPreview = true;
             base.Name = Config.StringTable.Get(3692);
             this.Text = Config.StringTable.Get(3696);
-            this.KeyDown += new KeyEventHandler(this.textBox1_KeyDown);
+            this.KeyDown += new KeyEventHandler(this.ValuePickerForm_KeyDown);
             base.ResumeLayout(false);
             base.PerformLayout();
         }
