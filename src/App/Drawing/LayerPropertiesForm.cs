@@ -106,8 +106,7 @@ namespace App.Drawing
                     LayerTable lt = (LayerTable)tr.GetObject(db.LayerTableId, OpenMode.ForWrite);
                     LinetypeTable ltt = (LinetypeTable)tr.GetObject(db.LinetypeTableId, OpenMode.ForRead);
                     LinetypeTableRecord ltr = tr.GetObject(lineTypeId, OpenMode.ForRead) as LinetypeTableRecord;
-                    string text = ltr.Name;
-                    this.textLinetype.Text = text;
+                    this.textLinetype.Text = ltr.Name;
                     tr.Commit();
                 }
             }

@@ -65,7 +65,7 @@ namespace App.Drawing
         private System.Windows.Forms.DataGridViewTextBoxColumn colLineWeight;
         private System.Windows.Forms.DataGridViewCheckBoxColumn colPlot;
         private System.Windows.Forms.DataGridViewTextBoxColumn colDescription;
-        private int iSelectDGVPF = 0;
+        private int selectedRowIndex = 0;
         private System.ComponentModel.IContainer components = null;
 
         static PaletteSettingsForm()
@@ -131,39 +131,39 @@ namespace App.Drawing
             {
                 if (Convert.ToString(row.Cells[1].Value).Trim() != "")
                 {
-                    LayerInfo PartFeature = new LayerInfo();
-                    PartFeature.Name = row.Cells[1].Value.ToString().Trim();
-                    PartFeature.ColorIndex = (short)ValueExtensions.ParseIntOrZero(row.Cells[2].Value.ToString().Trim());
-                    PartFeature.LinetypeName = row.Cells[3].Value.ToString().Trim();
-                    string strTmp = row.Cells[4].Value.ToString().Trim();
-                    if (strTmp == Config.StringTable.Get(740)) PartFeature.LineWeight = LineWeight.LineWeight000;
-                    else if (strTmp == Config.StringTable.Get(744)) PartFeature.LineWeight = LineWeight.LineWeight005;
-                    else if (strTmp == Config.StringTable.Get(748)) PartFeature.LineWeight = LineWeight.LineWeight009;
-                    else if (strTmp == Config.StringTable.Get(752)) PartFeature.LineWeight = LineWeight.LineWeight013;
-                    else if (strTmp == Config.StringTable.Get(756)) PartFeature.LineWeight = LineWeight.LineWeight015;
-                    else if (strTmp == Config.StringTable.Get(760)) PartFeature.LineWeight = LineWeight.LineWeight018;
-                    else if (strTmp == Config.StringTable.Get(764)) PartFeature.LineWeight = LineWeight.LineWeight020;
-                    else if (strTmp == Config.StringTable.Get(768)) PartFeature.LineWeight = LineWeight.LineWeight025;
-                    else if (strTmp == Config.StringTable.Get(772)) PartFeature.LineWeight = LineWeight.LineWeight030;
-                    else if (strTmp == Config.StringTable.Get(776)) PartFeature.LineWeight = LineWeight.LineWeight035;
-                    else if (strTmp == Config.StringTable.Get(780)) PartFeature.LineWeight = LineWeight.LineWeight040;
-                    else if (strTmp == Config.StringTable.Get(784)) PartFeature.LineWeight = LineWeight.LineWeight050;
-                    else if (strTmp == Config.StringTable.Get(788)) PartFeature.LineWeight = LineWeight.LineWeight053;
-                    else if (strTmp == Config.StringTable.Get(792)) PartFeature.LineWeight = LineWeight.LineWeight060;
-                    else if (strTmp == Config.StringTable.Get(796)) PartFeature.LineWeight = LineWeight.LineWeight070;
-                    else if (strTmp == Config.StringTable.Get(800)) PartFeature.LineWeight = LineWeight.LineWeight080;
-                    else if (strTmp == Config.StringTable.Get(804)) PartFeature.LineWeight = LineWeight.LineWeight090;
-                    if ((bool)row.Cells[5].Value) PartFeature.IsOn = true;
-                    else PartFeature.IsOn = false;
-                    PartFeature.Description = row.Cells[6].Value.ToString().Trim();
-                    DrawingSettings.PageItems.Add(PartFeature);
+                    LayerInfo layerInfo = new LayerInfo();
+                    layerInfo.Name = row.Cells[1].Value.ToString().Trim();
+                    layerInfo.ColorIndex = (short)ValueExtensions.ParseIntOrZero(row.Cells[2].Value.ToString().Trim());
+                    layerInfo.LinetypeName = row.Cells[3].Value.ToString().Trim();
+                    string lineweightText = row.Cells[4].Value.ToString().Trim();
+                    if (lineweightText == Config.StringTable.Get(740)) layerInfo.LineWeight = LineWeight.LineWeight000;
+                    else if (lineweightText == Config.StringTable.Get(744)) layerInfo.LineWeight = LineWeight.LineWeight005;
+                    else if (lineweightText == Config.StringTable.Get(748)) layerInfo.LineWeight = LineWeight.LineWeight009;
+                    else if (lineweightText == Config.StringTable.Get(752)) layerInfo.LineWeight = LineWeight.LineWeight013;
+                    else if (lineweightText == Config.StringTable.Get(756)) layerInfo.LineWeight = LineWeight.LineWeight015;
+                    else if (lineweightText == Config.StringTable.Get(760)) layerInfo.LineWeight = LineWeight.LineWeight018;
+                    else if (lineweightText == Config.StringTable.Get(764)) layerInfo.LineWeight = LineWeight.LineWeight020;
+                    else if (lineweightText == Config.StringTable.Get(768)) layerInfo.LineWeight = LineWeight.LineWeight025;
+                    else if (lineweightText == Config.StringTable.Get(772)) layerInfo.LineWeight = LineWeight.LineWeight030;
+                    else if (lineweightText == Config.StringTable.Get(776)) layerInfo.LineWeight = LineWeight.LineWeight035;
+                    else if (lineweightText == Config.StringTable.Get(780)) layerInfo.LineWeight = LineWeight.LineWeight040;
+                    else if (lineweightText == Config.StringTable.Get(784)) layerInfo.LineWeight = LineWeight.LineWeight050;
+                    else if (lineweightText == Config.StringTable.Get(788)) layerInfo.LineWeight = LineWeight.LineWeight053;
+                    else if (lineweightText == Config.StringTable.Get(792)) layerInfo.LineWeight = LineWeight.LineWeight060;
+                    else if (lineweightText == Config.StringTable.Get(796)) layerInfo.LineWeight = LineWeight.LineWeight070;
+                    else if (lineweightText == Config.StringTable.Get(800)) layerInfo.LineWeight = LineWeight.LineWeight080;
+                    else if (lineweightText == Config.StringTable.Get(804)) layerInfo.LineWeight = LineWeight.LineWeight090;
+                    if ((bool)row.Cells[5].Value) layerInfo.IsOn = true;
+                    else layerInfo.IsOn = false;
+                    layerInfo.Description = row.Cells[6].Value.ToString().Trim();
+                    DrawingSettings.PageItems.Add(layerInfo);
                 }
             }
             ToolkitHelpers.SaveConfigFile();
             ToolkitHelpers.SaveLineCache();
             Close();
         }
-        private void frmCadOption_Load(System.Object sender, System.EventArgs e)
+        private void PaletteSettingsForm_Load(System.Object sender, System.EventArgs e)
         {
             System.Windows.Forms.InputLanguageCollection inputLanguages = System.Windows.Forms.InputLanguage.InstalledInputLanguages;
             int i = 0;
@@ -219,16 +219,16 @@ namespace App.Drawing
             {
                 dgPartFeature.Rows.Add(new DataGridViewRow());
                 dgPartFeature.Rows[i1].HeaderCell.Value = (iIndex++).ToString();
-                LayerInfo TmpSPF = DrawingSettings.PageItems[i1];
+                LayerInfo layerInfo = DrawingSettings.PageItems[i1];
                 dgPartFeature.Rows[i1].Cells[0].Value = iIndex;
-                dgPartFeature.Rows[i1].Cells[1].Value = TmpSPF.Name;
-                dgPartFeature.Rows[i1].Cells[2].Value = TmpSPF.ColorIndex;
-                dgPartFeature.Rows[i1].Cells[2].Style.BackColor = ToolkitHelpers.ToAciColor(TmpSPF.ColorIndex);
-                dgPartFeature.Rows[i1].Cells[3].Value = TmpSPF.LinetypeName.ToUpper();
-                dgPartFeature.Rows[i1].Cells[4].Value = TmpSPF.LineWeight.ToString().Remove(0, 10);
-                if (TmpSPF.IsOn) dgPartFeature.Rows[i1].Cells[5].Value = true;
+                dgPartFeature.Rows[i1].Cells[1].Value = layerInfo.Name;
+                dgPartFeature.Rows[i1].Cells[2].Value = layerInfo.ColorIndex;
+                dgPartFeature.Rows[i1].Cells[2].Style.BackColor = ToolkitHelpers.ToAciColor(layerInfo.ColorIndex);
+                dgPartFeature.Rows[i1].Cells[3].Value = layerInfo.LinetypeName.ToUpper();
+                dgPartFeature.Rows[i1].Cells[4].Value = layerInfo.LineWeight.ToString().Remove(0, 10);
+                if (layerInfo.IsOn) dgPartFeature.Rows[i1].Cells[5].Value = true;
                 else dgPartFeature.Rows[i1].Cells[5].Value = false;
-                dgPartFeature.Rows[i1].Cells[6].Value = TmpSPF.Description;
+                dgPartFeature.Rows[i1].Cells[6].Value = layerInfo.Description;
             }
             for (int i1 = 0; i1 < dgPartFeature.Columns.Count; i1++)
             {
@@ -247,23 +247,23 @@ namespace App.Drawing
         {
             Close();
         }
-        private void frmCadOption_PreviewKeyDown(System.Object sender, PreviewKeyDownEventArgs e)
+        private void PaletteSettingsForm_PreviewKeyDown(System.Object sender, PreviewKeyDownEventArgs e)
         {
             if (e.KeyCode == Keys.Escape) Close();
             if (e.KeyCode == Keys.Enter) Close();
         }
         private void btnAdd_Click(System.Object sender, System.EventArgs e)
         {
-            bool bRepeatTxt = false;
+            bool isDuplicate = false;
             foreach (Object lbItem in lbEndTag.Items)
             {
                 if (txEndTag.Text.ToUpper() == lbItem.ToString().ToUpper())
                 {
-                    bRepeatTxt = true;
+                    isDuplicate = true;
                     MessageBox.Show(Config.StringTable.Get(3700) + lbItem.ToString() + Config.StringTable.Get(2080));
                 }
             }
-            if (!bRepeatTxt)
+            if (!isDuplicate)
             {
                 lbEndTag.Items.Add(txEndTag.Text.ToUpper());
             }
@@ -283,9 +283,9 @@ namespace App.Drawing
         }
         private void btPartSetup_Click(System.Object sender, System.EventArgs e)
         {
-            InfoForm frmpartsetup = new InfoForm();
-            frmpartsetup.StartPosition = FormStartPosition.CenterScreen;
-            Autodesk.AutoCAD.ApplicationServices.Application.ShowModalDialog(frmpartsetup);
+            InfoForm infoForm = new InfoForm();
+            infoForm.StartPosition = FormStartPosition.CenterScreen;
+            Autodesk.AutoCAD.ApplicationServices.Application.ShowModalDialog(infoForm);
         }
         private void linkauthor_LinkClicked(System.Object sender, System.Windows.Forms.LinkLabelLinkClickedEventArgs e)
         {
@@ -306,90 +306,90 @@ namespace App.Drawing
                     dgPartFeature.CurrentCell = dgPartFeature.Rows[e.RowIndex].Cells[e.ColumnIndex];
                     this.cmPartFeature.Show(Control.MousePosition.X, Control.MousePosition.Y);
 
-                    iSelectDGVPF = e.RowIndex;
+                    selectedRowIndex = e.RowIndex;
                 }
             }
         }
         private void 添加部件代码ToolStripMenuItem_Click(System.Object sender, EventArgs e)
         {
-            LayerPropertiesForm frmasep = new LayerPropertiesForm();
-            frmasep.Text = Config.StringTable.Get(3708);
-            frmasep.StartPosition = FormStartPosition.CenterScreen;
-            frmasep.SetDefaultValues();
-            Autodesk.AutoCAD.ApplicationServices.Application.ShowModalDialog(frmasep);
-            if (frmasep.EntryName == null) return;
+            LayerPropertiesForm layerForm = new LayerPropertiesForm();
+            layerForm.Text = Config.StringTable.Get(3708);
+            layerForm.StartPosition = FormStartPosition.CenterScreen;
+            layerForm.SetDefaultValues();
+            Autodesk.AutoCAD.ApplicationServices.Application.ShowModalDialog(layerForm);
+            if (layerForm.EntryName == null) return;
 
             int i = dgPartFeature.Rows.Count;
             dgPartFeature.Rows.Add(new DataGridViewRow());
             dgPartFeature.Rows[i].HeaderCell.Value = (i + 1).ToString();
             dgPartFeature.Rows[i].Cells[0].Value = i + 1;
-            dgPartFeature.Rows[i].Cells[1].Value = frmasep.EntryName;
-            dgPartFeature.Rows[i].Cells[2].Value = frmasep.ColorIndex;
-            dgPartFeature.Rows[i].Cells[2].Style.BackColor = ToolkitHelpers.ToAciColor(frmasep.ColorIndex);
-            dgPartFeature.Rows[i].Cells[3].Value = frmasep.LinetypeName;
-            dgPartFeature.Rows[i].Cells[4].Value = frmasep.Lineweight;
-            if (frmasep.IsPlottable) dgPartFeature.Rows[i].Cells[5].Value = true;
+            dgPartFeature.Rows[i].Cells[1].Value = layerForm.EntryName;
+            dgPartFeature.Rows[i].Cells[2].Value = layerForm.ColorIndex;
+            dgPartFeature.Rows[i].Cells[2].Style.BackColor = ToolkitHelpers.ToAciColor(layerForm.ColorIndex);
+            dgPartFeature.Rows[i].Cells[3].Value = layerForm.LinetypeName;
+            dgPartFeature.Rows[i].Cells[4].Value = layerForm.Lineweight;
+            if (layerForm.IsPlottable) dgPartFeature.Rows[i].Cells[5].Value = true;
             else dgPartFeature.Rows[i].Cells[5].Value = false;
-            dgPartFeature.Rows[i].Cells[6].Value = frmasep.Description;
-            String strbuf = frmasep.EntryName + Config.StringTable.Get(3712) + frmasep.LinetypeName +
-                Config.StringTable.Get(3712) + frmasep.ColorIndex.ToString() +
-                Config.StringTable.Get(3712) + frmasep.Lineweight + Config.StringTable.Get(3712) + frmasep.IsPlottable.ToString() +
-                Config.StringTable.Get(3712) + frmasep.Description;
-            DrawingSettings.PageTitles.Add(strbuf);
+            dgPartFeature.Rows[i].Cells[6].Value = layerForm.Description;
+            String layerRecord = layerForm.EntryName + Config.StringTable.Get(3712) + layerForm.LinetypeName +
+                Config.StringTable.Get(3712) + layerForm.ColorIndex.ToString() +
+                Config.StringTable.Get(3712) + layerForm.Lineweight + Config.StringTable.Get(3712) + layerForm.IsPlottable.ToString() +
+                Config.StringTable.Get(3712) + layerForm.Description;
+            DrawingSettings.PageTitles.Add(layerRecord);
         }
         private void 修改部件代码ToolStripMenuItem_Click(System.Object sender, EventArgs e)
         {
-            if (iSelectDGVPF >= dgPartFeature.Rows.Count) return;
-            String strPartCode = dgPartFeature.Rows[iSelectDGVPF].Cells[1].Value.ToString();
-            int iTextSize = ValueExtensions.ParseIntOrZero(dgPartFeature.Rows[iSelectDGVPF].Cells[2].Value.ToString());
-            String strTextHigh = dgPartFeature.Rows[iSelectDGVPF].Cells[3].Value.ToString();
-            String strTextWid = dgPartFeature.Rows[iSelectDGVPF].Cells[4].Value.ToString();
-            bool strAlign;
-            if ((bool)dgPartFeature.Rows[iSelectDGVPF].Cells[5].Value) strAlign = true;
-            else strAlign = false;
-            String strDimStyle = dgPartFeature.Rows[iSelectDGVPF].Cells[6].Value.ToString();
+            if (selectedRowIndex >= dgPartFeature.Rows.Count) return;
+            String layerName = dgPartFeature.Rows[selectedRowIndex].Cells[1].Value.ToString();
+            int colorIndex = ValueExtensions.ParseIntOrZero(dgPartFeature.Rows[selectedRowIndex].Cells[2].Value.ToString());
+            String linetypeName = dgPartFeature.Rows[selectedRowIndex].Cells[3].Value.ToString();
+            String lineweight = dgPartFeature.Rows[selectedRowIndex].Cells[4].Value.ToString();
+            bool isPlottable;
+            if ((bool)dgPartFeature.Rows[selectedRowIndex].Cells[5].Value) isPlottable = true;
+            else isPlottable = false;
+            String description = dgPartFeature.Rows[selectedRowIndex].Cells[6].Value.ToString();
 
-            LayerPropertiesForm frmasep = new LayerPropertiesForm();
-            frmasep.Text = Config.StringTable.Get(3716);
-            frmasep.StartPosition = FormStartPosition.CenterScreen;
-            frmasep.LoadValues(strPartCode, strTextHigh, strTextWid, strDimStyle, iTextSize, strAlign);
-            Autodesk.AutoCAD.ApplicationServices.Application.ShowModalDialog(frmasep);
-            if (frmasep.EntryName == null) return;
+            LayerPropertiesForm layerForm = new LayerPropertiesForm();
+            layerForm.Text = Config.StringTable.Get(3716);
+            layerForm.StartPosition = FormStartPosition.CenterScreen;
+            layerForm.LoadValues(layerName, linetypeName, lineweight, description, colorIndex, isPlottable);
+            Autodesk.AutoCAD.ApplicationServices.Application.ShowModalDialog(layerForm);
+            if (layerForm.EntryName == null) return;
 
-            dgPartFeature.Rows[iSelectDGVPF].Cells[1].Value = frmasep.EntryName;
-            dgPartFeature.Rows[iSelectDGVPF].Cells[2].Value = frmasep.ColorIndex;
-            dgPartFeature.Rows[iSelectDGVPF].Cells[2].Style.BackColor = ToolkitHelpers.ToAciColor(frmasep.ColorIndex);
-            dgPartFeature.Rows[iSelectDGVPF].Cells[3].Value = frmasep.LinetypeName;
-            dgPartFeature.Rows[iSelectDGVPF].Cells[4].Value = frmasep.Lineweight;
-            if (frmasep.IsPlottable) dgPartFeature.Rows[iSelectDGVPF].Cells[5].Value = true;
-            else dgPartFeature.Rows[iSelectDGVPF].Cells[5].Value = false;
-            dgPartFeature.Rows[iSelectDGVPF].Cells[6].Value = frmasep.Description;
-            String strbuf = frmasep.EntryName + Config.StringTable.Get(3712) + frmasep.LinetypeName +
-                Config.StringTable.Get(3712) + frmasep.ColorIndex.ToString() + Config.StringTable.Get(3712) +
-                frmasep.Lineweight + Config.StringTable.Get(3712) + frmasep.IsPlottable.ToString() + Config.StringTable.Get(3712)
-                + frmasep.Description;
+            dgPartFeature.Rows[selectedRowIndex].Cells[1].Value = layerForm.EntryName;
+            dgPartFeature.Rows[selectedRowIndex].Cells[2].Value = layerForm.ColorIndex;
+            dgPartFeature.Rows[selectedRowIndex].Cells[2].Style.BackColor = ToolkitHelpers.ToAciColor(layerForm.ColorIndex);
+            dgPartFeature.Rows[selectedRowIndex].Cells[3].Value = layerForm.LinetypeName;
+            dgPartFeature.Rows[selectedRowIndex].Cells[4].Value = layerForm.Lineweight;
+            if (layerForm.IsPlottable) dgPartFeature.Rows[selectedRowIndex].Cells[5].Value = true;
+            else dgPartFeature.Rows[selectedRowIndex].Cells[5].Value = false;
+            dgPartFeature.Rows[selectedRowIndex].Cells[6].Value = layerForm.Description;
+            String layerRecord = layerForm.EntryName + Config.StringTable.Get(3712) + layerForm.LinetypeName +
+                Config.StringTable.Get(3712) + layerForm.ColorIndex.ToString() + Config.StringTable.Get(3712) +
+                layerForm.Lineweight + Config.StringTable.Get(3712) + layerForm.IsPlottable.ToString() + Config.StringTable.Get(3712)
+                + layerForm.Description;
             for (int i = 0; i < DrawingSettings.PageTitles.Count; i++)
             {
-                if (DrawingSettings.PageTitles[i].StartsWith(strPartCode + Config.StringTable.Get(3712)))
+                if (DrawingSettings.PageTitles[i].StartsWith(layerName + Config.StringTable.Get(3712)))
                 {
-                    DrawingSettings.PageTitles[i] = strbuf;
+                    DrawingSettings.PageTitles[i] = layerRecord;
                     i = DrawingSettings.PageTitles.Count + 1;
                 }
             }
         }
         private void 删除部件代码ToolStripMenuItem_Click(System.Object sender, EventArgs e)
         {
-            if (iSelectDGVPF >= dgPartFeature.Rows.Count) return;
-            String strPartCode = dgPartFeature.Rows[iSelectDGVPF].Cells[1].Value.ToString();
+            if (selectedRowIndex >= dgPartFeature.Rows.Count) return;
+            String layerName = dgPartFeature.Rows[selectedRowIndex].Cells[1].Value.ToString();
             for (int i = 0; i < DrawingSettings.PageTitles.Count; i++)
             {
-                if (DrawingSettings.PageTitles[i].StartsWith(strPartCode + Config.StringTable.Get(3712)))
+                if (DrawingSettings.PageTitles[i].StartsWith(layerName + Config.StringTable.Get(3712)))
                 {
                     DrawingSettings.PageTitles.RemoveAt(i);
                     i = DrawingSettings.PageTitles.Count + 1;
                 }
             }
-            dgPartFeature.Rows.RemoveAt(iSelectDGVPF);
+            dgPartFeature.Rows.RemoveAt(selectedRowIndex);
         }
         protected override void Dispose(bool disposing)
         {
@@ -995,8 +995,8 @@ namespace App.Drawing
             this.KeyPreview = true;
             this.Name = Config.StringTable.Get(616);
             this.Text = Config.StringTable.Get(4076);
-            this.Load += new System.EventHandler(this.frmCadOption_Load);
-            this.PreviewKeyDown += new System.Windows.Forms.PreviewKeyDownEventHandler(this.frmCadOption_PreviewKeyDown);
+            this.Load += new System.EventHandler(this.PaletteSettingsForm_Load);
+            this.PreviewKeyDown += new System.Windows.Forms.PreviewKeyDownEventHandler(this.PaletteSettingsForm_PreviewKeyDown);
             this.gbInput.ResumeLayout(false);
             this.gbInput.PerformLayout();
             this.gbFont.ResumeLayout(false);
