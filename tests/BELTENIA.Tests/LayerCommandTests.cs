@@ -291,7 +291,7 @@ namespace BELTENIA.Tests
         {
             string output = HostRun.RunShut("EITCGM", "EIXCDQ");
             Assert.DoesNotContain("目前圖層", output);
-            Assert.Equal(2, output.Split(new[] { DrawingSettings.TitleText }, System.StringSplitOptions.None).Length - 1);
+            Assert.Equal(2, output.Split(new[] { DrawingSettings.UnlicensedMessage }, System.StringSplitOptions.None).Length - 1);
         }
     }
 }

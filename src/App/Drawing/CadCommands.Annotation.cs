@@ -76,7 +76,7 @@ namespace App.Drawing
                 Editor ed = doc.Editor;
                 if (DrawingSettings.CommandsLocked == 1)
                 {
-                    ed.WriteMessage(DrawingSettings.TitleText);
+                    ed.WriteMessage(DrawingSettings.UnlicensedMessage);
                 }
                 else
                 {
@@ -184,7 +184,7 @@ namespace App.Drawing
                 Editor ed = doc.Editor;
                 if (DrawingSettings.CommandsLocked == 1)
                 {
-                    ed.WriteMessage(DrawingSettings.TitleText);
+                    ed.WriteMessage(DrawingSettings.UnlicensedMessage);
                 }
                 else
                 {
@@ -266,7 +266,7 @@ namespace App.Drawing
                 Editor ed = doc.Editor;
                 if (DrawingSettings.CommandsLocked == 1)
                 {
-                    ed.WriteMessage(DrawingSettings.TitleText);
+                    ed.WriteMessage(DrawingSettings.UnlicensedMessage);
                 }
                 else
                 {
@@ -318,7 +318,7 @@ namespace App.Drawing
                 Editor ed = doc.Editor;
                 if (DrawingSettings.CommandsLocked == 1)
                 {
-                    ed.WriteMessage(DrawingSettings.TitleText);
+                    ed.WriteMessage(DrawingSettings.UnlicensedMessage);
                 }
                 else
                 {

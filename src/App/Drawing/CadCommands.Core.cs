@@ -35,7 +35,7 @@ namespace App.Drawing
 
             if (DrawingSettings.CommandsLocked == 1)
             {
-                ed.WriteMessage(DrawingSettings.TitleText);
+                ed.WriteMessage(DrawingSettings.UnlicensedMessage);
                 return;
             }
 
@@ -186,7 +186,7 @@ namespace App.Drawing
 
             if (DrawingSettings.CommandsLocked == 1)
             {
-                ed.WriteMessage(DrawingSettings.TitleText);
+                ed.WriteMessage(DrawingSettings.UnlicensedMessage);
                 return;
             }
 
@@ -280,7 +280,7 @@ namespace App.Drawing
 
             if (DrawingSettings.CommandsLocked == 1)
             {
-                ed.WriteMessage(DrawingSettings.TitleText);
+                ed.WriteMessage(DrawingSettings.UnlicensedMessage);
                 return;
             }
 
@@ -576,7 +576,7 @@ namespace App.Drawing
 
                 if (DrawingSettings.CommandsLocked == 1)
                 {
-                    ed.WriteMessage(DrawingSettings.TitleText);
+                    ed.WriteMessage(DrawingSettings.UnlicensedMessage);
                     return;
                 }
 
@@ -681,7 +681,7 @@ namespace App.Drawing
 
                 if (DrawingSettings.CommandsLocked == 1)
                 {
-                    ed.WriteMessage(DrawingSettings.TitleText);
+                    ed.WriteMessage(DrawingSettings.UnlicensedMessage);
                     return;
                 }
 

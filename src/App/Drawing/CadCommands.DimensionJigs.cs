@@ -26,7 +26,7 @@ namespace  App.Drawing
                 Autodesk.AutoCAD.EditorInput.Editor ed = doc.Editor;
                 if (DrawingSettings.CommandsLocked == 1)
                 {
-                    ed.WriteMessage(DrawingSettings.TitleText);
+                    ed.WriteMessage(DrawingSettings.UnlicensedMessage);
                     return;
                 }
                 AlignedCursorPoint = new Autodesk.AutoCAD.Geometry.Point3d();
@@ -141,7 +141,7 @@ namespace  App.Drawing
                 Autodesk.AutoCAD.EditorInput.Editor ed = doc.Editor;
                 if (DrawingSettings.CommandsLocked == 1)
                 {
-                    ed.WriteMessage(DrawingSettings.TitleText);
+                    ed.WriteMessage(DrawingSettings.UnlicensedMessage);
                     return;
                 }
                 RotatedCursorPoint = new Autodesk.AutoCAD.Geometry.Point3d();
@@ -271,7 +271,7 @@ namespace  App.Drawing
                 Autodesk.AutoCAD.EditorInput.Editor ed = doc.Editor;
                 if (DrawingSettings.CommandsLocked == 1)
                 {
-                    ed.WriteMessage(DrawingSettings.TitleText);
+                    ed.WriteMessage(DrawingSettings.UnlicensedMessage);
                     return;
                 }
                 AngularArcPoint = new Autodesk.AutoCAD.Geometry.Point3d();
@@ -459,7 +459,7 @@ namespace  App.Drawing
 
                 if (DrawingSettings.CommandsLocked == 1)
                 {
-                    ed.WriteMessage(DrawingSettings.TitleText);
+                    ed.WriteMessage(DrawingSettings.UnlicensedMessage);
                     return;
                 }
                 CurrentPoint = new Autodesk.AutoCAD.Geometry.Point3d();

@@ -23,7 +23,7 @@ namespace App.Drawing
 
             if (DrawingSettings.CommandsLocked == 1)
             {
-                ed.WriteMessage(DrawingSettings.TitleText);
+                ed.WriteMessage(DrawingSettings.UnlicensedMessage);
             }
             else
             {
@@ -188,7 +188,7 @@ namespace App.Drawing
 
             if (DrawingSettings.CommandsLocked == 1)
             {
-                ed.WriteMessage(DrawingSettings.TitleText);
+                ed.WriteMessage(DrawingSettings.UnlicensedMessage);
             }
             else
             {
@@ -240,7 +240,7 @@ namespace App.Drawing
 
             if (DrawingSettings.CommandsLocked == 1)
             {
-                ed.WriteMessage(DrawingSettings.TitleText);
+                ed.WriteMessage(DrawingSettings.UnlicensedMessage);
             }
             else
             {
@@ -274,7 +274,7 @@ namespace App.Drawing
 
             if (DrawingSettings.CommandsLocked == 1)
             {
-                ed.WriteMessage(DrawingSettings.TitleText);
+                ed.WriteMessage(DrawingSettings.UnlicensedMessage);
             }
             else
             {
@@ -309,7 +309,7 @@ namespace App.Drawing
 
             if (DrawingSettings.CommandsLocked == 1)
             {
-                ed.WriteMessage(DrawingSettings.TitleText);
+                ed.WriteMessage(DrawingSettings.UnlicensedMessage);
                 return;
             }
             else

@@ -24,7 +24,7 @@ namespace App.Drawing
             Editor ed = doc.Editor;
             if (DrawingSettings.CommandsLocked == 1)
             {
-                ed.WriteMessage(DrawingSettings.TitleText);
+                ed.WriteMessage(DrawingSettings.UnlicensedMessage);
                 return;
             }
             PromptSelectionResult ssPrompt = ed.SelectImplied();
@@ -56,7 +56,7 @@ namespace App.Drawing
             Editor ed = doc.Editor;
             if (DrawingSettings.CommandsLocked == 1)
             {
-                ed.WriteMessage(DrawingSettings.TitleText);
+                ed.WriteMessage(DrawingSettings.UnlicensedMessage);
                 return;
             }
 
@@ -164,7 +164,7 @@ namespace App.Drawing
             Editor ed = doc.Editor;
             if (DrawingSettings.CommandsLocked == 1)
             {
-                ed.WriteMessage(DrawingSettings.TitleText);
+                ed.WriteMessage(DrawingSettings.UnlicensedMessage);
                 return;
             }
 
@@ -209,7 +209,7 @@ namespace App.Drawing
             Editor ed = doc.Editor;
             if (DrawingSettings.CommandsLocked == 1)
             {
-                ed.WriteMessage(DrawingSettings.TitleText);
+                ed.WriteMessage(DrawingSettings.UnlicensedMessage);
                 return;
             }
 
@@ -255,7 +255,7 @@ namespace App.Drawing
             Editor ed = doc.Editor;
             if (DrawingSettings.CommandsLocked == 1)
             {
-                ed.WriteMessage(DrawingSettings.TitleText);
+                ed.WriteMessage(DrawingSettings.UnlicensedMessage);
                 return;
             }
 
@@ -300,7 +300,7 @@ namespace App.Drawing
             Editor ed = doc.Editor;
             if (DrawingSettings.CommandsLocked == 1)
             {
-                ed.WriteMessage(DrawingSettings.TitleText);
+                ed.WriteMessage(DrawingSettings.UnlicensedMessage);
                 return;
             }
 
@@ -356,7 +356,7 @@ namespace App.Drawing
             Editor ed = doc.Editor;
             if (DrawingSettings.CommandsLocked == 1)
             {
-                ed.WriteMessage(DrawingSettings.TitleText);
+                ed.WriteMessage(DrawingSettings.UnlicensedMessage);
                 return;
             }
             PromptKeywordOptions ops = new PromptKeywordOptions("刪除字尾或字首:");
@@ -410,7 +410,7 @@ namespace App.Drawing
             Editor ed = doc.Editor;
             if (DrawingSettings.CommandsLocked == 1)
             {
-                ed.WriteMessage(DrawingSettings.TitleText);
+                ed.WriteMessage(DrawingSettings.UnlicensedMessage);
                 return;
             }
             string bykey = PromptInput.PromptKeywordWithDefault("開啟所有圖層或所有不被凍結圖層:", "所有圖層(A)", "所有不被凍結圖層(P)", true);
@@ -458,7 +458,7 @@ namespace App.Drawing
             Editor ed = doc.Editor;
             if (DrawingSettings.CommandsLocked == 1)
             {
-                ed.WriteMessage(DrawingSettings.TitleText);
+                ed.WriteMessage(DrawingSettings.UnlicensedMessage);
                 return;
             }
 
@@ -492,7 +492,7 @@ namespace App.Drawing
             Editor ed = doc.Editor;
             if (DrawingSettings.CommandsLocked == 1)
             {
-                ed.WriteMessage(DrawingSettings.TitleText);
+                ed.WriteMessage(DrawingSettings.UnlicensedMessage);
                 return;
             }
             CreateLayers();
@@ -525,7 +525,7 @@ namespace App.Drawing
             Editor ed = doc.Editor;
             if (DrawingSettings.CommandsLocked == 1)
             {
-                ed.WriteMessage(DrawingSettings.TitleText);
+                ed.WriteMessage(DrawingSettings.UnlicensedMessage);
                 return;
             }
             CreateLayers();

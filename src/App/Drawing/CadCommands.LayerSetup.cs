@@ -174,7 +174,7 @@ namespace App.Drawing
 
             if (DrawingSettings.CommandsLocked == 1)
             {
-                ed.WriteMessage(DrawingSettings.TitleText);
+                ed.WriteMessage(DrawingSettings.UnlicensedMessage);
                 return;
             }
 
@@ -194,7 +194,7 @@ namespace App.Drawing
 
             if (DrawingSettings.CommandsLocked == 1)
             {
-                ed.WriteMessage(DrawingSettings.TitleText);
+                ed.WriteMessage(DrawingSettings.UnlicensedMessage);
                 return;
             }
             doc.SendStringToExecute(Config.StringTable.Get(3144), false, false, false);

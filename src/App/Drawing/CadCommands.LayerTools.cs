@@ -27,7 +27,7 @@ namespace App.Drawing
                 Editor ed = doc.Editor;
                 if (DrawingSettings.CommandsLocked == 1)
                 {
-                    ed.WriteMessage(DrawingSettings.TitleText);
+                    ed.WriteMessage(DrawingSettings.UnlicensedMessage);
                     return;
                 }
                 string layer = Config.StringTable.Get(144);
@@ -275,7 +275,7 @@ namespace App.Drawing
                 Editor ed = doc.Editor;
                 if (DrawingSettings.CommandsLocked == 1)
                 {
-                    ed.WriteMessage(DrawingSettings.TitleText);
+                    ed.WriteMessage(DrawingSettings.UnlicensedMessage);
                     return;
                 }
                 ListEditorForm editor = new ListEditorForm();
@@ -315,7 +315,7 @@ namespace App.Drawing
                 Editor ed = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument.Editor;
                 if (DrawingSettings.CommandsLocked == 1)
                 {
-                    ed.WriteMessage(DrawingSettings.TitleText);
+                    ed.WriteMessage(DrawingSettings.UnlicensedMessage);
                     return;
                 }
                 IEnumerable<string> RefNames = null;
@@ -365,7 +365,7 @@ namespace App.Drawing
             Editor ed = doc.Editor;
             if (DrawingSettings.CommandsLocked == 1)
             {
-                ed.WriteMessage(DrawingSettings.TitleText);
+                ed.WriteMessage(DrawingSettings.UnlicensedMessage);
                 return;
             }
             using (Transaction tr = db.TransactionManager.StartTransaction())
@@ -396,7 +396,7 @@ namespace App.Drawing
                 Editor ed = doc.Editor;
                 if (DrawingSettings.CommandsLocked == 1)
                 {
-                    ed.WriteMessage(DrawingSettings.TitleText);
+                    ed.WriteMessage(DrawingSettings.UnlicensedMessage);
                     return;
                 }
                 PromptSelectionResult psr = ed.SelectImplied();
@@ -454,7 +454,7 @@ namespace App.Drawing
             Editor ed = doc.Editor;
             if (DrawingSettings.CommandsLocked == 1)
             {
-                ed.WriteMessage(DrawingSettings.TitleText);
+                ed.WriteMessage(DrawingSettings.UnlicensedMessage);
                 return;
             }
             PromptSelectionResult psr = ed.SelectImplied();
@@ -548,7 +548,7 @@ namespace App.Drawing
             Editor ed = doc.Editor;
             if (DrawingSettings.CommandsLocked == 1)
             {
-                ed.WriteMessage(DrawingSettings.TitleText);
+                ed.WriteMessage(DrawingSettings.UnlicensedMessage);
                 return;
             }
             PromptSelectionResult psr = ed.SelectImplied();
@@ -601,7 +601,7 @@ namespace App.Drawing
                 Editor ed = doc.Editor;
                 if (DrawingSettings.CommandsLocked == 1)
                 {
-                    ed.WriteMessage(DrawingSettings.TitleText);
+                    ed.WriteMessage(DrawingSettings.UnlicensedMessage);
                     return;
                 }
                 PromptSelectionResult psr = ed.SelectImplied();
@@ -654,7 +654,7 @@ namespace App.Drawing
                 Editor ed = doc.Editor;
                 if (DrawingSettings.CommandsLocked == 1)
                 {
-                    ed.WriteMessage(DrawingSettings.TitleText);
+                    ed.WriteMessage(DrawingSettings.UnlicensedMessage);
                     return;
                 }
                 PromptSelectionResult psr = ed.SelectImplied();

@@ -27,7 +27,7 @@ namespace App.Drawing
                 if (DrawingSettings.CommandsLocked == 1)
                 {
 
-                    ed.WriteMessage(DrawingSettings.TitleText);
+                    ed.WriteMessage(DrawingSettings.UnlicensedMessage);
                     return;
                 }
                 using (Transaction tr = db.TransactionManager.StartTransaction())
@@ -191,7 +191,7 @@ namespace App.Drawing
                 if (DrawingSettings.CommandsLocked == 1)
                 {
 
-                    ed.WriteMessage(DrawingSettings.TitleText);
+                    ed.WriteMessage(DrawingSettings.UnlicensedMessage);
                     return;
                 }
                 using (Transaction tr = db.TransactionManager.StartTransaction())
@@ -345,7 +345,7 @@ namespace App.Drawing
                 if (DrawingSettings.CommandsLocked == 1)
                 {
 
-                    ed.WriteMessage(DrawingSettings.TitleText);
+                    ed.WriteMessage(DrawingSettings.UnlicensedMessage);
                     return;
                 }
                 using (Transaction tr = db.TransactionManager.StartTransaction())

@@ -68,7 +68,7 @@ namespace App.Drawing
                 Editor editor = doc.Editor;
                 if (DrawingSettings.CommandsLocked == 1)
                 {
-                    editor.WriteMessage(DrawingSettings.TitleText);
+                    editor.WriteMessage(DrawingSettings.UnlicensedMessage);
                     return;
                 }
                 using (Transaction ac = db.TransactionManager.StartTransaction())
@@ -217,7 +217,7 @@ namespace App.Drawing
                 Editor editor = doc.Editor;
                 if (DrawingSettings.CommandsLocked == 1)
                 {
-                    editor.WriteMessage(DrawingSettings.TitleText);
+                    editor.WriteMessage(DrawingSettings.UnlicensedMessage);
                     return;
                 }
                 lastClick = new Point3d();
@@ -329,7 +329,7 @@ namespace App.Drawing
                     Editor editor = doc.Editor;
                     if (DrawingSettings.CommandsLocked == 1)
                     {
-                        editor.WriteMessage(DrawingSettings.TitleText);
+                        editor.WriteMessage(DrawingSettings.UnlicensedMessage);
                         return;
                     }
                     startPoint = new Point3d();
@@ -416,7 +416,7 @@ namespace App.Drawing
                 Editor editor = doc.Editor;
                 if (DrawingSettings.CommandsLocked == 1)
                 {
-                    editor.WriteMessage(DrawingSettings.TitleText);
+                    editor.WriteMessage(DrawingSettings.UnlicensedMessage);
                     return;
                 }
                 cursorPoint = new Point3d();

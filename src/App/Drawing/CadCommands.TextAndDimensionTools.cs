@@ -23,7 +23,7 @@ namespace App.Drawing
             Database db = doc.Database;
             Editor ed = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument.Editor;
 
-            if (DrawingSettings.CommandsLocked == 1) { ed.WriteMessage(DrawingSettings.TitleText); return; }
+            if (DrawingSettings.CommandsLocked == 1) { ed.WriteMessage(DrawingSettings.UnlicensedMessage); return; }
 
             List<AlignedDimension> aLst = new List<AlignedDimension>();
             List<RotatedDimension> rLst = new List<RotatedDimension>();
@@ -102,7 +102,7 @@ namespace App.Drawing
             Database db = doc.Database;
             Editor ed = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument.Editor;
 
-            if (DrawingSettings.CommandsLocked == 1) { ed.WriteMessage(DrawingSettings.TitleText); return; }
+            if (DrawingSettings.CommandsLocked == 1) { ed.WriteMessage(DrawingSettings.UnlicensedMessage); return; }
 
             List<AlignedDimension> aLst = new List<AlignedDimension>();
             List<RotatedDimension> rLst = new List<RotatedDimension>();
@@ -198,7 +198,7 @@ namespace App.Drawing
             Database db = doc.Database;
             Editor ed = doc.Editor;
 
-            if (DrawingSettings.CommandsLocked == 1) { ed.WriteMessage(DrawingSettings.TitleText); return; }
+            if (DrawingSettings.CommandsLocked == 1) { ed.WriteMessage(DrawingSettings.UnlicensedMessage); return; }
 
             PromptEntityOptions peo = new PromptEntityOptions(Config.StringTable.Get(2444));
             peo.SetRejectMessage(Config.StringTable.Get(2448));
@@ -251,7 +251,7 @@ namespace App.Drawing
             Database db = doc.Database;
             Editor ed = doc.Editor;
 
-            if (DrawingSettings.CommandsLocked == 1) { ed.WriteMessage(DrawingSettings.TitleText); return; }
+            if (DrawingSettings.CommandsLocked == 1) { ed.WriteMessage(DrawingSettings.UnlicensedMessage); return; }
 
             PromptEntityOptions peo = new PromptEntityOptions(Config.StringTable.Get(2444));
             peo.SetRejectMessage(Config.StringTable.Get(2452));
@@ -294,7 +294,7 @@ namespace App.Drawing
             Database db = doc.Database;
             Editor ed = doc.Editor;
 
-            if (DrawingSettings.CommandsLocked == 1) { ed.WriteMessage(DrawingSettings.TitleText); return; }
+            if (DrawingSettings.CommandsLocked == 1) { ed.WriteMessage(DrawingSettings.UnlicensedMessage); return; }
 
             List<DBText> TXTs = new List<DBText>();
 
@@ -332,7 +332,7 @@ namespace App.Drawing
             Database db = doc.Database;
             Editor ed = doc.Editor;
 
-            if (DrawingSettings.CommandsLocked == 1) { ed.WriteMessage(DrawingSettings.TitleText); return; }
+            if (DrawingSettings.CommandsLocked == 1) { ed.WriteMessage(DrawingSettings.UnlicensedMessage); return; }
 
             double spacing = PromptInput.PromptDouble(Config.StringTable.Get(2460), 300, false, false);
             if (spacing == -1111) { return; }
@@ -368,7 +368,7 @@ namespace App.Drawing
             Database db = doc.Database;
             Editor ed = doc.Editor;
 
-            if (DrawingSettings.CommandsLocked == 1) { ed.WriteMessage(DrawingSettings.TitleText); return; }
+            if (DrawingSettings.CommandsLocked == 1) { ed.WriteMessage(DrawingSettings.UnlicensedMessage); return; }
 
             string[] keywords = { Config.StringTable.Get(2464), Config.StringTable.Get(2468), Config.StringTable.Get(2472) };
 
@@ -410,7 +410,7 @@ namespace App.Drawing
             Database db = doc.Database;
             Editor ed = doc.Editor;
 
-            if (DrawingSettings.CommandsLocked == 1) { ed.WriteMessage(DrawingSettings.TitleText); return; }
+            if (DrawingSettings.CommandsLocked == 1) { ed.WriteMessage(DrawingSettings.UnlicensedMessage); return; }
 
             Point3d A;
             ObjectId IdOne, IdTwo;
@@ -488,7 +488,7 @@ namespace App.Drawing
             Database db = doc.Database;
             Editor ed = doc.Editor;
 
-            if (DrawingSettings.CommandsLocked == 1) { ed.WriteMessage(DrawingSettings.TitleText); return; }
+            if (DrawingSettings.CommandsLocked == 1) { ed.WriteMessage(DrawingSettings.UnlicensedMessage); return; }
 
             PromptEntityOptions peo = new PromptEntityOptions(Config.StringTable.Get(2504));
             peo.SetRejectMessage(Config.StringTable.Get(2508));

@@ -39,7 +39,7 @@ namespace App.Drawing
 
         public static string FooterText;
 
-        public static string TitleText;
+        public static string UnlicensedMessage;
 
         public static double PageWidth;
 
@@ -434,7 +434,7 @@ namespace App.Drawing
                 DefaultRows = 1;
                 HeaderText = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(typeof(DrawingSettings).Assembly.Location), Config.StringTable.Get(16));
                 FooterText = Config.StringTable.Get(20);
-                TitleText = Config.StringTable.Get(24);
+                UnlicensedMessage = Config.StringTable.Get(24);
                 PageWidth = 100.0;
                 ShowBorders = true;
                 DpiValue = 300;

@@ -33,7 +33,7 @@ namespace App.Drawing
 
             if (DrawingSettings.CommandsLocked == 1)
             {
-                ed.WriteMessage(DrawingSettings.TitleText);
+                ed.WriteMessage(DrawingSettings.UnlicensedMessage);
                 return;
             }
 
@@ -298,7 +298,7 @@ namespace App.Drawing
 
                 if (DrawingSettings.CommandsLocked == 1)
                 {
-                    ed.WriteMessage(DrawingSettings.TitleText);
+                    ed.WriteMessage(DrawingSettings.UnlicensedMessage);
                     return;
                 }
 
@@ -772,7 +772,7 @@ namespace App.Drawing
 
                 if (DrawingSettings.CommandsLocked == 1)
                 {
-                    ed.WriteMessage(DrawingSettings.TitleText);
+                    ed.WriteMessage(DrawingSettings.UnlicensedMessage);
                     return;
                 }
 
@@ -884,7 +884,7 @@ namespace App.Drawing
 
             if (DrawingSettings.CommandsLocked == 1)
             {
-                ed1.WriteMessage(DrawingSettings.TitleText);
+                ed1.WriteMessage(DrawingSettings.UnlicensedMessage);
                 return;
             }
 
@@ -941,8 +941,8 @@ namespace App.Drawing
             Document doc = Autodesk.AutoCAD.ApplicationServices.Application.DocumentManager.MdiActiveDocument;
             Database db = doc.Database;
             Editor ed = doc.Editor;
-            if (DrawingSettings.CommandsLocked == 1) ed.WriteMessage(DrawingSettings.TitleText);
-            else if (DrawingSettings.CommandsLocked == 1) ed.WriteMessage(DrawingSettings.TitleText);
+            if (DrawingSettings.CommandsLocked == 1) ed.WriteMessage(DrawingSettings.UnlicensedMessage);
+            else if (DrawingSettings.CommandsLocked == 1) ed.WriteMessage(DrawingSettings.UnlicensedMessage);
             else
             {
                 PromptEntityOptions peo = new PromptEntityOptions("\n点取修改对象:");
@@ -1003,7 +1003,7 @@ namespace App.Drawing
 
             if (DrawingSettings.CommandsLocked == 1)
             {
-                ed.WriteMessage(DrawingSettings.TitleText);
+                ed.WriteMessage(DrawingSettings.UnlicensedMessage);
                 return;
             }
             //设置闭合多段线闭合端点并删除其中一个点
@@ -1054,7 +1054,7 @@ namespace App.Drawing
 
             if (DrawingSettings.CommandsLocked == 1)
             {
-                ed.WriteMessage(DrawingSettings.TitleText);
+                ed.WriteMessage(DrawingSettings.UnlicensedMessage);
                 return;
             }
 
@@ -1200,7 +1200,7 @@ namespace App.Drawing
 
             if (DrawingSettings.CommandsLocked == 1)
             {
-                ed.WriteMessage(DrawingSettings.TitleText);
+                ed.WriteMessage(DrawingSettings.UnlicensedMessage);
                 return;
             }
 
@@ -1300,7 +1300,7 @@ namespace App.Drawing
             Editor ed = doc.Editor;
             if (DrawingSettings.CommandsLocked == 1)
             {
-                ed.WriteMessage(DrawingSettings.TitleText);
+                ed.WriteMessage(DrawingSettings.UnlicensedMessage);
                 return;
             }
             PromptSelectionResult psr = ed.GetSelection();
