@@ -62,7 +62,7 @@ namespace Licensing
 	internal class LicenseState
 	{
 		internal bool isStatusOverridden;
-		internal LicenseState3 currentStatus;
+		internal LicenseCheckResult currentStatus;
 		[System.Runtime.CompilerServices.SpecialName]
 		public  System.Boolean GetFloatingLicense()
 		{
@@ -84,38 +84,38 @@ namespace Licensing
 		cachedLicenseServer = value;
 		}
 		[System.Runtime.CompilerServices.SpecialName]
-		public  LicenseState3 GetStatus()
+		public  LicenseCheckResult GetStatus()
 		{
 		    if (isStatusOverridden)
-		        if (currentStatus == (LicenseState3)7 ||
-		            currentStatus == (LicenseState3)10 ||
-		            currentStatus == (LicenseState3)13 ||
-		            currentStatus == (LicenseState3)11)
+		        if (currentStatus == (LicenseCheckResult)7 ||
+		            currentStatus == (LicenseCheckResult)10 ||
+		            currentStatus == (LicenseCheckResult)13 ||
+		            currentStatus == (LicenseCheckResult)11)
 		            return currentStatus;
 		    return status;
 		}
 		[System.Runtime.CompilerServices.SpecialName]
-		public  void SetStatus(LicenseState3 value)
+		public  void SetStatus(LicenseCheckResult value)
 		{
 		status = value;
 		}
 		[System.Runtime.CompilerServices.SpecialName]
-		public  LicenseState3 GetLastStatus()
+		public  LicenseCheckResult GetLastStatus()
 		{
 		    return lastStatus;
 		}
 		[System.Runtime.CompilerServices.SpecialName]
-		public  void SetLastStatus(LicenseState3 value)
+		public  void SetLastStatus(LicenseCheckResult value)
 		{
 		lastStatus = value;
 		}
 		[System.Runtime.CompilerServices.SpecialName]
-		public  LicenseState3 GetPendingStatus()
+		public  LicenseCheckResult GetPendingStatus()
 		{
 		    return pendingStatus;
 		}
 		[System.Runtime.CompilerServices.SpecialName]
-		public  void SetPendingStatus(LicenseState3 value)
+		public  void SetPendingStatus(LicenseCheckResult value)
 		{
 		pendingStatus = value;
 		}
@@ -563,9 +563,9 @@ namespace Licensing
 		bool isOfflineMode = false;
 		bool isEvaluation = false;
 		bool isActivated = false;
-		LicenseState3 status;
-		LicenseState3 lastStatus;
-		LicenseState3 pendingStatus;
+		LicenseCheckResult status;
+		LicenseCheckResult lastStatus;
+		LicenseCheckResult pendingStatus;
 		ResourceLocation settings;
 		
 
@@ -575,12 +575,12 @@ namespace Licensing
 		[System.Runtime.CompilerServices.SpecialName]
 		public static LicenseState GetLicenseState()
 		{
-		    return LicenseState2.get_Session();
+		    return LicenseSession.GetCurrent();
 		}
 		[System.Runtime.CompilerServices.SpecialName]
-		public static LicenseState3 GetLicenseStatus()
+		public static LicenseCheckResult GetLicenseStatus()
 		{
-		    return LicenseState2.get_Session().GetStatus();
+		    return LicenseSession.GetCurrent().GetStatus();
 		}
 		
 	}

@@ -68,7 +68,7 @@ namespace BELTENIA.Tests
             byte[] licence = new byte[4 + 128 + settings.Length];
             BitConverter.GetBytes(128).CopyTo(licence, 0);
             settings.CopyTo(licence, 4 + 128);
-            LicenseState session = LicenseState2.get_Session();
+            LicenseState session = LicenseSession.GetCurrent();
             session.SetLicenseText(Convert.ToBase64String(licence));
             try
             {

@@ -28,13 +28,13 @@ namespace App.Licensing
             lock (SyncRoot)
             {
                 InitializeLicense(false);
-                LicenseState session = LicenseState2.get_Session();
-                LicenseState3 state = session.GetStatus();
+                LicenseState session = LicenseSession.GetCurrent();
+                LicenseCheckResult state = session.GetStatus();
                 if (force || licence != null || serverUrl.Length > 0 || serviceUrl.Length > 0 || !session.GetIsValidated())
                 {
                     state = EvaluateLicense(session, silent, replaceSessions, serverUrl, serviceUrl, licence, secureChannel, checkOnly);
                 }
-                if (state == LicenseState3.Licensed || state == LicenseState3.Evaluation)
+                if (state == LicenseCheckResult.Licensed || state == LicenseCheckResult.Evaluation)
                 {
                     if (fetchResult && licence != null)
                     {
@@ -50,7 +50,7 @@ namespace App.Licensing
             }
         }
 
-        private static LicenseState3 EvaluateLicense(LicenseState session, bool silent, bool replaceSessions, string serverUrl, string serviceUrl, byte[] licence, bool secureChannel, bool checkOnly)
+        private static LicenseCheckResult EvaluateLicense(LicenseState session, bool silent, bool replaceSessions, string serverUrl, string serviceUrl, byte[] licence, bool secureChannel, bool checkOnly)
         {
             LicenseData data = null;
             ReadRegistryState(ref data, null, true);
@@ -61,7 +61,7 @@ namespace App.Licensing
                 data = new LicenseData();
             }
             LicenseRequest request = new LicenseRequest();
-            LicenseState3 state = LicenseState3.Evaluation;
+            LicenseCheckResult state = LicenseCheckResult.Evaluation;
             string text = data.LicenseText.Replace(Config.StringTable.Get(5628), Config.StringTable.Get(2376));
             try
             {
@@ -74,27 +74,27 @@ namespace App.Licensing
                     bool segment1 = false, segment2 = false, segment3 = false, segment4 = false, segment5 = false, segment6 = false;
                     if (!request.ParseSettings(licence))
                     {
-                        state = LicenseState3.Invalid;
+                        state = LicenseCheckResult.Invalid;
                     }
                     else if (!CheckLicenseMatch(request.MismatchTolerance, request, ref segment2, ref segment3, ref segment4, ref segment5, ref segment1, ref segment6))
                     {
-                        state = LicenseState3.HardwareMismatch;
+                        state = LicenseCheckResult.HardwareMismatch;
                     }
                     else if (!LicenseRequest.ValidateLicenseData(licence))
                     {
-                        state = LicenseState3.Invalid;
+                        state = LicenseCheckResult.Invalid;
                     }
                     else
                     {
-                        state = LicenseState3.Licensed;
+                        state = LicenseCheckResult.Licensed;
                     }
                 }
             }
             catch
             {
-                state = LicenseState3.Invalid;
+                state = LicenseCheckResult.Invalid;
             }
-            if (state == LicenseState3.Licensed || state == LicenseState3.Evaluation)
+            if (state == LicenseCheckResult.Licensed || state == LicenseCheckResult.Evaluation)
             {
                 if (request.LimitsExecutions && !checkOnly)
                 {
@@ -104,7 +104,7 @@ namespace App.Licensing
                 Process process = Process.GetCurrentProcess();
                 if ((request.ExpiresAfterDays && (DateTime.Now - data.FirstRun).TotalDays > request.ExpirationDays) || (request.ExpiresOnDate && DateTime.Now > request.ExpirationDate) || (request.LimitsExecutions && data.Executions > request.MaxExecutions) || (request.LimitsRuntime && (DateTime.Now - process.StartTime).TotalMinutes > request.MaxRuntimeMinutes) || (request.LimitsInstances && Process.GetProcessesByName(process.ProcessName).Length > request.MaxInstances))
                 {
-                    state = LicenseState3.EvaluationExpired;
+                    state = LicenseCheckResult.EvaluationExpired;
                 }
             }
             if (serverUrl.Length > 0)
@@ -115,11 +115,11 @@ namespace App.Licensing
             {
                 request.ServiceUrl = serviceUrl;
             }
-            if ((state == LicenseState3.Licensed || state == LicenseState3.Evaluation) && !string.IsNullOrEmpty(request.ServerUrl))
+            if ((state == LicenseCheckResult.Licensed || state == LicenseCheckResult.Evaluation) && !string.IsNullOrEmpty(request.ServerUrl))
             {
                 TryValidateLicense(CipherKey, CipherIv, Encoding.Unicode.GetBytes(licenseHolder), request, request, ref state, silent);
             }
-            if ((state == LicenseState3.Licensed || state == LicenseState3.Evaluation) && !string.IsNullOrEmpty(request.ServiceUrl))
+            if ((state == LicenseCheckResult.Licensed || state == LicenseCheckResult.Evaluation) && !string.IsNullOrEmpty(request.ServiceUrl))
             {
                 string sessionId;
                 TryValidateWithService(CipherKey, CipherIv, request, request, ref state, silent, replaceSessions, out sessionId, secureChannel ? SecurityMode.Transport : SecurityMode.None, null);
@@ -129,7 +129,7 @@ namespace App.Licensing
                 session.SetStatus(state);
                 session.SetIsValidated(true);
                 session.SetIsEvaluation(licence == null);
-                session.SetIsTrialExpired(state == LicenseState3.EvaluationExpired);
+                session.SetIsTrialExpired(state == LicenseCheckResult.EvaluationExpired);
                 session.ExpirationDays = request.ExpirationDays;
                 session.Executions = request.MaxExecutions;
                 session.Runtime = request.MaxRuntimeMinutes;

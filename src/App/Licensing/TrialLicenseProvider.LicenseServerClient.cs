@@ -220,17 +220,17 @@ namespace App.Licensing
         }
 
         // Started when the stored state was loaded: waits for the first licence decision, then raises
-        // LicenseState2.Initialized and stops.
+        // LicenseSession.Initialized and stops.
         internal static class LicenseRefreshPoller
         {
             internal static Timer Timer;
 
             internal static void OnTick(object state)
             {
-                if (LicenseState2.get_Session().GetIsValidated())
+                if (LicenseSession.GetCurrent().GetIsValidated())
                 {
                     Timer.Dispose();
-                    LicenseState2.RaiseInitialized();
+                    LicenseSession.RaiseInitialized();
                 }
             }
         }

@@ -196,7 +196,7 @@ namespace App.Licensing
 			{
 			}
 		}
-		internal static bool TryValidateLicense(byte[] key, byte[] iv, byte[] payload, LicenseRequest connection, LicenseRequest request, ref LicenseState3 state, bool silent)
+		internal static bool TryValidateLicense(byte[] key, byte[] iv, byte[] payload, LicenseRequest connection, LicenseRequest request, ref LicenseCheckResult state, bool silent)
 		{
 			try
 			{
@@ -222,7 +222,7 @@ namespace App.Licensing
 				byte[] response = client.Exchange(message);
 				if (response != null && response.Length > 0 && response[0] == 1)
 				{
-					state = LicenseState3.Rejected;
+					state = LicenseCheckResult.Rejected;
 					if (!silent)
 					{
 						HandleSoftFailure(request);
@@ -231,7 +231,7 @@ namespace App.Licensing
 				}
 				if (response == null || response.Length == 0)
 				{
-					state = LicenseState3.Invalid;
+					state = LicenseCheckResult.Invalid;
 					if (!silent)
 					{
 						HandleHardFailure(request);
@@ -274,21 +274,21 @@ namespace App.Licensing
 							ActiveLicenseSession.Current.RenewTimer = new Timer(ActiveLicenseSession.Current.OnRenew, null, renewSeconds * 1000, renewSeconds * 1000);
 							return true;
 						}
-						state = LicenseState3.Invalid;
+						state = LicenseCheckResult.Invalid;
 						if (!silent)
 						{
 							HandleHardFailure(request);
 						}
 						return false;
 					}
-					state = LicenseState3.Rejected;
+					state = LicenseCheckResult.Rejected;
 					if (!silent)
 					{
 						HandleSoftFailure(request);
 					}
 					return false;
 				}
-				state = LicenseState3.Invalid;
+				state = LicenseCheckResult.Invalid;
 				if (!silent)
 				{
 					HandleHardFailure(request);
@@ -297,7 +297,7 @@ namespace App.Licensing
 			}
 			catch (Exception)
 			{
-				state = LicenseState3.Invalid;
+				state = LicenseCheckResult.Invalid;
 				if (!silent)
 				{
 					HandleHardFailure(request);
@@ -315,7 +315,7 @@ namespace App.Licensing
 			{
 			}
 		}
-		internal static bool TryValidateWithService(byte[] key, byte[] iv, LicenseRequest connection, LicenseRequest request, ref LicenseState3 state, bool silent, bool replaceSessions, out string sessionId, SecurityMode securityMode, NetworkCredential credential)
+		internal static bool TryValidateWithService(byte[] key, byte[] iv, LicenseRequest connection, LicenseRequest request, ref LicenseCheckResult state, bool silent, bool replaceSessions, out string sessionId, SecurityMode securityMode, NetworkCredential credential)
 		{
 			sessionId = "";
 			try
@@ -355,7 +355,7 @@ namespace App.Licensing
 				byte[] response = channel.Transform(message);
 				if (response != null && response.Length > 0 && response[0] == 1)
 				{
-					state = LicenseState3.Rejected;
+					state = LicenseCheckResult.Rejected;
 					if (!silent)
 					{
 						HandleSoftFailure(request);
@@ -364,7 +364,7 @@ namespace App.Licensing
 				}
 				if (response == null || response.Length == 0)
 				{
-					state = LicenseState3.Invalid;
+					state = LicenseCheckResult.Invalid;
 					if (!silent)
 					{
 						HandleHardFailure(request);
@@ -403,21 +403,21 @@ namespace App.Licensing
 							sessionId = session.SessionId;
 							return true;
 						}
-						state = LicenseState3.Invalid;
+						state = LicenseCheckResult.Invalid;
 						if (!silent)
 						{
 							HandleHardFailure(request);
 						}
 						return false;
 					}
-					state = LicenseState3.Rejected;
+					state = LicenseCheckResult.Rejected;
 					if (!silent)
 					{
 						HandleSoftFailure(request);
 					}
 					return false;
 				}
-				state = LicenseState3.Invalid;
+				state = LicenseCheckResult.Invalid;
 				if (!silent)
 				{
 					HandleHardFailure(request);
@@ -426,7 +426,7 @@ namespace App.Licensing
 			}
 			catch (Exception)
 			{
-				state = LicenseState3.Invalid;
+				state = LicenseCheckResult.Invalid;
 				if (!silent)
 				{
 					HandleHardFailure(request);
@@ -506,7 +506,7 @@ namespace App.Licensing
 				{
 					timerStarted = true;
 					LicenseRefreshPoller.Timer = new Timer(LicenseRefreshPoller.OnTick, null, 500, 500);
-					LicenseState2.Initialized += DetachRefreshHandler;
+					LicenseSession.Initialized += DetachRefreshHandler;
 				}
 			}
 			finally
@@ -524,7 +524,7 @@ namespace App.Licensing
 				handlerRemoved = true;
 				try
 				{
-					LicenseState2.Initialized -= DetachRefreshHandler;
+					LicenseSession.Initialized -= DetachRefreshHandler;
 				}
 				catch
 				{

@@ -2,7 +2,7 @@ using System;
 
 namespace Licensing
 {
-    enum LicenseState3
+    enum LicenseCheckResult
     {
         Unchecked = 0,
         Licensed = 1,
@@ -13,13 +13,13 @@ namespace Licensing
         Invalid = 6
     }
 
-    static class LicenseState2
+    static class LicenseSession
     {
         private static LicenseState session;
 
         internal static event Action Initialized;
 
-        internal static LicenseState get_Session()
+        internal static LicenseState GetCurrent()
         {
             lock (App.Licensing.TrialLicenseProvider.SyncRoot)
             {
