@@ -37,12 +37,11 @@ namespace App.Drawing
         #endregion
 
         #region Koła
-        public static Circle GetCircle(this ObjectId O)
+        public static Circle GetCircle(this ObjectId id)
         {
-            var db = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument.Database;
-            using (Transaction tr = O.Database.TransactionManager.StartTransaction())
+            using (Transaction tr = id.Database.TransactionManager.StartTransaction())
             {
-                var ent = (tr.GetObject(O, OpenMode.ForRead) as Circle)?.Clone() as Circle;
+                var ent = (tr.GetObject(id, OpenMode.ForRead) as Circle)?.Clone() as Circle;
                 tr.Commit();
 
                 return ent;
@@ -118,14 +117,13 @@ namespace App.Drawing
         /// <summary>
         /// Usuwanie obiektu
         /// </summary>
-        public static void EraseEntity(this ObjectId Selected)
+        public static void EraseEntity(this ObjectId id)
         {
-            Autodesk.AutoCAD.DatabaseServices.Database db = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument.Database;
-            using (Transaction tr = Selected.Database.TransactionManager.StartTransaction())
+            using (Transaction tr = id.Database.TransactionManager.StartTransaction())
             {
 
-                var obj2Del = tr.GetObject(Selected, OpenMode.ForWrite) as Entity;
-                obj2Del.Erase();
+                var obj = tr.GetObject(id, OpenMode.ForWrite) as Entity;
+                obj.Erase();
                 tr.Commit();
             }
         }
@@ -142,7 +140,6 @@ namespace App.Drawing
         /// </returns>
         public static Point2d GetLineStart(this ObjectId LineRefId)
         {
-            Autodesk.AutoCAD.DatabaseServices.Database db = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument.Database;
             using (Transaction tr = LineRefId.Database.TransactionManager.StartTransaction())
             {
                 var ent = tr.GetObject(LineRefId, OpenMode.ForRead) as Line;
@@ -157,7 +154,6 @@ namespace App.Drawing
         /// <returns>2d point koncówki 2</returns>
         public static Point2d GetLineEnd(this ObjectId LineRefId)
         {
-            Autodesk.AutoCAD.DatabaseServices.Database db = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument.Database;
             using (Transaction tr = LineRefId.Database.TransactionManager.StartTransaction())
             {
                 var ent = tr.GetObject(LineRefId, OpenMode.ForRead) as Line;
@@ -176,18 +172,18 @@ namespace App.Drawing
         {
             using (Transaction tr = IdEntity.Database.TransactionManager.StartTransaction())
             {
-                var obj2Del = IdEntity.GetObject(OpenMode.ForWrite) as Entity;
-                obj2Del.ColorIndex = colour;
+                var entity = IdEntity.GetObject(OpenMode.ForWrite) as Entity;
+                entity.ColorIndex = colour;
                 tr.Commit();
             }
         }
 
-        public static void SetLinetypeScale(this ObjectId IdEntity, double est = 1)
+        public static void SetLinetypeScale(this ObjectId IdEntity, double scale = 1)
         {
             using (var transaction = IdEntity.Database.TransactionManager.StartTransaction())
             {
                 var ent = IdEntity.GetObject(OpenMode.ForWrite) as Entity;
-                ent.LinetypeScale = est;
+                ent.LinetypeScale = scale;
                 transaction.Commit();
             }
         }
@@ -261,11 +257,11 @@ namespace App.Drawing
             using (Transaction tr = IdEntity.Database.TransactionManager.StartTransaction())
             {
                 EntityHelpers.EnsureLayer(db, layerName);
-                var erek = tr.GetObject(IdEntity, OpenMode.ForWrite) as Entity;
+                var entity = tr.GetObject(IdEntity, OpenMode.ForWrite) as Entity;
 
                 try
                 {
-                    erek.Layer = layerName;
+                    entity.Layer = layerName;
                 }
                 catch (System.Exception)
                 {
@@ -282,13 +278,12 @@ namespace App.Drawing
         /// <param name="IdEntity"></param>
         public static string GetLayer(this ObjectId IdEntity)
         {
-            Autodesk.AutoCAD.DatabaseServices.Database db = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument.Database;
             using (Transaction tr = IdEntity.Database.TransactionManager.StartTransaction())
             {
-                var erek = tr.GetObject(IdEntity, OpenMode.ForRead) as Entity;
+                var entity = tr.GetObject(IdEntity, OpenMode.ForRead) as Entity;
                 tr.Commit();
 
-                return erek.Layer;
+                return entity.Layer;
             }
         }
 
@@ -300,13 +295,12 @@ namespace App.Drawing
         /// <param name="width2"></param>
         public static void SetPolylineWidths(this ObjectId IdEntity, double width1, double width2)
         {
-            Autodesk.AutoCAD.DatabaseServices.Database db = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument.Database;
             using (Transaction tr = IdEntity.Database.TransactionManager.StartTransaction())
             {
-                var ple = tr.GetObject(IdEntity, OpenMode.ForWrite) as Polyline;
+                var polyline = tr.GetObject(IdEntity, OpenMode.ForWrite) as Polyline;
                 // Tłuszczenie polyline //
-                ple.SetStartWidthAt(1, width1);
-                ple.SetEndWidthAt(1, width2);
+                polyline.SetStartWidthAt(1, width1);
+                polyline.SetEndWidthAt(1, width2);
 
                 tr.Commit();
             }
@@ -319,13 +313,12 @@ namespace App.Drawing
         /// <param name="width"></param>
         public static void SetConstantWidth(this ObjectId IdEntity, double width)
         {
-            Autodesk.AutoCAD.DatabaseServices.Database db = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument.Database;
             using (Transaction tr = IdEntity.Database.TransactionManager.StartTransaction())
             {
-                var ple2 = tr.GetObject(IdEntity, OpenMode.ForWrite) as Polyline;
+                var polyline = tr.GetObject(IdEntity, OpenMode.ForWrite) as Polyline;
 
                 // Ustalenie szerokości Plinii
-                ple2.ConstantWidth = width;
+                polyline.ConstantWidth = width;
                 tr.Commit();
             }
         }
@@ -347,12 +340,11 @@ namespace App.Drawing
 
             Matrix3d matXlate = Matrix3d.Displacement(xLine);
 
-            Entity AcousticEntity = (Entity)IdEntity.GetObject(OpenMode.ForRead);
+            Entity entity = (Entity)IdEntity.GetObject(OpenMode.ForRead);
 
             // Tworzenie kopi nowego obiektu  //
-            Entity offsetRefAcousticEnt = AcousticEntity.GetTransformedCopy(matXlate);
-            ObjectId idAcOffsetRef = EntityHelpers.AddToModelSpace(IdEntity.Database, offsetRefAcousticEnt);
-            return idAcOffsetRef;
+            Entity copy = entity.GetTransformedCopy(matXlate);
+            return EntityHelpers.AddToModelSpace(IdEntity.Database, copy);
 
         }
 
@@ -370,7 +362,7 @@ namespace App.Drawing
 
             Autodesk.AutoCAD.DatabaseServices.Line ent = LineRefId.GetObject(OpenMode.ForWrite) as Autodesk.AutoCAD.DatabaseServices.Line;
 
-            if (ent != (Autodesk.AutoCAD.DatabaseServices.Line)null)
+            if (ent != null)
             {
                 try
                 {
@@ -420,9 +412,9 @@ namespace App.Drawing
             using (Transaction tr = IdEntity.Database.TransactionManager.StartTransaction())
             {
                 Matrix3d scaling = Matrix3d.Scaling(ScaleFactor, PointToScale);
-                var blkrf = IdEntity.GetObject(OpenMode.ForWrite) as Entity;
-                blkrf.TransformBy(scaling);
-                blkrf.DowngradeOpen();
+                var entity = IdEntity.GetObject(OpenMode.ForWrite) as Entity;
+                entity.TransformBy(scaling);
+                entity.DowngradeOpen();
 
                 tr.Commit();
             }
@@ -432,13 +424,13 @@ namespace App.Drawing
 
         #region ES_KOmendy
 
-        public static void DeleteEntitiesOnLayer(this ObjectId xref)
+        public static void DeleteEntitiesOnLayer(this ObjectId layerId)
         {
-            Autodesk.AutoCAD.ApplicationServices.Document _acDoc = AutoCADApp.DocumentManager.MdiActiveDocument;
-            Autodesk.AutoCAD.DatabaseServices.Database _acCurDb = _acDoc.Database;
-            using (Transaction tr = _acCurDb.TransactionManager.StartTransaction())
+            Autodesk.AutoCAD.ApplicationServices.Document doc = AutoCADApp.DocumentManager.MdiActiveDocument;
+            Autodesk.AutoCAD.DatabaseServices.Database db = doc.Database;
+            using (Transaction tr = db.TransactionManager.StartTransaction())
             {
-                var blockTable = tr.GetObject(_acCurDb.BlockTableId, OpenMode.ForWrite) as BlockTable;
+                var blockTable = tr.GetObject(db.BlockTableId, OpenMode.ForWrite) as BlockTable;
 
                 foreach (ObjectId btrId in blockTable)
                 {
@@ -448,7 +440,7 @@ namespace App.Drawing
                     {
                         var entity = tr.GetObject(entId, OpenMode.ForRead) as Entity;
                         if (entity != null)
-                            if (entity.LayerId == xref)
+                            if (entity.LayerId == layerId)
                             {
                                 entity.UpgradeOpen();
                                 entity.Erase();
@@ -459,9 +451,9 @@ namespace App.Drawing
             }
 
 
-            using (Transaction tr = _acCurDb.TransactionManager.StartTransaction())
+            using (Transaction tr = db.TransactionManager.StartTransaction())
             {
-                var blockTable = tr.GetObject(_acCurDb.BlockTableId, OpenMode.ForRead) as BlockTable;
+                var blockTable = tr.GetObject(db.BlockTableId, OpenMode.ForRead) as BlockTable;
                 var block = tr.GetObject(blockTable[BlockTableRecord.ModelSpace], OpenMode.ForRead) as BlockTableRecord;
 
                 foreach (ObjectId btrId in block)
@@ -475,7 +467,7 @@ namespace App.Drawing
                         {
                             var entityToCheckLayer = tr.GetObject(blockEntity, OpenMode.ForRead) as Entity;
                             if (entityToCheckLayer != null)
-                                if (entityToCheckLayer.LayerId == xref)
+                                if (entityToCheckLayer.LayerId == layerId)
                                 {
                                     entityToCheckLayer.UpgradeOpen();
                                     entityToCheckLayer.Erase();
@@ -490,78 +482,75 @@ namespace App.Drawing
 
         public static void SetXData(this ObjectId entity, string regAppName, SelectionFilterList rb)
         {
-            Autodesk.AutoCAD.DatabaseServices.Database _acCurDb = entity.Database;
+            Autodesk.AutoCAD.DatabaseServices.Database db = entity.Database;
 
-            var regTable = (RegAppTable)_acCurDb.RegAppTableId.GetObject(OpenMode.ForWrite);
+            var regTable = (RegAppTable)db.RegAppTableId.GetObject(OpenMode.ForWrite);
 
 
             if (!regTable.Has(regAppName))
             {
-                var rrball = new RegAppTableRecord();
-                rrball.Name = regAppName;
+                var regApp = new RegAppTableRecord();
+                regApp.Name = regAppName;
 
-                regTable.Add(rrball);
-                _acCurDb.TransactionManager.AddNewlyCreatedDBObject(rrball, true);
+                regTable.Add(regApp);
+                db.TransactionManager.AddNewlyCreatedDBObject(regApp, true);
             }
 
-            var obj2Del = entity.GetObject(OpenMode.ForWrite);
+            var obj = entity.GetObject(OpenMode.ForWrite);
 
 
             rb.Insert(0, new TypedValue((int)DxfCode.ExtendedDataRegAppName, regAppName));
 
-            obj2Del.XData = (ResultBuffer)rb;
+            obj.XData = rb;
 
             regTable.DowngradeOpen();
         }
 
         public static SelectionFilterList GetXData(this ObjectId entity, string regAppName)
         {
-            SelectionFilterList rb = new SelectionFilterList(new TypedValue[0]);
-            var obj2Del = entity.GetObject(OpenMode.ForRead);
-            rb = (SelectionFilterList)obj2Del.GetXDataForApplication(regAppName);
-
-            return rb;
+            var obj = entity.GetObject(OpenMode.ForRead);
+            return obj.GetXDataForApplication(regAppName);
         }
 
-        public static void ReplaceXDataValue(this ObjectId entity, string regAppName, DxfCode regD, object regCode, object replaceTo)
+        public static void ReplaceXDataValue(this ObjectId entity, string regAppName, DxfCode code, object oldValue, object replaceTo)
         {
-            var obj2Del = entity.GetObject(OpenMode.ForWrite);
+            var obj = entity.GetObject(OpenMode.ForWrite);
 
-            var rb3 = (SelectionFilterList)obj2Del.GetXDataForApplication(regAppName);
-            if (rb3 == null)
+            SelectionFilterList values = obj.GetXDataForApplication(regAppName);
+            if (values == null)
             {
                 return;
             }
 
-            for (int i = 0; i < rb3.Count; i++)
+            for (int i = 0; i < values.Count; i++)
             {
-                TypedValue typedValue = rb3[i];
-                if (typedValue.TypeCode == (int)regD && typedValue.Value.Equals(regCode))
+                TypedValue typedValue = values[i];
+                if (typedValue.TypeCode == (int)code && typedValue.Value.Equals(oldValue))
                 {
-                    rb3[i] = new TypedValue((int)typedValue.TypeCode, replaceTo);
+                    values[i] = new TypedValue(typedValue.TypeCode, replaceTo);
                     break;
                 }
             }
 
 
-            obj2Del.XData = (ResultBuffer)rb3;
+            obj.XData = values;
 
-            obj2Del.DowngradeOpen();
+            obj.DowngradeOpen();
         }
 
         public static void ClearXData(this ObjectId entity, string regAppName)
         {
-            var obj2Del = entity.GetObject(OpenMode.ForWrite);
-            var rb1 = (SelectionFilterList)obj2Del.GetXDataForApplication(regAppName);
+            var obj = entity.GetObject(OpenMode.ForWrite);
+            SelectionFilterList values = obj.GetXDataForApplication(regAppName);
 
-            if (rb1 != null)
+            if (values != null)
             {
-                SelectionFilterList rb3 = new SelectionFilterList(new TypedValue[0]);
-                rb3.AddFilter(DxfCode.ExtendedDataRegAppName, regAppName);
-                obj2Del.XData = (ResultBuffer)rb3;
+                SelectionFilterList cleared = new SelectionFilterList(new TypedValue[0]);
+                cleared.AddFilter(DxfCode.ExtendedDataRegAppName, regAppName);
+                obj.XData = cleared;
             }
 
-            obj2Del.DowngradeOpen();
+            obj.DowngradeOpen();
         }
 
         #endregion
