@@ -108,11 +108,11 @@ namespace App.Drawing
                 acedGraphScr();
             }
         }
-        static public bool GetFlagEnabled()
+        static public bool GetCommandEcho()
         {
             return Convert.ToInt32(Autodesk.AutoCAD.ApplicationServices.Core.Application.GetSystemVariable(Config.StringTable.Get(1768))) == 1;
         }
-        static public void SetFlagEnabled(bool value)
+        static public void SetCommandEcho(bool value)
         {
             Autodesk.AutoCAD.ApplicationServices.Core.Application.SetSystemVariable(Config.StringTable.Get(1768), Convert.ToInt16(value));
         }
@@ -191,11 +191,10 @@ namespace App.Drawing
         static public ResultBuffer EvaluateBuffer(ResultBuffer rbFuncAndArgs)
         {
             IntPtr res = IntPtr.Zero;
-            int Ret = acedInvoke(rbFuncAndArgs.UnmanagedObject, out res);
+            acedInvoke(rbFuncAndArgs.UnmanagedObject, out res);
             if (res != IntPtr.Zero)
             {
-                ResultBuffer oRet = ResultBuffer.Create(res, true);
-                return oRet;
+                return ResultBuffer.Create(res, true);
             }
             else
                 return null;
@@ -212,14 +211,13 @@ namespace App.Drawing
                 return EvaluateBuffer(rb);
             }
         }
-        static internal ResultBuffer GetSymbolBuffer(string p)
+        static internal ResultBuffer GetSymbolBuffer(string name)
         {
             IntPtr res = IntPtr.Zero;
-            int Ret = acedGetSym(p, out res);
+            acedGetSym(name, out res);
             if (res != IntPtr.Zero)
             {
-                ResultBuffer oRet = ResultBuffer.Create(res, true);
-                return oRet;
+                return ResultBuffer.Create(res, true);
             }
             else
                 return null;

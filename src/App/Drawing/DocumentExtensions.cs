@@ -30,11 +30,9 @@ namespace App.Drawing
             else
             {
                 Database database = document.Database;
-                Autodesk.AutoCAD.DatabaseServices.Line line = new Autodesk.AutoCAD.DatabaseServices.Line();
                 Point3d FirstPoint;
                 Point3d SecondPoint;
                 ObjectId CreatedID = ObjectId.Null;
-                Editor ed = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument.Editor;
 
                 PromptPointOptions FirstPointOption = new PromptPointOptions("");
                 FirstPointOption.Message = StringTable.Get(4560);
@@ -70,7 +68,7 @@ namespace App.Drawing
             return false;
         }
         ///This method is used to draw two offset lines, or a closed rectangle between them.
-        public static bool DrawOffsetBand(this Document document, string layerName, double length, double width, bool type)
+        public static bool DrawOffsetBand(this Document document, string layerName, double firstOffset, double secondOffset, bool closed)
         {
             Database database = document.Database;
             Point3d FirstPoint = new Point3d();
@@ -106,25 +104,22 @@ namespace App.Drawing
                     {
                         BlockTable blktable = trans.GetObject(database.BlockTableId, OpenMode.ForRead) as BlockTable;
                         BlockTableRecord blkrcd = trans.GetObject(blktable[BlockTableRecord.ModelSpace], OpenMode.ForWrite) as BlockTableRecord;
-                        Autodesk.AutoCAD.DatabaseServices.Line Line = new Autodesk.AutoCAD.DatabaseServices.Line(FirstPoint, SecondPoint);
-                        Line.SetDatabaseDefaults();
-                        DBObjectCollection EntitySet = Line.GetOffsetCurves(length);
-                        DBObjectCollection EntitySet1 = Line.GetOffsetCurves(width);
-                        Line.Dispose();
-                        List<Autodesk.AutoCAD.DatabaseServices.Curve> LineCollection = new List<Autodesk.AutoCAD.DatabaseServices.Curve>();
-                        if (type == true)
+                        Autodesk.AutoCAD.DatabaseServices.Line line = new Autodesk.AutoCAD.DatabaseServices.Line(FirstPoint, SecondPoint);
+                        line.SetDatabaseDefaults();
+                        DBObjectCollection firstCurves = line.GetOffsetCurves(firstOffset);
+                        DBObjectCollection secondCurves = line.GetOffsetCurves(secondOffset);
+                        line.Dispose();
+                        if (closed)
                         {
-                            foreach (var item in EntitySet)
+                            foreach (var item in firstCurves)
                             {
-                                LineCollection.Add((Autodesk.AutoCAD.DatabaseServices.Curve)item);
-                                CreatedID = blkrcd.AppendEntity((Entity)(Autodesk.AutoCAD.DatabaseServices.Curve)item);
-                                trans.AddNewlyCreatedDBObject((DBObject)(Autodesk.AutoCAD.DatabaseServices.Curve)item, true);
+                                CreatedID = blkrcd.AppendEntity((Autodesk.AutoCAD.DatabaseServices.Curve)item);
+                                trans.AddNewlyCreatedDBObject((Autodesk.AutoCAD.DatabaseServices.Curve)item, true);
                             }
-                            foreach (var item in EntitySet1)
+                            foreach (var item in secondCurves)
                             {
-                                LineCollection.Add((Autodesk.AutoCAD.DatabaseServices.Curve)item);
-                                CreatedID1 = blkrcd.AppendEntity((Entity)(Autodesk.AutoCAD.DatabaseServices.Curve)item);
-                                trans.AddNewlyCreatedDBObject((DBObject)(Autodesk.AutoCAD.DatabaseServices.Curve)item, true);
+                                CreatedID1 = blkrcd.AppendEntity((Autodesk.AutoCAD.DatabaseServices.Curve)item);
+                                trans.AddNewlyCreatedDBObject((Autodesk.AutoCAD.DatabaseServices.Curve)item, true);
                             }
 
                             Autodesk.AutoCAD.DatabaseServices.Polyline poly = new Autodesk.AutoCAD.DatabaseServices.Polyline();
@@ -138,19 +133,17 @@ namespace App.Drawing
                         }
                         else
                         {
-                            foreach (var item in EntitySet)
+                            foreach (var item in firstCurves)
                             {
-                                LineCollection.Add((Autodesk.AutoCAD.DatabaseServices.Curve)item);
-                                CreatedID = blkrcd.AppendEntity((Entity)(Autodesk.AutoCAD.DatabaseServices.Curve)item);
+                                CreatedID = blkrcd.AppendEntity((Autodesk.AutoCAD.DatabaseServices.Curve)item);
                                 EntityExtensions.SetLayer(CreatedID, layerName);
-                                trans.AddNewlyCreatedDBObject((DBObject)(Autodesk.AutoCAD.DatabaseServices.Curve)item, true);
+                                trans.AddNewlyCreatedDBObject((Autodesk.AutoCAD.DatabaseServices.Curve)item, true);
                             }
-                            foreach (var item in EntitySet1)
+                            foreach (var item in secondCurves)
                             {
-                                LineCollection.Add((Autodesk.AutoCAD.DatabaseServices.Curve)item);
-                                CreatedID = blkrcd.AppendEntity((Entity)(Autodesk.AutoCAD.DatabaseServices.Curve)item);
+                                CreatedID = blkrcd.AppendEntity((Autodesk.AutoCAD.DatabaseServices.Curve)item);
                                 EntityExtensions.SetLayer(CreatedID, layerName);
-                                trans.AddNewlyCreatedDBObject((DBObject)(Autodesk.AutoCAD.DatabaseServices.Curve)item, true);
+                                trans.AddNewlyCreatedDBObject((Autodesk.AutoCAD.DatabaseServices.Curve)item, true);
                             }
                         }
                         trans.Commit();

@@ -46,8 +46,8 @@ namespace App.Drawing
         }
         protected override SamplerStatus Sampler(JigPrompts prompts)
         {
-            KeyboardHook xdata = new KeyboardHook();
-            xdata.Install();
+            KeyboardHook keyboardHook = new KeyboardHook();
+            keyboardHook.Install();
             //gbk: 获取用户坐标系　
             //zh: 获取用户坐标系　
             Matrix3d ucs = Application.DocumentManager.MdiActiveDocument.Editor.CurrentUserCoordinateSystem;
@@ -72,29 +72,29 @@ namespace App.Drawing
             };
             PromptPointResult presult = prompts.AcquirePoint(prompt);
             DrawingSettings.SecondPickResult = presult;
-            Point3d input_point = presult.Value;
+            Point3d inputPoint = presult.Value;
             if (presult.StringResult == Config.StringTable.Get(1960))
             {
                 DrawingSettings.MarginSize -= Math.PI / 2;
-                xdata.Uninstall();
+                keyboardHook.Uninstall();
                 return SamplerStatus.OK;
             }
             else if (presult.StringResult == Config.StringTable.Get(1980))
             {
                 DrawingSettings.MarginSize += Math.PI / 2;
-                xdata.Uninstall();
+                keyboardHook.Uninstall();
                 return SamplerStatus.OK;
             }
             else if (presult.StringResult == Config.StringTable.Get(32))
             {
                 DrawingSettings.ShowLegend = !DrawingSettings.ShowLegend;
-                xdata.Uninstall();
+                keyboardHook.Uninstall();
                 return SamplerStatus.OK;
             }
             else if (presult.StringResult == Config.StringTable.Get(2116))
             {
                 DrawingSettings.AutoNumber = !DrawingSettings.AutoNumber;
-                xdata.Uninstall();
+                keyboardHook.Uninstall();
                 return SamplerStatus.OK;
             }
             else if (presult.StringResult == Config.StringTable.Get(2140))
@@ -108,32 +108,32 @@ namespace App.Drawing
                 DrawingSettings.MarginSize = 0;
                 DrawingSettings.KeepAspect = false;
                 DrawingSettings.RowHeight = 1.0;
-                xdata.Uninstall();
+                keyboardHook.Uninstall();
                 return SamplerStatus.OK;
             }
             else if (presult.StringResult == Config.StringTable.Get(2132))
             {
                 DrawingSettings.ReverseOrder = true;
-                xdata.Uninstall();
+                keyboardHook.Uninstall();
                 return SamplerStatus.OK;
             }
             else if (presult.StringResult == Config.StringTable.Get(1972))
             {
                 DrawingSettings.KeepAspect = true;
-                xdata.Uninstall();
+                keyboardHook.Uninstall();
                 return SamplerStatus.OK;
             }
             else if (presult.StringResult == "")
             {
                 DrawingSettings.ShowLabels = false;
-                xdata.Uninstall();
+                keyboardHook.Uninstall();
                 return SamplerStatus.OK;
             }
 
-            if (CurrentPoint != input_point)
+            if (CurrentPoint != inputPoint)
             {
                 //刷新点position位置点
-                CurrentPoint = input_point;
+                CurrentPoint = inputPoint;
                 //围绕插入点转动
                 Matrix3d rotation = Matrix3d.Rotation(DrawingSettings.MarginSize, Vector3d.ZAxis, cenPoint);
                 for (int i = 0; i < this.MovingEntities.Length; i++)
@@ -195,7 +195,7 @@ namespace App.Drawing
                     horizontalMirrorInverse = mirror.Inverse();
                 }
                 //通过以下方法转换插入点位置
-                Matrix3d displacement = Matrix3d.Displacement(input_point - cenPoint);
+                Matrix3d displacement = Matrix3d.Displacement(inputPoint - cenPoint);
                 for (int i = 0; i < this.MovingEntities.Length; i++)
                 {
                     if (this.MovingEntities[i] != null)
@@ -205,12 +205,12 @@ namespace App.Drawing
                 }
                 //变换矩阵
                 displacementInverse = displacement.Inverse();
-                xdata.Uninstall();
+                keyboardHook.Uninstall();
                 return SamplerStatus.OK;
             }
             else
             {
-                xdata.Uninstall();
+                keyboardHook.Uninstall();
                 return SamplerStatus.OK;
             }
         }

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using Autodesk.AutoCAD.ApplicationServices;
 using Autodesk.AutoCAD.DatabaseServices;
-using cap = Autodesk.AutoCAD.ApplicationServices.Core.Application;
+using AcadApplication = Autodesk.AutoCAD.ApplicationServices.Core.Application;
 
 namespace App.Drawing
 {
@@ -11,7 +11,7 @@ namespace App.Drawing
     {
         public static Dictionary<ObjectId, ObjectIdCollection> BuildObjectIdMap(this Dictionary<Line, Line> lines)
         {
-            Document doc = cap.DocumentManager.MdiActiveDocument;
+            Document doc = AcadApplication.DocumentManager.MdiActiveDocument;
             Database db = doc.Database;
             Dictionary<ObjectId, ObjectIdCollection> result = new Dictionary<ObjectId, ObjectIdCollection>();
             using (Transaction tr = db.TransactionManager.StartTransaction())
