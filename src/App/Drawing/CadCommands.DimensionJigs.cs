@@ -32,7 +32,7 @@ namespace  App.Drawing
                 AlignedCursorPoint = new Autodesk.AutoCAD.Geometry.Point3d();
                 AlignedFirstPoint = new Autodesk.AutoCAD.Geometry.Point3d();
                 AlignedSecondPoint = new Autodesk.AutoCAD.Geometry.Point3d();
-                Autodesk.AutoCAD.EditorInput.PromptPointOptions opt = new Autodesk.AutoCAD.EditorInput.PromptPointOptions(Language.Select_point);
+                Autodesk.AutoCAD.EditorInput.PromptPointOptions opt = new Autodesk.AutoCAD.EditorInput.PromptPointOptions(Language.Specify_first_origin);
                 Autodesk.AutoCAD.EditorInput.PromptPointResult res = ed.GetPoint(opt);
 
                 if (res.Status == Autodesk.AutoCAD.EditorInput.PromptStatus.Cancel)
@@ -42,7 +42,7 @@ namespace  App.Drawing
 
                 opt.UseBasePoint = true;
                 opt.BasePoint = AlignedFirstPoint;
-                opt.Message = Language.Specify_rection_point;
+                opt.Message = Language.Specify_second_origin;
                 res = ed.GetPoint(opt);
 
                 if (res.Status == Autodesk.AutoCAD.EditorInput.PromptStatus.Cancel)
@@ -97,9 +97,6 @@ namespace  App.Drawing
 
             protected override Autodesk.AutoCAD.EditorInput.SamplerStatus Sampler(Autodesk.AutoCAD.EditorInput.JigPrompts prompts)
             {
-                Autodesk.AutoCAD.EditorInput.Editor ed = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument.Editor;
-                Autodesk.AutoCAD.DatabaseServices.Database db = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument.Database;
-
                 Autodesk.AutoCAD.EditorInput.JigPromptPointOptions prOp = new Autodesk.AutoCAD.EditorInput.JigPromptPointOptions(Language.Dimension_position);
                 prOp.UserInputControls = Autodesk.AutoCAD.EditorInput.UserInputControls.Accept3dCoordinates;
 
@@ -148,7 +145,7 @@ namespace  App.Drawing
                 RotatedFirstPoint = new Autodesk.AutoCAD.Geometry.Point3d();
                 RotatedSecondPoint = new Autodesk.AutoCAD.Geometry.Point3d();
 
-                Autodesk.AutoCAD.EditorInput.PromptPointOptions opt = new Autodesk.AutoCAD.EditorInput.PromptPointOptions(Language.Select_point);
+                Autodesk.AutoCAD.EditorInput.PromptPointOptions opt = new Autodesk.AutoCAD.EditorInput.PromptPointOptions(Language.Specify_first_origin);
                 Autodesk.AutoCAD.EditorInput.PromptPointResult res = ed.GetPoint(opt);
 
                 if (res.Status == Autodesk.AutoCAD.EditorInput.PromptStatus.Cancel)
@@ -158,7 +155,7 @@ namespace  App.Drawing
 
                 opt.UseBasePoint = true;
                 opt.BasePoint = RotatedFirstPoint;
-                opt.Message = Language.Specify_rection_point;
+                opt.Message = Language.Specify_second_origin;
                 res = ed.GetPoint(opt);
 
                 if (res.Status == Autodesk.AutoCAD.EditorInput.PromptStatus.Cancel)
@@ -217,9 +214,6 @@ namespace  App.Drawing
 
             protected override Autodesk.AutoCAD.EditorInput.SamplerStatus Sampler(Autodesk.AutoCAD.EditorInput.JigPrompts prompts)
             {
-                Autodesk.AutoCAD.EditorInput.Editor ed = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument.Editor;
-                Autodesk.AutoCAD.DatabaseServices.Database db = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument.Database;
-
                 Autodesk.AutoCAD.EditorInput.JigPromptPointOptions prOp = new Autodesk.AutoCAD.EditorInput.JigPromptPointOptions(Language.Dimension_position);
                 prOp.UserInputControls = Autodesk.AutoCAD.EditorInput.UserInputControls.Accept3dCoordinates;
 
@@ -233,10 +227,10 @@ namespace  App.Drawing
                 }
                 else
                 {
-                    double relativ_pos_P3 = RotatedCursorPoint.Y - RotatedFirstPoint.Y;
-                    double relativ_pos_P4 = RotatedCursorPoint.Y - RotatedSecondPoint.Y;
+                    double firstOffsetY = RotatedCursorPoint.Y - RotatedFirstPoint.Y;
+                    double secondOffsetY = RotatedCursorPoint.Y - RotatedSecondPoint.Y;
 
-                    if (relativ_pos_P3 * relativ_pos_P4 < 0) PreviewRotatedDimension.Rotation = Math.PI / 2; else PreviewRotatedDimension.Rotation = 0.0;
+                    if (firstOffsetY * secondOffsetY < 0) PreviewRotatedDimension.Rotation = Math.PI / 2; else PreviewRotatedDimension.Rotation = 0.0;
                 }
 
                 PreviewRotatedDimension.XLine1Point = RotatedFirstPoint;
@@ -286,7 +280,7 @@ namespace  App.Drawing
 
 
                 Autodesk.AutoCAD.EditorInput.PromptEntityOptions peo = new Autodesk.AutoCAD.EditorInput.PromptEntityOptions(Language.Select_first_line);
-                peo.SetRejectMessage(Language.Select_a_line);
+                peo.SetRejectMessage(Language.Must_select_line);
                 peo.AddAllowedClass(typeof(Autodesk.AutoCAD.DatabaseServices.Line), false);
                 peo.AddAllowedClass(typeof(Autodesk.AutoCAD.DatabaseServices.Polyline), false);
 
