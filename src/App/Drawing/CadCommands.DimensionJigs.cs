@@ -440,7 +440,7 @@ namespace  App.Drawing
         {
             Autodesk.AutoCAD.Geometry.Point3d CurrentPoint;
             List<Autodesk.AutoCAD.DatabaseServices.AlignedDimension> AlignedDimensions;
-            List<Autodesk.AutoCAD.DatabaseServices.AlignedDimension> AlignedDims;
+            List<Autodesk.AutoCAD.DatabaseServices.AlignedDimension> ClonedAlignedDimensions;
             List<Autodesk.AutoCAD.DatabaseServices.RotatedDimension> RotatedDimensions;
             List<Autodesk.AutoCAD.DatabaseServices.RotatedDimension> ClonedRotatedDimensions;
             Autodesk.AutoCAD.EditorInput.SelectionSet SelectedEntities;
@@ -460,7 +460,7 @@ namespace  App.Drawing
                 RotatedDimensions = new List<Autodesk.AutoCAD.DatabaseServices.RotatedDimension>();
                 AlignedDimensions = new List<Autodesk.AutoCAD.DatabaseServices.AlignedDimension>();
                 ClonedRotatedDimensions = new List<Autodesk.AutoCAD.DatabaseServices.RotatedDimension>();
-                AlignedDims = new List<Autodesk.AutoCAD.DatabaseServices.AlignedDimension>();
+                ClonedAlignedDimensions = new List<Autodesk.AutoCAD.DatabaseServices.AlignedDimension>();
 
 
                 Autodesk.AutoCAD.EditorInput.PromptSelectionOptions prso = new Autodesk.AutoCAD.EditorInput.PromptSelectionOptions();
@@ -481,7 +481,7 @@ namespace  App.Drawing
 
                         if (en.GetType() == typeof(Autodesk.AutoCAD.DatabaseServices.AlignedDimension))
                         {
-                            AlignedDims.Add(en.Clone() as Autodesk.AutoCAD.DatabaseServices.AlignedDimension);
+                            ClonedAlignedDimensions.Add(en.Clone() as Autodesk.AutoCAD.DatabaseServices.AlignedDimension);
                             Autodesk.AutoCAD.DatabaseServices.AlignedDimension ald = en as Autodesk.AutoCAD.DatabaseServices.AlignedDimension;
                             AlignedDimensions.Add(ald);
                         }

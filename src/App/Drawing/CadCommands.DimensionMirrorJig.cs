@@ -14,7 +14,7 @@ namespace App.Drawing
         {
             protected override bool WorldDraw(WorldDraw draw)
             {
-                foreach (AlignedDimension dim in AlignedDims) draw.Geometry.Draw(dim);
+                foreach (AlignedDimension dim in ClonedAlignedDimensions) draw.Geometry.Draw(dim);
                 foreach (RotatedDimension dim in ClonedRotatedDimensions) draw.Geometry.Draw(dim);
                 return true;
             }
@@ -36,10 +36,10 @@ namespace App.Drawing
                 {
                     if ((System.Windows.Forms.Control.ModifierKeys & System.Windows.Forms.Keys.Control) == System.Windows.Forms.Keys.Control)
                     {
-                        for (int i = 0; i < AlignedDims.Count; i++)
+                        for (int i = 0; i < ClonedAlignedDimensions.Count; i++)
                         {
-                            AlignedDims[i].DimLinePoint = AlignedDimensions[i].DimLinePoint;
-                            CadExtensions.SetColorIndex(AlignedDims[i], 256);
+                            ClonedAlignedDimensions[i].DimLinePoint = AlignedDimensions[i].DimLinePoint;
+                            CadExtensions.SetColorIndex(ClonedAlignedDimensions[i], 256);
                         }
                         for (int i = 0; i < ClonedRotatedDimensions.Count; i++)
                         {
@@ -65,7 +65,7 @@ namespace App.Drawing
                                 }
                             }
                         }
-                        if (AlignedDims.Count > 0)
+                        if (ClonedAlignedDimensions.Count > 0)
                         {
                             var line = new Line(AlignedDimensions[0].XLine1Point, AlignedDimensions[0].XLine2Point);
                             var pl = line.GetClosestPointTo(CurrentPoint, true);
@@ -73,10 +73,10 @@ namespace App.Drawing
                             var ptx = pl.X - CurrentPoint.X;
                             var pty = pl.Y - CurrentPoint.Y;
                             var ptz = pl.Z - CurrentPoint.Z;
-                            for (int i = 0; i < AlignedDims.Count; i++)
+                            for (int i = 0; i < ClonedAlignedDimensions.Count; i++)
                             {
-                                AlignedDims[i].XLine1Point = new Point3d(AlignedDimensions[i].XLine1Point.X - ptx, AlignedDimensions[i].XLine1Point.Y - pty, AlignedDimensions[i].XLine1Point.Z - ptz);
-                                AlignedDims[i].XLine2Point = new Point3d(AlignedDimensions[i].XLine2Point.X - ptx, AlignedDimensions[i].XLine2Point.Y - pty, AlignedDimensions[i].XLine2Point.Z - ptz);
+                                ClonedAlignedDimensions[i].XLine1Point = new Point3d(AlignedDimensions[i].XLine1Point.X - ptx, AlignedDimensions[i].XLine1Point.Y - pty, AlignedDimensions[i].XLine1Point.Z - ptz);
+                                ClonedAlignedDimensions[i].XLine2Point = new Point3d(AlignedDimensions[i].XLine2Point.X - ptx, AlignedDimensions[i].XLine2Point.Y - pty, AlignedDimensions[i].XLine2Point.Z - ptz);
                             }
                         }
                     }
@@ -87,12 +87,12 @@ namespace App.Drawing
                             ClonedRotatedDimensions[i].XLine1Point = RotatedDimensions[i].XLine1Point;
                             ClonedRotatedDimensions[i].XLine2Point = RotatedDimensions[i].XLine2Point;
                         }
-                        for (int i = 0; i < AlignedDims.Count; i++)
+                        for (int i = 0; i < ClonedAlignedDimensions.Count; i++)
                         {
-                            AlignedDims[i].XLine1Point = AlignedDimensions[i].XLine1Point;
-                            AlignedDims[i].XLine2Point = AlignedDimensions[i].XLine2Point;
+                            ClonedAlignedDimensions[i].XLine1Point = AlignedDimensions[i].XLine1Point;
+                            ClonedAlignedDimensions[i].XLine2Point = AlignedDimensions[i].XLine2Point;
                         }
-                        foreach (var dim in AlignedDims) dim.DimLinePoint = CurrentPoint;
+                        foreach (var dim in ClonedAlignedDimensions) dim.DimLinePoint = CurrentPoint;
                         foreach (var dim in ClonedRotatedDimensions) dim.DimLinePoint = CurrentPoint;
                     }
                     return SamplerStatus.OK;
