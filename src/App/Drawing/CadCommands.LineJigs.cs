@@ -40,10 +40,10 @@ namespace App.Drawing
                         firstPoint = new Point3d();
                         secondPoint = new Point3d();
                         baseLine = new Line();
-                        sideLineTwo = new Line();
-                        sideLineThree = new Line();
+                        startTickOne = new Line();
+                        startTickTwo = new Line();
                         endTickOne = new Line();
-                        diagonalLine = new Line();
+                        endTickTwo = new Line();
                         PromptPointOptions options = new PromptPointOptions("Birinci Noktayı Gösteriniz:");
                         options.AllowNone = true;
                         PromptPointResult startPointres = ed.GetPoint(options);
@@ -63,13 +63,13 @@ namespace App.Drawing
                             if (drag.Status == PromptStatus.OK)
                             {
                                 EntityHelpers.AddToModelSpace(db, baseLine);
-                                EntityHelpers.AddToModelSpace(db, sideLineTwo);
+                                EntityHelpers.AddToModelSpace(db, startTickOne);
 
-                                EntityHelpers.AddToModelSpace(db, sideLineThree);
+                                EntityHelpers.AddToModelSpace(db, startTickTwo);
 
                                 EntityHelpers.AddToModelSpace(db, endTickOne);
 
-                                EntityHelpers.AddToModelSpace(db, diagonalLine);
+                                EntityHelpers.AddToModelSpace(db, endTickTwo);
                                 tr.TransactionManager.QueueForGraphicsFlush();
                             }
                         }
@@ -80,19 +80,19 @@ namespace App.Drawing
             protected override bool WorldDraw(Autodesk.AutoCAD.GraphicsInterface.WorldDraw draw)
             {
                 draw.Geometry.Draw(baseLine);
-                draw.Geometry.Draw(sideLineTwo);
-                draw.Geometry.Draw(sideLineThree);
+                draw.Geometry.Draw(startTickOne);
+                draw.Geometry.Draw(startTickTwo);
                 draw.Geometry.Draw(endTickOne);
-                draw.Geometry.Draw(diagonalLine);
+                draw.Geometry.Draw(endTickTwo);
                 return true;
             }
             protected override SamplerStatus Sampler(JigPrompts prompts)
             {
-                Point3d randompoint3dfor2 = new Point3d();
-                Point3d randompoint3dfor2c = new Point3d();
-                Point3d rndpt1 = new Point3d();
-                Point3d rndpt2 = new Point3d();
-                Point3dCollection randompointcollection1 = new Point3dCollection();
+                Point3d nearEndPoint = new Point3d();
+                Point3d farEndPoint = new Point3d();
+                Point3d nearStartPoint = new Point3d();
+                Point3d farStartPoint = new Point3d();
+                Point3dCollection startTickBase = new Point3dCollection();
 
                 Editor ed = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument.Editor;
                 JigPromptPointOptions jigOpts = new JigPromptPointOptions("\nİkinci Noktayı Gösteriniz:");
@@ -118,47 +118,47 @@ namespace App.Drawing
                 baseLine.StartPoint = firstPoint;
                 baseLine.EndPoint = secondPoint;
 
-                rndpt1 = Point3dExtensions.MoveTowards(firstPoint, secondPoint, 200 * DrawingSettings.PageWidth / 100, true);
-                rndpt2 = Point3dExtensions.MoveTowards(firstPoint, secondPoint, 300 * DrawingSettings.PageWidth / 100, true);
-                randompoint3dfor2 = Point3dExtensions.MoveTowards(secondPoint, firstPoint, 200 * DrawingSettings.PageWidth / 100, true);
-                randompoint3dfor2c = Point3dExtensions.MoveTowards(secondPoint, firstPoint, 300 * DrawingSettings.PageWidth / 100, true);
+                nearStartPoint = Point3dExtensions.MoveTowards(firstPoint, secondPoint, 200 * DrawingSettings.PageWidth / 100, true);
+                farStartPoint = Point3dExtensions.MoveTowards(firstPoint, secondPoint, 300 * DrawingSettings.PageWidth / 100, true);
+                nearEndPoint = Point3dExtensions.MoveTowards(secondPoint, firstPoint, 200 * DrawingSettings.PageWidth / 100, true);
+                farEndPoint = Point3dExtensions.MoveTowards(secondPoint, firstPoint, 300 * DrawingSettings.PageWidth / 100, true);
 
-                randompointcollection1 = new Point3dCollection();
-                randompointcollection1.Add(rndpt1);
-                randompointcollection1.Add(rndpt2);
+                startTickBase = new Point3dCollection();
+                startTickBase.Add(nearStartPoint);
+                startTickBase.Add(farStartPoint);
 
-                Point3dCollection ptcg1 = EntityExtensions.OffsetSegments(randompointcollection1, 150 * DrawingSettings.PageWidth / 100);
+                Point3dCollection startTickEnds = EntityExtensions.OffsetSegments(startTickBase, 150 * DrawingSettings.PageWidth / 100);
 
-                Point3dCollection ptcg2 = EntityExtensions.OffsetSegments(randompointcollection1, -150 * DrawingSettings.PageWidth / 100);
+                Point3dCollection startTickOtherEnds = EntityExtensions.OffsetSegments(startTickBase, -150 * DrawingSettings.PageWidth / 100);
 
-                sideLineTwo.StartPoint = ptcg1[0];
-                sideLineTwo.EndPoint = ptcg2[0];
+                startTickOne.StartPoint = startTickEnds[0];
+                startTickOne.EndPoint = startTickOtherEnds[0];
 
-                sideLineThree.StartPoint = ptcg1[1];
-                sideLineThree.EndPoint = ptcg2[1];
-                Point3dCollection ptcg3, ptcg4;
-                Point3dCollection randompointcollectionsolid = new Point3dCollection();
+                startTickTwo.StartPoint = startTickEnds[1];
+                startTickTwo.EndPoint = startTickOtherEnds[1];
+                Point3dCollection endTickEnds, endTickOtherEnds;
+                Point3dCollection endTickBase = new Point3dCollection();
 
-                randompointcollectionsolid.Add(randompoint3dfor2);
-                randompointcollectionsolid.Add(randompoint3dfor2c);
+                endTickBase.Add(nearEndPoint);
+                endTickBase.Add(farEndPoint);
 
-                ptcg3 = EntityExtensions.OffsetSegments(randompointcollectionsolid, 150 * DrawingSettings.PageWidth / 100);
+                endTickEnds = EntityExtensions.OffsetSegments(endTickBase, 150 * DrawingSettings.PageWidth / 100);
 
-                ptcg4 = EntityExtensions.OffsetSegments(randompointcollectionsolid, -150 * DrawingSettings.PageWidth / 100);
-                endTickOne.StartPoint = ptcg3[0];
-                endTickOne.EndPoint = ptcg4[0];
+                endTickOtherEnds = EntityExtensions.OffsetSegments(endTickBase, -150 * DrawingSettings.PageWidth / 100);
+                endTickOne.StartPoint = endTickEnds[0];
+                endTickOne.EndPoint = endTickOtherEnds[0];
 
-                diagonalLine.StartPoint = ptcg3[1];
-                diagonalLine.EndPoint = ptcg4[1];
+                endTickTwo.StartPoint = endTickEnds[1];
+                endTickTwo.EndPoint = endTickOtherEnds[1];
 
                 CadExtensions.SetLayer(baseLine, DrawingSettings.KeyTwentyOne);
-                CadExtensions.SetLayer(sideLineTwo, DrawingSettings.KeyTwentySeven);
+                CadExtensions.SetLayer(startTickOne, DrawingSettings.KeyTwentySeven);
 
-                CadExtensions.SetLayer(sideLineThree, DrawingSettings.KeyTwentySeven);
+                CadExtensions.SetLayer(startTickTwo, DrawingSettings.KeyTwentySeven);
 
                 CadExtensions.SetLayer(endTickOne, DrawingSettings.KeyTwentySeven);
 
-                CadExtensions.SetLayer(diagonalLine, DrawingSettings.KeyTwentySeven);
+                CadExtensions.SetLayer(endTickTwo, DrawingSettings.KeyTwentySeven);
                 return SamplerStatus.OK;
             }
 
@@ -239,12 +239,12 @@ namespace App.Drawing
             protected override SamplerStatus Sampler(JigPrompts prompts)
             {
 
-                Point3d pt3da;
-                Point3d pt3db;
-                Point3d pt3dc;
-                Point3dCollection pt3dadds1;
-                Point3dCollection pt3dadds2;
-                Point3dCollection pt3dnews;
+                Point3d midPoint;
+                Point3d lineStart;
+                Point3d breakStart;
+                Point3dCollection firstHalf;
+                Point3dCollection secondHalf;
+                Point3dCollection firstHalfOffset;
 
                 Editor ed = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument.Editor;
 
@@ -271,39 +271,39 @@ namespace App.Drawing
                 }
                 isSampling = true;
                 secondPoint = dres.Value;
-                pt3da = Point3dExtensions.MoveTowards(firstPoint, secondPoint, 0.5, false);
-                pt3db = Point3dExtensions.MoveTowards(firstPoint, secondPoint, -70 * DrawingSettings.PageWidth / 100, true);
-                pt3dc = Point3dExtensions.MoveTowards(pt3da, firstPoint, 34 * DrawingSettings.PageWidth / 100, true);
-                Point3d ptcoll = Point3dExtensions.MoveTowards(secondPoint, firstPoint, -70 * DrawingSettings.PageWidth / 100, true);
-                Point3d ptcoll2 = Point3dExtensions.MoveTowards(pt3da, secondPoint, 34 * DrawingSettings.PageWidth / 100, true);
-                pt3dadds1 = new Point3dCollection();
-                pt3dadds1.Add(pt3dc);
-                pt3dadds1.Add(pt3da);
+                midPoint = Point3dExtensions.MoveTowards(firstPoint, secondPoint, 0.5, false);
+                lineStart = Point3dExtensions.MoveTowards(firstPoint, secondPoint, -70 * DrawingSettings.PageWidth / 100, true);
+                breakStart = Point3dExtensions.MoveTowards(midPoint, firstPoint, 34 * DrawingSettings.PageWidth / 100, true);
+                Point3d lineEnd = Point3dExtensions.MoveTowards(secondPoint, firstPoint, -70 * DrawingSettings.PageWidth / 100, true);
+                Point3d breakEnd = Point3dExtensions.MoveTowards(midPoint, secondPoint, 34 * DrawingSettings.PageWidth / 100, true);
+                firstHalf = new Point3dCollection();
+                firstHalf.Add(breakStart);
+                firstHalf.Add(midPoint);
 
-                pt3dnews = EntityExtensions.OffsetSegments(pt3dadds1, 55 * DrawingSettings.PageWidth / 100);
+                firstHalfOffset = EntityExtensions.OffsetSegments(firstHalf, 55 * DrawingSettings.PageWidth / 100);
 
 
-                Point3d ptc3 = Point3dExtensions.MoveTowards(pt3dnews[0], pt3dnews[1], 0.5, false);
+                Point3d firstPeak = Point3dExtensions.MoveTowards(firstHalfOffset[0], firstHalfOffset[1], 0.5, false);
 
-                pt3dadds2 = new Point3dCollection();
-                pt3dadds2.Add(ptcoll2);
-                pt3dadds2.Add(pt3da);
+                secondHalf = new Point3dCollection();
+                secondHalf.Add(breakEnd);
+                secondHalf.Add(midPoint);
 
-                Point3dCollection pt3dnewsc = EntityExtensions.OffsetSegments(pt3dadds2, 55 * DrawingSettings.PageWidth / 100);
+                Point3dCollection secondHalfOffset = EntityExtensions.OffsetSegments(secondHalf, 55 * DrawingSettings.PageWidth / 100);
 
-                Point3d ptc3c = Point3dExtensions.MoveTowards(pt3dnewsc[0], pt3dnewsc[1], 0.5, false);
+                Point3d secondPeak = Point3dExtensions.MoveTowards(secondHalfOffset[0], secondHalfOffset[1], 0.5, false);
 
-                Polyline pl = new Polyline();
+                Polyline breakLine = new Polyline();
 
-                pl.AddVertexAt(0, CadExtensions.ToPoint2d(pt3db), 0, 0, 0);
-                pl.AddVertexAt(1, CadExtensions.ToPoint2d(pt3dc), 0, 0, 0);
-                pl.AddVertexAt(2, CadExtensions.ToPoint2d(ptc3), 0, 0, 0);
-                pl.AddVertexAt(3, CadExtensions.ToPoint2d(ptc3c), 0, 0, 0);
-                pl.AddVertexAt(4, CadExtensions.ToPoint2d(ptcoll2), 0, 0, 0);
-                pl.AddVertexAt(5, CadExtensions.ToPoint2d(ptcoll), 0, 0, 0);
+                breakLine.AddVertexAt(0, CadExtensions.ToPoint2d(lineStart), 0, 0, 0);
+                breakLine.AddVertexAt(1, CadExtensions.ToPoint2d(breakStart), 0, 0, 0);
+                breakLine.AddVertexAt(2, CadExtensions.ToPoint2d(firstPeak), 0, 0, 0);
+                breakLine.AddVertexAt(3, CadExtensions.ToPoint2d(secondPeak), 0, 0, 0);
+                breakLine.AddVertexAt(4, CadExtensions.ToPoint2d(breakEnd), 0, 0, 0);
+                breakLine.AddVertexAt(5, CadExtensions.ToPoint2d(lineEnd), 0, 0, 0);
 
                 arrowPolyline.Dispose();
-                arrowPolyline = pl;
+                arrowPolyline = breakLine;
                 CadExtensions.SetLayer(arrowPolyline, DrawingSettings.KeyTwentySeven);
                 return SamplerStatus.OK;
             }
@@ -404,15 +404,15 @@ namespace App.Drawing
             protected override SamplerStatus Sampler(JigPrompts prompts)
             {
 
-                double angr;
+                double normalizedAngle;
                 Database db;
                 Editor ed;
-                ObjectId j;
-                Point3d ptc1;
-                Point3d ptc1c;
-                Point3d ptc2;
-                Point3d ptc2c;
-                Point3dCollection pdd1;
+                ObjectId textStyleId;
+                Point3d startOuter;
+                Point3d endOuter;
+                Point3d startInner;
+                Point3d endInner;
+                Point3dCollection outerPoints;
                 Polyline pl1;
                 Polyline pl2;
 
@@ -440,9 +440,9 @@ namespace App.Drawing
                 baseLine.StartPoint = firstPoint;
                 baseLine.EndPoint = secondPoint;
                 baseLine.Color = Color.FromColorIndex(ColorMethod.ByColor, 252);
-                j = EntityHelpers.GetTextStyleId(db, TextUnit.Standard.ToString());
-                firstLabel.TextStyleId = j;
-                secondLabel.TextStyleId = j;
+                textStyleId = EntityHelpers.GetTextStyleId(db, TextUnit.Standard.ToString());
+                firstLabel.TextStyleId = textStyleId;
+                secondLabel.TextStyleId = textStyleId;
                 firstLabel.Oblique = 0;
                 secondLabel.Oblique = 0;
                 firstLabel.Justify = AttachmentPoint.BottomLeft;
@@ -461,37 +461,37 @@ namespace App.Drawing
                 rightPolyline.Dispose();
                 if ((Control.ModifierKeys & Keys.Control) == Keys.Control)
                 {
-                    ptc1 = Point3dExtensions.MoveTowards(firstPoint, secondPoint, -200 * DrawingSettings.PageWidth / 100, true);
-                    ptc2 = Point3dExtensions.MoveTowards(firstPoint, secondPoint, 200 * DrawingSettings.PageWidth / 100, true);
-                    ptc1c = Point3dExtensions.MoveTowards(secondPoint, firstPoint, -200 * DrawingSettings.PageWidth / 100, true);
-                    ptc2c = Point3dExtensions.MoveTowards(secondPoint, firstPoint, 200 * DrawingSettings.PageWidth / 100, true);
-                    pdd1 = new Point3dCollection();
+                    startOuter = Point3dExtensions.MoveTowards(firstPoint, secondPoint, -200 * DrawingSettings.PageWidth / 100, true);
+                    startInner = Point3dExtensions.MoveTowards(firstPoint, secondPoint, 200 * DrawingSettings.PageWidth / 100, true);
+                    endOuter = Point3dExtensions.MoveTowards(secondPoint, firstPoint, -200 * DrawingSettings.PageWidth / 100, true);
+                    endInner = Point3dExtensions.MoveTowards(secondPoint, firstPoint, 200 * DrawingSettings.PageWidth / 100, true);
+                    outerPoints = new Point3dCollection();
 
-                    pdd1.Add(ptc1);
+                    outerPoints.Add(startOuter);
 
-                    pdd1.Add(ptc1c);
-                    Point3dCollection pdd = EntityExtensions.OffsetSegments(pdd1, 500 * DrawingSettings.PageWidth / 100);
+                    outerPoints.Add(endOuter);
+                    Point3dCollection outerOffsets = EntityExtensions.OffsetSegments(outerPoints, 500 * DrawingSettings.PageWidth / 100);
                     pl1 = new Polyline();
-                    pl1.AddVertexAt(0, CadExtensions.ToPoint2d(pdd[0]), 0, 30 * DrawingSettings.PageWidth / 100, 30 * DrawingSettings.PageWidth / 100);
-                    pl1.AddVertexAt(1, CadExtensions.ToPoint2d(ptc1), 0, 30 * DrawingSettings.PageWidth / 100, 30 * DrawingSettings.PageWidth / 100);
-                    pl1.AddVertexAt(2, CadExtensions.ToPoint2d(ptc2), 0, 30 * DrawingSettings.PageWidth / 100, 30 * DrawingSettings.PageWidth / 100);
+                    pl1.AddVertexAt(0, CadExtensions.ToPoint2d(outerOffsets[0]), 0, 30 * DrawingSettings.PageWidth / 100, 30 * DrawingSettings.PageWidth / 100);
+                    pl1.AddVertexAt(1, CadExtensions.ToPoint2d(startOuter), 0, 30 * DrawingSettings.PageWidth / 100, 30 * DrawingSettings.PageWidth / 100);
+                    pl1.AddVertexAt(2, CadExtensions.ToPoint2d(startInner), 0, 30 * DrawingSettings.PageWidth / 100, 30 * DrawingSettings.PageWidth / 100);
 
                     pl2 = new Polyline();
-                    pl2.AddVertexAt(0, CadExtensions.ToPoint2d(pdd[1]), 0, 30 * DrawingSettings.PageWidth / 100, 30 * DrawingSettings.PageWidth / 100);
-                    pl2.AddVertexAt(1, CadExtensions.ToPoint2d(ptc1c), 0, 30 * DrawingSettings.PageWidth / 100, 30 * DrawingSettings.PageWidth / 100);
-                    pl2.AddVertexAt(2, CadExtensions.ToPoint2d(ptc2c), 0, 30 * DrawingSettings.PageWidth / 100, 30 * DrawingSettings.PageWidth / 100);
+                    pl2.AddVertexAt(0, CadExtensions.ToPoint2d(outerOffsets[1]), 0, 30 * DrawingSettings.PageWidth / 100, 30 * DrawingSettings.PageWidth / 100);
+                    pl2.AddVertexAt(1, CadExtensions.ToPoint2d(endOuter), 0, 30 * DrawingSettings.PageWidth / 100, 30 * DrawingSettings.PageWidth / 100);
+                    pl2.AddVertexAt(2, CadExtensions.ToPoint2d(endInner), 0, 30 * DrawingSettings.PageWidth / 100, 30 * DrawingSettings.PageWidth / 100);
                     leftPolyline = pl1;
                     rightPolyline = pl2;
                     CadExtensions.SetLayer(leftPolyline, DrawingSettings.KeyTwentyFive);
                     CadExtensions.SetLayer(rightPolyline, DrawingSettings.KeyTwentyFive);
 
-                    angr = GeometryExtensions.GetNormalizedAngle(baseLine);
-                    if (angr > Math.PI / 2.0 && angr < Math.PI)
+                    normalizedAngle = GeometryExtensions.GetNormalizedAngle(baseLine);
+                    if (normalizedAngle > Math.PI / 2.0 && normalizedAngle < Math.PI)
                     {
                         firstLabel.Rotation = GeometryExtensions.GetNormalizedAngle(baseLine) + Math.PI;
                         secondLabel.Rotation = GeometryExtensions.GetNormalizedAngle(baseLine) + Math.PI;
                     }
-                    else if (angr > Math.PI * 3 / 2)
+                    else if (normalizedAngle > Math.PI * 3 / 2)
                     {
                         firstLabel.Rotation = GeometryExtensions.GetNormalizedAngle(baseLine) + Math.PI;
                         secondLabel.Rotation = GeometryExtensions.GetNormalizedAngle(baseLine) + Math.PI;
@@ -502,77 +502,77 @@ namespace App.Drawing
                         secondLabel.Rotation = GeometryExtensions.GetNormalizedAngle(baseLine);
                     }
 
-                    double abc = baseLine.Angle;
-                    double xyz, lll;
-                    if (abc > Math.PI / 2 && abc <= Math.PI * 3 / 2)
+                    double lineAngle = baseLine.Angle;
+                    double side, offsetFactor;
+                    if (lineAngle > Math.PI / 2 && lineAngle <= Math.PI * 3 / 2)
                     {
-                        xyz = -1;
-                        lll = 5;
+                        side = -1;
+                        offsetFactor = 5;
                     }
                     else
                     {
-                        xyz = 1;
-                        lll = 1;
+                        side = 1;
+                        offsetFactor = 1;
                     }
-                    Point3dCollection c1 = new Point3dCollection();
+                    Point3dCollection linePoints = new Point3dCollection();
                     {
 
-                        c1.Add(firstPoint);
+                        linePoints.Add(firstPoint);
 
-                        c1.Add(secondPoint);
+                        linePoints.Add(secondPoint);
                     }
-                    Point3dCollection lpt7 = EntityExtensions.OffsetSegments(c1, (lll * 100) * DrawingSettings.PageWidth / 100);
+                    Point3dCollection offsetPoints = EntityExtensions.OffsetSegments(linePoints, (offsetFactor * 100) * DrawingSettings.PageWidth / 100);
 
-                    Point3d pt9 = Point3dExtensions.MoveTowards(lpt7[0], lpt7[1], -(100 * xyz * 1) * DrawingSettings.PageWidth / 100, true);
+                    Point3d firstLabelPoint = Point3dExtensions.MoveTowards(offsetPoints[0], offsetPoints[1], -(100 * side * 1) * DrawingSettings.PageWidth / 100, true);
 
-                    Point3d pt10 = Point3dExtensions.MoveTowards(lpt7[1], lpt7[0], (100 * xyz * 1) * DrawingSettings.PageWidth / 100, true);
-                    if (angr > Math.PI / 2 && angr <= Math.PI * 3 / 2)
+                    Point3d secondLabelPoint = Point3dExtensions.MoveTowards(offsetPoints[1], offsetPoints[0], (100 * side * 1) * DrawingSettings.PageWidth / 100, true);
+                    if (normalizedAngle > Math.PI / 2 && normalizedAngle <= Math.PI * 3 / 2)
                     {
-                        firstLabel.Position = pt9;
-                        secondLabel.Position = pt10;
-                        firstLabel.AlignmentPoint = pt9;
-                        secondLabel.AlignmentPoint = pt10;
+                        firstLabel.Position = firstLabelPoint;
+                        secondLabel.Position = secondLabelPoint;
+                        firstLabel.AlignmentPoint = firstLabelPoint;
+                        secondLabel.AlignmentPoint = secondLabelPoint;
 
                     }
                     else
                     {
 
-                        firstLabel.Position = pt9;
-                        secondLabel.Position = pt10;
-                        firstLabel.AlignmentPoint = pt9;
-                        secondLabel.AlignmentPoint = pt10;
+                        firstLabel.Position = firstLabelPoint;
+                        secondLabel.Position = secondLabelPoint;
+                        firstLabel.AlignmentPoint = firstLabelPoint;
+                        secondLabel.AlignmentPoint = secondLabelPoint;
 
                     }
                 }
                 else
                 {
-                    Point3d pd1 = Point3dExtensions.MoveTowards(firstPoint, secondPoint, -(200 * DrawingSettings.PageWidth / 100), true);
+                    Point3d shortStartOuter = Point3dExtensions.MoveTowards(firstPoint, secondPoint, -(200 * DrawingSettings.PageWidth / 100), true);
 
-                    Point3d pd2 = Point3dExtensions.MoveTowards(firstPoint, secondPoint, (200 * DrawingSettings.PageWidth / 100), true);
+                    Point3d shortStartInner = Point3dExtensions.MoveTowards(firstPoint, secondPoint, (200 * DrawingSettings.PageWidth / 100), true);
 
-                    Point3d pd3 = Point3dExtensions.MoveTowards(secondPoint, firstPoint, -(200 * DrawingSettings.PageWidth / 100), true);
+                    Point3d shortEndOuter = Point3dExtensions.MoveTowards(secondPoint, firstPoint, -(200 * DrawingSettings.PageWidth / 100), true);
 
-                    Point3d pd4 = Point3dExtensions.MoveTowards(secondPoint, firstPoint, (200 * DrawingSettings.PageWidth / 100), true);
+                    Point3d shortEndInner = Point3dExtensions.MoveTowards(secondPoint, firstPoint, (200 * DrawingSettings.PageWidth / 100), true);
                     pl1 = new Polyline();
-                    pl1.AddVertexAt(0, CadExtensions.ToPoint2d(pd1), 0, 30 * DrawingSettings.PageWidth / 100, 30 * DrawingSettings.PageWidth / 100);
+                    pl1.AddVertexAt(0, CadExtensions.ToPoint2d(shortStartOuter), 0, 30 * DrawingSettings.PageWidth / 100, 30 * DrawingSettings.PageWidth / 100);
 
-                    pl1.AddVertexAt(1, CadExtensions.ToPoint2d(pd2), 0, 30 * DrawingSettings.PageWidth / 100, 30 * DrawingSettings.PageWidth / 100);
+                    pl1.AddVertexAt(1, CadExtensions.ToPoint2d(shortStartInner), 0, 30 * DrawingSettings.PageWidth / 100, 30 * DrawingSettings.PageWidth / 100);
                     pl2 = new Polyline();
-                    pl2.AddVertexAt(0, CadExtensions.ToPoint2d(pd3), 0, 30 * DrawingSettings.PageWidth / 100, 30 * DrawingSettings.PageWidth / 100);
+                    pl2.AddVertexAt(0, CadExtensions.ToPoint2d(shortEndOuter), 0, 30 * DrawingSettings.PageWidth / 100, 30 * DrawingSettings.PageWidth / 100);
 
-                    pl2.AddVertexAt(1, CadExtensions.ToPoint2d(pd4), 0, 30 * DrawingSettings.PageWidth / 100, 30 * DrawingSettings.PageWidth / 100);
+                    pl2.AddVertexAt(1, CadExtensions.ToPoint2d(shortEndInner), 0, 30 * DrawingSettings.PageWidth / 100, 30 * DrawingSettings.PageWidth / 100);
                     leftPolyline = pl1;
                     rightPolyline = pl2;
                     CadExtensions.SetLayer(leftPolyline, DrawingSettings.KeyTwentyFive);
                     CadExtensions.SetLayer(rightPolyline, DrawingSettings.KeyTwentyFive);
 
-                    angr = GeometryExtensions.GetNormalizedAngle(baseLine);
-                    if (angr > Math.PI / 2.0 && angr < Math.PI)
+                    normalizedAngle = GeometryExtensions.GetNormalizedAngle(baseLine);
+                    if (normalizedAngle > Math.PI / 2.0 && normalizedAngle < Math.PI)
                     {
                         firstLabel.Rotation = GeometryExtensions.GetNormalizedAngle(baseLine) + Math.PI;
                         secondLabel.Rotation = GeometryExtensions.GetNormalizedAngle(baseLine) + Math.PI;
                     }
-                    else if (angr > Math.PI * 3 / 2)
+                    else if (normalizedAngle > Math.PI * 3 / 2)
                     {
                         firstLabel.Rotation = GeometryExtensions.GetNormalizedAngle(baseLine) + Math.PI;
                         secondLabel.Rotation = GeometryExtensions.GetNormalizedAngle(baseLine) + Math.PI;
@@ -582,32 +582,32 @@ namespace App.Drawing
                         firstLabel.Rotation = GeometryExtensions.GetNormalizedAngle(baseLine);
                         secondLabel.Rotation = GeometryExtensions.GetNormalizedAngle(baseLine);
                     }
-                    double abc = baseLine.Angle;
-                    double xyz;
-                    if (abc > Math.PI / 2 && abc <= Math.PI * 3 / 2)
+                    double lineAngle = baseLine.Angle;
+                    double side;
+                    if (lineAngle > Math.PI / 2 && lineAngle <= Math.PI * 3 / 2)
                     {
-                        xyz = -1;
+                        side = -1;
                     }
                     else
                     {
-                        xyz = 1;
+                        side = 1;
                     }
-                    Point3dCollection c1 = new Point3dCollection();
+                    Point3dCollection linePoints = new Point3dCollection();
                     {
 
-                        c1.Add(firstPoint);
+                        linePoints.Add(firstPoint);
 
-                        c1.Add(secondPoint);
+                        linePoints.Add(secondPoint);
                     }
-                    Point3dCollection lpt7 = EntityExtensions.OffsetSegments(c1, (xyz * 100) * DrawingSettings.PageWidth / 100);
+                    Point3dCollection offsetPoints = EntityExtensions.OffsetSegments(linePoints, (side * 100) * DrawingSettings.PageWidth / 100);
 
-                    Point3d pt9 = Point3dExtensions.MoveTowards(lpt7[0], lpt7[1], -(100 * xyz * 1) * DrawingSettings.PageWidth / 100, true);
+                    Point3d firstLabelPoint = Point3dExtensions.MoveTowards(offsetPoints[0], offsetPoints[1], -(100 * side * 1) * DrawingSettings.PageWidth / 100, true);
 
-                    Point3d pt10 = Point3dExtensions.MoveTowards(lpt7[1], lpt7[0], (100 * xyz * 1) * DrawingSettings.PageWidth / 100, true);
-                    firstLabel.Position = pt9;
-                    secondLabel.Position = pt10;
-                    firstLabel.AlignmentPoint = pt9;
-                    secondLabel.AlignmentPoint = pt10;
+                    Point3d secondLabelPoint = Point3dExtensions.MoveTowards(offsetPoints[1], offsetPoints[0], (100 * side * 1) * DrawingSettings.PageWidth / 100, true);
+                    firstLabel.Position = firstLabelPoint;
+                    secondLabel.Position = secondLabelPoint;
+                    firstLabel.AlignmentPoint = firstLabelPoint;
+                    secondLabel.AlignmentPoint = secondLabelPoint;
                 }
                 return SamplerStatus.OK;
             }

@@ -31,9 +31,9 @@ namespace App.Drawing
                 {
                     JigPromptPointOptions jigPromptOptions = new JigPromptPointOptions(StringTable.Get(4844));
                     jigPromptOptions.UserInputControls = UserInputControls.Accept3dCoordinates;
-                    PromptPointResult txtRes = e.AcquirePoint(jigPromptOptions);
-                    lastPoint = txtRes.Value;
-                    if (txtRes.Status == PromptStatus.Cancel) return SamplerStatus.Cancel;
+                    PromptPointResult pointResult = e.AcquirePoint(jigPromptOptions);
+                    lastPoint = pointResult.Value;
+                    if (pointResult.Status == PromptStatus.Cancel) return SamplerStatus.Cancel;
                     textEntity.Position = lastPoint;
                 }
                 textEntity.AlignmentPoint = lastPoint;
@@ -80,9 +80,9 @@ namespace App.Drawing
                     vertices = new List<Point3d>();
                     PromptPointOptions pointOpts = new PromptPointOptions(StringTable.Get(4852));
                     pointOpts.AllowNone = true;
-                    PromptPointResult txtRes = editor.GetPoint(pointOpts);
-                    if (txtRes.Status != PromptStatus.OK) { editor.WriteMessage(StringTable.Get(2432)); return; }
-                    firstCorner = txtRes.Value;
+                    PromptPointResult pointResult = editor.GetPoint(pointOpts);
+                    if (pointResult.Status != PromptStatus.OK) { editor.WriteMessage(StringTable.Get(2432)); return; }
+                    firstCorner = pointResult.Value;
                     PromptResult promptResult = editor.Drag(this);
                     if (promptResult.Status == PromptStatus.OK && outline.NumberOfVertices > 0)
                     {
@@ -109,9 +109,9 @@ namespace App.Drawing
                     jigPromptOptions.UserInputControls = (UserInputControls.Accept3dCoordinates | UserInputControls.NullResponseAccepted | UserInputControls.NoNegativeResponseAccepted);
                     jigPromptOptions.UseBasePoint = true;
                     jigPromptOptions.BasePoint = firstCorner;
-                    PromptPointResult txtRes = e.AcquirePoint(jigPromptOptions);
-                    if (txtRes.Status != PromptStatus.OK) { editor.WriteMessage(StringTable.Get(2268)); return SamplerStatus.Cancel; }
-                    secondCorner = txtRes.Value;
+                    PromptPointResult pointResult = e.AcquirePoint(jigPromptOptions);
+                    if (pointResult.Status != PromptStatus.OK) { editor.WriteMessage(StringTable.Get(2268)); return SamplerStatus.Cancel; }
+                    secondCorner = pointResult.Value;
 
                     Point3d maxpoint = new Point3d();
                     Point3d minpoint = new Point3d();
@@ -151,8 +151,8 @@ namespace App.Drawing
                         oppositePoint = new Point3d(minpoint.X, sidePoint.Y, firstCorner.Z);
                     }
 
-                    int cirNum = ValueExtensions.ToInt(firstCorner.DistanceTo(secondCorner));
-                    if (cirNum > 50)
+                    int diagonalLength = ValueExtensions.ToInt(firstCorner.DistanceTo(secondCorner));
+                    if (diagonalLength > 50)
                     {
                         //把每条边都进行等分
                         List<Point3d> topLine = (Point3dExtensions.GetPointsAlongLine(maxpoint, minpoint, DrawingSettings.MaxWidth * DrawingSettings.PageWidth / 100, 90, 110));
@@ -283,12 +283,12 @@ namespace App.Drawing
                         jigPromptOptions.UseBasePoint = true;
                         jigPromptOptions.BasePoint = placedPoints[placedPoints.Count - 1];
                     }
-                    PromptPointResult txtRes = e.AcquirePoint(jigPromptOptions);
-                    if (txtRes.Status == PromptStatus.Cancel) { isRunning = false; editor.WriteMessage(StringTable.Get(2268)); return SamplerStatus.Cancel; }
-                    if (txtRes.Status == PromptStatus.OK)
+                    PromptPointResult pointResult = e.AcquirePoint(jigPromptOptions);
+                    if (pointResult.Status == PromptStatus.Cancel) { isRunning = false; editor.WriteMessage(StringTable.Get(2268)); return SamplerStatus.Cancel; }
+                    if (pointResult.Status == PromptStatus.OK)
                     {
                         isRunning = true;
-                        lastClick = txtRes.Value;
+                        lastClick = pointResult.Value;
 
                         Point2d min, max;
                         if ((Control.ModifierKeys & Keys.Control) == Keys.Control)
@@ -367,10 +367,10 @@ namespace App.Drawing
                     previewPolyline = new Polyline();
                     JigPromptPointOptions jigPromptOptions = new JigPromptPointOptions(StringTable.Get(2160));
                     jigPromptOptions.UserInputControls = UserInputControls.Accept3dCoordinates;
-                    PromptPointResult txtRes = e.AcquirePoint(jigPromptOptions);
+                    PromptPointResult pointResult = e.AcquirePoint(jigPromptOptions);
 
-                    startPoint = txtRes.Value;
-                    if (txtRes.Status == PromptStatus.Cancel) return SamplerStatus.Cancel;
+                    startPoint = pointResult.Value;
+                    if (pointResult.Status == PromptStatus.Cancel) return SamplerStatus.Cancel;
                     double scaleFactor = DrawingSettings.PageWidth / 100d;
                     double baseX = startPoint.X;
                     double baseY = startPoint.Y;
@@ -493,14 +493,14 @@ namespace App.Drawing
                     jigPromptOptions.UserInputControls = (UserInputControls.Accept3dCoordinates | UserInputControls.NullResponseAccepted | UserInputControls.NoNegativeResponseAccepted);
                     jigPromptOptions.UseBasePoint = true;
                     jigPromptOptions.BasePoint = points[points.Count - 1];
-                    PromptPointResult txtRes = e.AcquirePoint(jigPromptOptions);
-                    if (txtRes.Status == PromptStatus.Cancel) { editor.WriteMessage(StringTable.Get(2268)); isPointAccepted = false; isCollecting = false; return SamplerStatus.Cancel; }
+                    PromptPointResult pointResult = e.AcquirePoint(jigPromptOptions);
+                    if (pointResult.Status == PromptStatus.Cancel) { editor.WriteMessage(StringTable.Get(2268)); isPointAccepted = false; isCollecting = false; return SamplerStatus.Cancel; }
                     Polyline preview;
-                    if (txtRes.Status == PromptStatus.OK)
+                    if (pointResult.Status == PromptStatus.OK)
                     {
                         isCollecting = true;
                         isPointAccepted = true;
-                        cursorPoint = txtRes.Value;
+                        cursorPoint = pointResult.Value;
                         preview = new Polyline();
                     }
                     else
@@ -533,10 +533,10 @@ namespace App.Drawing
             Point3d firstPoint;
             Point3d secondPoint;
             Line baseLine;
-            Line sideLineTwo;
-            Line sideLineThree;
+            Line startTickOne;
+            Line startTickTwo;
             Line endTickOne;
-            Line diagonalLine;
+            Line endTickTwo;
             bool isActive;
         }
     }
