@@ -50,9 +50,7 @@ namespace App.Drawing
                     if (pPtRes.Status == PromptStatus.Cancel) return;
                     insertionPoint = pPtRes.Value;
 
-                    ObjectId blkRecId = ObjectId.Null;
-
-                    blkRecId = EntityHelpers.AddText(db, DrawingSettings.LastMessage, Config.StringTable.Get(104), 300, AttachmentPoint.BottomLeft, 0, 0, insertionPoint, ((TextUnit)1).ToString(), 0.7);
+                    EntityHelpers.AddText(db, DrawingSettings.LastMessage, Config.StringTable.Get(104), 300, AttachmentPoint.BottomLeft, 0, 0, insertionPoint, TextUnit.HZ.ToString(), 0.7);
 
 
                 }
@@ -110,11 +108,11 @@ namespace App.Drawing
                                 if (pts[i].X > pts[i - 1].X)
                                 {
                                     double hs = CadExtensions.MeasureTextWidth(DrawingSettings.LastMessage, DrawingSettings.PageWidth * 3, 0.7);
-                                    ObjectId lnLineId = EntityHelpers.AddText(db, DrawingSettings.LastMessage, Config.StringTable.Get(104), (DrawingSettings.PageWidth * 3), AttachmentPoint.BottomLeft, 0, 0, new Point3d(pts[i].X - (hs * DrawingSettings.PageWidth / 100), pts[i].Y + (30 * DrawingSettings.PageWidth / 100), 0), Config.StringTable.Get(2172), 0.7);
+                                    EntityHelpers.AddText(db, DrawingSettings.LastMessage, Config.StringTable.Get(104), (DrawingSettings.PageWidth * 3), AttachmentPoint.BottomLeft, 0, 0, new Point3d(pts[i].X - (hs * DrawingSettings.PageWidth / 100), pts[i].Y + (30 * DrawingSettings.PageWidth / 100), 0), Config.StringTable.Get(2172), 0.7);
                                 }
                                 else
                                 {
-                                    ObjectId lnLineId = EntityHelpers.AddText(db, DrawingSettings.LastMessage, Config.StringTable.Get(104), (DrawingSettings.PageWidth * 3), AttachmentPoint.BottomLeft, 0, 0, new Point3d(pts[i].X, pts[i].Y + (30 * DrawingSettings.PageWidth / 100), 0), Config.StringTable.Get(2172), 0.7);
+                                    EntityHelpers.AddText(db, DrawingSettings.LastMessage, Config.StringTable.Get(104), (DrawingSettings.PageWidth * 3), AttachmentPoint.BottomLeft, 0, 0, new Point3d(pts[i].X, pts[i].Y + (30 * DrawingSettings.PageWidth / 100), 0), Config.StringTable.Get(2172), 0.7);
                                 }
                                 return;
 
@@ -125,11 +123,11 @@ namespace App.Drawing
                                 {
 
                                     double hs = CadExtensions.MeasureTextWidth(DrawingSettings.LastMessage, DrawingSettings.PageWidth * 3, 0.7);
-                                    ObjectId lnLineId = EntityHelpers.AddText(db, DrawingSettings.LastMessage, Config.StringTable.Get(104), (DrawingSettings.PageWidth * 3), AttachmentPoint.BottomLeft, 0, Math.PI / 2, new Point3d(pts[i].X - (30 * DrawingSettings.PageWidth / 100), pts[i].Y - (hs * DrawingSettings.PageWidth / 100), 0), Config.StringTable.Get(2172), 0.7);
+                                    EntityHelpers.AddText(db, DrawingSettings.LastMessage, Config.StringTable.Get(104), (DrawingSettings.PageWidth * 3), AttachmentPoint.BottomLeft, 0, Math.PI / 2, new Point3d(pts[i].X - (30 * DrawingSettings.PageWidth / 100), pts[i].Y - (hs * DrawingSettings.PageWidth / 100), 0), Config.StringTable.Get(2172), 0.7);
                                 }
                                 else
                                 {
-                                    ObjectId lnLineId = EntityHelpers.AddText(db, DrawingSettings.LastMessage, Config.StringTable.Get(104), (DrawingSettings.PageWidth * 3), AttachmentPoint.BottomLeft, 0, Math.PI / 2, new Point3d(pts[i].X - (30 * DrawingSettings.PageWidth / 100), pts[i].Y, 0), Config.StringTable.Get(2172), 0.7);
+                                    EntityHelpers.AddText(db, DrawingSettings.LastMessage, Config.StringTable.Get(104), (DrawingSettings.PageWidth * 3), AttachmentPoint.BottomLeft, 0, Math.PI / 2, new Point3d(pts[i].X - (30 * DrawingSettings.PageWidth / 100), pts[i].Y, 0), Config.StringTable.Get(2172), 0.7);
                                 }
                                 return;
                             }
@@ -282,8 +280,8 @@ namespace App.Drawing
                     double txtWdh = 1000;
                     using (Transaction txttr = txtId.Database.TransactionManager.StartTransaction())
                     {
-                        DBText T = txtId.GetObject(OpenMode.ForRead) as DBText;
-                        txtWdh = T.GeometricExtents.MaxPoint.X - T.GeometricExtents.MinPoint.X;
+                        DBText text = txtId.GetObject(OpenMode.ForRead) as DBText;
+                        txtWdh = text.GeometricExtents.MaxPoint.X - text.GeometricExtents.MinPoint.X;
                         txttr.Commit();
                     }
 
@@ -296,15 +294,15 @@ namespace App.Drawing
                     double quotetxtAxis = (DrawingSettings.PageWidth / 100) * 30;
                     if (ValueExtensions.MatchesStoredPattern(DrawingSettings.LastMessage))
                     {
-                        ObjectId rettaId = EntityHelpers.AddPolyline(db, Config.StringTable.Get(140), new Point3d(insertionPoint.X - quotetxtlhd, insertionPoint.Y - quoteblockLength, 0), new Point3d(insertionPoint.X + txtWdh + quoteLengthExt, insertionPoint.Y - quoteblockLength, 0), quotetxtAxis, quotetxtAxis);
+                        EntityHelpers.AddPolyline(db, Config.StringTable.Get(140), new Point3d(insertionPoint.X - quotetxtlhd, insertionPoint.Y - quoteblockLength, 0), new Point3d(insertionPoint.X + txtWdh + quoteLengthExt, insertionPoint.Y - quoteblockLength, 0), quotetxtAxis, quotetxtAxis);
                     }
                     else
                     {
-                        ObjectId rettaId = EntityHelpers.AddPolyline(db, Config.StringTable.Get(140), new Point3d(insertionPoint.X - quotetxtlhd, insertionPoint.Y - quoteblockLength, 0), new Point3d(insertionPoint.X + txtWdh + (quoteLengthExt * 0.7), insertionPoint.Y - quoteblockLength, 0), quotetxtAxis, quotetxtAxis);
+                        EntityHelpers.AddPolyline(db, Config.StringTable.Get(140), new Point3d(insertionPoint.X - quotetxtlhd, insertionPoint.Y - quoteblockLength, 0), new Point3d(insertionPoint.X + txtWdh + (quoteLengthExt * 0.7), insertionPoint.Y - quoteblockLength, 0), quotetxtAxis, quotetxtAxis);
 
                     }
-                    ObjectId testoId = EntityHelpers.AddText(db, Config.StringTable.Get(2188), Config.StringTable.Get(96), ((DrawingSettings.PageWidth / 100) * DrawingSettings.DpiValue), AttachmentPoint.BottomLeft, 0, 0, new Point3d(insertionPoint.X, insertionPoint.Y - quoteblockHeight - (DrawingSettings.PageWidth / 100) * DrawingSettings.DpiValue, 0), Config.StringTable.Get(64), 0.7);
-                    ObjectId testoCIPFId = EntityHelpers.AddText(db, Config.StringTable.Get(2192) + ((int)DrawingSettings.PageWidth).ToString(), Config.StringTable.Get(96), ((DrawingSettings.PageWidth / 100) * DrawingSettings.DpiValue), AttachmentPoint.BottomLeft, 0, 0, new Point3d(insertionPoint.X + txtWdh + quoteblockAxis, insertionPoint.Y, 0), Config.StringTable.Get(64), 0.7);
+                    EntityHelpers.AddText(db, Config.StringTable.Get(2188), Config.StringTable.Get(96), ((DrawingSettings.PageWidth / 100) * DrawingSettings.DpiValue), AttachmentPoint.BottomLeft, 0, 0, new Point3d(insertionPoint.X, insertionPoint.Y - quoteblockHeight - (DrawingSettings.PageWidth / 100) * DrawingSettings.DpiValue, 0), Config.StringTable.Get(64), 0.7);
+                    EntityHelpers.AddText(db, Config.StringTable.Get(2192) + ((int)DrawingSettings.PageWidth).ToString(), Config.StringTable.Get(96), ((DrawingSettings.PageWidth / 100) * DrawingSettings.DpiValue), AttachmentPoint.BottomLeft, 0, 0, new Point3d(insertionPoint.X + txtWdh + quoteblockAxis, insertionPoint.Y, 0), Config.StringTable.Get(64), 0.7);
                 }
             }
         }
