@@ -228,9 +228,9 @@ namespace App.Drawing
 
 		public void ClearItems()
 		{
-			for (int num = Controls.Count - 1; num >= 2; num--)
+			for (int index = Controls.Count - 1; index >= 2; index--)
 			{
-				Controls.RemoveAt(num);
+				Controls.RemoveAt(index);
 			}
 		}
 
@@ -253,35 +253,35 @@ namespace App.Drawing
 
 		private int GetContentHeight(bool includeCollapsed = false)
 		{
-			int num = 0;
+			int height = 0;
 			int index = 1;
 			if (!Config.StringTable.GetFlag(1112))
 			{
-				num = headerHeight;
+				height = headerHeight;
 				if (GetState() != SectionState.Expanded && !(GetState() == SectionState.Collapsed && includeCollapsed))
 				{
-					return num;
+					return height;
 				}
-				num += headerLine.Height;
+				height += headerLine.Height;
 				index = 2;
 			}
 			while (index < Controls.Count)
 			{
 				if (Controls[index] is AccordionItem)
 				{
-					num += itemHeight;
+					height += itemHeight;
 				}
 				else if (Controls[index] is AccordionSection section)
 				{
-					num += section.GetContentHeight();
+					height += section.GetContentHeight();
 				}
 				else if (Controls[index] is Label label && label.Text != string.Empty)
 				{
-					num += 12;
+					height += 12;
 				}
 				index++;
 			}
-			return num;
+			return height;
 		}
 
 		public void LayoutItems()
@@ -290,34 +290,34 @@ namespace App.Drawing
 			{
 				return;
 			}
-			int num = headerHeight;
+			int height = headerHeight;
 			header.Top = 0;
 			if (GetState() == SectionState.Expanded)
 			{
-				num += headerLine.Height;
+				height += headerLine.Height;
 				headerLine.Top = headerHeight;
 				for (int i = 2; i < Controls.Count; i++)
 				{
 					if (Controls[i] is AccordionItem item)
 					{
-						item.Top = num;
-						num += itemHeight;
+						item.Top = height;
+						height += itemHeight;
 					}
 					else if (Controls[i] is AccordionSection section)
 					{
-						section.Top = num;
+						section.Top = height;
 						section.LayoutItems();
-						num += section.GetContentHeight();
+						height += section.GetContentHeight();
 					}
 					else if (Controls[i] is Label label && label.Text != string.Empty)
 					{
-						num += 5;
-						label.Top = num;
-						num += 7;
+						height += 5;
+						label.Top = height;
+						height += 7;
 					}
 				}
 			}
-			Height = num;
+			Height = height;
 		}
 
 		public void RaiseSectionClicked(object sender, MouseEventArgs e)

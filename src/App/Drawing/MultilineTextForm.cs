@@ -7,8 +7,6 @@ using Autodesk.AutoCAD.EditorInput;
 using Autodesk.AutoCAD.ApplicationServices;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Geometry;
-using Acap = Autodesk.AutoCAD.ApplicationServices.Application;
-using rtph = Autodesk.AutoCAD.Runtime.Exception;
 
 namespace App.Drawing
 {
