@@ -39,7 +39,7 @@ namespace BELTENIA.Tests
         // The settings files beside the plug-in, put back after the test.
         private static void KeepingSettings(Action test)
         {
-            string ini = Path.Combine(DrawingSettings.HeaderText, "Config.ini"), layers = Path.Combine(DrawingSettings.HeaderText, "Layers.txt");
+            string ini = Path.Combine(DrawingSettings.SettingsFolder, "Config.ini"), layers = Path.Combine(DrawingSettings.SettingsFolder, "Layers.txt");
             byte[] iniBytes = File.ReadAllBytes(ini), layerBytes = File.ReadAllBytes(layers);
             try
             {
@@ -87,7 +87,7 @@ namespace BELTENIA.Tests
                     "DIALOG click textColor", "DIALOG color=3", "DIALOG click OK",
                     "DIALOG click textLinetype", "DIALOG linetype=Continuous", "DIALOG click OK",
                     "DIALOG comboLineweight=030", "DIALOG click button1", "DIALOG click button1");
-                Assert.Contains("新层,Continuous,3,030,True,", File.ReadAllText(Path.Combine(DrawingSettings.HeaderText, "Layers.txt")));
+                Assert.Contains("新层,Continuous,3,030,True,", File.ReadAllText(Path.Combine(DrawingSettings.SettingsFolder, "Layers.txt")));
             });
         }
 
@@ -99,7 +99,7 @@ namespace BELTENIA.Tests
         {
             KeepingSettings(() =>
             {
-                string layers = Path.Combine(DrawingSettings.HeaderText, "Layers.txt");
+                string layers = Path.Combine(DrawingSettings.SettingsFolder, "Layers.txt");
                 string[] before = File.ReadAllLines(layers);
                 HostRun.Run("EIJBSHZH", "DIALOG click " + menuItem, "DIALOG click button2", "DIALOG click button1");
                 Assert.Equal(before, File.ReadAllLines(layers));

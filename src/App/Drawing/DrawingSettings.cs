@@ -35,9 +35,9 @@ namespace App.Drawing
 
         public static int DefaultRows;
 
-        public static string HeaderText;
+        public static string SettingsFolder;
 
-        public static string FooterText;
+        public static string ConfigFileName;
 
         public static string UnlicensedMessage;
 
@@ -63,13 +63,13 @@ namespace App.Drawing
 
         public static int ExportCount;
 
-        public static List<string> PageNames;
+        public static List<string> LayerEntries;
 
-        public static List<string> PageTitles;
+        public static List<string> LayerFileLines;
 
-        public static List<LayerInfo> PageItems;
+        public static List<LayerInfo> Layers;
 
-        public static List<TextStyleInfo> PageGroups;
+        public static List<TextStyleInfo> TextStyles;
 
         public static string LastMessage;
 
@@ -432,8 +432,8 @@ namespace App.Drawing
                 DisplayMode = default(LicenseStatus);
                 CommandsLocked = 1;
                 DefaultRows = 1;
-                HeaderText = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(typeof(DrawingSettings).Assembly.Location), Config.StringTable.Get(16));
-                FooterText = Config.StringTable.Get(20);
+                SettingsFolder = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(typeof(DrawingSettings).Assembly.Location), Config.StringTable.Get(16));
+                ConfigFileName = Config.StringTable.Get(20);
                 UnlicensedMessage = Config.StringTable.Get(24);
                 PageWidth = 100.0;
                 ShowBorders = true;
@@ -446,10 +446,10 @@ namespace App.Drawing
                 OutputFolder = Config.StringTable.Get(32);
                 OutputFolderName = Config.StringTable.Get(32);
                 ExportCount = 0;
-                PageNames = new List<string>();
-                PageTitles = new List<string>();
-                PageItems = new List<LayerInfo>();
-                PageGroups = new List<TextStyleInfo>();
+                LayerEntries = new List<string>();
+                LayerFileLines = new List<string>();
+                Layers = new List<LayerInfo>();
+                TextStyles = new List<TextStyleInfo>();
                 LastMessage = "";
                 IsDirty = false;
                 SelectionCount = 0;

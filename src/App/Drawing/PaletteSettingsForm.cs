@@ -126,7 +126,7 @@ namespace App.Drawing
             DrawingSettings.LineSpacing = ValueExtensions.ParseDoubleOrZero(txPartWidth.Text);
 
             DrawingSettings.PageWidth = ValueExtensions.ParseIntOrZero(txSpecHigh.Text);
-            DrawingSettings.PageItems = new List<LayerInfo>();
+            DrawingSettings.Layers = new List<LayerInfo>();
             foreach (DataGridViewRow row in dgPartFeature.Rows)
             {
                 if (Convert.ToString(row.Cells[1].Value).Trim() != "")
@@ -156,7 +156,7 @@ namespace App.Drawing
                     if ((bool)row.Cells[5].Value) layerInfo.IsOn = true;
                     else layerInfo.IsOn = false;
                     layerInfo.Description = row.Cells[6].Value.ToString().Trim();
-                    DrawingSettings.PageItems.Add(layerInfo);
+                    DrawingSettings.Layers.Add(layerInfo);
                 }
             }
             ToolkitHelpers.SaveConfigFile();
@@ -215,11 +215,11 @@ namespace App.Drawing
             txSpecHigh.Text = DrawingSettings.PageWidth.ToString(Config.StringTable.Get(3244));
 
             int iIndex = 0;
-            for (int i1 = 0; i1 < DrawingSettings.PageItems.Count; i1++)
+            for (int i1 = 0; i1 < DrawingSettings.Layers.Count; i1++)
             {
                 dgPartFeature.Rows.Add(new DataGridViewRow());
                 dgPartFeature.Rows[i1].HeaderCell.Value = (iIndex++).ToString();
-                LayerInfo layerInfo = DrawingSettings.PageItems[i1];
+                LayerInfo layerInfo = DrawingSettings.Layers[i1];
                 dgPartFeature.Rows[i1].Cells[0].Value = iIndex;
                 dgPartFeature.Rows[i1].Cells[1].Value = layerInfo.Name;
                 dgPartFeature.Rows[i1].Cells[2].Value = layerInfo.ColorIndex;
@@ -335,7 +335,7 @@ namespace App.Drawing
                 Config.StringTable.Get(3712) + layerForm.ColorIndex.ToString() +
                 Config.StringTable.Get(3712) + layerForm.Lineweight + Config.StringTable.Get(3712) + layerForm.IsPlottable.ToString() +
                 Config.StringTable.Get(3712) + layerForm.Description;
-            DrawingSettings.PageTitles.Add(layerRecord);
+            DrawingSettings.LayerFileLines.Add(layerRecord);
         }
         private void 修改部件代码ToolStripMenuItem_Click(System.Object sender, EventArgs e)
         {
@@ -368,12 +368,12 @@ namespace App.Drawing
                 Config.StringTable.Get(3712) + layerForm.ColorIndex.ToString() + Config.StringTable.Get(3712) +
                 layerForm.Lineweight + Config.StringTable.Get(3712) + layerForm.IsPlottable.ToString() + Config.StringTable.Get(3712)
                 + layerForm.Description;
-            for (int i = 0; i < DrawingSettings.PageTitles.Count; i++)
+            for (int i = 0; i < DrawingSettings.LayerFileLines.Count; i++)
             {
-                if (DrawingSettings.PageTitles[i].StartsWith(layerName + Config.StringTable.Get(3712)))
+                if (DrawingSettings.LayerFileLines[i].StartsWith(layerName + Config.StringTable.Get(3712)))
                 {
-                    DrawingSettings.PageTitles[i] = layerRecord;
-                    i = DrawingSettings.PageTitles.Count + 1;
+                    DrawingSettings.LayerFileLines[i] = layerRecord;
+                    i = DrawingSettings.LayerFileLines.Count + 1;
                 }
             }
         }
@@ -381,12 +381,12 @@ namespace App.Drawing
         {
             if (selectedRowIndex >= dgPartFeature.Rows.Count) return;
             String layerName = dgPartFeature.Rows[selectedRowIndex].Cells[1].Value.ToString();
-            for (int i = 0; i < DrawingSettings.PageTitles.Count; i++)
+            for (int i = 0; i < DrawingSettings.LayerFileLines.Count; i++)
             {
-                if (DrawingSettings.PageTitles[i].StartsWith(layerName + Config.StringTable.Get(3712)))
+                if (DrawingSettings.LayerFileLines[i].StartsWith(layerName + Config.StringTable.Get(3712)))
                 {
-                    DrawingSettings.PageTitles.RemoveAt(i);
-                    i = DrawingSettings.PageTitles.Count + 1;
+                    DrawingSettings.LayerFileLines.RemoveAt(i);
+                    i = DrawingSettings.LayerFileLines.Count + 1;
                 }
             }
             dgPartFeature.Rows.RemoveAt(selectedRowIndex);

@@ -212,9 +212,9 @@ namespace App.Drawing
         }
         public static void SaveConfigFile()
         {
-            if (File.Exists(DrawingSettings.HeaderText + @"/" + DrawingSettings.FooterText))
+            if (File.Exists(DrawingSettings.SettingsFolder + @"/" + DrawingSettings.ConfigFileName))
             {
-                IniFile ck = new IniFile(DrawingSettings.HeaderText + @"/" + DrawingSettings.FooterText);
+                IniFile ck = new IniFile(DrawingSettings.SettingsFolder + @"/" + DrawingSettings.ConfigFileName);
                 ck.WriteInt(@"RibbonTab", Config.StringTable.Get(620), DrawingSettings.OffsetX);
                 ck.WriteInt(@"RibbonTab", Config.StringTable.Get(624), DrawingSettings.OffsetY);
                 ck.WriteInt(@"RibbonTab", Config.StringTable.Get(628), DrawingSettings.OffsetZ);
@@ -240,9 +240,9 @@ namespace App.Drawing
         public static void LoadConfigFile()
         {
             InitDefaultLists();
-            if (File.Exists(DrawingSettings.HeaderText + @"/" + DrawingSettings.FooterText))
+            if (File.Exists(DrawingSettings.SettingsFolder + @"/" + DrawingSettings.ConfigFileName))
             {
-                IniFile ck = new IniFile(DrawingSettings.HeaderText + @"/" + DrawingSettings.FooterText);
+                IniFile ck = new IniFile(DrawingSettings.SettingsFolder + @"/" + DrawingSettings.ConfigFileName);
                 DrawingSettings.DpiValue = ck.ReadInt(@"RibbonTab", Config.StringTable.Get(632), 300);
                 DrawingSettings.PageWidth = ck.ReadInt(@"RibbonTab", Config.StringTable.Get(704), 100);
                 DrawingSettings.LineSpacing = ValueExtensions.ParseDoubleOrZero(ck.ReadString(@"RibbonTab", Config.StringTable.Get(636), Config.StringTable.Get(708)));
@@ -267,13 +267,13 @@ namespace App.Drawing
 
         public static void LoadLayerTable()
         {
-            DrawingSettings.PageNames = new List<string>();
-            DrawingSettings.PageTitles = new List<string>();
+            DrawingSettings.LayerEntries = new List<string>();
+            DrawingSettings.LayerFileLines = new List<string>();
             string fileName;
             int id;
-            if (File.Exists(DrawingSettings.HeaderText + Config.StringTable.Get(724)))
+            if (File.Exists(DrawingSettings.SettingsFolder + Config.StringTable.Get(724)))
             {
-                fileName = DrawingSettings.HeaderText + Config.StringTable.Get(724);
+                fileName = DrawingSettings.SettingsFolder + Config.StringTable.Get(724);
                 FileStream fs = new FileStream(fileName, FileMode.Open);
                 StreamReader sr = new StreamReader(fs, Encoding.UTF8);
                 while (sr.Peek() > -1)
@@ -281,9 +281,9 @@ namespace App.Drawing
                     string line = sr.ReadLine();
                     if (line.Length > 0 && line.Substring(0, 1) != Config.StringTable.Get(728))
                     {
-                        DrawingSettings.PageNames.Add(line);
+                        DrawingSettings.LayerEntries.Add(line);
                     }
-                    DrawingSettings.PageTitles.Add(line);
+                    DrawingSettings.LayerFileLines.Add(line);
                 }
                 sr.Close();
                 fs.Close();
@@ -293,9 +293,9 @@ namespace App.Drawing
                 System.Windows.Forms.MessageBox.Show(Config.StringTable.Get(732), Config.StringTable.Get(736));
             }
 
-            DrawingSettings.PageItems = new List<LayerInfo>();
+            DrawingSettings.Layers = new List<LayerInfo>();
             id = 1;
-            foreach (string entry in DrawingSettings.PageNames)
+            foreach (string entry in DrawingSettings.LayerEntries)
             {
                 string[] parts = entry.Trim().Split(',');
                 if (parts.Length == 6)
@@ -326,18 +326,18 @@ namespace App.Drawing
                     else layer.LineWeight = LineWeight.LineWeight020;
                     layer.IsOn = parts[4].Trim().ToUpper() == Config.StringTable.Get(808);
                     layer.Description = parts[5].Trim();
-                    DrawingSettings.PageItems.Add(layer);
+                    DrawingSettings.Layers.Add(layer);
                 }
             }
         }
 
         public static void SaveLineCache()
         {
-            if (File.Exists(DrawingSettings.HeaderText + Config.StringTable.Get(724)))
+            if (File.Exists(DrawingSettings.SettingsFolder + Config.StringTable.Get(724)))
             {
-                FileStream fs = new FileStream(Path.Combine(DrawingSettings.HeaderText, Config.StringTable.Get(812)), FileMode.Create);
+                FileStream fs = new FileStream(Path.Combine(DrawingSettings.SettingsFolder, Config.StringTable.Get(812)), FileMode.Create);
                 StreamWriter sw = new StreamWriter(fs, Encoding.UTF8);
-                foreach (string line in DrawingSettings.PageTitles)
+                foreach (string line in DrawingSettings.LayerFileLines)
                 {
                     sw.Write(line + Config.StringTable.Get(816));
                 }
@@ -354,9 +354,9 @@ namespace App.Drawing
         {
             string fileName;
             List<string> lines = new List<string>();
-            if (File.Exists(DrawingSettings.HeaderText + Config.StringTable.Get(820)))
+            if (File.Exists(DrawingSettings.SettingsFolder + Config.StringTable.Get(820)))
             {
-                fileName = DrawingSettings.HeaderText + Config.StringTable.Get(820);
+                fileName = DrawingSettings.SettingsFolder + Config.StringTable.Get(820);
                 FileStream fs = new FileStream(fileName, FileMode.Open);
                 StreamReader sr = new StreamReader(fs, Encoding.UTF8);
                 while (sr.Peek() > -1)
@@ -375,7 +375,7 @@ namespace App.Drawing
                 System.Windows.Forms.MessageBox.Show(Config.StringTable.Get(824), Config.StringTable.Get(736));
             }
 
-            DrawingSettings.PageGroups = new List<TextStyleInfo>();
+            DrawingSettings.TextStyles = new List<TextStyleInfo>();
             foreach (string entry in lines)
             {
                 string[] parts = entry.Trim().Split(',');
@@ -386,7 +386,7 @@ namespace App.Drawing
                     style.StyleName = parts[1].Trim();
                     style.BigFontName = parts[2].Trim();
                     style.Height = ValueExtensions.ParseDoubleOrZero(parts[3].Trim());
-                    DrawingSettings.PageGroups.Add(style);
+                    DrawingSettings.TextStyles.Add(style);
                 }
                 else if (parts.Length == 3)
                 {
@@ -395,7 +395,7 @@ namespace App.Drawing
                     style.StyleName = parts[1].Trim();
                     style.BigFontName = "";
                     style.Height = ValueExtensions.ParseDoubleOrZero(parts[2].Trim());
-                    DrawingSettings.PageGroups.Add(style);
+                    DrawingSettings.TextStyles.Add(style);
                 }
             }
         }
