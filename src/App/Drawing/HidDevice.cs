@@ -106,45 +106,45 @@ namespace App.Drawing
         private const byte CmdWriteNamedBlock = 0x8f;
 
         [DllImport("HID.dll", EntryPoint = "HidD_GetAttributes")]
-        private static extern bool HidD_GetAttributes(IntPtr p0, ref WordFlags p1);
+        private static extern bool HidD_GetAttributes(IntPtr device, ref WordFlags attributes);
         [DllImport("HID.dll", EntryPoint = "HidD_GetHidGuid")]
-        private static extern int HidD_GetHidGuid(ref FixedByteBlock p0);
+        private static extern int HidD_GetHidGuid(ref FixedByteBlock hidGuid);
         [DllImport("HID.dll", EntryPoint = "HidD_GetPreparsedData")]
-        private static extern bool HidD_GetPreparsedData(IntPtr p0, ref IntPtr p1);
+        private static extern bool HidD_GetPreparsedData(IntPtr device, ref IntPtr preparsedData);
         [DllImport("HID.dll", EntryPoint = "HidP_GetCaps")]
-        private static extern int HidP_GetCaps(IntPtr p0, ref ShortRecord p1);
+        private static extern int HidP_GetCaps(IntPtr preparsedData, ref ShortRecord capabilities);
         [DllImport("HID.dll", EntryPoint = "HidD_FreePreparsedData")]
-        private static extern bool HidD_FreePreparsedData(IntPtr p0);
+        private static extern bool HidD_FreePreparsedData(IntPtr preparsedData);
         [DllImport("HID.dll", EntryPoint = "HidD_SetFeature")]
-        private static extern bool HidD_SetFeature(IntPtr p0, byte[] p1, int p2);
+        private static extern bool HidD_SetFeature(IntPtr device, byte[] report, int length);
         [DllImport("HID.dll", EntryPoint = "HidD_GetFeature")]
-        private static extern bool HidD_GetFeature(IntPtr p0, byte[] p1, int p2);
+        private static extern bool HidD_GetFeature(IntPtr device, byte[] report, int length);
         [DllImport("SetupApi.dll", EntryPoint = "SetupDiGetClassDevsA")]
-        private static extern IntPtr SetupDiGetClassDevs(ref FixedByteBlock p0, int p1, int p2, int p3);
+        private static extern IntPtr SetupDiGetClassDevs(ref FixedByteBlock classGuid, int enumerator, int parentWindow, int flags);
         [DllImport("SetupApi.dll", EntryPoint = "SetupDiDestroyDeviceInfoList")]
-        private static extern bool SetupDiDestroyDeviceInfoList(IntPtr p0);
+        private static extern bool SetupDiDestroyDeviceInfoList(IntPtr deviceInfoSet);
         [DllImport("SetupApi.dll", EntryPoint = "SetupDiGetDeviceInterfaceDetailA")]
-        private static extern bool SetupDiGetDeviceInterfaceDetail(IntPtr p0, ref RecordWithBlock p1, ref NameBuffer p2, int p3, ref int p4, int p5);
+        private static extern bool SetupDiGetDeviceInterfaceDetail(IntPtr deviceInfoSet, ref RecordWithBlock interfaceData, ref NameBuffer detail, int detailSize, ref int requiredSize, int deviceInfoData);
         [DllImport("SetupApi.dll", EntryPoint = "SetupDiEnumDeviceInterfaces")]
-        private static extern bool SetupDiEnumDeviceInterfaces(IntPtr p0, int p1, ref FixedByteBlock p2, int p3, ref RecordWithBlock p4);
+        private static extern bool SetupDiEnumDeviceInterfaces(IntPtr deviceInfoSet, int deviceInfoData, ref FixedByteBlock interfaceClassGuid, int memberIndex, ref RecordWithBlock interfaceData);
         [DllImport("kernel32.dll", EntryPoint = "lstrlenA")]
-        public static extern int lstrlenA(string p0);
+        public static extern int lstrlenA(string text);
         [DllImport("kernel32.dll", EntryPoint = "RtlMoveMemory")]
-        public static extern void RtlMoveMemory(byte[] p0, string p1, int p2);
+        public static extern void RtlMoveMemory(byte[] destination, string source, int length);
         [DllImport("kernel32.dll", EntryPoint = "RtlMoveMemory")]
-        public static extern void RtlMoveMemory(StringBuilder p0, byte[] p1, int p2);
+        public static extern void RtlMoveMemory(StringBuilder destination, byte[] source, int length);
         [DllImport("kernel32.dll", EntryPoint = "CreateFileA")]
-        private static extern IntPtr CreateFile(string p0, uint p1, uint p2, uint p3, uint p4, uint p5, uint p6);
+        private static extern IntPtr CreateFile(string fileName, uint desiredAccess, uint shareMode, uint securityAttributes, uint creationDisposition, uint flagsAndAttributes, uint templateFile);
         [DllImport("kernel32.dll", EntryPoint = "CloseHandle")]
-        private static extern int CloseHandle(IntPtr p0);
+        private static extern int CloseHandle(IntPtr handle);
         [DllImport("kernel32.dll", EntryPoint = "GetLastError")]
         private static extern int GetLastError();
         [DllImport("kernel32.dll", EntryPoint = "CreateSemaphoreA")]
-        private static extern IntPtr CreateSemaphore(int p0, int p1, int p2, string p3);
+        private static extern IntPtr CreateSemaphore(int securityAttributes, int initialCount, int maximumCount, string name);
         [DllImport("kernel32.dll", EntryPoint = "WaitForSingleObject")]
-        private static extern int WaitForSingleObject(IntPtr p0, uint p1);
+        private static extern int WaitForSingleObject(IntPtr handle, uint milliseconds);
         [DllImport("kernel32.dll", EntryPoint = "ReleaseSemaphore")]
-        private static extern int ReleaseSemaphore(IntPtr p0, int p1, int p2);
+        private static extern int ReleaseSemaphore(IntPtr semaphore, int releaseCount, int previousCount);
 
         private static string BytesToString(byte[] data)
         {
