@@ -18,7 +18,7 @@ namespace Licensing
             {
                 Monitor.Enter(TrialLicenseProvider.SyncRoot, ref lockTaken);
                 TrialLicenseProvider provider = new TrialLicenseProvider();
-                if (provider.InvokeCommand(null, typeof(Shells.PlugIns.BeforeCommandPlugIns), null, true, false, false, false, "", "", key, false, true, false) != null)
+                if (provider.CheckLicense(null, typeof(Shells.PlugIns.BeforeCommandPlugIns), null, true, false, false, false, "", "", key, false, true, false) != null)
                     return true;
                 return false;
             }
@@ -36,7 +36,7 @@ namespace Licensing
             {
                 Monitor.Enter(TrialLicenseProvider.SyncRoot, ref lockTaken);
                 TrialLicenseProvider provider = new TrialLicenseProvider();
-                provider.InvokeCommand(null, typeof(Shells.PlugIns.BeforeCommandPlugIns), null, true, false, false, false, "", "", key, false, false, true);
+                provider.CheckLicense(null, typeof(Shells.PlugIns.BeforeCommandPlugIns), null, true, false, false, false, "", "", key, false, false, true);
             }
             finally
             {

@@ -40,7 +40,7 @@ namespace Licensing
 		    request.CheckOption6 = true;
 		    request.CheckOption1 = true;
 		    request.CheckOption5 = true;
-		    request.LicenseKey = licenseKey;
+		    request.HardwareKey = licenseKey;
 		    System.Boolean match1 = false;
 		    System.Boolean match2 = false;
 		    System.Boolean match3 = false;
@@ -356,7 +356,7 @@ namespace Licensing
 		        try
 		        {
 		            lockTaken = false;
-		            System.Threading.Monitor.Enter(lockObject=App.Licensing.TrialLicenseProvider.StateLock, ref lockTaken);
+		            System.Threading.Monitor.Enter(lockObject=App.Licensing.TrialLicenseProvider.SyncRoot, ref lockTaken);
 		            App.Licensing.TrialLicenseProvider.EnsureLicenseLoaded(true);
 		            data = null;
 		            App.Licensing.TrialLicenseProvider.ReadRegistryState(ref data, null, true);
@@ -392,7 +392,7 @@ namespace Licensing
 		        try
 		        {
 		            lockTaken = false;
-		            System.Threading.Monitor.Enter(lockObject=App.Licensing.TrialLicenseProvider.StateLock, ref lockTaken);
+		            System.Threading.Monitor.Enter(lockObject=App.Licensing.TrialLicenseProvider.SyncRoot, ref lockTaken);
 		            App.Licensing.TrialLicenseProvider.EnsureLicenseLoaded(true);
 		            data = null;
 		            App.Licensing.TrialLicenseProvider.ReadRegistryState(ref data, null, true);

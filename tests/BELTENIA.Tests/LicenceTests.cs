@@ -54,7 +54,7 @@ namespace BELTENIA.Tests
         {
             TrialLicenseProvider provider = new TrialLicenseProvider();
             provider.GetLicense(null, typeof(LicenceTests), null, true);
-            LicenseException refusal = Assert.Throws<LicenseException>(() => provider.InvokeCommand(null, typeof(LicenceTests), null, true, true, false, true, serverUrl, serviceUrl, null, false, true, false));
+            LicenseException refusal = Assert.Throws<LicenseException>(() => provider.CheckLicense(null, typeof(LicenceTests), null, true, true, false, true, serverUrl, serviceUrl, null, false, true, false));
             return refusal.Message.Substring(refusal.Message.LastIndexOf(' ') + 1);
         }
 

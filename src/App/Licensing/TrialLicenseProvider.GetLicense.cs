@@ -15,7 +15,7 @@ namespace App.Licensing
     {
         public override License GetLicense(LicenseContext context, Type type, object instance, bool allowExceptions)
         {
-            return InvokeCommand(context, type, instance, allowExceptions, false, false, false, "", "", null, false, false, false);
+            return CheckLicense(context, type, instance, allowExceptions, false, false, false, "", "", null, false, false, false);
         }
 
         // Decides once per session (again when forced, given a licence or a server): a stored licence (or
@@ -23,7 +23,7 @@ namespace App.Licensing
         // it switches on must hold; a licence server it or the caller names must grant. With no licence
         // the evaluation is granted. checkOnly leaves the session and the counters as they are;
         // fetchResult puts the granted licence's payload into CryptoUtil.ResultBuffer.
-        internal License InvokeCommand(LicenseContext context, Type type, object instance, bool allowExceptions, bool silent, bool replaceSessions, bool force, string serverUrl, string serviceUrl, byte[] licence, bool secureChannel, bool checkOnly, bool fetchResult)
+        internal License CheckLicense(LicenseContext context, Type type, object instance, bool allowExceptions, bool silent, bool replaceSessions, bool force, string serverUrl, string serviceUrl, byte[] licence, bool secureChannel, bool checkOnly, bool fetchResult)
         {
             lock (SyncRoot)
             {

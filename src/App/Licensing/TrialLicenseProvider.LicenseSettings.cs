@@ -96,7 +96,6 @@ namespace App.Licensing
             internal bool CheckOption6 { get => CheckSegment6; set => CheckSegment6 = value; }
 
             internal string HardwareKey { get => hardwareKey; set => hardwareKey = value; }
-            internal string LicenseKey { get => HardwareKey; set => HardwareKey = value; }
             internal int MismatchTolerance { get => mismatchTolerance; set => mismatchTolerance = value; }
             internal bool ShowHardFailureMessage { get => showHardFailureMessage; set => showHardFailureMessage = value; }
             internal bool ShowSoftFailureMessage { get => showSoftFailureMessage; set => showSoftFailureMessage = value; }

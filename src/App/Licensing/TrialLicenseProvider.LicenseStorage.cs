@@ -10,10 +10,8 @@ namespace App.Licensing
 {
     internal partial class TrialLicenseProvider
     {
-        // One lock under the three names the callers use.
+        // The one lock of the licence layer.
         internal static readonly object SyncRoot = new object();
-        internal static readonly object syncLock = SyncRoot;
-        internal static readonly object StateLock = SyncRoot;
 
         private uint rngState1 = (uint)Environment.TickCount | 1, rngState2, rngState3, rngState4, bitMask = 1, bitBuffer;
         private static DateTime lastCheckTime;

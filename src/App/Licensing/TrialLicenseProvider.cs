@@ -501,7 +501,7 @@ namespace App.Licensing
 			object lockObject = null;
 			try
 			{
-				Monitor.Enter(lockObject = syncLock, ref lockTaken);
+				Monitor.Enter(lockObject = SyncRoot, ref lockTaken);
 				if (!force && loaded && !timerStarted)
 				{
 					timerStarted = true;
