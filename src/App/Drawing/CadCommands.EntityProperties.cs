@@ -46,7 +46,7 @@ namespace App.Drawing
                     {
                         DBText txt = ent as DBText;
 
-                        List<Entity> entities1 = EntityHelpers.GetEntitiesInSpace(db, OpenMode.ForRead, false);
+                        List<Entity> entities1 = EntityHelpers.GetEntities<Entity>(db, OpenMode.ForRead, false);
                         foreach (Entity entity in entities1)
                         {
                             if (entity.GetType() == typeof(DBText))
@@ -74,7 +74,7 @@ namespace App.Drawing
 
                     else if (ent.GetType() == typeof(Arc))
                     {
-                        List<Entity> entities1 = EntityHelpers.GetEntitiesInSpace(db, OpenMode.ForRead, false);
+                        List<Entity> entities1 = EntityHelpers.GetEntities<Entity>(db, OpenMode.ForRead, false);
                         foreach (Entity entity in entities1)
                         {
                             entity.UpgradeOpen();
@@ -90,7 +90,7 @@ namespace App.Drawing
                     {
 
                         Polyline pl = ent as Polyline;
-                        List<Entity> entities1 = EntityHelpers.GetEntitiesInSpace(db, OpenMode.ForRead, false);
+                        List<Entity> entities1 = EntityHelpers.GetEntities<Entity>(db, OpenMode.ForRead, false);
                         foreach (Entity entity in entities1)
                         {
                             if (entity.GetType() == typeof(Polyline))
@@ -118,7 +118,7 @@ namespace App.Drawing
                     else if (ent is Dimension)
                     {
                         Dimension dimm = ent as Dimension;
-                        List<Entity> entities1 = EntityHelpers.GetEntitiesInSpace(db, OpenMode.ForRead, false);
+                        List<Entity> entities1 = EntityHelpers.GetEntities<Entity>(db, OpenMode.ForRead, false);
                         foreach (Entity entity in entities1)
                         {
                             if (entity is Dimension)
@@ -145,7 +145,7 @@ namespace App.Drawing
                     else if (ent.GetType() == typeof(Hatch))
                     {
                         Hatch HAT = ent as Hatch;
-                        List<Entity> entities1 = EntityHelpers.GetEntitiesInSpace(db, OpenMode.ForRead, false);
+                        List<Entity> entities1 = EntityHelpers.GetEntities<Entity>(db, OpenMode.ForRead, false);
                         foreach (Entity entity in entities1)
                         {
                             if (entity.GetType() == typeof(Hatch))

@@ -464,11 +464,6 @@ namespace App.Drawing
             return list;
         }
 
-        public static List<Entity> GetEntitiesInSpace(Database db, OpenMode mode, bool openErased)
-        {
-            return GetEntities<Entity>(db, mode, openErased);
-        }
-
         #endregion
     }
 }
