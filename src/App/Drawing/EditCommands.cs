@@ -277,15 +277,15 @@ namespace App.Drawing
             private Entity m_entity;//图元
             private DBText txt;//当前文字对象
             private DBText m_MovingText;//文字临时对象
-            private DBText m_VoidText1;//文字克隆对象
+            private DBText m_TextClone;//文字克隆对象
             private AlignedDimension dimA;//水平对齐标注
             private AlignedDimension m_MovingDimA;//水平对齐标注临时对象
             private RotatedDimension dimR;//垂直对齐标注
             private RotatedDimension m_MovingDimR;//垂直对齐标注临时对象
             private Line ln;//当前直线对象
-            private Line lnVoid;//直线克隆对象
+            private Line lnClone;//直线克隆对象
             private Polyline polyline;//当前多段线对象
-            private Polyline polylineVoid;//多段线克隆对象
+            private Polyline polylineClone;//多段线克隆对象
             #endregion
 
             #region 绘制
@@ -360,7 +360,7 @@ namespace App.Drawing
                     if (m_entity.GetType() == typeof(Polyline))
                     {
                         polyline = m_entity as Polyline;
-                        polylineVoid = m_entity.Clone() as Polyline;
+                        polylineClone = m_entity.Clone() as Polyline;
                         if (ed.Drag(this).Status != PromptStatus.OK)
                         {
                             ts.Abort();
@@ -370,30 +370,30 @@ namespace App.Drawing
                     else if (m_entity.GetType() == typeof(Line))
                     {
                         ln = m_entity as Line;
-                        lnVoid = m_entity.Clone() as Line;
+                        lnClone = m_entity.Clone() as Line;
                         PromptResult prl = ed.Drag(this);
                         if (prl.Status == PromptStatus.OK)
                         {
                             if ((Control.ModifierKeys & Keys.Control) == Keys.Control)
                             {
-                                EntityHelpers.AddToModelSpace(db, lnVoid);
+                                EntityHelpers.AddToModelSpace(db, lnClone);
                             }
                             else
                             {
-                                ln.TransformBy(Matrix3d.Displacement(ln.StartPoint.GetVectorTo(lnVoid.StartPoint)));
+                                ln.TransformBy(Matrix3d.Displacement(ln.StartPoint.GetVectorTo(lnClone.StartPoint)));
                             }
                         }
                     }
                     else if (m_entity.GetType() == typeof(DBText))
                     {
                         m_MovingText = m_entity as DBText;
-                        m_VoidText1 = m_entity.Clone() as DBText;
+                        m_TextClone = m_entity.Clone() as DBText;
                         PromptResult prt = ed.Drag(this);
                         if (prt.Status == PromptStatus.OK)
                         {
                             if ((Control.ModifierKeys & Keys.Control) == Keys.Control)
                             {
-                                EntityHelpers.AddToModelSpace(db, m_VoidText1);
+                                EntityHelpers.AddToModelSpace(db, m_TextClone);
                             }
                             else
                             {
@@ -443,11 +443,11 @@ namespace App.Drawing
                 else if (m_entity.GetType() == typeof(Line))
                 {
                     draw.Geometry.Draw(txt);
-                    draw.Geometry.Draw(lnVoid);
+                    draw.Geometry.Draw(lnClone);
                 }
                 else if (m_entity.GetType() == typeof(DBText))
                 {
-                    draw.Geometry.Draw(m_VoidText1);
+                    draw.Geometry.Draw(m_TextClone);
                 }
                 else if (m_entity.GetType() == typeof(AlignedDimension))
                 {
@@ -552,9 +552,9 @@ namespace App.Drawing
                     {
                         for (int i = 0; i < count2; i++)
                         {
-                            if (Math.Abs(polylineVoid.GetPoint2dAt(i).X - ptStart.X) < 25)
+                            if (Math.Abs(polylineClone.GetPoint2dAt(i).X - ptStart.X) < 25)
                             {
-                                polyline.SetPointAt(i, new Point2d(ptEnd.X, polylineVoid.GetPoint2dAt(i).Y));
+                                polyline.SetPointAt(i, new Point2d(ptEnd.X, polylineClone.GetPoint2dAt(i).Y));
                             }
                         }
                         txt.TextString = deltaXctrl.ToString("#");
@@ -563,9 +563,9 @@ namespace App.Drawing
                     {
                         for (int i = 0; i < count2; i++)
                         {
-                            if (Math.Abs(polylineVoid.GetPoint2dAt(i).Y - ptStart.Y) < 25)
+                            if (Math.Abs(polylineClone.GetPoint2dAt(i).Y - ptStart.Y) < 25)
                             {
-                                polyline.SetPointAt(i, new Point2d(polylineVoid.GetPoint2dAt(i).X, ptEnd.Y));
+                                polyline.SetPointAt(i, new Point2d(polylineClone.GetPoint2dAt(i).X, ptEnd.Y));
                             }
                         }
                         txt.TextString = deltaYctrl.ToString("#");
@@ -581,9 +581,9 @@ namespace App.Drawing
                     {
                         for (int i = 0; i < count; i++)
                         {
-                            if (Math.Abs(polylineVoid.GetPoint2dAt(i).X - ptStart.X) < 25)
+                            if (Math.Abs(polylineClone.GetPoint2dAt(i).X - ptStart.X) < 25)
                             {
-                                polyline.SetPointAt(i, new Point2d(polylineVoid.GetPoint2dAt(i).X + deltaXth * 25, polylineVoid.GetPoint2dAt(i).Y));
+                                polyline.SetPointAt(i, new Point2d(polylineClone.GetPoint2dAt(i).X + deltaXth * 25, polylineClone.GetPoint2dAt(i).Y));
                             }
                         }
                         txt.TextString = (deltaXth * 25).ToString("#");
@@ -592,9 +592,9 @@ namespace App.Drawing
                     {
                         for (int i = 0; i < count; i++)
                         {
-                            if (Math.Abs(polylineVoid.GetPoint2dAt(i).Y - ptStart.Y) < 25)
+                            if (Math.Abs(polylineClone.GetPoint2dAt(i).Y - ptStart.Y) < 25)
                             {
-                                polyline.SetPointAt(i, new Point2d(polylineVoid.GetPoint2dAt(i).X, polylineVoid.GetPoint2dAt(i).Y + deltaYth * 25));
+                                polyline.SetPointAt(i, new Point2d(polylineClone.GetPoint2dAt(i).X, polylineClone.GetPoint2dAt(i).Y + deltaYth * 25));
                             }
                         }
                         txt.TextString = (deltaYth * 25).ToString("#");
@@ -622,16 +622,16 @@ namespace App.Drawing
                 {
                     Point3d newPtStart = new Point3d(ln.StartPoint.X + deltaXth * 25, ln.StartPoint.Y, ln.StartPoint.Z);
                     Point3d newPtEnd = new Point3d(ln.EndPoint.X + deltaXth * 25, ln.EndPoint.Y, ln.EndPoint.Z);
-                    lnVoid.StartPoint = newPtStart;
-                    lnVoid.EndPoint = newPtEnd;
+                    lnClone.StartPoint = newPtStart;
+                    lnClone.EndPoint = newPtEnd;
                     txt.TextString = (deltaXth * 25).ToString("#");
                 }
                 else
                 {
                     Point3d newPtStart = new Point3d(ln.StartPoint.X, ln.StartPoint.Y + deltaYth * 25, ln.StartPoint.Z);
                     Point3d newPtEnd = new Point3d(ln.EndPoint.X, ln.EndPoint.Y + deltaYth * 25, ln.EndPoint.Z);
-                    lnVoid.StartPoint = newPtStart;
-                    lnVoid.EndPoint = newPtEnd;
+                    lnClone.StartPoint = newPtStart;
+                    lnClone.EndPoint = newPtEnd;
                     txt.TextString = (deltaYth * 25).ToString("#");
                 }
             }
@@ -646,7 +646,7 @@ namespace App.Drawing
                 double deltaZ;
                 deltaZ = ptEnd.Z - ptStart.Z;
 
-                m_VoidText1.Position = new Point3d(m_MovingText.Position.X + deltaX, m_MovingText.Position.Y + deltaY, m_MovingText.Position.Z + deltaZ);
+                m_TextClone.Position = new Point3d(m_MovingText.Position.X + deltaX, m_MovingText.Position.Y + deltaY, m_MovingText.Position.Z + deltaZ);
             }
             //移动水平标注
             private void MoveAlignDim()
@@ -879,29 +879,29 @@ namespace App.Drawing
         {
             #region 变量与选择
 
-            Database doc1 = Autodesk.AutoCAD.DatabaseServices.HostApplicationServices.WorkingDatabase;
-            Editor ed1 = Autodesk.AutoCAD.ApplicationServices.Application.DocumentManager.MdiActiveDocument.Editor;
+            Database db = Autodesk.AutoCAD.DatabaseServices.HostApplicationServices.WorkingDatabase;
+            Editor ed = Autodesk.AutoCAD.ApplicationServices.Application.DocumentManager.MdiActiveDocument.Editor;
 
             if (DrawingSettings.CommandsLocked == 1)
             {
-                ed1.WriteMessage(DrawingSettings.UnlicensedMessage);
+                ed.WriteMessage(DrawingSettings.UnlicensedMessage);
                 return;
             }
 
 
             //选择
-            PromptSelectionResult per1 = ed1.GetSelection();
-            if (per1.Status != PromptStatus.OK)
+            PromptSelectionResult psr = ed.GetSelection();
+            if (psr.Status != PromptStatus.OK)
             {
-                ed1.WriteMessage("无选择集");
+                ed.WriteMessage("无选择集");
                 return;
             }
 
-            SelectionSet ss = per1.Value;
+            SelectionSet ss = psr.Value;
             #endregion
 
 
-            using (Transaction ts = doc1.TransactionManager.StartTransaction())
+            using (Transaction ts = db.TransactionManager.StartTransaction())
             {
                 ObjectId[] ids = ss.GetObjectIds();
                 foreach (ObjectId id in ids)
@@ -914,19 +914,19 @@ namespace App.Drawing
                         Line ln = ent as Line;
                         try
                         {
-                            EntityHelpers.AddPolyline(doc1, ln.Layer, ln.StartPoint, ln.EndPoint, 0, 0);
+                            EntityHelpers.AddPolyline(db, ln.Layer, ln.StartPoint, ln.EndPoint, 0, 0);
                             //删除原图元
                             EntityExtensions.EraseEntity(id);
                         }
                         catch
                         {
-                            ed1.WriteMessage("出错！非轴侧墙体记录！");
+                            ed.WriteMessage("出错！非轴侧墙体记录！");
                         }
                     }
                 }
                 ts.Commit();
             }
-            ed1.WriteMessage("标注移动完毕！");
+            ed.WriteMessage("标注移动完毕！");
 
         }
         #endregion
@@ -998,7 +998,7 @@ namespace App.Drawing
         [CommandMethod("EIDDXBH")]
         static public void ClosePolyline()
         {
-            Database doc = Autodesk.AutoCAD.DatabaseServices.HostApplicationServices.WorkingDatabase;
+            Database db = Autodesk.AutoCAD.DatabaseServices.HostApplicationServices.WorkingDatabase;
             Editor ed = Autodesk.AutoCAD.ApplicationServices.Application.DocumentManager.MdiActiveDocument.Editor;
 
             if (DrawingSettings.CommandsLocked == 1)
@@ -1016,7 +1016,7 @@ namespace App.Drawing
             }
             ObjectId id = per.ObjectId;
 
-            using (Transaction ts = doc.TransactionManager.StartTransaction())
+            using (Transaction ts = db.TransactionManager.StartTransaction())
             {
                 Entity ent = ts.GetObject(id, OpenMode.ForWrite) as Entity;
                 if (ent.GetType().Name.ToUpper() == "POLYLINE")
@@ -1049,7 +1049,7 @@ namespace App.Drawing
         [CommandMethod("EIDDXQF")]
         static public void SplitPolylineBetweenPoints()
         {
-            Database doc = Autodesk.AutoCAD.DatabaseServices.HostApplicationServices.WorkingDatabase;
+            Database db = Autodesk.AutoCAD.DatabaseServices.HostApplicationServices.WorkingDatabase;
             Editor ed = Autodesk.AutoCAD.ApplicationServices.Application.DocumentManager.MdiActiveDocument.Editor;
 
             if (DrawingSettings.CommandsLocked == 1)
@@ -1090,7 +1090,7 @@ namespace App.Drawing
             currentClosePt2 = new Point2d(per1.Value.X, per1.Value.Y);
 
 
-            using (Transaction ts = doc.TransactionManager.StartTransaction())
+            using (Transaction ts = db.TransactionManager.StartTransaction())
             {
                 Entity ent = ts.GetObject(id, OpenMode.ForWrite) as Entity;
                 if (ent.GetType().Name.ToUpper() == "POLYLINE")
@@ -1112,7 +1112,7 @@ namespace App.Drawing
                 ts.Commit();
             }
 
-            using (Transaction ts = doc.TransactionManager.StartTransaction())
+            using (Transaction ts = db.TransactionManager.StartTransaction())
             {
                 Entity ent = ts.GetObject(id, OpenMode.ForWrite) as Entity;
                 if (ent.GetType().Name.ToUpper() == "POLYLINE")
@@ -1176,8 +1176,8 @@ namespace App.Drawing
                             }
                         }
                         //两个点之间
-                        EntityHelpers.AddPolyline(doc, ply.Layer, cuttingPt, ply.ConstantWidth, true);
-                        EntityHelpers.AddPolyline(doc, ply.Layer, plyPts, ply.ConstantWidth, true);
+                        EntityHelpers.AddPolyline(db, ply.Layer, cuttingPt, ply.ConstantWidth, true);
+                        EntityHelpers.AddPolyline(db, ply.Layer, plyPts, ply.ConstantWidth, true);
                         ply.Erase();
                     }
                 }
