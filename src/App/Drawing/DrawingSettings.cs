@@ -25,15 +25,15 @@ namespace App.Drawing
 
         public static string ServerUrl;
 
-        public static string SupportEmail;
+        public static string TrialEndDate;
 
         public static string ContactName;
 
-        public static LicenseStatus DisplayMode;
+        public static LicenseStatus CheckStatus;
 
         public static int CommandsLocked;
 
-        public static int DefaultRows;
+        public static int TrialEnded;
 
         public static string SettingsFolder;
 
@@ -427,11 +427,11 @@ namespace App.Drawing
                 LicenseStartStamp = 20210224;
                 LicenseEndStamp = 20210824;
                 ServerUrl = Config.StringTable.Get(4);
-                SupportEmail = Config.StringTable.Get(8);
+                TrialEndDate = Config.StringTable.Get(8);
                 ContactName = Config.StringTable.Get(12);
-                DisplayMode = default(LicenseStatus);
+                CheckStatus = default(LicenseStatus);
                 CommandsLocked = 1;
-                DefaultRows = 1;
+                TrialEnded = 1;
                 SettingsFolder = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(typeof(DrawingSettings).Assembly.Location), Config.StringTable.Get(16));
                 ConfigFileName = Config.StringTable.Get(20);
                 UnlicensedMessage = Config.StringTable.Get(24);

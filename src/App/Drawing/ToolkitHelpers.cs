@@ -37,7 +37,7 @@ namespace App.Drawing
             int serialact = pr.FindMatchingDevice(0, DrawingSettings.ProductCode, ref DrawingSettings.DefaultPrefix);
             if (serialact == 0)
             {
-                DrawingSettings.DisplayMode = LicenseStatus.Reject;
+                DrawingSettings.CheckStatus = LicenseStatus.Reject;
                 int fy = 2020;
                 byte fm = 01;
                 byte fd = 01;
@@ -55,14 +55,14 @@ namespace App.Drawing
             }
             else h1 = 1;
 
-            h2 = ValueExtensions.ParseIntOrZero(DrawingSettings.SupportEmail);
+            h2 = ValueExtensions.ParseIntOrZero(DrawingSettings.TrialEndDate);
             DateTime utcDate = DateTime.Now;
             h3 = ValueExtensions.ParseIntOrZero(utcDate.ToString(@"yyyyMMdd"));
             int ihour = ValueExtensions.ParseIntOrZero(utcDate.ToString(@"HH"));
-            if (h3 < h2) { h2 = 0; DrawingSettings.DisplayMode = LicenseStatus.Notverified; }
+            if (h3 < h2) { h2 = 0; DrawingSettings.CheckStatus = LicenseStatus.Notverified; }
             else
             {
-                DrawingSettings.DisplayMode = LicenseStatus.Unreject;
+                DrawingSettings.CheckStatus = LicenseStatus.Unreject;
                 if (ihour < 9 || ihour > 15) { h2 = 1; }
                 else h2 = 0;
             }
@@ -81,11 +81,11 @@ namespace App.Drawing
             if (serialact == 0)
             {
                 DrawingSettings.CommandsLocked = 0;
-                DrawingSettings.DisplayMode = LicenseStatus.Reject;
+                DrawingSettings.CheckStatus = LicenseStatus.Reject;
 
                 return true;
             }
-            h2 = ValueExtensions.ParseIntOrZero(DrawingSettings.SupportEmail);
+            h2 = ValueExtensions.ParseIntOrZero(DrawingSettings.TrialEndDate);
             h3 = ValueExtensions.ParseIntOrZero(GetNetworkDate());
 
             int ihour = ValueExtensions.ParseIntOrZero(GetNetworkTime());
@@ -93,19 +93,19 @@ namespace App.Drawing
             if (h3 < h2)
             {
                 DrawingSettings.CommandsLocked = 0;
-                DrawingSettings.DisplayMode = LicenseStatus.Notverified;
+                DrawingSettings.CheckStatus = LicenseStatus.Notverified;
                 return true;
             }
             if (ihour < 9 || ihour > 15)
             {
                 DrawingSettings.CommandsLocked = 1;
-                DrawingSettings.DisplayMode = LicenseStatus.Unreject;
+                DrawingSettings.CheckStatus = LicenseStatus.Unreject;
                 return false;
             }
             else
             {
                 DrawingSettings.CommandsLocked = 0;
-                DrawingSettings.DisplayMode = LicenseStatus.Unreject;
+                DrawingSettings.CheckStatus = LicenseStatus.Unreject;
                 return true;
             }
         }
@@ -116,7 +116,7 @@ namespace App.Drawing
 
             Editor ed = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument.Editor;
 
-            int h2 = ValueExtensions.ParseIntOrZero(DrawingSettings.SupportEmail);
+            int h2 = ValueExtensions.ParseIntOrZero(DrawingSettings.TrialEndDate);
             string t1 = DrawingSettings.ServerUrl;
             string t2 = DrawingSettings.ContactName;
             int h3 = ValueExtensions.ParseIntOrZero(GetNetworkDate());
@@ -127,14 +127,14 @@ namespace App.Drawing
             int serialact = pr.FindMatchingDevice(0, DrawingSettings.ProductCode, ref DrawingSettings.DefaultPrefix);
             if (serialact == 0)
             {
-                DrawingSettings.DefaultRows = 0;
+                DrawingSettings.TrialEnded = 0;
                 ed.WriteMessage("\n");
                 ed.WriteMessage("=================================================");
                 ed.WriteMessage("\n");
             }
             else if (h3 < h2)
             {
-                DrawingSettings.DefaultRows = 0;
+                DrawingSettings.TrialEnded = 0;
                 ed.WriteMessage(Config.StringTable.Get(516));
                 ed.WriteMessage(String.Format(Config.StringTable.Get(520), DrawingSettings.LicenseStartStamp, t1, t2, h2));
                 ed.WriteMessage(Config.StringTable.Get(516));
@@ -143,14 +143,14 @@ namespace App.Drawing
             {
                 if (ihour < 9 || ihour > 15)
                 {
-                    DrawingSettings.DefaultRows = 1;
+                    DrawingSettings.TrialEnded = 1;
                     ed.WriteMessage(Config.StringTable.Get(524));
                     ed.WriteMessage(Config.StringTable.Get(528));
                     ed.WriteMessage(Config.StringTable.Get(524));
                 }
                 else
                 {
-                    DrawingSettings.DefaultRows = 0;
+                    DrawingSettings.TrialEnded = 0;
                     ed.WriteMessage(Config.StringTable.Get(532));
                     ed.WriteMessage(String.Format(Config.StringTable.Get(536), DrawingSettings.LicenseStartStamp));
                     ed.WriteMessage(String.Format(Config.StringTable.Get(540), DrawingSettings.LicenseStartStamp));
@@ -166,7 +166,7 @@ namespace App.Drawing
             int h3 = ValueExtensions.ParseIntOrZero(GetNetworkDate());
             if (h3 > DrawingSettings.LicenseEndStamp)
             {
-                DrawingSettings.DefaultRows = 1;
+                DrawingSettings.TrialEnded = 1;
                 System.Windows.Forms.MessageBox.Show(Config.StringTable.Get(548) + DrawingSettings.BuildId.ToString() + Config.StringTable.Get(552));
                 System.Diagnostics.Process.Start(Config.StringTable.Get(556), Config.StringTable.Get(560));
             }
