@@ -641,13 +641,13 @@ namespace App.Drawing
             RegistryKey subSoftwareKey = rootSoftwareKey.OpenSubKey(subName.ToString());
             object printVersion = subSoftwareKey.GetValue(@"CurrentVersion");
             var name = subSoftwareKey.OpenSubKey(printVersion.ToString());
-            return name.Name.ToString().Substring(rootKey.Name.Length + 1);
+            return name.Name.Substring(rootKey.Name.Length + 1);
         }
 
-        public static void SetInputLanguage(int kk)
+        public static void SetInputLanguage(int index)
         {
             InputLanguageCollection inputLanguageCollection = InputLanguage.InstalledInputLanguages;
-            InputLanguage.CurrentInputLanguage = inputLanguageCollection[kk];
+            InputLanguage.CurrentInputLanguage = inputLanguageCollection[index];
         }
         public static void SetPrimaryLanguage(int mode = 0)
         {
@@ -934,14 +934,14 @@ namespace App.Drawing
                 default: throw new ArgumentOutOfRangeException();
             }
         }
-        public static bool ContainsIgnoreCase(this List<string> holdOn, string pizz)
+        public static bool ContainsIgnoreCase(this List<string> list, string value)
         {
-            bool bl = false;
-            foreach (var asd in holdOn)
+            bool found = false;
+            foreach (var item in list)
             {
-                if (asd.ToUpper() == pizz.ToUpper()) { bl = true; }
+                if (item.ToUpper() == value.ToUpper()) { found = true; }
             }
-            return bl;
+            return found;
         }
 
         public static string GetNetworkTime()
