@@ -86,19 +86,19 @@ namespace App.Drawing
 
                     PromptPointOptions pPtOpts = new PromptPointOptions(Config.StringTable.Get(2168));
                     pPtOpts.AllowNone = true;
-                    PromptPointResult pPtRes2 = doc.Editor.GetPoint(pPtOpts);
-                    if (pPtRes2.Status == PromptStatus.Cancel) return;
+                    PromptPointResult pPtRes = doc.Editor.GetPoint(pPtOpts);
+                    if (pPtRes.Status == PromptStatus.Cancel) return;
 
-                    pts.Add(pPtRes2.Value);
+                    pts.Add(pPtRes.Value);
                     pPtOpts.UseBasePoint = true;
 
                     pPtOpts.BasePoint = pts[i];
-                    pPtRes2 = doc.Editor.GetPoint(pPtOpts);
-                    if (pPtRes2.Status == PromptStatus.Cancel) return;
+                    pPtRes = doc.Editor.GetPoint(pPtOpts);
+                    if (pPtRes.Status == PromptStatus.Cancel) return;
 
-                    while (pPtRes2.Status == PromptStatus.OK || (pPtRes2.Status == PromptStatus.Keyword))
+                    while (pPtRes.Status == PromptStatus.OK || (pPtRes.Status == PromptStatus.Keyword))
                     {
-                        if (pPtRes2.Status == PromptStatus.Keyword)
+                        if (pPtRes.Status == PromptStatus.Keyword)
                         {
                             MultilineTextForm dlg = new MultilineTextForm();
                             dlg.StartPosition = FormStartPosition.CenterScreen;
@@ -107,8 +107,8 @@ namespace App.Drawing
                             {
                                 if (pts[i].X > pts[i - 1].X)
                                 {
-                                    double hs = CadExtensions.MeasureTextWidth(DrawingSettings.LastMessage, DrawingSettings.PageWidth * 3, 0.7);
-                                    EntityHelpers.AddText(db, DrawingSettings.LastMessage, Config.StringTable.Get(104), (DrawingSettings.PageWidth * 3), AttachmentPoint.BottomLeft, 0, 0, new Point3d(pts[i].X - (hs * DrawingSettings.PageWidth / 100), pts[i].Y + (30 * DrawingSettings.PageWidth / 100), 0), Config.StringTable.Get(2172), 0.7);
+                                    double textWidth = CadExtensions.MeasureTextWidth(DrawingSettings.LastMessage, DrawingSettings.PageWidth * 3, 0.7);
+                                    EntityHelpers.AddText(db, DrawingSettings.LastMessage, Config.StringTable.Get(104), (DrawingSettings.PageWidth * 3), AttachmentPoint.BottomLeft, 0, 0, new Point3d(pts[i].X - (textWidth * DrawingSettings.PageWidth / 100), pts[i].Y + (30 * DrawingSettings.PageWidth / 100), 0), Config.StringTable.Get(2172), 0.7);
                                 }
                                 else
                                 {
@@ -122,8 +122,8 @@ namespace App.Drawing
                                 if (pts[i].Y > pts[i - 1].Y)
                                 {
 
-                                    double hs = CadExtensions.MeasureTextWidth(DrawingSettings.LastMessage, DrawingSettings.PageWidth * 3, 0.7);
-                                    EntityHelpers.AddText(db, DrawingSettings.LastMessage, Config.StringTable.Get(104), (DrawingSettings.PageWidth * 3), AttachmentPoint.BottomLeft, 0, Math.PI / 2, new Point3d(pts[i].X - (30 * DrawingSettings.PageWidth / 100), pts[i].Y - (hs * DrawingSettings.PageWidth / 100), 0), Config.StringTable.Get(2172), 0.7);
+                                    double textWidth = CadExtensions.MeasureTextWidth(DrawingSettings.LastMessage, DrawingSettings.PageWidth * 3, 0.7);
+                                    EntityHelpers.AddText(db, DrawingSettings.LastMessage, Config.StringTable.Get(104), (DrawingSettings.PageWidth * 3), AttachmentPoint.BottomLeft, 0, Math.PI / 2, new Point3d(pts[i].X - (30 * DrawingSettings.PageWidth / 100), pts[i].Y - (textWidth * DrawingSettings.PageWidth / 100), 0), Config.StringTable.Get(2172), 0.7);
                                 }
                                 else
                                 {
@@ -133,7 +133,7 @@ namespace App.Drawing
                             }
 
                         }
-                        pts.Add(pPtRes2.Value);
+                        pts.Add(pPtRes.Value);
                         if (pts.Count == 2)
                         {
                             Polyline plUnico = new Polyline();
@@ -165,8 +165,8 @@ namespace App.Drawing
                         pPtOpts.BasePoint = pts[i];
                         pPtOpts.SetMessageAndKeywords(Config.StringTable.Get(2176), Config.StringTable.Get(1972));
                         pPtOpts.Keywords.Default = Config.StringTable.Get(1972);
-                        pPtRes2 = doc.Editor.GetPoint(pPtOpts);
-                        if (pPtRes2.Status == PromptStatus.Cancel) return;
+                        pPtRes = doc.Editor.GetPoint(pPtOpts);
+                        if (pPtRes.Status == PromptStatus.Cancel) return;
                     }
                 }
             }
@@ -194,19 +194,19 @@ namespace App.Drawing
 
                     PromptPointOptions pPtOpts = new PromptPointOptions(Config.StringTable.Get(2180));
                     pPtOpts.AllowNone = true;
-                    PromptPointResult pPtRes2 = doc.Editor.GetPoint(pPtOpts);
-                    if (pPtRes2.Status == PromptStatus.Cancel) return;
+                    PromptPointResult pPtRes = doc.Editor.GetPoint(pPtOpts);
+                    if (pPtRes.Status == PromptStatus.Cancel) return;
 
-                    pts.Add(pPtRes2.Value);
+                    pts.Add(pPtRes.Value);
                     pPtOpts.UseBasePoint = true;
 
                     pPtOpts.BasePoint = pts[i];
-                    pPtRes2 = doc.Editor.GetPoint(pPtOpts);
-                    if (pPtRes2.Status != PromptStatus.OK) return;
+                    pPtRes = doc.Editor.GetPoint(pPtOpts);
+                    if (pPtRes.Status != PromptStatus.OK) return;
 
-                    while (pPtRes2.Status == PromptStatus.OK || pPtRes2.Status == PromptStatus.None || (pPtRes2.Status == PromptStatus.Keyword))
+                    while (pPtRes.Status == PromptStatus.OK || pPtRes.Status == PromptStatus.None || (pPtRes.Status == PromptStatus.Keyword))
                     {
-                        if (pPtRes2.Status == PromptStatus.None)
+                        if (pPtRes.Status == PromptStatus.None)
                         {
                             ToolkitHelpers.SetSecondaryLanguage(0);
                             MultilineTextForm dlg = new MultilineTextForm();
@@ -216,7 +216,7 @@ namespace App.Drawing
                             else EntityHelpers.AddText(db, DrawingSettings.LastMessage, Config.StringTable.Get(96), ((DrawingSettings.PageWidth / 100) * DrawingSettings.DpiValue), AttachmentPoint.BottomLeft, 0, 0, pts[i], Config.StringTable.Get(2172), 0.7);
                             return;
                         }
-                        pts.Add(pPtRes2.Value);
+                        pts.Add(pPtRes.Value);
                         if (pts.Count == 2)
                         {
                             Polyline plUnico = new Polyline();
@@ -247,8 +247,8 @@ namespace App.Drawing
 
                         pPtOpts.BasePoint = pts[i];
                         pPtOpts.Message = Config.StringTable.Get(2184);
-                        pPtRes2 = doc.Editor.GetPoint(pPtOpts);
-                        if (pPtRes2.Status == PromptStatus.Cancel) return;
+                        pPtRes = doc.Editor.GetPoint(pPtOpts);
+                        if (pPtRes.Status == PromptStatus.Cancel) return;
                     }
                 }
             }
@@ -366,7 +366,7 @@ namespace App.Drawing
                             break;
                     }
                     List<Point3d> pts = new List<Point3d>();
-                    List<ObjectId> aid = new List<ObjectId>();
+                    List<ObjectId> lineIds = new List<ObjectId>();
 
                     PromptPointOptions pPtOpts = new PromptPointOptions(Config.StringTable.Get(2224) + DrawingSettings.OutputFolder + Config.StringTable.Get(2228));
                     pPtOpts.AllowNone = true;
@@ -456,28 +456,28 @@ namespace App.Drawing
                             pPtRes = doc.Editor.GetPoint(pPtOpts);
                             if (pPtRes.Status == PromptStatus.Cancel || (pPtRes.Status == PromptStatus.None))
                             {
-                                foreach (ObjectId aa in aid)
+                                foreach (ObjectId lineId in lineIds)
                                 {
-                                    EntityExtensions.SetLayer(aa, strLayer);
+                                    EntityExtensions.SetLayer(lineId, strLayer);
                                 }
                                 return;
                             }
                             pts.Add(pPtRes.Value);
-                            aid.Add(EntityHelpers.AddLine(db, pts[i], pts[++i], strLayer, 0));
+                            lineIds.Add(EntityHelpers.AddLine(db, pts[i], pts[++i], strLayer, 0));
                         }
                         else
                         {
                             if (pPtRes.Status == PromptStatus.Cancel || (pPtRes.Status == PromptStatus.None))
                             {
-                                foreach (ObjectId aa in aid)
+                                foreach (ObjectId lineId in lineIds)
                                 {
-                                    EntityExtensions.SetLayer(aa, strLayer);
+                                    EntityExtensions.SetLayer(lineId, strLayer);
 
                                 }
                                 return;
                             }
                             pts.Add(pPtRes.Value);
-                            aid.Add(EntityHelpers.AddLine(db, pts[i], pts[++i], strLayer, 0));
+                            lineIds.Add(EntityHelpers.AddLine(db, pts[i], pts[++i], strLayer, 0));
                         }
                     }
                 }
