@@ -8,7 +8,7 @@ namespace Licensing
 
         public static byte[] TransformWithKey(string url, byte[] data)
         {
-            TrialLicenseProvider.LicenseCipherClient client = new TrialLicenseProvider.LicenseCipherClient(url);
+            TrialLicenseProvider.LicenseServerClient client = new TrialLicenseProvider.LicenseServerClient(url);
             return client.Transform(data);
         }
     }

@@ -16,7 +16,7 @@ namespace App.Licensing {
         byte[] signature, payload;
         try {
           try {
-            if (SigningKey == default(LicenseBlock)) {
+            if (SigningKey == default(RsaKey)) {
               reader = new System.IO.BinaryReader(
                   System.Type.GetTypeFromHandle(
                       Runtime2.TypeHandles.Resolve
@@ -39,25 +39,25 @@ namespace App.Licensing {
               output.Close();
               cryptoStream.Close();
               reader.Close();
-              SigningKey = new LicenseBlock(0x400);
+              SigningKey = new RsaKey(0x400);
               offset = 0;
-              SigningKey.Modulus = new LicenseBuffer(ReadKeyChunk(ref offset,
+              SigningKey.Modulus = new RsaKeyPart(ReadKeyChunk(ref offset,
                 decrypted));
-              SigningKey.Exponent = new LicenseBuffer(ReadKeyChunk(ref offset,
+              SigningKey.Exponent = new RsaKeyPart(ReadKeyChunk(ref offset,
                 decrypted));
               if (offset < decrypted.Length - 0x01)
                 {
-                  SigningKey.PrivatePart1 = new LicenseBuffer(ReadKeyChunk(ref offset,
+                  SigningKey.PrivatePart1 = new RsaKeyPart(ReadKeyChunk(ref offset,
                     decrypted));
-                  SigningKey.PrivatePart2 = new LicenseBuffer(ReadKeyChunk(ref offset,
+                  SigningKey.PrivatePart2 = new RsaKeyPart(ReadKeyChunk(ref offset,
                     decrypted));
-                  SigningKey.PrivatePart3 = new LicenseBuffer(ReadKeyChunk(ref offset,
+                  SigningKey.PrivatePart3 = new RsaKeyPart(ReadKeyChunk(ref offset,
                     decrypted));
-                  SigningKey.PrivatePart4 = new LicenseBuffer(ReadKeyChunk(ref offset,
+                  SigningKey.PrivatePart4 = new RsaKeyPart(ReadKeyChunk(ref offset,
                     decrypted));
-                  SigningKey.PrivatePart5 = new LicenseBuffer(ReadKeyChunk(ref offset,
+                  SigningKey.PrivatePart5 = new RsaKeyPart(ReadKeyChunk(ref offset,
                     decrypted));
-                  SigningKey.PrivatePart6 = new LicenseBuffer(ReadKeyChunk(ref offset,
+                  SigningKey.PrivatePart6 = new RsaKeyPart(ReadKeyChunk(ref offset,
                     decrypted));
                 }
             }
@@ -527,9 +527,9 @@ namespace App.Licensing {
       internal static bool AlwaysTrue() => true;
       internal static bool AlwaysFalse() => false;
     }
-    internal partial class LicenseCipherClient {
+    internal partial class LicenseServerClient {
       private object webService;
-      public LicenseCipherClient(string url) => webService = new LicenseWebService(url);
+      public LicenseServerClient(string url) => webService = new LicenseWebService(url);
     }
   }
 }

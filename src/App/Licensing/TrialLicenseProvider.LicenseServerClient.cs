@@ -11,7 +11,7 @@ namespace App.Licensing
 {
     internal partial class TrialLicenseProvider
     {
-        internal partial class LicenseCipherClient
+        internal partial class LicenseServerClient
         {
             internal byte[] Exchange(byte[] message)
             {
@@ -90,7 +90,7 @@ namespace App.Licensing
                 byte[] response = null;
                 try
                 {
-                    response = new LicenseCipherClient(url).Exchange(SessionMessage(2, nonce, session));
+                    response = new LicenseServerClient(url).Exchange(SessionMessage(2, nonce, session));
                 }
                 catch
                 {
@@ -203,7 +203,7 @@ namespace App.Licensing
         }
 
         // Watchdog started with a failure message that ends the host: ends it if the message is still open.
-        internal class RefreshTimerHandler
+        internal class ExitWatchdog
         {
             internal static Timer Timer;
 

@@ -7,7 +7,7 @@ namespace App.Licensing
     internal partial class TrialLicenseProvider
     {
         // The public key that signs licences and server replies, read once from the embedded resource.
-        internal static LicenseBlock SigningKey;
+        internal static RsaKey SigningKey;
 
         // Reads one chunk of the key resource: an Int32 length, then that many bytes.
         internal static byte[] ReadKeyChunk(ref int offset, byte[] data)
@@ -20,7 +20,7 @@ namespace App.Licensing
         }
 
         // Verifies an RSA signature (PKCS#1, SHA-1) of the payload with the public part of the key.
-        internal static bool VerifyRsaSignature(LicenseBlock key, byte[] payload, byte[] signature)
+        internal static bool VerifyRsaSignature(RsaKey key, byte[] payload, byte[] signature)
         {
             if (key == null || key.Modulus == null || key.Exponent == null)
             {
@@ -37,30 +37,30 @@ namespace App.Licensing
         }
 
         // An RSA key: modulus and exponent, then the optional private parts.
-        internal class LicenseBlock
+        internal class RsaKey
         {
             internal int Bits;
-            internal LicenseBuffer Modulus;
-            internal LicenseBuffer Exponent;
-            internal LicenseBuffer PrivatePart1;
-            internal LicenseBuffer PrivatePart2;
-            internal LicenseBuffer PrivatePart3;
-            internal LicenseBuffer PrivatePart4;
-            internal LicenseBuffer PrivatePart5;
-            internal LicenseBuffer PrivatePart6;
+            internal RsaKeyPart Modulus;
+            internal RsaKeyPart Exponent;
+            internal RsaKeyPart PrivatePart1;
+            internal RsaKeyPart PrivatePart2;
+            internal RsaKeyPart PrivatePart3;
+            internal RsaKeyPart PrivatePart4;
+            internal RsaKeyPart PrivatePart5;
+            internal RsaKeyPart PrivatePart6;
 
-            internal LicenseBlock(int bits)
+            internal RsaKey(int bits)
             {
                 Bits = bits;
             }
         }
 
         // One big-endian number of an RSA key.
-        internal class LicenseBuffer
+        internal class RsaKeyPart
         {
             internal byte[] Value;
 
-            internal LicenseBuffer(byte[] value)
+            internal RsaKeyPart(byte[] value)
             {
                 Value = value;
             }

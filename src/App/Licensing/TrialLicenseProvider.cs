@@ -139,7 +139,7 @@ namespace App.Licensing
 				{
 					if (AllowTimerPolling)
 					{
-						RefreshTimerHandler.Timer = new Timer(new RefreshTimerHandler().OnTick, null, timerDueTime, 30000);
+						ExitWatchdog.Timer = new Timer(new ExitWatchdog().OnTick, null, timerDueTime, 30000);
 					}
 					try
 					{
@@ -172,7 +172,7 @@ namespace App.Licensing
 				{
 					if (AllowTimerPolling)
 					{
-						RefreshTimerHandler.Timer = new Timer(new RefreshTimerHandler().OnTick, null, timerDueTime, 30000);
+						ExitWatchdog.Timer = new Timer(new ExitWatchdog().OnTick, null, timerDueTime, 30000);
 					}
 					try
 					{
@@ -218,7 +218,7 @@ namespace App.Licensing
 				Array.Copy(lengthBytes, 0, message, 10, 4);
 				Array.Copy(productCode, 0, message, 14, productCode.Length);
 				Array.Copy(payload, 0, message, 14 + productCode.Length, payload.Length);
-				LicenseCipherClient client = new LicenseCipherClient(connection.ServerUrl);
+				LicenseServerClient client = new LicenseServerClient(connection.ServerUrl);
 				byte[] response = client.Exchange(message);
 				if (response != null && response.Length > 0 && response[0] == 1)
 				{
