@@ -46,8 +46,8 @@ namespace App.Drawing
                     {
                         DBText txt = ent as DBText;
 
-                        List<Entity> entities1 = EntityHelpers.GetEntities<Entity>(db, OpenMode.ForRead, false);
-                        foreach (Entity entity in entities1)
+                        List<Entity> entities = EntityHelpers.GetEntities<Entity>(db, OpenMode.ForRead, false);
+                        foreach (Entity entity in entities)
                         {
                             if (entity.GetType() == typeof(DBText))
                             {
@@ -74,8 +74,8 @@ namespace App.Drawing
 
                     else if (ent.GetType() == typeof(Arc))
                     {
-                        List<Entity> entities1 = EntityHelpers.GetEntities<Entity>(db, OpenMode.ForRead, false);
-                        foreach (Entity entity in entities1)
+                        List<Entity> entities = EntityHelpers.GetEntities<Entity>(db, OpenMode.ForRead, false);
+                        foreach (Entity entity in entities)
                         {
                             entity.UpgradeOpen();
                             entity.Layer = ent.Layer;
@@ -90,8 +90,8 @@ namespace App.Drawing
                     {
 
                         Polyline pl = ent as Polyline;
-                        List<Entity> entities1 = EntityHelpers.GetEntities<Entity>(db, OpenMode.ForRead, false);
-                        foreach (Entity entity in entities1)
+                        List<Entity> entities = EntityHelpers.GetEntities<Entity>(db, OpenMode.ForRead, false);
+                        foreach (Entity entity in entities)
                         {
                             if (entity.GetType() == typeof(Polyline))
                             {
@@ -117,19 +117,19 @@ namespace App.Drawing
                     }
                     else if (ent is Dimension)
                     {
-                        Dimension dimm = ent as Dimension;
-                        List<Entity> entities1 = EntityHelpers.GetEntities<Entity>(db, OpenMode.ForRead, false);
-                        foreach (Entity entity in entities1)
+                        Dimension dimension = ent as Dimension;
+                        List<Entity> entities = EntityHelpers.GetEntities<Entity>(db, OpenMode.ForRead, false);
+                        foreach (Entity entity in entities)
                         {
                             if (entity is Dimension)
                             {
-                                Dimension dimm2 = entity as Dimension;
-                                dimm2.UpgradeOpen();
-                                dimm2.Layer = dimm.Layer;
-                                dimm2.Color = dimm.Color;
-                                dimm2.DimensionStyle = dimm.DimensionStyle;
-                                dimm2.DimensionText = dimm.DimensionText;
-                                dimm2.DowngradeOpen();
+                                Dimension otherDimension = entity as Dimension;
+                                otherDimension.UpgradeOpen();
+                                otherDimension.Layer = dimension.Layer;
+                                otherDimension.Color = dimension.Color;
+                                otherDimension.DimensionStyle = dimension.DimensionStyle;
+                                otherDimension.DimensionText = dimension.DimensionText;
+                                otherDimension.DowngradeOpen();
                             }
                             else
                             {
@@ -144,23 +144,23 @@ namespace App.Drawing
                     }
                     else if (ent.GetType() == typeof(Hatch))
                     {
-                        Hatch HAT = ent as Hatch;
-                        List<Entity> entities1 = EntityHelpers.GetEntities<Entity>(db, OpenMode.ForRead, false);
-                        foreach (Entity entity in entities1)
+                        Hatch hatch = ent as Hatch;
+                        List<Entity> entities = EntityHelpers.GetEntities<Entity>(db, OpenMode.ForRead, false);
+                        foreach (Entity entity in entities)
                         {
                             if (entity.GetType() == typeof(Hatch))
                             {
-                                Hatch HAT1 = entity as Hatch;
-                                HAT1.UpgradeOpen();
-                                HAT1.Layer = HAT.Layer;
-                                HAT1.Color = HAT.Color;
-                                HAT1.HatchStyle = HAT.HatchStyle;
-                                HAT1.PatternScale = HAT.PatternScale;
-                                HAT1.PatternDouble = HAT.PatternDouble;
-                                HAT1.PatternAngle = HAT.PatternAngle;
-                                HAT1.SetHatchPattern(HAT.PatternType, HAT.PatternName);
+                                Hatch otherHatch = entity as Hatch;
+                                otherHatch.UpgradeOpen();
+                                otherHatch.Layer = hatch.Layer;
+                                otherHatch.Color = hatch.Color;
+                                otherHatch.HatchStyle = hatch.HatchStyle;
+                                otherHatch.PatternScale = hatch.PatternScale;
+                                otherHatch.PatternDouble = hatch.PatternDouble;
+                                otherHatch.PatternAngle = hatch.PatternAngle;
+                                otherHatch.SetHatchPattern(hatch.PatternType, hatch.PatternName);
 
-                                HAT1.DowngradeOpen();
+                                otherHatch.DowngradeOpen();
                             }
                             else
                             {
@@ -201,7 +201,7 @@ namespace App.Drawing
                         SelectionSet sSet = PSR.Value;
                         foreach (ObjectId Id in sSet.GetObjectIds())
                         {
-                            Entity entitty = (Entity)tr.GetObject(Id, OpenMode.ForRead);
+                            Entity entity = (Entity)tr.GetObject(Id, OpenMode.ForRead);
 
                             LayerTable acLyrTbl;
                             acLyrTbl = tr.GetObject(db.LayerTableId, OpenMode.ForWrite) as LayerTable;
@@ -210,14 +210,14 @@ namespace App.Drawing
                             {
                                 LayerTableRecord acLyrTblRec;
                                 acLyrTblRec = (LayerTableRecord)acObjId.GetObject(OpenMode.ForWrite);
-                                if (acObjId == entitty.LayerId && acLyrTblRec.IsLocked)
+                                if (acObjId == entity.LayerId && acLyrTblRec.IsLocked)
                                 {
                                     acLyrTblRec.IsLocked = false;
                                 }
 
                             }
-                            entitty.UpgradeOpen();
-                            entitty.Visible = false;
+                            entity.UpgradeOpen();
+                            entity.Visible = false;
                         }
                         tr.Commit();
                     }
@@ -252,11 +252,11 @@ namespace App.Drawing
                         SelectionSet sSet = PSR.Value;
                         foreach (ObjectId Id in sSet.GetObjectIds())
                         {
-                            Entity entitty = (Entity)tr.GetObject(Id, OpenMode.ForRead);
-                            if (entitty.Visible == false)
+                            Entity entity = (Entity)tr.GetObject(Id, OpenMode.ForRead);
+                            if (entity.Visible == false)
                             {
-                                entitty.UpgradeOpen();
-                                entitty.Visible = true;
+                                entity.UpgradeOpen();
+                                entity.Visible = true;
                             }
                         }
                         tr.Commit();
@@ -315,8 +315,8 @@ namespace App.Drawing
             else
             {
                 CreateLayers();
-                ApplyLayerScales();
-                ApplyLayerSizes();
+                CreateTextStyles();
+                CreateDimStyles();
 
                 doc.SendStringToExecute(Encryption.Decrypt("BxU8fy8sJRsgIQcBJj0kMxJ2Wkk="), false, false, false);
                 doc.SendStringToExecute("(setvar \"" + Encryption.Decrypt("SkwaDQU=") + "\" \"" + Encryption.Decrypt("HRJGQ") + "\") ", false, false, false);

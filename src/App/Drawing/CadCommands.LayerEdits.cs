@@ -49,7 +49,7 @@ namespace App.Drawing
         /// 圖層開關
         /// </summary>
         [CommandMethod("EIXCSHCH", CommandFlags.UsePickSet)]
-        public static void UnlockSelectedLayers2()
+        public static void EraseObjectsOnSelectedLayers()
         {
             Document doc = Application.DocumentManager.MdiActiveDocument;
             Database db = doc.Database;
@@ -61,8 +61,8 @@ namespace App.Drawing
             }
 
             PromptSelectionResult ssPrompt = ed.SelectImplied();
-            List<string> lyrlst = new List<string>();
-            List<ObjectId> lyrid = new List<ObjectId>();
+            List<string> layerNames = new List<string>();
+            List<ObjectId> layerIds = new List<ObjectId>();
             if (ssPrompt.Status == PromptStatus.OK)
             {
                 using (Transaction trans = db.TransactionManager.StartTransaction())
@@ -71,8 +71,8 @@ namespace App.Drawing
                     foreach (ObjectId id in ss.GetObjectIds())
                     {
                         Entity ent = trans.GetObject(id, OpenMode.ForRead) as Entity;
-                        lyrlst.Add(ent.Layer);
-                        lyrid.Add(ent.LayerId);
+                        layerNames.Add(ent.Layer);
+                        layerIds.Add(ent.LayerId);
                     }
                     trans.Commit();
                 }
@@ -88,7 +88,7 @@ namespace App.Drawing
                 foreach (ObjectId ltrid in LyrTbl)
                 {
                     LayerTableRecord ltr = (LayerTableRecord)ltrid.GetObject(OpenMode.ForWrite);
-                    foreach (ObjectId id in lyrid)
+                    foreach (ObjectId id in layerIds)
                     {
                         if (id == ltrid && ltr.IsLocked)
                         {
@@ -108,7 +108,7 @@ namespace App.Drawing
                     foreach (ObjectId id in Btr)
                     {
                         Entity ent = trans.GetObject(id, OpenMode.ForRead) as Entity;
-                        foreach (string layer in lyrlst)
+                        foreach (string layer in layerNames)
                         {
                             if (ent.Layer == layer)
                             {
@@ -133,7 +133,7 @@ namespace App.Drawing
                         foreach (ObjectId Bid in btrr)
                         {
                             Entity ent = trans.GetObject(Bid, OpenMode.ForRead) as Entity;
-                            foreach (string layer in lyrlst)
+                            foreach (string layer in layerNames)
                             {
                                 if (ent.Layer == layer)
                                 {
@@ -170,17 +170,17 @@ namespace App.Drawing
 
             string currentLay = "";//目前圖層名
 
-            ObjectId conlyr_Id = PromptInput.PromptEntity("目前圖層:");
+            ObjectId pickedEntityId = PromptInput.PromptEntity("目前圖層:");
 
-            if (conlyr_Id == ObjectId.Null)
+            if (pickedEntityId == ObjectId.Null)
             {
                 ed.WriteMessage("\n未找到現行圖層...");
                 return;
             }
 
-            currentLay = EntityExtensions.GetLayer(conlyr_Id);
+            currentLay = EntityExtensions.GetLayer(pickedEntityId);
 
-            string prename = PromptInput.PromptString("圖層名稱開頭增加:", "\n圖層名稱開頭增加:", false);
+            string newName = PromptInput.PromptString("圖層名稱開頭增加:", "\n圖層名稱開頭增加:", false);
 
             using (Transaction trans = db.TransactionManager.StartTransaction())
             {
@@ -188,9 +188,9 @@ namespace App.Drawing
                 foreach (ObjectId id in LyrTbl)
                 {
                     LayerTableRecord ltr = (LayerTableRecord)trans.GetObject(id, OpenMode.ForWrite);
-                    if (ltr.Name == currentLay && prename != "")
+                    if (ltr.Name == currentLay && newName != "")
                     {
-                        ltr.Name = prename;
+                        ltr.Name = newName;
                         ed.WriteMessage("\n圖層:" + currentLay + " 已更改為:" + ltr.Name + "...");
                     }
                 }
@@ -216,17 +216,17 @@ namespace App.Drawing
 
             string currentLay = "";//目前圖層名
 
-            ObjectId conlyr_Id = PromptInput.PromptEntity("目前圖層:");
+            ObjectId pickedEntityId = PromptInput.PromptEntity("目前圖層:");
 
-            if (conlyr_Id == ObjectId.Null)
+            if (pickedEntityId == ObjectId.Null)
             {
                 ed.WriteMessage("\n未找到現行圖層...");
                 return;
             }
 
-            currentLay = EntityExtensions.GetLayer(conlyr_Id);
+            currentLay = EntityExtensions.GetLayer(pickedEntityId);
 
-            string endname = PromptInput.PromptString("圖層名稱結尾增加:", "\n圖層名稱結尾增加:", false);
+            string prefix = PromptInput.PromptString("圖層名稱結尾增加:", "\n圖層名稱結尾增加:", false);
 
             using (Transaction trans = db.TransactionManager.StartTransaction())
             {
@@ -236,7 +236,7 @@ namespace App.Drawing
                     LayerTableRecord ltr = (LayerTableRecord)trans.GetObject(id, OpenMode.ForWrite);
                     if (ltr.Name == currentLay)
                     {
-                        ltr.Name = endname + currentLay;
+                        ltr.Name = prefix + currentLay;
                         ed.WriteMessage("\n圖層:" + currentLay + " 已更改為:" + ltr.Name + "...");
                     }
                 }
@@ -261,17 +261,17 @@ namespace App.Drawing
 
             string currentLay = "";//目前圖層名
 
-            ObjectId conlyr_Id = PromptInput.PromptEntity("目前圖層:");
+            ObjectId pickedEntityId = PromptInput.PromptEntity("目前圖層:");
 
-            if (conlyr_Id == ObjectId.Null)
+            if (pickedEntityId == ObjectId.Null)
             {
                 ed.WriteMessage("\n未找到現行圖層...");
                 return;
             }
 
-            currentLay = EntityExtensions.GetLayer(conlyr_Id);
+            currentLay = EntityExtensions.GetLayer(pickedEntityId);
 
-            string endname = PromptInput.PromptString("目前圖層名後增加:", "\n目前圖層名後增加:", false);
+            string suffix = PromptInput.PromptString("目前圖層名後增加:", "\n目前圖層名後增加:", false);
 
             using (Transaction trans = db.TransactionManager.StartTransaction())
             {
@@ -281,7 +281,7 @@ namespace App.Drawing
                     LayerTableRecord ltr = (LayerTableRecord)trans.GetObject(id, OpenMode.ForWrite);
                     if (ltr.Name == currentLay)
                     {
-                        ltr.Name = currentLay + endname;
+                        ltr.Name = currentLay + suffix;
                         ed.WriteMessage("\n圖層:" + currentLay + " 已更改為:" + ltr.Name + "...");
                     }
                 }
@@ -306,15 +306,15 @@ namespace App.Drawing
 
             string currentLay = "";//目前圖層名
 
-            ObjectId conlyr_Id = PromptInput.PromptEntity("請選取目標圖層:");
+            ObjectId pickedEntityId = PromptInput.PromptEntity("請選取目標圖層:");
 
-            if (conlyr_Id == ObjectId.Null)
+            if (pickedEntityId == ObjectId.Null)
             {
                 ed.WriteMessage("\n未找到現行圖層...");
                 return;
             }
 
-            currentLay = EntityExtensions.GetLayer(conlyr_Id);
+            currentLay = EntityExtensions.GetLayer(pickedEntityId);
 
             PromptSelectionResult ssPrompt = ed.GetSelection();//選取物件
 
@@ -322,7 +322,7 @@ namespace App.Drawing
             {
                 SelectionSet ss = ssPrompt.Value;
                 //開始變更圖層
-                using (Autodesk.AutoCAD.DatabaseServices.Transaction tran = doc.TransactionManager.StartTransaction())
+                using (Transaction tran = doc.TransactionManager.StartTransaction())
                 {
                     foreach (ObjectId id in ss.GetObjectIds())
                     {
@@ -363,15 +363,15 @@ namespace App.Drawing
             ops.Keywords.Add("字尾", "字尾", "字尾(B)", true, true);
             ops.Keywords.Add("字首", "字首", "字首(A)", true, true);
             ops.Keywords.Add("取消", "取消", "取消(D)", true, true);
-            PromptResult ss = ed.GetKeywords(ops);
-            if (ss.Status == PromptStatus.OK)
+            PromptResult keywordResult = ed.GetKeywords(ops);
+            if (keywordResult.Status == PromptStatus.OK)
             {
-                string type = "";
-                string fstr = ss.StringResult;
-                if (fstr == "字尾") { type = "。"; }
-                else if (fstr == "字首") { type = "^"; }
-                if (type == "") return;
-                Dictionary<string, string> lst_dic = new Dictionary<string, string>();
+                string separator = "";
+                string keyword = keywordResult.StringResult;
+                if (keyword == "字尾") { separator = "。"; }
+                else if (keyword == "字首") { separator = "^"; }
+                if (separator == "") return;
+                Dictionary<string, string> newNames = new Dictionary<string, string>();
                 using (Transaction trans = db.TransactionManager.StartTransaction())
                 {
                     LayerTable lyrtbl = (LayerTable)trans.GetObject(db.LayerTableId, OpenMode.ForWrite);
@@ -379,22 +379,22 @@ namespace App.Drawing
                     {
                         LayerTableRecord ltr = (LayerTableRecord)trans.GetObject(oid, OpenMode.ForRead);
                         string lyrname = ltr.Name;
-                        if (lyrname.Contains(type))
+                        if (lyrname.Contains(separator))
                         {
-                            string[] spstr = lyrname.Trim().Split(type.ToCharArray());
-                            if (type == "。") Array.Reverse(spstr);
-                            if (!lst_dic.Keys.Contains(lyrname.Trim()))
+                            string[] parts = lyrname.Trim().Split(separator.ToCharArray());
+                            if (separator == "。") Array.Reverse(parts);
+                            if (!newNames.Keys.Contains(lyrname.Trim()))
                             {
-                                ed.WriteMessage("\n" + lyrname.Trim() + " ---> " + spstr[spstr.Length - 1]);
-                                lst_dic.Add(lyrname.Trim(), spstr[spstr.Length - 1]);
+                                ed.WriteMessage("\n" + lyrname.Trim() + " ---> " + parts[parts.Length - 1]);
+                                newNames.Add(lyrname.Trim(), parts[parts.Length - 1]);
                             }
                         }
                     }
                     trans.Commit();
                 }
-                foreach (KeyValuePair<string, string> str in lst_dic)
+                foreach (KeyValuePair<string, string> rename in newNames)
                 {
-                    EntityHelpers.RenameLayer(db, str.Key, str.Value);
+                    EntityHelpers.RenameLayer(db, rename.Key, rename.Value);
                 }
             }
         }

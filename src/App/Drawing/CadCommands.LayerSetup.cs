@@ -136,7 +136,7 @@ namespace App.Drawing
             EntityHelpers.EnsureLayer(db, Config.StringTable.Get(3124), Config.StringTable.Get(2528), 2, LineWeight.LineWeight020, true, Config.StringTable.Get(3128));
             #endregion
         }
-        static void ApplyLayerScales()
+        static void CreateTextStyles()
         {
             #region 过程
             Document doc = Application.DocumentManager.MdiActiveDocument;  //AutoCAD中的图形文件文档
@@ -150,7 +150,7 @@ namespace App.Drawing
             #endregion
         }
 
-        static void ApplyLayerSizes()
+        static void CreateDimStyles()
         {
             #region 过程
             Document doc = Application.DocumentManager.MdiActiveDocument;
