@@ -85,11 +85,8 @@ namespace App.Drawing
         {
             // 获取当前文档及数据库
             Database db = Application.DocumentManager.MdiActiveDocument.Database;
-            Editor ed = Application.DocumentManager.MdiActiveDocument.Editor;
 
             if (aDimensionList.Count == 0) return new List<AlignedDimension>();
-
-            List<RotatedDimension> dimensionList = new List<RotatedDimension>();
 
             // 开始事务处理
             using (Transaction tr = db.TransactionManager.StartTransaction())
@@ -184,7 +181,6 @@ namespace App.Drawing
         {
             // 获取当前文档及数据库
             Database db = Application.DocumentManager.MdiActiveDocument.Database;
-            Editor ed = Application.DocumentManager.MdiActiveDocument.Editor;
 
             if (aDimensionList.Count == 0) return new List<RotatedDimension>();
 
@@ -397,7 +393,6 @@ namespace App.Drawing
         {
             // 获取当前文档及数据库
             Database db = Application.DocumentManager.MdiActiveDocument.Database;
-            Editor ed = Application.DocumentManager.MdiActiveDocument.Editor;
 
             // 开始事务处理
             using (Transaction tr = db.TransactionManager.StartTransaction())
@@ -510,27 +505,27 @@ namespace App.Drawing
         /// <summary>
         /// 这是旋转线段的方法
         /// </summary>
-        /// <param name="aLine"></param>
+        /// <param name="aEntity"></param>
         /// <param name="aCircleCenter"></param>
         /// <param name="aAngle"></param>
-        public static void RotateInPlace(this Entity aLine, Point3d aCircleCenter, double aAngle)
+        public static void RotateInPlace(this Entity aEntity, Point3d aCircleCenter, double aAngle)
         {
             Matrix3d matrix3 = Matrix3d.Rotation(aAngle, Vector3d.ZAxis, aCircleCenter);
-            aLine.TransformBy(matrix3);
+            aEntity.TransformBy(matrix3);
         }
 
         /// <summary>
         /// 这是旋转线段的方法
         /// </summary>
-        /// <param name="aLine"></param>
+        /// <param name="aEntity"></param>
         /// <param name="aCircleCenter"></param>
         /// <param name="aAngle"></param>
-        public static Entity CloneRotated(this Entity aLine, Point3d aCircleCenter, double aAngle)
+        public static Entity CloneRotated(this Entity aEntity, Point3d aCircleCenter, double aAngle)
         {
-            Entity aLine2 = aLine.Clone() as Entity;
+            Entity rotated = aEntity.Clone() as Entity;
             Matrix3d matrix3 = Matrix3d.Rotation(aAngle, Vector3d.ZAxis, aCircleCenter);
-            aLine2.TransformBy(matrix3);
-            return aLine2;
+            rotated.TransformBy(matrix3);
+            return rotated;
         }
 
 
@@ -577,19 +572,19 @@ namespace App.Drawing
         {
             #region 这是常数变量区域
 
-            double value1;
+            double factor;
             if (ValueExtensions.MatchesStoredPattern(astring))
             {
                 if (ValueExtensions.CountWideChars(astring) == 1)
-                    value1 = 2.3;
+                    factor = 2.3;
                 else if (ValueExtensions.CountWideChars(astring) == 2)
-                    value1 = 1.6;
+                    factor = 1.6;
                 else
-                    value1 = 1.35;
+                    factor = 1.35;
             }
             else
             {
-                value1 = 0.9;
+                factor = 0.9;
             }
 
             #endregion
@@ -600,7 +595,7 @@ namespace App.Drawing
             // 开始事务处理
             using (Transaction tr = db.TransactionManager.StartTransaction())
             {
-                double getvalue = 0;
+                double width = 0;
                 DBText newText = new DBText();
 
                 newText.TextString = astring;
@@ -617,11 +612,11 @@ namespace App.Drawing
                 Point3d minpoint3 = extents3D.MinPoint;
 
                 // 换算系数
-                getvalue = Math.Abs(maxpoint3.X - minpoint3.X)*value1;
+                width = Math.Abs(maxpoint3.X - minpoint3.X)*factor;
 
                 // 消除临时对象
                 tr.Abort();
-                return getvalue;
+                return width;
             }
         }
 
@@ -777,8 +772,7 @@ namespace App.Drawing
                 BlockTableRecord ms =
                     tr.GetObject(bt[BlockTableRecord.ModelSpace], OpenMode.ForWrite) as BlockTableRecord;
 
-                DBObjectCollection dbobjectCollection = new DBObjectCollection();
-                dbobjectCollection = curve.GetOffsetCurves(amountvalue);
+                DBObjectCollection dbobjectCollection = curve.GetOffsetCurves(amountvalue);
 
                 foreach (Curve curve2 in dbobjectCollection)
                 {
