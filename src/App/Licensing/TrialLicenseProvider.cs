@@ -794,9 +794,9 @@ namespace App.Licensing
 						letter = 65;
 					}
 					string path = root;
-					Encoding aSCII = Encoding.ASCII;
+					Encoding ascii = Encoding.ASCII;
 					byte[] bytes = new byte[1] { letter };
-					string[] directories = Directory.GetDirectories(path, aSCII.GetString(bytes) + Config.StringTable.Get(1656));
+					string[] directories = Directory.GetDirectories(path, ascii.GetString(bytes) + Config.StringTable.Get(1656));
 					if (directories == null || directories.Length <= 0)
 					{
 						continue;
