@@ -1,10 +1,7 @@
 using Autodesk.AutoCAD.DatabaseServices;
-using Autodesk.AutoCAD.Colors;
 using Autodesk.AutoCAD.EditorInput;
 using Autodesk.AutoCAD.Geometry;
 using Autodesk.AutoCAD.GraphicsInterface;
-using Autodesk.AutoCAD.ApplicationServices;
-using Application = Autodesk.AutoCAD.ApplicationServices.Core.Application;
 
 namespace App.Drawing
 {
@@ -20,8 +17,6 @@ namespace App.Drawing
             }
             protected override SamplerStatus Sampler(JigPrompts prompts)
             {
-                Editor editor = Application.DocumentManager.MdiActiveDocument.Editor;
-                Database db = Application.DocumentManager.MdiActiveDocument.Database;
                 JigPromptPointOptions pointOptions = new JigPromptPointOptions(Config.StringTable.Get(2160))
                 {
                     UserInputControls = UserInputControls.Accept3dCoordinates

@@ -28,14 +28,14 @@ namespace App.Drawing
             List<AlignedDimension> aLst = new List<AlignedDimension>();
             List<RotatedDimension> rLst = new List<RotatedDimension>();
 
-            PromptSelectionOptions prLO = new PromptSelectionOptions();
-            prLO.MessageForAdding = Config.StringTable.Get(2416);
-            PromptSelectionResult prLR = ed.GetSelection(prLO);
-            if (prLR.Status != PromptStatus.OK) { ed.WriteMessage(Config.StringTable.Get(2420)); return; }
-            SelectionSet SST = prLR.Value;
+            PromptSelectionOptions selectionOptions = new PromptSelectionOptions();
+            selectionOptions.MessageForAdding = Config.StringTable.Get(2416);
+            PromptSelectionResult selectionResult = ed.GetSelection(selectionOptions);
+            if (selectionResult.Status != PromptStatus.OK) { ed.WriteMessage(Config.StringTable.Get(2420)); return; }
+            SelectionSet selection = selectionResult.Value;
             using (Transaction tr = db.TransactionManager.StartTransaction())
             {
-                foreach (ObjectId Id in SST.GetObjectIds())
+                foreach (ObjectId Id in selection.GetObjectIds())
                 {
                     Entity entity = tr.GetObject(Id, OpenMode.ForRead, true) as Entity;
                     if (entity.GetType() == typeof(AlignedDimension))
@@ -65,11 +65,11 @@ namespace App.Drawing
 
                 if (rLstSorted.Count > 1)
                 {
-                    RotatedDimension rDimSou = rLstSorted[0];
+                    RotatedDimension rotatedMerged = rLstSorted[0];
 
                     for (int i = 1; i < rLstSorted.Count; i++)
                     {
-                        rDimSou = CadExtensions.MergeDimensions(rDimSou, rLstSorted[i], 10.0);
+                        rotatedMerged = CadExtensions.MergeDimensions(rotatedMerged, rLstSorted[i], 10.0);
 
                     }
                 }
@@ -77,11 +77,11 @@ namespace App.Drawing
                 List<AlignedDimension> aLstSorted = aLst.OrderByDescending(x => x.XLine1Point.X).ToList();
                 if (aLstSorted.Count > 1)
                 {
-                    AlignedDimension aDimSou = aLstSorted[0];
+                    AlignedDimension alignedMerged = aLstSorted[0];
 
                     for (int i = 1; i < aLstSorted.Count; i++)
                     {
-                        aDimSou = CadExtensions.MergeDimensions(aDimSou, aLstSorted[i], 10.0);
+                        alignedMerged = CadExtensions.MergeDimensions(alignedMerged, aLstSorted[i], 10.0);
 
                     }
 
@@ -109,22 +109,22 @@ namespace App.Drawing
 
             bool loop = true;
 
-            PromptEntityOptions prENO = new PromptEntityOptions(Config.StringTable.Get(2424));
+            PromptEntityOptions entityOptions = new PromptEntityOptions(Config.StringTable.Get(2424));
 
-            prENO.SetRejectMessage(Config.StringTable.Get(2428));
-            prENO.AddAllowedClass(typeof(RotatedDimension), false);
-            prENO.AddAllowedClass(typeof(AlignedDimension), false);
+            entityOptions.SetRejectMessage(Config.StringTable.Get(2428));
+            entityOptions.AddAllowedClass(typeof(RotatedDimension), false);
+            entityOptions.AddAllowedClass(typeof(AlignedDimension), false);
             //Promt reference dimension
-            PromptEntityResult prENR = ed.GetEntity(prENO);
-            if (prENR.Status != PromptStatus.OK) { ed.WriteMessage(Config.StringTable.Get(2432)); return; };
+            PromptEntityResult entityResult = ed.GetEntity(entityOptions);
+            if (entityResult.Status != PromptStatus.OK) { ed.WriteMessage(Config.StringTable.Get(2432)); return; };
 
-            ObjectId Id = prENR.ObjectId;
+            ObjectId Id = entityResult.ObjectId;
             //Promt reference point
-            PromptPointOptions prPO = new PromptPointOptions(Config.StringTable.Get(2436));
-            PromptPointResult prPR = ed.GetPoint(prPO);
-            if (prPR.Status != PromptStatus.OK) { ed.WriteMessage(Config.StringTable.Get(2432)); return; };
+            PromptPointOptions pointOptions = new PromptPointOptions(Config.StringTable.Get(2436));
+            PromptPointResult pointResult = ed.GetPoint(pointOptions);
+            if (pointResult.Status != PromptStatus.OK) { ed.WriteMessage(Config.StringTable.Get(2432)); return; };
 
-            Point3d A = prPR.Value;
+            Point3d pickedPoint = pointResult.Value;
 
             using (Transaction tr = db.TransactionManager.StartTransaction())
             {
@@ -135,19 +135,19 @@ namespace App.Drawing
                 {
                     AlignedDimension aDim = entity as AlignedDimension;
                     aLst.Add(aDim);
-                    aLst = CadExtensions.SplitNearestDimension(aLst, A, 10.0);
+                    aLst = CadExtensions.SplitNearestDimension(aLst, pickedPoint, 10.0);
 
                     tr.TransactionManager.QueueForGraphicsFlush();
                     while (loop)
                     {
                         //Promt reference point
-                        PromptPointOptions prPO1 = new PromptPointOptions(Config.StringTable.Get(2436));
-                        prPO1.AllowNone = true;
-                        PromptPointResult prPR1 = ed.GetPoint(prPO1);
-                        if (prPR1.Status != PromptStatus.OK) { loop = false; ed.WriteMessage(Config.StringTable.Get(2440)); continue; };
+                        PromptPointOptions nextPointOptions = new PromptPointOptions(Config.StringTable.Get(2436));
+                        nextPointOptions.AllowNone = true;
+                        PromptPointResult nextPointResult = ed.GetPoint(nextPointOptions);
+                        if (nextPointResult.Status != PromptStatus.OK) { loop = false; ed.WriteMessage(Config.StringTable.Get(2440)); continue; };
                       
 
-                        aLst = CadExtensions.SplitNearestDimension(aLst, prPR1.Value, 10.0);
+                        aLst = CadExtensions.SplitNearestDimension(aLst, nextPointResult.Value, 10.0);
                         //Update the graphics on every iteration
                         tr.TransactionManager.QueueForGraphicsFlush();
 
@@ -160,20 +160,20 @@ namespace App.Drawing
 
                     RotatedDimension rDim = entity as RotatedDimension;
                     rLst.Add(rDim);
-                    rLst = CadExtensions.SplitNearestDimension(rLst, A, 10.0);
+                    rLst = CadExtensions.SplitNearestDimension(rLst, pickedPoint, 10.0);
 
                     tr.TransactionManager.QueueForGraphicsFlush();
                     while (loop)
                     {
                         //Promt reference point
-                        PromptPointOptions prPO1 = new PromptPointOptions(Config.StringTable.Get(2436));
-                        prPO1.AllowNone = true;
-                        PromptPointResult prPR1 = ed.GetPoint(prPO1);
+                        PromptPointOptions nextPointOptions = new PromptPointOptions(Config.StringTable.Get(2436));
+                        nextPointOptions.AllowNone = true;
+                        PromptPointResult nextPointResult = ed.GetPoint(nextPointOptions);
 
 
-                        if (prPR1.Status == PromptStatus.OK)
+                        if (nextPointResult.Status == PromptStatus.OK)
                         {
-                            rLst = CadExtensions.SplitNearestDimension(rLst, prPR1.Value, 10.0);
+                            rLst = CadExtensions.SplitNearestDimension(rLst, nextPointResult.Value, 10.0);
                             //Update the graphics on every iteration
                             tr.TransactionManager.QueueForGraphicsFlush();
                         }
@@ -208,12 +208,12 @@ namespace App.Drawing
             if (entRes.Status != PromptStatus.OK)
                 return;
 
-            DBText DT = new DBText();
+            DBText referenceText = new DBText();
             Point3d referencePoint = new Point3d();
             using (Transaction tr = db.TransactionManager.StartTransaction())
             {
-                DT = tr.GetObject(entRes.ObjectId, OpenMode.ForRead) as DBText;
-                referencePoint = DT.Position;
+                referenceText = tr.GetObject(entRes.ObjectId, OpenMode.ForRead) as DBText;
+                referencePoint = referenceText.Position;
                 tr.Commit();
             }
 
@@ -261,12 +261,12 @@ namespace App.Drawing
             if (entRes.Status != PromptStatus.OK)
                 return;
 
-            DBText DT = new DBText();
+            DBText referenceText = new DBText();
             double angle;
             using (Transaction tr = db.TransactionManager.StartTransaction())
             {
-                DT = tr.GetObject(entRes.ObjectId, OpenMode.ForRead) as DBText;
-                angle = DT.Rotation;
+                referenceText = tr.GetObject(entRes.ObjectId, OpenMode.ForRead) as DBText;
+                angle = referenceText.Rotation;
                 tr.Commit();
             }
 
@@ -296,7 +296,7 @@ namespace App.Drawing
 
             if (DrawingSettings.CommandsLocked == 1) { ed.WriteMessage(DrawingSettings.UnlicensedMessage); return; }
 
-            List<DBText> TXTs = new List<DBText>();
+            List<DBText> keptTexts = new List<DBText>();
 
             int counter = 0;
 
@@ -307,7 +307,7 @@ namespace App.Drawing
 
                 foreach (DBText ent in coll)
                 {
-                    if (CadExtensions.ContainsSimilarText(TXTs, ent, 15))
+                    if (CadExtensions.ContainsSimilarText(keptTexts, ent, 15))
                     {
                         counter++;
                         ent.UpgradeOpen();
@@ -315,7 +315,7 @@ namespace App.Drawing
                         ent.DowngradeOpen();
                         continue;
                     }
-                    TXTs.Add(ent);
+                    keptTexts.Add(ent);
                 }
                 trans.Commit();
             }
@@ -412,8 +412,8 @@ namespace App.Drawing
 
             if (DrawingSettings.CommandsLocked == 1) { ed.WriteMessage(DrawingSettings.UnlicensedMessage); return; }
 
-            Point3d A;
-            ObjectId IdOne, IdTwo;
+            Point3d pickedPoint;
+            ObjectId textId, curveId;
 
             PromptEntityOptions peoText = new PromptEntityOptions(Config.StringTable.Get(2480));
             peoText.SetRejectMessage(Config.StringTable.Get(2484));
@@ -422,7 +422,7 @@ namespace App.Drawing
             PromptEntityResult perText = ed.GetEntity(peoText);
             if (perText.Status != PromptStatus.OK) { ed.WriteMessage(Config.StringTable.Get(2488)); return; }
 
-            IdOne = perText.ObjectId;
+            textId = perText.ObjectId;
 
             PromptEntityOptions peoSymbol = new PromptEntityOptions(Config.StringTable.Get(2492));
             peoSymbol.SetRejectMessage(Config.StringTable.Get(2496));
@@ -434,13 +434,13 @@ namespace App.Drawing
             if (perSymbol.Status != PromptStatus.OK) { ed.WriteMessage(Config.StringTable.Get(2500)); return; }
 
             //Let's get pickedpoint
-            IdTwo = perSymbol.ObjectId;
-            A = perSymbol.PickedPoint;
+            curveId = perSymbol.ObjectId;
+            pickedPoint = perSymbol.PickedPoint;
 
             using (Transaction trans = db.TransactionManager.StartTransaction())
             {
 
-                Entity entity = trans.GetObject(IdTwo, OpenMode.ForRead) as Entity;
+                Entity entity = trans.GetObject(curveId, OpenMode.ForRead) as Entity;
 
                 double angle;
                 if (entity.GetType() == typeof(Line))
@@ -461,20 +461,20 @@ namespace App.Drawing
                     {
                         Point3d p = pl.GetPoint3dAt(i);
 
-                        if (p.DistanceTo(A) < min) { min = p.DistanceTo(A); index = i; }
+                        if (p.DistanceTo(pickedPoint) < min) { min = p.DistanceTo(pickedPoint); index = i; }
                     }
-                    Point3d D = pl.GetClosestPointTo(A, false);
-                    Line crLine = new Line(pl.GetPoint3dAt(index), D);
+                    Point3d closestPoint = pl.GetClosestPointTo(pickedPoint, false);
+                    Line crLine = new Line(pl.GetPoint3dAt(index), closestPoint);
                     angle = crLine.Angle;
                     if (angle > 0.5 * Math.PI && angle < 1.5 * Math.PI) { angle += Math.PI; }
                 }
 
 
-                DBText DT = trans.GetObject(IdOne, OpenMode.ForWrite) as DBText;
+                DBText text = trans.GetObject(textId, OpenMode.ForWrite) as DBText;
 
-                Point3d position = DT.Position; Point3d newPosition = new Point3d(position.X, position.Y - DT.Height * 0.3, position.Z);
-                DT.TransformBy(Matrix3d.Displacement(newPosition.GetVectorTo(A)));
-                DT.Rotation = angle;
+                Point3d position = text.Position; Point3d newPosition = new Point3d(position.X, position.Y - text.Height * 0.3, position.Z);
+                text.TransformBy(Matrix3d.Displacement(newPosition.GetVectorTo(pickedPoint)));
+                text.Rotation = angle;
                 trans.Commit();
             }
 
@@ -498,11 +498,11 @@ namespace App.Drawing
             if (entRes.Status != PromptStatus.OK)
                 return;
 
-            DBText DT = new DBText();
+            DBText sourceText = new DBText();
 
             using (Transaction tr = db.TransactionManager.StartTransaction())
             {
-                DT.TextString = (tr.GetObject(entRes.ObjectId, OpenMode.ForRead) as DBText).TextString;
+                sourceText.TextString = (tr.GetObject(entRes.ObjectId, OpenMode.ForRead) as DBText).TextString;
                 tr.Commit();
             }
 
@@ -514,7 +514,7 @@ namespace App.Drawing
                 {
 
                     text.UpgradeOpen();
-                    text.TextString = DT.TextString;
+                    text.TextString = sourceText.TextString;
                     text.DowngradeOpen();
                 }
                 trans.Commit();

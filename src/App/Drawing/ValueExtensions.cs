@@ -15,15 +15,15 @@ namespace App.Drawing
     [LicenseProvider(typeof(TrialLicenseProvider))]
     public static class ValueExtensions
     {
-        public static bool ContainsAnyIgnoreCase(this string str1, List<string> strList) { bool isContian = false; foreach (string s in strList) { if (str1.ToUpper().Contains(s.ToUpper())) { isContian = true; } } return isContian; }
+        public static bool ContainsAnyIgnoreCase(this string str1, List<string> strList) { bool containsAny = false; foreach (string s in strList) { if (str1.ToUpper().Contains(s.ToUpper())) { containsAny = true; } } return containsAny; }
 
         public static bool IsNumericPattern(this string str) { var pattern = Get(1652); var regex = new Regex(pattern); return regex.IsMatch(str.Trim()); }
 
         public static double ParseDoubleOrZero(this string str) { try { return double.Parse(str, NumberStyles.Any); } catch (System.Exception ex) { ex.GetType(); return 0; } }
 
-        public static int ToInt(this double d) { int i1 = System.Convert.ToInt32(d); return i1; }
+        public static int ToInt(this double d) { return System.Convert.ToInt32(d); }
 
-        public static bool IsInteger(this string str) { try { int int_Value = System.Convert.ToInt32(str.Trim()); return true; } catch { return false; } }
+        public static bool IsInteger(this string str) { try { System.Convert.ToInt32(str.Trim()); return true; } catch { return false; } }
 
         public static int ParseIntOrZero(this string str) { if (str.IsInteger()) return System.Convert.ToInt32(str.Trim()); else return 0; }
 
@@ -142,7 +142,7 @@ namespace App.Drawing
             double[] arr;
             //点的移动；
             arr = new double[3];
-            angle = angle * 3.1415926535897931 / 180.0;//角度转成弧度；
+            angle = angle * Math.PI / 180.0;//角度转成弧度；
             arr[0] = (pt[0]) + (dist * Math.Cos(angle));
             arr[1] = (pt[1]) + (dist * Math.Sin(angle));
             //图层z方向不变；
