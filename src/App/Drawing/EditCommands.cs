@@ -1241,32 +1241,32 @@ namespace App.Drawing
                                     }
                                     else if (DrawingSettings.PagesPerRow == 1)
                                     {
-                                        float number = (float)(ValueExtensions.ParseFloatOrZero(txt.TextString) + DrawingSettings.LineWeight);
-                                        if (DrawingSettings.CurrentPage == 1) number = Math.Max(number, (float)DrawingSettings.SkippedCount);
+                                        float number = ValueExtensions.ParseFloatOrZero(txt.TextString) + DrawingSettings.LineWeight;
+                                        if (DrawingSettings.CurrentPage == 1) number = Math.Max(number, DrawingSettings.SkippedCount);
                                         txt.TextString = number.ToString("0.0");
                                     }
                                     else if (DrawingSettings.PagesPerRow == 2)
                                     {
-                                        float number = (float)(ValueExtensions.ParseFloatOrZero(txt.TextString) + DrawingSettings.LineWeight);
-                                        if (DrawingSettings.CurrentPage == 1) number = Math.Max(number, (float)DrawingSettings.SkippedCount);
+                                        float number = ValueExtensions.ParseFloatOrZero(txt.TextString) + DrawingSettings.LineWeight;
+                                        if (DrawingSettings.CurrentPage == 1) number = Math.Max(number, DrawingSettings.SkippedCount);
                                         txt.TextString = number.ToString("0.00");
                                     }
                                     else if (DrawingSettings.PagesPerRow == 3)
                                     {
-                                        float number = (float)(ValueExtensions.ParseFloatOrZero(txt.TextString) + DrawingSettings.LineWeight);
-                                        if (DrawingSettings.CurrentPage == 1) number = Math.Max(number, (float)DrawingSettings.SkippedCount);
+                                        float number = ValueExtensions.ParseFloatOrZero(txt.TextString) + DrawingSettings.LineWeight;
+                                        if (DrawingSettings.CurrentPage == 1) number = Math.Max(number, DrawingSettings.SkippedCount);
                                         txt.TextString = number.ToString("0.000");
                                     }
                                     else if (DrawingSettings.PagesPerRow == 4)
                                     {
-                                        float number = (float)(ValueExtensions.ParseFloatOrZero(txt.TextString) + DrawingSettings.LineWeight);
-                                        if (DrawingSettings.CurrentPage == 1) number = Math.Max(number, (float)DrawingSettings.SkippedCount);
+                                        float number = ValueExtensions.ParseFloatOrZero(txt.TextString) + DrawingSettings.LineWeight;
+                                        if (DrawingSettings.CurrentPage == 1) number = Math.Max(number, DrawingSettings.SkippedCount);
                                         txt.TextString = number.ToString("0.0000");
                                     }
                                     else
                                     {
-                                        float number = (float)(ValueExtensions.ParseFloatOrZero(txt.TextString) + DrawingSettings.LineWeight);
-                                        if (DrawingSettings.CurrentPage == 1) number = Math.Max(number, (float)DrawingSettings.SkippedCount);
+                                        float number = ValueExtensions.ParseFloatOrZero(txt.TextString) + DrawingSettings.LineWeight;
+                                        if (DrawingSettings.CurrentPage == 1) number = Math.Max(number, DrawingSettings.SkippedCount);
                                         txt.TextString = number.ToString();
                                     }
                                 }
