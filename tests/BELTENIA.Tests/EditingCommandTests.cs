@@ -213,8 +213,8 @@ namespace BELTENIA.Tests
         public void UngatedCommandsRunWithTheGateShut()
         {
             string output = HostRun.RunShut("EIHTBL", "50", "LINE", "0,0", "5,0", "", "EISHCHDX");
-            double scale = DrawingSettings.PageWidth;
-            DrawingSettings.PageWidth = 100;
+            double scale = DrawingSettings.DrawingScale;
+            DrawingSettings.DrawingScale = 100;
             Assert.Equal(50, scale);
             Assert.Contains("绘图比例已设置为:50", output);
             Assert.Contains("(0,0,0)-(5,0,0)", output);
@@ -224,10 +224,10 @@ namespace BELTENIA.Tests
         public void EihtblEscKeepsTheScale()
         {
             HostRun.Load();
-            DrawingSettings.PageWidth = 100;
+            DrawingSettings.DrawingScale = 100;
             string output = HostRun.Run("EIHTBL", "ESC");
-            double scale = DrawingSettings.PageWidth;
-            DrawingSettings.PageWidth = 100;
+            double scale = DrawingSettings.DrawingScale;
+            DrawingSettings.DrawingScale = 100;
             Assert.Equal(100, scale);
             Assert.Contains("绘图比例已设置为:100", output);
         }

@@ -12,10 +12,10 @@ namespace BELTENIA.Tests
         private static string Run(double pageWidth, params string[] script)
         {
             HostRun.Load();
-            double before = DrawingSettings.PageWidth;
-            DrawingSettings.PageWidth = pageWidth;
+            double before = DrawingSettings.DrawingScale;
+            DrawingSettings.DrawingScale = pageWidth;
             string output = HostRun.RunOpen(script);
-            DrawingSettings.PageWidth = before;
+            DrawingSettings.DrawingScale = before;
             return output;
         }
 
@@ -173,7 +173,7 @@ namespace BELTENIA.Tests
 
         // The typed text is placed at the picked point and scaled by the drawing scale.
         [Fact]
-        public void EiwzPlacesTheTypedTextScaledByThePageWidth()
+        public void EiwzPlacesTheTypedTextScaledByTheDrawingScale()
         {
             Listed(Run(50, "EIWZ", "DIALOG textBox1=你好", "DIALOG click button1", "1000,2000"),
                 "[dialog MultilineTextForm \"文字 ",

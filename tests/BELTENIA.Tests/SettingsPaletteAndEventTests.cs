@@ -66,9 +66,9 @@ namespace BELTENIA.Tests
                 DrawingSettings.SelectionMode = 0;
                 DrawingSettings.RepeatCount = 1;
                 DrawingSettings.TagNames = new List<string>();
-                DrawingSettings.PageWidth = 100;
+                DrawingSettings.DrawingScale = 100;
                 ToolkitHelpers.LoadConfigFile();
-                Assert.Equal(50, DrawingSettings.PageWidth);
+                Assert.Equal(50, DrawingSettings.DrawingScale);
                 Assert.Equal(2, DrawingSettings.SelectionMode);
                 Assert.Equal(0, DrawingSettings.RepeatCount);
                 Assert.Equal(250, DrawingSettings.DpiValue);

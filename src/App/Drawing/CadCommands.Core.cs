@@ -337,11 +337,11 @@ namespace App.Drawing
             Database db = doc.Database;
             Editor ed = doc.Editor;
 
-            int dh = PromptInput.PromptInt(Config.StringTable.Get(3276) + DrawingSettings.PageWidth.ToString()
+            int dh = PromptInput.PromptInt(Config.StringTable.Get(3276) + DrawingSettings.DrawingScale.ToString()
                  + Config.StringTable.Get(2228), 100, false, false);
-            if (dh != -1111) DrawingSettings.PageWidth = dh;
+            if (dh != -1111) DrawingSettings.DrawingScale = dh;
 
-            ed.WriteMessage(Config.StringTable.Get(3280) + DrawingSettings.PageWidth.ToString());
+            ed.WriteMessage(Config.StringTable.Get(3280) + DrawingSettings.DrawingScale.ToString());
         }
 
 
@@ -609,7 +609,7 @@ namespace App.Drawing
                     if (dr.Status == PromptStatus.OK)
                     {
                         ObjectId textId = EntityHelpers.AddToModelSpace(db, dbtext);
-                        EntityExtensions.ScaleEntity(textId, lastPoint, DrawingSettings.PageWidth / 100.0);
+                        EntityExtensions.ScaleEntity(textId, lastPoint, DrawingSettings.DrawingScale / 100.0);
                         ToolkitHelpers.SetPrimaryLanguage(0);
                         Trans.Commit();
                     }
@@ -714,7 +714,7 @@ namespace App.Drawing
                     if (dr.Status == PromptStatus.OK)
                     {
                         ObjectId textId = EntityHelpers.AddToModelSpace(db, textEntity);
-                        EntityExtensions.ScaleEntity(textId, lastPoint, DrawingSettings.PageWidth / 100.0);
+                        EntityExtensions.ScaleEntity(textId, lastPoint, DrawingSettings.DrawingScale / 100.0);
                         ToolkitHelpers.SetPrimaryLanguage(0);
                         Trans.Commit();
                     }

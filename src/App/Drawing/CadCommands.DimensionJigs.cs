@@ -58,15 +58,15 @@ namespace  App.Drawing
                     CadExtensions.SetLayer(PreviewAlignedDimension, DrawingSettings.KeyTwenty);
                     CadExtensions.SetColorIndex(PreviewAlignedDimension, 3);
 
-                    if (ValueExtensions.ToInt(DrawingSettings.PageWidth) == 25)
+                    if (ValueExtensions.ToInt(DrawingSettings.DrawingScale) == 25)
                     {
                         PreviewAlignedDimension.DimensionStyle = EntityHelpers.EnsureDimStyle(db, DrawingSettings.KeyOne, DrawingSettings.DpiValue * 0.25);
                     }
-                    else if (ValueExtensions.ToInt(DrawingSettings.PageWidth) == 50)
+                    else if (ValueExtensions.ToInt(DrawingSettings.DrawingScale) == 50)
                     {
                         PreviewAlignedDimension.DimensionStyle = EntityHelpers.EnsureDimStyle(db, DrawingSettings.KeyTwo, DrawingSettings.DpiValue * 0.5);
                     }
-                    else if (ValueExtensions.ToInt(DrawingSettings.PageWidth) == 150)
+                    else if (ValueExtensions.ToInt(DrawingSettings.DrawingScale) == 150)
                     {
                         PreviewAlignedDimension.DimensionStyle = EntityHelpers.EnsureDimStyle(db, DrawingSettings.KeyFour, DrawingSettings.DpiValue * 1.5);
                     }
@@ -173,15 +173,15 @@ namespace  App.Drawing
                     CadExtensions.SetLayer(PreviewRotatedDimension, DrawingSettings.KeyTwenty);
                     CadExtensions.SetColorIndex(PreviewRotatedDimension, 3);
 
-                    if (ValueExtensions.ToInt(DrawingSettings.PageWidth) == 25)
+                    if (ValueExtensions.ToInt(DrawingSettings.DrawingScale) == 25)
                     {
                         PreviewRotatedDimension.DimensionStyle = EntityHelpers.EnsureDimStyle(db, DrawingSettings.KeyOne, DrawingSettings.DpiValue * 0.25);
                     }
-                    else if (ValueExtensions.ToInt(DrawingSettings.PageWidth) == 50)
+                    else if (ValueExtensions.ToInt(DrawingSettings.DrawingScale) == 50)
                     {
                         PreviewRotatedDimension.DimensionStyle = EntityHelpers.EnsureDimStyle(db, DrawingSettings.KeyTwo, DrawingSettings.DpiValue * 0.5);
                     }
-                    else if (ValueExtensions.ToInt(DrawingSettings.PageWidth) == 150)
+                    else if (ValueExtensions.ToInt(DrawingSettings.DrawingScale) == 150)
                     {
                         PreviewRotatedDimension.DimensionStyle = EntityHelpers.EnsureDimStyle(db, DrawingSettings.KeyFour, DrawingSettings.DpiValue * 1.5);
                     }
@@ -373,15 +373,15 @@ namespace  App.Drawing
                     CadExtensions.SetLayer(PreviewAngularDimension, DrawingSettings.KeyTwenty);
                     CadExtensions.SetColorIndex(PreviewAngularDimension, 3);
 
-                    if (ValueExtensions.ToInt(DrawingSettings.PageWidth) == 25)
+                    if (ValueExtensions.ToInt(DrawingSettings.DrawingScale) == 25)
                     {
                         PreviewAngularDimension.DimensionStyle = EntityHelpers.EnsureDimStyle(db, DrawingSettings.KeyOne, DrawingSettings.DpiValue * 0.25);
                     }
-                    else if (ValueExtensions.ToInt(DrawingSettings.PageWidth) == 50)
+                    else if (ValueExtensions.ToInt(DrawingSettings.DrawingScale) == 50)
                     {
                         PreviewAngularDimension.DimensionStyle = EntityHelpers.EnsureDimStyle(db, DrawingSettings.KeyTwo, DrawingSettings.DpiValue * 0.5);
                     }
-                    else if (ValueExtensions.ToInt(DrawingSettings.PageWidth) == 150)
+                    else if (ValueExtensions.ToInt(DrawingSettings.DrawingScale) == 150)
                     {
                         PreviewAngularDimension.DimensionStyle = EntityHelpers.EnsureDimStyle(db, DrawingSettings.KeyFour, DrawingSettings.DpiValue * 1.5);
                     }

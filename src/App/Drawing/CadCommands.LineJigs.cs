@@ -118,18 +118,18 @@ namespace App.Drawing
                 baseLine.StartPoint = firstPoint;
                 baseLine.EndPoint = secondPoint;
 
-                nearStartPoint = Point3dExtensions.MoveTowards(firstPoint, secondPoint, 200 * DrawingSettings.PageWidth / 100, true);
-                farStartPoint = Point3dExtensions.MoveTowards(firstPoint, secondPoint, 300 * DrawingSettings.PageWidth / 100, true);
-                nearEndPoint = Point3dExtensions.MoveTowards(secondPoint, firstPoint, 200 * DrawingSettings.PageWidth / 100, true);
-                farEndPoint = Point3dExtensions.MoveTowards(secondPoint, firstPoint, 300 * DrawingSettings.PageWidth / 100, true);
+                nearStartPoint = Point3dExtensions.MoveTowards(firstPoint, secondPoint, 200 * DrawingSettings.DrawingScale / 100, true);
+                farStartPoint = Point3dExtensions.MoveTowards(firstPoint, secondPoint, 300 * DrawingSettings.DrawingScale / 100, true);
+                nearEndPoint = Point3dExtensions.MoveTowards(secondPoint, firstPoint, 200 * DrawingSettings.DrawingScale / 100, true);
+                farEndPoint = Point3dExtensions.MoveTowards(secondPoint, firstPoint, 300 * DrawingSettings.DrawingScale / 100, true);
 
                 startTickBase = new Point3dCollection();
                 startTickBase.Add(nearStartPoint);
                 startTickBase.Add(farStartPoint);
 
-                Point3dCollection startTickEnds = EntityExtensions.OffsetSegments(startTickBase, 150 * DrawingSettings.PageWidth / 100);
+                Point3dCollection startTickEnds = EntityExtensions.OffsetSegments(startTickBase, 150 * DrawingSettings.DrawingScale / 100);
 
-                Point3dCollection startTickOtherEnds = EntityExtensions.OffsetSegments(startTickBase, -150 * DrawingSettings.PageWidth / 100);
+                Point3dCollection startTickOtherEnds = EntityExtensions.OffsetSegments(startTickBase, -150 * DrawingSettings.DrawingScale / 100);
 
                 startTickOne.StartPoint = startTickEnds[0];
                 startTickOne.EndPoint = startTickOtherEnds[0];
@@ -142,9 +142,9 @@ namespace App.Drawing
                 endTickBase.Add(nearEndPoint);
                 endTickBase.Add(farEndPoint);
 
-                endTickEnds = EntityExtensions.OffsetSegments(endTickBase, 150 * DrawingSettings.PageWidth / 100);
+                endTickEnds = EntityExtensions.OffsetSegments(endTickBase, 150 * DrawingSettings.DrawingScale / 100);
 
-                endTickOtherEnds = EntityExtensions.OffsetSegments(endTickBase, -150 * DrawingSettings.PageWidth / 100);
+                endTickOtherEnds = EntityExtensions.OffsetSegments(endTickBase, -150 * DrawingSettings.DrawingScale / 100);
                 endTickOne.StartPoint = endTickEnds[0];
                 endTickOne.EndPoint = endTickOtherEnds[0];
 
@@ -272,15 +272,15 @@ namespace App.Drawing
                 isSampling = true;
                 secondPoint = dres.Value;
                 midPoint = Point3dExtensions.MoveTowards(firstPoint, secondPoint, 0.5, false);
-                lineStart = Point3dExtensions.MoveTowards(firstPoint, secondPoint, -70 * DrawingSettings.PageWidth / 100, true);
-                breakStart = Point3dExtensions.MoveTowards(midPoint, firstPoint, 34 * DrawingSettings.PageWidth / 100, true);
-                Point3d lineEnd = Point3dExtensions.MoveTowards(secondPoint, firstPoint, -70 * DrawingSettings.PageWidth / 100, true);
-                Point3d breakEnd = Point3dExtensions.MoveTowards(midPoint, secondPoint, 34 * DrawingSettings.PageWidth / 100, true);
+                lineStart = Point3dExtensions.MoveTowards(firstPoint, secondPoint, -70 * DrawingSettings.DrawingScale / 100, true);
+                breakStart = Point3dExtensions.MoveTowards(midPoint, firstPoint, 34 * DrawingSettings.DrawingScale / 100, true);
+                Point3d lineEnd = Point3dExtensions.MoveTowards(secondPoint, firstPoint, -70 * DrawingSettings.DrawingScale / 100, true);
+                Point3d breakEnd = Point3dExtensions.MoveTowards(midPoint, secondPoint, 34 * DrawingSettings.DrawingScale / 100, true);
                 firstHalf = new Point3dCollection();
                 firstHalf.Add(breakStart);
                 firstHalf.Add(midPoint);
 
-                firstHalfOffset = EntityExtensions.OffsetSegments(firstHalf, 55 * DrawingSettings.PageWidth / 100);
+                firstHalfOffset = EntityExtensions.OffsetSegments(firstHalf, 55 * DrawingSettings.DrawingScale / 100);
 
 
                 Point3d firstPeak = Point3dExtensions.MoveTowards(firstHalfOffset[0], firstHalfOffset[1], 0.5, false);
@@ -289,7 +289,7 @@ namespace App.Drawing
                 secondHalf.Add(breakEnd);
                 secondHalf.Add(midPoint);
 
-                Point3dCollection secondHalfOffset = EntityExtensions.OffsetSegments(secondHalf, 55 * DrawingSettings.PageWidth / 100);
+                Point3dCollection secondHalfOffset = EntityExtensions.OffsetSegments(secondHalf, 55 * DrawingSettings.DrawingScale / 100);
 
                 Point3d secondPeak = Point3dExtensions.MoveTowards(secondHalfOffset[0], secondHalfOffset[1], 0.5, false);
 
@@ -452,8 +452,8 @@ namespace App.Drawing
                 secondLabel.WidthFactor = 0.7;
                 firstLabel.TextString = "##.#";
                 secondLabel.TextString = "##.#";
-                firstLabel.Height = 450 * DrawingSettings.PageWidth / 100;
-                secondLabel.Height = 450 * DrawingSettings.PageWidth / 100;
+                firstLabel.Height = 450 * DrawingSettings.DrawingScale / 100;
+                secondLabel.Height = 450 * DrawingSettings.DrawingScale / 100;
                 CadExtensions.SetLayer(firstLabel, DrawingSettings.KeyTwentyFive);
 
                 CadExtensions.SetLayer(secondLabel, DrawingSettings.KeyTwentyFive);
@@ -461,25 +461,25 @@ namespace App.Drawing
                 rightPolyline.Dispose();
                 if ((Control.ModifierKeys & Keys.Control) == Keys.Control)
                 {
-                    startOuter = Point3dExtensions.MoveTowards(firstPoint, secondPoint, -200 * DrawingSettings.PageWidth / 100, true);
-                    startInner = Point3dExtensions.MoveTowards(firstPoint, secondPoint, 200 * DrawingSettings.PageWidth / 100, true);
-                    endOuter = Point3dExtensions.MoveTowards(secondPoint, firstPoint, -200 * DrawingSettings.PageWidth / 100, true);
-                    endInner = Point3dExtensions.MoveTowards(secondPoint, firstPoint, 200 * DrawingSettings.PageWidth / 100, true);
+                    startOuter = Point3dExtensions.MoveTowards(firstPoint, secondPoint, -200 * DrawingSettings.DrawingScale / 100, true);
+                    startInner = Point3dExtensions.MoveTowards(firstPoint, secondPoint, 200 * DrawingSettings.DrawingScale / 100, true);
+                    endOuter = Point3dExtensions.MoveTowards(secondPoint, firstPoint, -200 * DrawingSettings.DrawingScale / 100, true);
+                    endInner = Point3dExtensions.MoveTowards(secondPoint, firstPoint, 200 * DrawingSettings.DrawingScale / 100, true);
                     outerPoints = new Point3dCollection();
 
                     outerPoints.Add(startOuter);
 
                     outerPoints.Add(endOuter);
-                    Point3dCollection outerOffsets = EntityExtensions.OffsetSegments(outerPoints, 500 * DrawingSettings.PageWidth / 100);
+                    Point3dCollection outerOffsets = EntityExtensions.OffsetSegments(outerPoints, 500 * DrawingSettings.DrawingScale / 100);
                     pl1 = new Polyline();
-                    pl1.AddVertexAt(0, CadExtensions.ToPoint2d(outerOffsets[0]), 0, 30 * DrawingSettings.PageWidth / 100, 30 * DrawingSettings.PageWidth / 100);
-                    pl1.AddVertexAt(1, CadExtensions.ToPoint2d(startOuter), 0, 30 * DrawingSettings.PageWidth / 100, 30 * DrawingSettings.PageWidth / 100);
-                    pl1.AddVertexAt(2, CadExtensions.ToPoint2d(startInner), 0, 30 * DrawingSettings.PageWidth / 100, 30 * DrawingSettings.PageWidth / 100);
+                    pl1.AddVertexAt(0, CadExtensions.ToPoint2d(outerOffsets[0]), 0, 30 * DrawingSettings.DrawingScale / 100, 30 * DrawingSettings.DrawingScale / 100);
+                    pl1.AddVertexAt(1, CadExtensions.ToPoint2d(startOuter), 0, 30 * DrawingSettings.DrawingScale / 100, 30 * DrawingSettings.DrawingScale / 100);
+                    pl1.AddVertexAt(2, CadExtensions.ToPoint2d(startInner), 0, 30 * DrawingSettings.DrawingScale / 100, 30 * DrawingSettings.DrawingScale / 100);
 
                     pl2 = new Polyline();
-                    pl2.AddVertexAt(0, CadExtensions.ToPoint2d(outerOffsets[1]), 0, 30 * DrawingSettings.PageWidth / 100, 30 * DrawingSettings.PageWidth / 100);
-                    pl2.AddVertexAt(1, CadExtensions.ToPoint2d(endOuter), 0, 30 * DrawingSettings.PageWidth / 100, 30 * DrawingSettings.PageWidth / 100);
-                    pl2.AddVertexAt(2, CadExtensions.ToPoint2d(endInner), 0, 30 * DrawingSettings.PageWidth / 100, 30 * DrawingSettings.PageWidth / 100);
+                    pl2.AddVertexAt(0, CadExtensions.ToPoint2d(outerOffsets[1]), 0, 30 * DrawingSettings.DrawingScale / 100, 30 * DrawingSettings.DrawingScale / 100);
+                    pl2.AddVertexAt(1, CadExtensions.ToPoint2d(endOuter), 0, 30 * DrawingSettings.DrawingScale / 100, 30 * DrawingSettings.DrawingScale / 100);
+                    pl2.AddVertexAt(2, CadExtensions.ToPoint2d(endInner), 0, 30 * DrawingSettings.DrawingScale / 100, 30 * DrawingSettings.DrawingScale / 100);
                     leftPolyline = pl1;
                     rightPolyline = pl2;
                     CadExtensions.SetLayer(leftPolyline, DrawingSettings.KeyTwentyFive);
@@ -521,11 +521,11 @@ namespace App.Drawing
 
                         linePoints.Add(secondPoint);
                     }
-                    Point3dCollection offsetPoints = EntityExtensions.OffsetSegments(linePoints, (offsetFactor * 100) * DrawingSettings.PageWidth / 100);
+                    Point3dCollection offsetPoints = EntityExtensions.OffsetSegments(linePoints, (offsetFactor * 100) * DrawingSettings.DrawingScale / 100);
 
-                    Point3d firstLabelPoint = Point3dExtensions.MoveTowards(offsetPoints[0], offsetPoints[1], -(100 * side * 1) * DrawingSettings.PageWidth / 100, true);
+                    Point3d firstLabelPoint = Point3dExtensions.MoveTowards(offsetPoints[0], offsetPoints[1], -(100 * side * 1) * DrawingSettings.DrawingScale / 100, true);
 
-                    Point3d secondLabelPoint = Point3dExtensions.MoveTowards(offsetPoints[1], offsetPoints[0], (100 * side * 1) * DrawingSettings.PageWidth / 100, true);
+                    Point3d secondLabelPoint = Point3dExtensions.MoveTowards(offsetPoints[1], offsetPoints[0], (100 * side * 1) * DrawingSettings.DrawingScale / 100, true);
                     if (normalizedAngle > Math.PI / 2 && normalizedAngle <= Math.PI * 3 / 2)
                     {
                         firstLabel.Position = firstLabelPoint;
@@ -546,21 +546,21 @@ namespace App.Drawing
                 }
                 else
                 {
-                    Point3d shortStartOuter = Point3dExtensions.MoveTowards(firstPoint, secondPoint, -(200 * DrawingSettings.PageWidth / 100), true);
+                    Point3d shortStartOuter = Point3dExtensions.MoveTowards(firstPoint, secondPoint, -(200 * DrawingSettings.DrawingScale / 100), true);
 
-                    Point3d shortStartInner = Point3dExtensions.MoveTowards(firstPoint, secondPoint, (200 * DrawingSettings.PageWidth / 100), true);
+                    Point3d shortStartInner = Point3dExtensions.MoveTowards(firstPoint, secondPoint, (200 * DrawingSettings.DrawingScale / 100), true);
 
-                    Point3d shortEndOuter = Point3dExtensions.MoveTowards(secondPoint, firstPoint, -(200 * DrawingSettings.PageWidth / 100), true);
+                    Point3d shortEndOuter = Point3dExtensions.MoveTowards(secondPoint, firstPoint, -(200 * DrawingSettings.DrawingScale / 100), true);
 
-                    Point3d shortEndInner = Point3dExtensions.MoveTowards(secondPoint, firstPoint, (200 * DrawingSettings.PageWidth / 100), true);
+                    Point3d shortEndInner = Point3dExtensions.MoveTowards(secondPoint, firstPoint, (200 * DrawingSettings.DrawingScale / 100), true);
                     pl1 = new Polyline();
-                    pl1.AddVertexAt(0, CadExtensions.ToPoint2d(shortStartOuter), 0, 30 * DrawingSettings.PageWidth / 100, 30 * DrawingSettings.PageWidth / 100);
+                    pl1.AddVertexAt(0, CadExtensions.ToPoint2d(shortStartOuter), 0, 30 * DrawingSettings.DrawingScale / 100, 30 * DrawingSettings.DrawingScale / 100);
 
-                    pl1.AddVertexAt(1, CadExtensions.ToPoint2d(shortStartInner), 0, 30 * DrawingSettings.PageWidth / 100, 30 * DrawingSettings.PageWidth / 100);
+                    pl1.AddVertexAt(1, CadExtensions.ToPoint2d(shortStartInner), 0, 30 * DrawingSettings.DrawingScale / 100, 30 * DrawingSettings.DrawingScale / 100);
                     pl2 = new Polyline();
-                    pl2.AddVertexAt(0, CadExtensions.ToPoint2d(shortEndOuter), 0, 30 * DrawingSettings.PageWidth / 100, 30 * DrawingSettings.PageWidth / 100);
+                    pl2.AddVertexAt(0, CadExtensions.ToPoint2d(shortEndOuter), 0, 30 * DrawingSettings.DrawingScale / 100, 30 * DrawingSettings.DrawingScale / 100);
 
-                    pl2.AddVertexAt(1, CadExtensions.ToPoint2d(shortEndInner), 0, 30 * DrawingSettings.PageWidth / 100, 30 * DrawingSettings.PageWidth / 100);
+                    pl2.AddVertexAt(1, CadExtensions.ToPoint2d(shortEndInner), 0, 30 * DrawingSettings.DrawingScale / 100, 30 * DrawingSettings.DrawingScale / 100);
                     leftPolyline = pl1;
                     rightPolyline = pl2;
                     CadExtensions.SetLayer(leftPolyline, DrawingSettings.KeyTwentyFive);
@@ -599,11 +599,11 @@ namespace App.Drawing
 
                         linePoints.Add(secondPoint);
                     }
-                    Point3dCollection offsetPoints = EntityExtensions.OffsetSegments(linePoints, (side * 100) * DrawingSettings.PageWidth / 100);
+                    Point3dCollection offsetPoints = EntityExtensions.OffsetSegments(linePoints, (side * 100) * DrawingSettings.DrawingScale / 100);
 
-                    Point3d firstLabelPoint = Point3dExtensions.MoveTowards(offsetPoints[0], offsetPoints[1], -(100 * side * 1) * DrawingSettings.PageWidth / 100, true);
+                    Point3d firstLabelPoint = Point3dExtensions.MoveTowards(offsetPoints[0], offsetPoints[1], -(100 * side * 1) * DrawingSettings.DrawingScale / 100, true);
 
-                    Point3d secondLabelPoint = Point3dExtensions.MoveTowards(offsetPoints[1], offsetPoints[0], (100 * side * 1) * DrawingSettings.PageWidth / 100, true);
+                    Point3d secondLabelPoint = Point3dExtensions.MoveTowards(offsetPoints[1], offsetPoints[0], (100 * side * 1) * DrawingSettings.DrawingScale / 100, true);
                     firstLabel.Position = firstLabelPoint;
                     secondLabel.Position = secondLabelPoint;
                     firstLabel.AlignmentPoint = firstLabelPoint;

@@ -155,10 +155,10 @@ namespace App.Drawing
                     if (diagonalLength > 50)
                     {
                         //把每条边都进行等分
-                        List<Point3d> topLine = (Point3dExtensions.GetPointsAlongLine(maxpoint, minpoint, DrawingSettings.MaxWidth * DrawingSettings.PageWidth / 100, 90, 110));
-                        List<Point3d> rightLine = (Point3dExtensions.GetPointsAlongLine(minpoint, oppositePoint, DrawingSettings.MaxWidth * DrawingSettings.PageWidth / 100, 90, 110));
-                        List<Point3d> bottomLine = (Point3dExtensions.GetPointsAlongLine(oppositePoint, sidePoint, DrawingSettings.MaxWidth * DrawingSettings.PageWidth / 100, 90, 110));
-                        List<Point3d> leftLine = (Point3dExtensions.GetPointsAlongLine(sidePoint, maxpoint, DrawingSettings.MaxWidth * DrawingSettings.PageWidth / 100, 90, 110));
+                        List<Point3d> topLine = (Point3dExtensions.GetPointsAlongLine(maxpoint, minpoint, DrawingSettings.MaxWidth * DrawingSettings.DrawingScale / 100, 90, 110));
+                        List<Point3d> rightLine = (Point3dExtensions.GetPointsAlongLine(minpoint, oppositePoint, DrawingSettings.MaxWidth * DrawingSettings.DrawingScale / 100, 90, 110));
+                        List<Point3d> bottomLine = (Point3dExtensions.GetPointsAlongLine(oppositePoint, sidePoint, DrawingSettings.MaxWidth * DrawingSettings.DrawingScale / 100, 90, 110));
+                        List<Point3d> leftLine = (Point3dExtensions.GetPointsAlongLine(sidePoint, maxpoint, DrawingSettings.MaxWidth * DrawingSettings.DrawingScale / 100, 90, 110));
                         vertices.Clear();
                         for (int j = 0; j < topLine.Count - 1; j++)
                         {
@@ -181,11 +181,11 @@ namespace App.Drawing
                         {
                             if (j % 2 == 0)
                             {
-                                poly.AddVertexAt(0, CadExtensions.ToPoint2d(vertices[j]), bulgeSign * 0.6, DrawingSettings.ColumnIndex * DrawingSettings.PageWidth / 100, DrawingSettings.AngleDegrees * DrawingSettings.PageWidth / 100);
+                                poly.AddVertexAt(0, CadExtensions.ToPoint2d(vertices[j]), bulgeSign * 0.6, DrawingSettings.ColumnIndex * DrawingSettings.DrawingScale / 100, DrawingSettings.AngleDegrees * DrawingSettings.DrawingScale / 100);
                             }
                             else
                             {
-                                poly.AddVertexAt(0, CadExtensions.ToPoint2d(vertices[j]), bulgeSign * 0.6, DrawingSettings.AngleDegrees * DrawingSettings.PageWidth / 100, DrawingSettings.ColumnIndex * DrawingSettings.PageWidth / 100);
+                                poly.AddVertexAt(0, CadExtensions.ToPoint2d(vertices[j]), bulgeSign * 0.6, DrawingSettings.AngleDegrees * DrawingSettings.DrawingScale / 100, DrawingSettings.ColumnIndex * DrawingSettings.DrawingScale / 100);
                             }
                         }
                         poly.Closed = true;
@@ -229,8 +229,8 @@ namespace App.Drawing
                     //进入命令增加轮廓线图层
                     EntityHelpers.EnsureLayer(db, DrawingSettings.KeyTwenty, StringTable.Get(2528), 3, LineWeight.LineWeight015, true, StringTable.Get(2560));
 
-                    previewLine.AddVertexAt(0, new Point2d(0, 0), 0, 8 * DrawingSettings.PageWidth / 25, 8 * DrawingSettings.PageWidth / 25);
-                    previewLine.AddVertexAt(1, new Point2d(1, 1), 0, 8 * DrawingSettings.PageWidth / 25, 8 * DrawingSettings.PageWidth / 25);
+                    previewLine.AddVertexAt(0, new Point2d(0, 0), 0, 8 * DrawingSettings.DrawingScale / 25, 8 * DrawingSettings.DrawingScale / 25);
+                    previewLine.AddVertexAt(1, new Point2d(1, 1), 0, 8 * DrawingSettings.DrawingScale / 25, 8 * DrawingSettings.DrawingScale / 25);
 
                     CadExtensions.SetLayer(previewLine, DrawingSettings.KeyTwenty);
                     while (isRunning)
@@ -246,16 +246,16 @@ namespace App.Drawing
                             Point2d min, max;
                             if ((Control.ModifierKeys & Keys.Control) == Keys.Control)
                             {
-                                min = new Point2d(lastClick.X - 8.5 * 2 * DrawingSettings.PageWidth / 25, lastClick.Y + 8.5 * 2 * DrawingSettings.PageWidth / 25);
-                                max = new Point2d(lastClick.X + 8.5 * 2 * DrawingSettings.PageWidth / 25, lastClick.Y - 8.5 * 2 * DrawingSettings.PageWidth / 25);
+                                min = new Point2d(lastClick.X - 8.5 * 2 * DrawingSettings.DrawingScale / 25, lastClick.Y + 8.5 * 2 * DrawingSettings.DrawingScale / 25);
+                                max = new Point2d(lastClick.X + 8.5 * 2 * DrawingSettings.DrawingScale / 25, lastClick.Y - 8.5 * 2 * DrawingSettings.DrawingScale / 25);
                             }
                             else
                             {
-                                min = new Point2d(lastClick.X - 8.5 * 2 * DrawingSettings.PageWidth / 25, lastClick.Y - 8.5 * 2 * DrawingSettings.PageWidth / 25);
-                                max = new Point2d(lastClick.X + 8.5 * 2 * DrawingSettings.PageWidth / 25, lastClick.Y + 8.5 * 2 * DrawingSettings.PageWidth / 25);
+                                min = new Point2d(lastClick.X - 8.5 * 2 * DrawingSettings.DrawingScale / 25, lastClick.Y - 8.5 * 2 * DrawingSettings.DrawingScale / 25);
+                                max = new Point2d(lastClick.X + 8.5 * 2 * DrawingSettings.DrawingScale / 25, lastClick.Y + 8.5 * 2 * DrawingSettings.DrawingScale / 25);
                             }
-                            p.AddVertexAt(0, min, 0, 8 * DrawingSettings.PageWidth / 25, 8 * DrawingSettings.PageWidth / 25);
-                            p.AddVertexAt(1, max, 0, 8 * DrawingSettings.PageWidth / 25, 8 * DrawingSettings.PageWidth / 25);
+                            p.AddVertexAt(0, min, 0, 8 * DrawingSettings.DrawingScale / 25, 8 * DrawingSettings.DrawingScale / 25);
+                            p.AddVertexAt(1, max, 0, 8 * DrawingSettings.DrawingScale / 25, 8 * DrawingSettings.DrawingScale / 25);
 
                             CadExtensions.SetLayer(p, DrawingSettings.KeyTwenty);
                             EntityHelpers.AddToModelSpace(db, p);
@@ -293,13 +293,13 @@ namespace App.Drawing
                         Point2d min, max;
                         if ((Control.ModifierKeys & Keys.Control) == Keys.Control)
                         {
-                            min = new Point2d(lastClick.X - 8.5 * 2 * DrawingSettings.PageWidth / 25, lastClick.Y + 8.5 * 2 * DrawingSettings.PageWidth / 25);
-                            max = new Point2d(lastClick.X + 8.5 * 2 * DrawingSettings.PageWidth / 25, lastClick.Y - 8.5 * 2 * DrawingSettings.PageWidth / 25);
+                            min = new Point2d(lastClick.X - 8.5 * 2 * DrawingSettings.DrawingScale / 25, lastClick.Y + 8.5 * 2 * DrawingSettings.DrawingScale / 25);
+                            max = new Point2d(lastClick.X + 8.5 * 2 * DrawingSettings.DrawingScale / 25, lastClick.Y - 8.5 * 2 * DrawingSettings.DrawingScale / 25);
                         }
                         else
                         {
-                            min = new Point2d(lastClick.X - 8.5 * 2 * DrawingSettings.PageWidth / 25, lastClick.Y - 8.5 * 2 * DrawingSettings.PageWidth / 25);
-                            max = new Point2d(lastClick.X + 8.5 * 2 * DrawingSettings.PageWidth / 25, lastClick.Y + 8.5 * 2 * DrawingSettings.PageWidth / 25);
+                            min = new Point2d(lastClick.X - 8.5 * 2 * DrawingSettings.DrawingScale / 25, lastClick.Y - 8.5 * 2 * DrawingSettings.DrawingScale / 25);
+                            max = new Point2d(lastClick.X + 8.5 * 2 * DrawingSettings.DrawingScale / 25, lastClick.Y + 8.5 * 2 * DrawingSettings.DrawingScale / 25);
                         }
                         previewLine.SetPointAt(0, min);
                         previewLine.SetPointAt(1, max);
@@ -371,7 +371,7 @@ namespace App.Drawing
 
                     startPoint = pointResult.Value;
                     if (pointResult.Status == PromptStatus.Cancel) return SamplerStatus.Cancel;
-                    double scaleFactor = DrawingSettings.PageWidth / 100d;
+                    double scaleFactor = DrawingSettings.DrawingScale / 100d;
                     double baseX = startPoint.X;
                     double baseY = startPoint.Y;
                     double leftX = baseX - scaleFactor * 250;
@@ -451,12 +451,12 @@ namespace App.Drawing
                         int count = points.Count;
                         if (count > 1)
                         {
-                            Point3d arrowPoint = Point3dExtensions.MoveTowards(points[count - 1], points[count - 2], DrawingSettings.PageWidth / 50 * 150, true);
+                            Point3d arrowPoint = Point3dExtensions.MoveTowards(points[count - 1], points[count - 2], DrawingSettings.DrawingScale / 50 * 150, true);
                             for (int j = 0; j < points.Count - 1; j++)
                             {
                                 mainPolyline.AddVertexAt(j, CadExtensions.ToPoint2d(points[j]), 0, 0, 0);
                             }
-                            mainPolyline.AddVertexAt(count - 1, CadExtensions.ToPoint2d(arrowPoint), 0, DrawingSettings.PageWidth / 50 * 40, 0);
+                            mainPolyline.AddVertexAt(count - 1, CadExtensions.ToPoint2d(arrowPoint), 0, DrawingSettings.DrawingScale / 50 * 40, 0);
                             mainPolyline.AddVertexAt(count, CadExtensions.ToPoint2d(points[count - 1]), 0, 0, 0);
 
                             CadExtensions.SetLayer(mainPolyline, DrawingSettings.KeyTwentySeven);
@@ -513,12 +513,12 @@ namespace App.Drawing
                     int count = points.Count;
                     if (count > 0)
                     {
-                        Point3d arrowPoint = Point3dExtensions.MoveTowards(cursorPoint, points[count - 1], DrawingSettings.PageWidth / 50 * 150, true);
+                        Point3d arrowPoint = Point3dExtensions.MoveTowards(cursorPoint, points[count - 1], DrawingSettings.DrawingScale / 50 * 150, true);
                         for (int j = 0; j < points.Count; j++)
                         {
                             preview.AddVertexAt(j, CadExtensions.ToPoint2d(points[j]), 0, 0, 0);
                         }
-                        preview.AddVertexAt(count, CadExtensions.ToPoint2d(arrowPoint), 0, DrawingSettings.PageWidth / 50 * 40, 0);
+                        preview.AddVertexAt(count, CadExtensions.ToPoint2d(arrowPoint), 0, DrawingSettings.DrawingScale / 50 * 40, 0);
                         preview.AddVertexAt(count + 1, CadExtensions.ToPoint2d(cursorPoint), 0, 0, 0);
                         CadExtensions.SetLayer(preview, DrawingSettings.KeyTwentySeven);
                         previewOutline = preview;

@@ -140,7 +140,7 @@ namespace App.Drawing
                                 {
                                     DrawingSettings.GroupLabel = text.TextString;
                                     ValuePickerForm valueForm = new ValuePickerForm() { StartPosition = FormStartPosition.CenterScreen };
-                                    valueForm.Text = StringTable.Get(4684) + text.Height.ToString(StringTable.Get(3244)) + StringTable.Get(4688) + DrawingSettings.PageWidth.ToString(StringTable.Get(3244)) + StringTable.Get(4692);
+                                    valueForm.Text = StringTable.Get(4684) + text.Height.ToString(StringTable.Get(3244)) + StringTable.Get(4688) + DrawingSettings.DrawingScale.ToString(StringTable.Get(3244)) + StringTable.Get(4692);
                                     Application.ShowModalDialog(valueForm);
 
                                     text.TextString = DrawingSettings.GroupLabel;
@@ -148,7 +148,7 @@ namespace App.Drawing
                                 }
                                 else
                                 {
-                                    string sizeText = text.Height.ToString(StringTable.Get(3244)) + StringTable.Get(4696) + DrawingSettings.PageWidth.ToString(StringTable.Get(3244)) + StringTable.Get(4700);
+                                    string sizeText = text.Height.ToString(StringTable.Get(3244)) + StringTable.Get(4696) + DrawingSettings.DrawingScale.ToString(StringTable.Get(3244)) + StringTable.Get(4700);
 
                                     DrawingSettings.LastMessage = text.TextString;
                                     MultilineTextForm textForm = new MultilineTextForm(sizeText) { StartPosition = FormStartPosition.CenterScreen };

@@ -41,7 +41,7 @@ namespace App.Drawing
 
         public static string UnlicensedMessage;
 
-        public static double PageWidth;
+        public static double DrawingScale;
 
         public static bool ShowBorders;
 
@@ -435,7 +435,7 @@ namespace App.Drawing
                 SettingsFolder = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(typeof(DrawingSettings).Assembly.Location), Config.StringTable.Get(16));
                 ConfigFileName = Config.StringTable.Get(20);
                 UnlicensedMessage = Config.StringTable.Get(24);
-                PageWidth = 100.0;
+                DrawingScale = 100.0;
                 ShowBorders = true;
                 DpiValue = 300;
                 LineSpacing = 0.7;

@@ -125,7 +125,7 @@ namespace App.Drawing
             DrawingSettings.DpiValue = ValueExtensions.ParseIntOrZero(txPartHigh.Text);
             DrawingSettings.LineSpacing = ValueExtensions.ParseDoubleOrZero(txPartWidth.Text);
 
-            DrawingSettings.PageWidth = ValueExtensions.ParseIntOrZero(txSpecHigh.Text);
+            DrawingSettings.DrawingScale = ValueExtensions.ParseIntOrZero(txSpecHigh.Text);
             DrawingSettings.Layers = new List<LayerInfo>();
             foreach (DataGridViewRow row in dgPartFeature.Rows)
             {
@@ -212,7 +212,7 @@ namespace App.Drawing
             else cbLetAllPartLayer.Checked = false;
             txPartHigh.Text = DrawingSettings.DpiValue.ToString(Config.StringTable.Get(3244));
             txPartWidth.Text = DrawingSettings.LineSpacing.ToString(Config.StringTable.Get(640));
-            txSpecHigh.Text = DrawingSettings.PageWidth.ToString(Config.StringTable.Get(3244));
+            txSpecHigh.Text = DrawingSettings.DrawingScale.ToString(Config.StringTable.Get(3244));
 
             int iIndex = 0;
             for (int i1 = 0; i1 < DrawingSettings.Layers.Count; i1++)

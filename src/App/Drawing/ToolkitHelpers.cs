@@ -219,7 +219,7 @@ namespace App.Drawing
                 ck.WriteInt(@"RibbonTab", Config.StringTable.Get(624), DrawingSettings.OffsetY);
                 ck.WriteInt(@"RibbonTab", Config.StringTable.Get(628), DrawingSettings.OffsetZ);
                 ck.WriteInt(@"RibbonTab", Config.StringTable.Get(632), DrawingSettings.DpiValue);
-                ck.WriteInt(@"RibbonTab", Config.StringTable.Get(704), (int)DrawingSettings.PageWidth);
+                ck.WriteInt(@"RibbonTab", Config.StringTable.Get(704), (int)DrawingSettings.DrawingScale);
                 ck.WriteString(@"RibbonTab", Config.StringTable.Get(636), DrawingSettings.LineSpacing.ToString(Config.StringTable.Get(640)));
 
                 ck.WriteInt(@"RibbonPanel", Config.StringTable.Get(648), DrawingSettings.SelectionMode);
@@ -244,7 +244,7 @@ namespace App.Drawing
             {
                 IniFile ck = new IniFile(DrawingSettings.SettingsFolder + @"/" + DrawingSettings.ConfigFileName);
                 DrawingSettings.DpiValue = ck.ReadInt(@"RibbonTab", Config.StringTable.Get(632), 300);
-                DrawingSettings.PageWidth = ck.ReadInt(@"RibbonTab", Config.StringTable.Get(704), 100);
+                DrawingSettings.DrawingScale = ck.ReadInt(@"RibbonTab", Config.StringTable.Get(704), 100);
                 DrawingSettings.LineSpacing = ValueExtensions.ParseDoubleOrZero(ck.ReadString(@"RibbonTab", Config.StringTable.Get(636), Config.StringTable.Get(708)));
                 DrawingSettings.OffsetX = ck.ReadInt(@"RibbonTab", Config.StringTable.Get(620), 0);
 
