@@ -44,21 +44,21 @@ namespace App.Drawing
                     Entity ent = tr.GetObject(per.ObjectId, OpenMode.ForRead) as Entity;
                     if (ent.GetType() == typeof(DBText))
                     {
-                        DBText txt = ent as DBText;
+                        DBText text = ent as DBText;
 
                         List<Entity> entities = EntityHelpers.GetEntities<Entity>(db, OpenMode.ForRead, false);
                         foreach (Entity entity in entities)
                         {
                             if (entity.GetType() == typeof(DBText))
                             {
-                                DBText txt1 = entity as DBText;
-                                txt1.UpgradeOpen();
-                                txt1.Layer = txt.Layer;
-                                txt1.Color = txt.Color;
-                                txt1.Height = txt.Height;
-                                txt1.WidthFactor = txt.WidthFactor;
-                                txt1.Rotation = txt.Rotation;
-                                txt1.DowngradeOpen();
+                                DBText otherText = entity as DBText;
+                                otherText.UpgradeOpen();
+                                otherText.Layer = text.Layer;
+                                otherText.Color = text.Color;
+                                otherText.Height = text.Height;
+                                otherText.WidthFactor = text.WidthFactor;
+                                otherText.Rotation = text.Rotation;
+                                otherText.DowngradeOpen();
                             }
                             else
                             {
@@ -89,18 +89,18 @@ namespace App.Drawing
                     else if (ent.GetType() == typeof(Polyline))
                     {
 
-                        Polyline pl = ent as Polyline;
+                        Polyline polyline = ent as Polyline;
                         List<Entity> entities = EntityHelpers.GetEntities<Entity>(db, OpenMode.ForRead, false);
                         foreach (Entity entity in entities)
                         {
                             if (entity.GetType() == typeof(Polyline))
                             {
-                                Polyline pl1 = entity as Polyline;
-                                pl1.UpgradeOpen();
-                                pl1.Layer = pl.Layer;
-                                pl1.Color = pl.Color;
-                                pl1.ConstantWidth = pl.ConstantWidth;
-                                pl1.DowngradeOpen();
+                                Polyline otherPolyline = entity as Polyline;
+                                otherPolyline.UpgradeOpen();
+                                otherPolyline.Layer = polyline.Layer;
+                                otherPolyline.Color = polyline.Color;
+                                otherPolyline.ConstantWidth = polyline.ConstantWidth;
+                                otherPolyline.DowngradeOpen();
 
                             }
                             else
