@@ -292,7 +292,6 @@ namespace App.Drawing
             {
                 CreateLayers();
                 SelectionSet ss = psr.Value;
-                ObjectIdCollection idarr = new ObjectIdCollection();
                 using (Transaction Trans = doc.TransactionManager.StartTransaction())
                 {
                     foreach (ObjectId entid in ss.GetObjectIds())
