@@ -50,7 +50,7 @@ namespace App.Drawing
                     if (pPtRes.Status == PromptStatus.Cancel) return;
                     insertionPoint = pPtRes.Value;
 
-                    EntityHelpers.AddText(db, DrawingSettings.LastMessage, Config.StringTable.Get(104), 300, AttachmentPoint.BottomLeft, 0, 0, insertionPoint, TextUnit.HZ.ToString(), 0.7);
+                    EntityHelpers.AddText(db, DrawingSettings.LastText, Config.StringTable.Get(104), 300, AttachmentPoint.BottomLeft, 0, 0, insertionPoint, TextUnit.HZ.ToString(), 0.7);
 
 
                 }
@@ -107,12 +107,12 @@ namespace App.Drawing
                             {
                                 if (pts[i].X > pts[i - 1].X)
                                 {
-                                    double textWidth = CadExtensions.MeasureTextWidth(DrawingSettings.LastMessage, DrawingSettings.DrawingScale * 3, 0.7);
-                                    EntityHelpers.AddText(db, DrawingSettings.LastMessage, Config.StringTable.Get(104), (DrawingSettings.DrawingScale * 3), AttachmentPoint.BottomLeft, 0, 0, new Point3d(pts[i].X - (textWidth * DrawingSettings.DrawingScale / 100), pts[i].Y + (30 * DrawingSettings.DrawingScale / 100), 0), Config.StringTable.Get(2172), 0.7);
+                                    double textWidth = CadExtensions.MeasureTextWidth(DrawingSettings.LastText, DrawingSettings.DrawingScale * 3, 0.7);
+                                    EntityHelpers.AddText(db, DrawingSettings.LastText, Config.StringTable.Get(104), (DrawingSettings.DrawingScale * 3), AttachmentPoint.BottomLeft, 0, 0, new Point3d(pts[i].X - (textWidth * DrawingSettings.DrawingScale / 100), pts[i].Y + (30 * DrawingSettings.DrawingScale / 100), 0), Config.StringTable.Get(2172), 0.7);
                                 }
                                 else
                                 {
-                                    EntityHelpers.AddText(db, DrawingSettings.LastMessage, Config.StringTable.Get(104), (DrawingSettings.DrawingScale * 3), AttachmentPoint.BottomLeft, 0, 0, new Point3d(pts[i].X, pts[i].Y + (30 * DrawingSettings.DrawingScale / 100), 0), Config.StringTable.Get(2172), 0.7);
+                                    EntityHelpers.AddText(db, DrawingSettings.LastText, Config.StringTable.Get(104), (DrawingSettings.DrawingScale * 3), AttachmentPoint.BottomLeft, 0, 0, new Point3d(pts[i].X, pts[i].Y + (30 * DrawingSettings.DrawingScale / 100), 0), Config.StringTable.Get(2172), 0.7);
                                 }
                                 return;
 
@@ -122,12 +122,12 @@ namespace App.Drawing
                                 if (pts[i].Y > pts[i - 1].Y)
                                 {
 
-                                    double textWidth = CadExtensions.MeasureTextWidth(DrawingSettings.LastMessage, DrawingSettings.DrawingScale * 3, 0.7);
-                                    EntityHelpers.AddText(db, DrawingSettings.LastMessage, Config.StringTable.Get(104), (DrawingSettings.DrawingScale * 3), AttachmentPoint.BottomLeft, 0, Math.PI / 2, new Point3d(pts[i].X - (30 * DrawingSettings.DrawingScale / 100), pts[i].Y - (textWidth * DrawingSettings.DrawingScale / 100), 0), Config.StringTable.Get(2172), 0.7);
+                                    double textWidth = CadExtensions.MeasureTextWidth(DrawingSettings.LastText, DrawingSettings.DrawingScale * 3, 0.7);
+                                    EntityHelpers.AddText(db, DrawingSettings.LastText, Config.StringTable.Get(104), (DrawingSettings.DrawingScale * 3), AttachmentPoint.BottomLeft, 0, Math.PI / 2, new Point3d(pts[i].X - (30 * DrawingSettings.DrawingScale / 100), pts[i].Y - (textWidth * DrawingSettings.DrawingScale / 100), 0), Config.StringTable.Get(2172), 0.7);
                                 }
                                 else
                                 {
-                                    EntityHelpers.AddText(db, DrawingSettings.LastMessage, Config.StringTable.Get(104), (DrawingSettings.DrawingScale * 3), AttachmentPoint.BottomLeft, 0, Math.PI / 2, new Point3d(pts[i].X - (30 * DrawingSettings.DrawingScale / 100), pts[i].Y, 0), Config.StringTable.Get(2172), 0.7);
+                                    EntityHelpers.AddText(db, DrawingSettings.LastText, Config.StringTable.Get(104), (DrawingSettings.DrawingScale * 3), AttachmentPoint.BottomLeft, 0, Math.PI / 2, new Point3d(pts[i].X - (30 * DrawingSettings.DrawingScale / 100), pts[i].Y, 0), Config.StringTable.Get(2172), 0.7);
                                 }
                                 return;
                             }
@@ -212,8 +212,8 @@ namespace App.Drawing
                             MultilineTextForm dlg = new MultilineTextForm();
                             dlg.StartPosition = FormStartPosition.CenterScreen;
                             dlg.ShowDialog();
-                            if (pts[i].X > pts[i - 1].X) EntityHelpers.AddText(db, DrawingSettings.LastMessage, Config.StringTable.Get(96), ((DrawingSettings.DrawingScale / 100) * DrawingSettings.DpiValue), AttachmentPoint.BottomRight, 0, 0, pts[i], Config.StringTable.Get(2172), 0.7);
-                            else EntityHelpers.AddText(db, DrawingSettings.LastMessage, Config.StringTable.Get(96), ((DrawingSettings.DrawingScale / 100) * DrawingSettings.DpiValue), AttachmentPoint.BottomLeft, 0, 0, pts[i], Config.StringTable.Get(2172), 0.7);
+                            if (pts[i].X > pts[i - 1].X) EntityHelpers.AddText(db, DrawingSettings.LastText, Config.StringTable.Get(96), ((DrawingSettings.DrawingScale / 100) * DrawingSettings.DpiValue), AttachmentPoint.BottomRight, 0, 0, pts[i], Config.StringTable.Get(2172), 0.7);
+                            else EntityHelpers.AddText(db, DrawingSettings.LastText, Config.StringTable.Get(96), ((DrawingSettings.DrawingScale / 100) * DrawingSettings.DpiValue), AttachmentPoint.BottomLeft, 0, 0, pts[i], Config.StringTable.Get(2172), 0.7);
                             return;
                         }
                         pts.Add(pPtRes.Value);
@@ -276,7 +276,7 @@ namespace App.Drawing
                     if (pPtRes.Status != PromptStatus.OK) return;
                     var insertionPoint = pPtRes.Value;
 
-                    ObjectId txtId = EntityHelpers.AddText(db, DrawingSettings.LastMessage, Config.StringTable.Get(140), ((DrawingSettings.DrawingScale / 100) * 600), AttachmentPoint.BottomLeft, 0, 0, insertionPoint, Config.StringTable.Get(64), 0.7);
+                    ObjectId txtId = EntityHelpers.AddText(db, DrawingSettings.LastText, Config.StringTable.Get(140), ((DrawingSettings.DrawingScale / 100) * 600), AttachmentPoint.BottomLeft, 0, 0, insertionPoint, Config.StringTable.Get(64), 0.7);
                     double txtWdh = 1000;
                     using (Transaction txttr = txtId.Database.TransactionManager.StartTransaction())
                     {
@@ -292,7 +292,7 @@ namespace App.Drawing
                     double quoteLengthExt = (DrawingSettings.DrawingScale / 100) * 100;
                     double quoteblockAxis = (DrawingSettings.DrawingScale / 100) * 200;
                     double quotetxtAxis = (DrawingSettings.DrawingScale / 100) * 30;
-                    if (ValueExtensions.MatchesStoredPattern(DrawingSettings.LastMessage))
+                    if (ValueExtensions.MatchesStoredPattern(DrawingSettings.LastText))
                     {
                         EntityHelpers.AddPolyline(db, Config.StringTable.Get(140), new Point3d(insertionPoint.X - quotetxtlhd, insertionPoint.Y - quoteblockLength, 0), new Point3d(insertionPoint.X + txtWdh + quoteLengthExt, insertionPoint.Y - quoteblockLength, 0), quotetxtAxis, quotetxtAxis);
                     }

@@ -595,7 +595,7 @@ namespace App.Drawing
 
                     ObjectId sid = EntityHelpers.GetTextStyleId(db, TextUnit.Standard.ToString());
 
-                    dbtext.TextString = DrawingSettings.LastMessage;
+                    dbtext.TextString = DrawingSettings.LastText;
                     EntityHelpers.EnsureLayer(db, DrawingSettings.KeySixteen);
                     dbtext.Layer = DrawingSettings.KeySixteen;
                     dbtext.Height = DrawingSettings.DpiValue;
@@ -700,7 +700,7 @@ namespace App.Drawing
 
                     ObjectId sid = EntityHelpers.GetTextStyleId(db, TextUnit.Standard.ToString());
 
-                    textEntity.TextString = DrawingSettings.LastMessage;
+                    textEntity.TextString = DrawingSettings.LastText;
                     EntityHelpers.EnsureLayer(db, DrawingSettings.KeyFourteen);
                     textEntity.Layer = DrawingSettings.KeyFourteen;
                     textEntity.Height = DrawingSettings.DpiValue;

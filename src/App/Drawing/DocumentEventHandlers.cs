@@ -150,11 +150,11 @@ namespace App.Drawing
                                 {
                                     string sizeText = text.Height.ToString(StringTable.Get(3244)) + StringTable.Get(4696) + DrawingSettings.DrawingScale.ToString(StringTable.Get(3244)) + StringTable.Get(4700);
 
-                                    DrawingSettings.LastMessage = text.TextString;
+                                    DrawingSettings.LastText = text.TextString;
                                     MultilineTextForm textForm = new MultilineTextForm(sizeText) { StartPosition = FormStartPosition.CenterScreen };
                                     Application.ShowModalDialog(textForm);
 
-                                    text.TextString = DrawingSettings.LastMessage;
+                                    text.TextString = DrawingSettings.LastText;
                                     ToolkitHelpers.SetPrimaryLanguage(0);
                                 }
                             }

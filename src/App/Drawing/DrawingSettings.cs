@@ -71,7 +71,7 @@ namespace App.Drawing
 
         public static List<TextStyleInfo> TextStyles;
 
-        public static string LastMessage;
+        public static string LastText;
 
         public static bool IsDirty;
 
@@ -450,7 +450,7 @@ namespace App.Drawing
                 LayerFileLines = new List<string>();
                 Layers = new List<LayerInfo>();
                 TextStyles = new List<TextStyleInfo>();
-                LastMessage = "";
+                LastText = "";
                 IsDirty = false;
                 SelectionCount = 0;
                 SelectionIndex = 0;

@@ -25,7 +25,7 @@ namespace App.Drawing
             this.InitializeComponent();
             this.Text = Config.StringTable.Get(4496);
 
-            this.textBox.Text = DrawingSettings.LastMessage;
+            this.textBox.Text = DrawingSettings.LastText;
             this.textBox.SelectAll();
         }
         public MultilineTextForm(string title)
@@ -33,14 +33,14 @@ namespace App.Drawing
             this.InitializeComponent();
             this.Text = title;
 
-            this.textBox.Text = DrawingSettings.LastMessage;
+            this.textBox.Text = DrawingSettings.LastText;
             this.textBox.SelectAll();
 
         }
 
         private void OkButton_Click(object sender, EventArgs e)
         {
-            DrawingSettings.LastMessage = this.textBox.Text;
+            DrawingSettings.LastText = this.textBox.Text;
             DrawingSettings.IsDirty = true;
             if ((ModifierKeys & Keys.Control) == Keys.Control)
             {
@@ -57,13 +57,13 @@ namespace App.Drawing
 
             if (e.KeyCode == Keys.Return)
             {
-                DrawingSettings.LastMessage = this.textBox.Text;
+                DrawingSettings.LastText = this.textBox.Text;
                 DrawingSettings.IsDirty = true;
                 this.Close();
             }
             if (e.KeyCode == Keys.Return && (Control.ModifierKeys & Keys.Control) == Keys.Control)
             {
-                DrawingSettings.LastMessage = this.textBox.Text;
+                DrawingSettings.LastText = this.textBox.Text;
                 ContinueRequested = true;
                 this.Close();
             }
