@@ -376,12 +376,10 @@ namespace App.Drawing
                     double baseY = startPoint.Y;
                     double leftX = baseX - scaleFactor * 250;
                     double leftY = baseY + scaleFactor * 250;
-                    double midX = baseX;
-                    double midY = baseY;
                     double rightX = baseX + scaleFactor * 500;
                     double rightY = baseY + scaleFactor * 600;
                     Point2d leftPoint = new Point2d(leftX, leftY);
-                    Point2d midPoint = new Point2d(midX, midY);
+                    Point2d midPoint = new Point2d(baseX, baseY);
                     Point2d rightPoint = new Point2d(rightX, rightY);
 
                     previewPolyline.AddVertexAt(0, leftPoint, 0, scaleFactor * 25, scaleFactor * 25);

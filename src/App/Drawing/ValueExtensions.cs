@@ -87,7 +87,7 @@ namespace App.Drawing
         { bool isTrue = true; var s = str.Trim(); bool hasMark = (s.Contains(Get(1728)) || s.Contains(Get(1752))) && s.Contains(Get(1732)) && (s.Contains(Get(1660)) || s.Contains(Get(1664)) || s.Contains(Get(1656))); if (!hasMark) return false; string[] sArray = str.Trim().Split(new char[] { '\uE532', '\uE530', '@', 'X', 'x', '*' }); for (int i = 0; i < sArray.Length; i++) { if (!sArray[i].IsInteger() && sArray[i] != "") isTrue = false; } return isTrue; }
 
         public static string EmptyText(this string str)
-        { var s = ""; return s; }
+        { return ""; }
 
         public static bool IsSlashDimension(this string str)
         { bool isTrue = true; if (!str.Contains(Get(1728)) || !str.Contains(Get(1732)) || (!str.Contains(Get(1736)) && !str.Contains(Get(1744)))) return false; string[] sArray = str.Split(new char[] { '\uE532', '@', '(', ')', '（', '）', '/', ' ' }); for (int i = 0; i < sArray.Length; i++) { if (!sArray[i].IsInteger() && sArray[i] != "") isTrue = false; } if (isTrue) return true; return false; }
