@@ -303,7 +303,7 @@ namespace App.Drawing
                             if (CadExtensions.GetMaxWidth(polyline) > 0)
                             {
                                 Polyline pline = CadExtensions.BuildWidthOutline(polyline);
-                                CadExtensions.SetLayer(pline, DrawingSettings.KeyFourteen);
+                                CadExtensions.SetLayer(pline, DrawingSettings.AnnotationLayer);
                                 EntityHelpers.AddToModelSpace(db, pline);
                             }
                         }
@@ -591,13 +591,13 @@ namespace App.Drawing
 
                 using (Transaction Trans = db.TransactionManager.StartTransaction())
                 {
-                    EntityHelpers.EnsureLayer(db, DrawingSettings.KeySixteen, Config.StringTable.Get(2528), 7, LineWeight.LineWeight020, true, Config.StringTable.Get(2552), update: true);
+                    EntityHelpers.EnsureLayer(db, DrawingSettings.TextLayer, Config.StringTable.Get(2528), 7, LineWeight.LineWeight020, true, Config.StringTable.Get(2552), update: true);
 
                     ObjectId sid = EntityHelpers.GetTextStyleId(db, TextUnit.Standard.ToString());
 
                     dbtext.TextString = DrawingSettings.LastText;
-                    EntityHelpers.EnsureLayer(db, DrawingSettings.KeySixteen);
-                    dbtext.Layer = DrawingSettings.KeySixteen;
+                    EntityHelpers.EnsureLayer(db, DrawingSettings.TextLayer);
+                    dbtext.Layer = DrawingSettings.TextLayer;
                     dbtext.Height = DrawingSettings.DpiValue;
                     dbtext.Oblique = 0;
                     dbtext.Justify = AttachmentPoint.BottomLeft;        // 默认左下对齐
@@ -696,13 +696,13 @@ namespace App.Drawing
 
                 using (Transaction Trans = db.TransactionManager.StartTransaction())
                 {
-                    EntityHelpers.EnsureLayer(db, DrawingSettings.KeyFourteen, Config.StringTable.Get(2528), 44, LineWeight.LineWeight025, false, Config.StringTable.Get(2544), update: true);
+                    EntityHelpers.EnsureLayer(db, DrawingSettings.AnnotationLayer, Config.StringTable.Get(2528), 44, LineWeight.LineWeight025, false, Config.StringTable.Get(2544), update: true);
 
                     ObjectId sid = EntityHelpers.GetTextStyleId(db, TextUnit.Standard.ToString());
 
                     textEntity.TextString = DrawingSettings.LastText;
-                    EntityHelpers.EnsureLayer(db, DrawingSettings.KeyFourteen);
-                    textEntity.Layer = DrawingSettings.KeyFourteen;
+                    EntityHelpers.EnsureLayer(db, DrawingSettings.AnnotationLayer);
+                    textEntity.Layer = DrawingSettings.AnnotationLayer;
                     textEntity.Height = DrawingSettings.DpiValue;
                     textEntity.Oblique = 0;
                     textEntity.Justify = AttachmentPoint.BottomLeft;

@@ -52,27 +52,27 @@ namespace  App.Drawing
 
                 using (AcTransaction tr = db.TransactionManager.StartTransaction())
                 {
-                    EntityHelpers.EnsureLayer(db, DrawingSettings.KeyTwenty, "CONTINUOUS", 3, Autodesk.AutoCAD.DatabaseServices.LineWeight.LineWeight015, true, "0");
+                    EntityHelpers.EnsureLayer(db, DrawingSettings.DimensionLayer, "CONTINUOUS", 3, Autodesk.AutoCAD.DatabaseServices.LineWeight.LineWeight015, true, "0");
 
                     PreviewAlignedDimension = new Autodesk.AutoCAD.DatabaseServices.AlignedDimension();
-                    CadExtensions.SetLayer(PreviewAlignedDimension, DrawingSettings.KeyTwenty);
+                    CadExtensions.SetLayer(PreviewAlignedDimension, DrawingSettings.DimensionLayer);
                     CadExtensions.SetColorIndex(PreviewAlignedDimension, 3);
 
                     if (ValueExtensions.ToInt(DrawingSettings.DrawingScale) == 25)
                     {
-                        PreviewAlignedDimension.DimensionStyle = EntityHelpers.EnsureDimStyle(db, DrawingSettings.KeyOne, DrawingSettings.DpiValue * 0.25);
+                        PreviewAlignedDimension.DimensionStyle = EntityHelpers.EnsureDimStyle(db, DrawingSettings.DimStyle25, DrawingSettings.DpiValue * 0.25);
                     }
                     else if (ValueExtensions.ToInt(DrawingSettings.DrawingScale) == 50)
                     {
-                        PreviewAlignedDimension.DimensionStyle = EntityHelpers.EnsureDimStyle(db, DrawingSettings.KeyTwo, DrawingSettings.DpiValue * 0.5);
+                        PreviewAlignedDimension.DimensionStyle = EntityHelpers.EnsureDimStyle(db, DrawingSettings.DimStyle50, DrawingSettings.DpiValue * 0.5);
                     }
                     else if (ValueExtensions.ToInt(DrawingSettings.DrawingScale) == 150)
                     {
-                        PreviewAlignedDimension.DimensionStyle = EntityHelpers.EnsureDimStyle(db, DrawingSettings.KeyFour, DrawingSettings.DpiValue * 1.5);
+                        PreviewAlignedDimension.DimensionStyle = EntityHelpers.EnsureDimStyle(db, DrawingSettings.DimStyle150, DrawingSettings.DpiValue * 1.5);
                     }
                     else
                     {
-                        PreviewAlignedDimension.DimensionStyle = EntityHelpers.EnsureDimStyle(db, DrawingSettings.KeyThree, DrawingSettings.DpiValue);
+                        PreviewAlignedDimension.DimensionStyle = EntityHelpers.EnsureDimStyle(db, DrawingSettings.DimStyle100, DrawingSettings.DpiValue);
                     }
 
                     Autodesk.AutoCAD.EditorInput.PromptResult resx = ed.Drag(this);
@@ -167,27 +167,27 @@ namespace  App.Drawing
 
                 using (AcTransaction tr = db.TransactionManager.StartTransaction())
                 {
-                    EntityHelpers.EnsureLayer(db, DrawingSettings.KeyTwenty, "CONTINUOUS", 3, Autodesk.AutoCAD.DatabaseServices.LineWeight.LineWeight015, true, "0");
+                    EntityHelpers.EnsureLayer(db, DrawingSettings.DimensionLayer, "CONTINUOUS", 3, Autodesk.AutoCAD.DatabaseServices.LineWeight.LineWeight015, true, "0");
 
                     PreviewRotatedDimension = new Autodesk.AutoCAD.DatabaseServices.RotatedDimension();
-                    CadExtensions.SetLayer(PreviewRotatedDimension, DrawingSettings.KeyTwenty);
+                    CadExtensions.SetLayer(PreviewRotatedDimension, DrawingSettings.DimensionLayer);
                     CadExtensions.SetColorIndex(PreviewRotatedDimension, 3);
 
                     if (ValueExtensions.ToInt(DrawingSettings.DrawingScale) == 25)
                     {
-                        PreviewRotatedDimension.DimensionStyle = EntityHelpers.EnsureDimStyle(db, DrawingSettings.KeyOne, DrawingSettings.DpiValue * 0.25);
+                        PreviewRotatedDimension.DimensionStyle = EntityHelpers.EnsureDimStyle(db, DrawingSettings.DimStyle25, DrawingSettings.DpiValue * 0.25);
                     }
                     else if (ValueExtensions.ToInt(DrawingSettings.DrawingScale) == 50)
                     {
-                        PreviewRotatedDimension.DimensionStyle = EntityHelpers.EnsureDimStyle(db, DrawingSettings.KeyTwo, DrawingSettings.DpiValue * 0.5);
+                        PreviewRotatedDimension.DimensionStyle = EntityHelpers.EnsureDimStyle(db, DrawingSettings.DimStyle50, DrawingSettings.DpiValue * 0.5);
                     }
                     else if (ValueExtensions.ToInt(DrawingSettings.DrawingScale) == 150)
                     {
-                        PreviewRotatedDimension.DimensionStyle = EntityHelpers.EnsureDimStyle(db, DrawingSettings.KeyFour, DrawingSettings.DpiValue * 1.5);
+                        PreviewRotatedDimension.DimensionStyle = EntityHelpers.EnsureDimStyle(db, DrawingSettings.DimStyle150, DrawingSettings.DpiValue * 1.5);
                     }
                     else
                     {
-                        PreviewRotatedDimension.DimensionStyle = EntityHelpers.EnsureDimStyle(db, DrawingSettings.KeyThree, DrawingSettings.DpiValue);
+                        PreviewRotatedDimension.DimensionStyle = EntityHelpers.EnsureDimStyle(db, DrawingSettings.DimStyle100, DrawingSettings.DpiValue);
                     }
 
 
@@ -367,27 +367,27 @@ namespace  App.Drawing
                 AngularSecondArcPoint = Point3dExtensions.MoveTowards(AngularSecondVertex, Point3dExtensions.GetMidpoint(ps2, pe2), delta, true);
                 using (AcTransaction tr = db.TransactionManager.StartTransaction())
                 {
-                    EntityHelpers.EnsureLayer(db, DrawingSettings.KeyTwenty, "CONTINUOUS", 3, Autodesk.AutoCAD.DatabaseServices.LineWeight.LineWeight015, true, "0");
+                    EntityHelpers.EnsureLayer(db, DrawingSettings.DimensionLayer, "CONTINUOUS", 3, Autodesk.AutoCAD.DatabaseServices.LineWeight.LineWeight015, true, "0");
 
                     PreviewAngularDimension = new Autodesk.AutoCAD.DatabaseServices.LineAngularDimension2();
-                    CadExtensions.SetLayer(PreviewAngularDimension, DrawingSettings.KeyTwenty);
+                    CadExtensions.SetLayer(PreviewAngularDimension, DrawingSettings.DimensionLayer);
                     CadExtensions.SetColorIndex(PreviewAngularDimension, 3);
 
                     if (ValueExtensions.ToInt(DrawingSettings.DrawingScale) == 25)
                     {
-                        PreviewAngularDimension.DimensionStyle = EntityHelpers.EnsureDimStyle(db, DrawingSettings.KeyOne, DrawingSettings.DpiValue * 0.25);
+                        PreviewAngularDimension.DimensionStyle = EntityHelpers.EnsureDimStyle(db, DrawingSettings.DimStyle25, DrawingSettings.DpiValue * 0.25);
                     }
                     else if (ValueExtensions.ToInt(DrawingSettings.DrawingScale) == 50)
                     {
-                        PreviewAngularDimension.DimensionStyle = EntityHelpers.EnsureDimStyle(db, DrawingSettings.KeyTwo, DrawingSettings.DpiValue * 0.5);
+                        PreviewAngularDimension.DimensionStyle = EntityHelpers.EnsureDimStyle(db, DrawingSettings.DimStyle50, DrawingSettings.DpiValue * 0.5);
                     }
                     else if (ValueExtensions.ToInt(DrawingSettings.DrawingScale) == 150)
                     {
-                        PreviewAngularDimension.DimensionStyle = EntityHelpers.EnsureDimStyle(db, DrawingSettings.KeyFour, DrawingSettings.DpiValue * 1.5);
+                        PreviewAngularDimension.DimensionStyle = EntityHelpers.EnsureDimStyle(db, DrawingSettings.DimStyle150, DrawingSettings.DpiValue * 1.5);
                     }
                     else
                     {
-                        PreviewAngularDimension.DimensionStyle = EntityHelpers.EnsureDimStyle(db, DrawingSettings.KeyThree, DrawingSettings.DpiValue);
+                        PreviewAngularDimension.DimensionStyle = EntityHelpers.EnsureDimStyle(db, DrawingSettings.DimStyle100, DrawingSettings.DpiValue);
                     }
 
                     Autodesk.AutoCAD.EditorInput.PromptResult resx = ed.Drag(this);

@@ -26,20 +26,20 @@ namespace App.Drawing
             EntityHelpers.EnsureLayer(db, DrawingSettings.KeyEleven, Config.StringTable.Get(2528), 44, LineWeight.LineWeight025, false, Config.StringTable.Get(2532));
             EntityHelpers.EnsureLayer(db, DrawingSettings.KeyTwelve, Config.StringTable.Get(2528), 4, LineWeight.LineWeight025, true, Config.StringTable.Get(2536));
             EntityHelpers.EnsureLayer(db, DrawingSettings.KeyThirteen, Config.StringTable.Get(2528), 6, LineWeight.LineWeight025, true, Config.StringTable.Get(2540));
-            EntityHelpers.EnsureLayer(db, DrawingSettings.KeyFourteen, Config.StringTable.Get(2528), 44, LineWeight.LineWeight025, false, Config.StringTable.Get(2544));
+            EntityHelpers.EnsureLayer(db, DrawingSettings.AnnotationLayer, Config.StringTable.Get(2528), 44, LineWeight.LineWeight025, false, Config.StringTable.Get(2544));
             EntityHelpers.EnsureLayer(db, DrawingSettings.KeyFifteen, Config.StringTable.Get(2528), 1, LineWeight.LineWeight025, false, Config.StringTable.Get(2548));
-            EntityHelpers.EnsureLayer(db, DrawingSettings.KeySixteen, Config.StringTable.Get(2528), 7, LineWeight.LineWeight020, true, Config.StringTable.Get(2552));
+            EntityHelpers.EnsureLayer(db, DrawingSettings.TextLayer, Config.StringTable.Get(2528), 7, LineWeight.LineWeight020, true, Config.StringTable.Get(2552));
             EntityHelpers.EnsureLayer(db, DrawingSettings.KeySeventeen, Config.StringTable.Get(2528), 6, LineWeight.LineWeight020, true, Config.StringTable.Get(2556));
             EntityHelpers.EnsureLayer(db, DrawingSettings.KeyEighteen, Config.StringTable.Get(2528), 7, LineWeight.LineWeight050, true, "");
             EntityHelpers.EnsureLayer(db, DrawingSettings.KeyNineteen, Config.StringTable.Get(2528), 2, LineWeight.LineWeight020, true, "");
-            EntityHelpers.EnsureLayer(db, DrawingSettings.KeyTwenty, Config.StringTable.Get(2528), 3, LineWeight.LineWeight015, true, Config.StringTable.Get(2560));
-            EntityHelpers.EnsureLayer(db, DrawingSettings.KeyTwentyOne, Config.StringTable.Get(2564), 230, LineWeight.LineWeight015, true, Config.StringTable.Get(2568));
+            EntityHelpers.EnsureLayer(db, DrawingSettings.DimensionLayer, Config.StringTable.Get(2528), 3, LineWeight.LineWeight015, true, Config.StringTable.Get(2560));
+            EntityHelpers.EnsureLayer(db, DrawingSettings.CenterLineLayer, Config.StringTable.Get(2564), 230, LineWeight.LineWeight015, true, Config.StringTable.Get(2568));
             EntityHelpers.EnsureLayer(db, DrawingSettings.KeyTwentyTwo, Config.StringTable.Get(2528), 4, LineWeight.LineWeight020, true, Config.StringTable.Get(2572));
             EntityHelpers.EnsureLayer(db, DrawingSettings.KeyTwentyThree, Config.StringTable.Get(2528), 3, LineWeight.LineWeight020, true, Config.StringTable.Get(2576));
             EntityHelpers.EnsureLayer(db, DrawingSettings.KeyTwentyFour, Config.StringTable.Get(2528), 7, LineWeight.LineWeight050, true, Config.StringTable.Get(2580));
-            EntityHelpers.EnsureLayer(db, DrawingSettings.KeyTwentyFive, Config.StringTable.Get(2528), 1, LineWeight.LineWeight050, true, Config.StringTable.Get(2584));
-            EntityHelpers.EnsureLayer(db, DrawingSettings.KeyTwentySix, Config.StringTable.Get(2528), 6, LineWeight.LineWeight025, true, Config.StringTable.Get(2588));
-            EntityHelpers.EnsureLayer(db, DrawingSettings.KeyTwentySeven, Config.StringTable.Get(2528), 4, LineWeight.LineWeight015, true, Config.StringTable.Get(2592));
+            EntityHelpers.EnsureLayer(db, DrawingSettings.TitleLayer, Config.StringTable.Get(2528), 1, LineWeight.LineWeight050, true, Config.StringTable.Get(2584));
+            EntityHelpers.EnsureLayer(db, DrawingSettings.PolylineLayer, Config.StringTable.Get(2528), 6, LineWeight.LineWeight025, true, Config.StringTable.Get(2588));
+            EntityHelpers.EnsureLayer(db, DrawingSettings.SymbolLayer, Config.StringTable.Get(2528), 4, LineWeight.LineWeight015, true, Config.StringTable.Get(2592));
             EntityHelpers.EnsureLayer(db, DrawingSettings.KeySixtyFour, Config.StringTable.Get(2528), 1, LineWeight.LineWeight015, true, Config.StringTable.Get(2596));
             EntityHelpers.EnsureLayer(db, DrawingSettings.KeySixtyFive, Config.StringTable.Get(2528), 7, LineWeight.LineWeight020, true, Config.StringTable.Get(2600));
             EntityHelpers.EnsureLayer(db, DrawingSettings.KeySixtySix, Config.StringTable.Get(2528), 1, LineWeight.LineWeight015, true, Config.StringTable.Get(2604));
@@ -78,7 +78,7 @@ namespace App.Drawing
             EntityHelpers.EnsureLayer(db, DrawingSettings.KeyFiftySeven, Config.StringTable.Get(2528), 4, LineWeight.LineWeight050, true, Config.StringTable.Get(2740));
             EntityHelpers.EnsureLayer(db, DrawingSettings.KeySeventySeven, Config.StringTable.Get(2528), 4, LineWeight.LineWeight020, true, Config.StringTable.Get(2744));
             EntityHelpers.EnsureLayer(db, DrawingSettings.KeySeventySix, Config.StringTable.Get(2528), 2, LineWeight.LineWeight050, true, Config.StringTable.Get(2748));
-            EntityHelpers.EnsureLayer(db, DrawingSettings.KeySeventyEight, Config.StringTable.Get(2528), 3, LineWeight.LineWeight020, true, Config.StringTable.Get(2752));
+            EntityHelpers.EnsureLayer(db, DrawingSettings.FixedTextLayer, Config.StringTable.Get(2528), 3, LineWeight.LineWeight020, true, Config.StringTable.Get(2752));
             EntityHelpers.EnsureLayer(db, DrawingSettings.KeySeventyFive, Config.StringTable.Get(2528), 3, LineWeight.LineWeight020, true, Config.StringTable.Get(2756));
             EntityHelpers.EnsureLayer(db, DrawingSettings.KeySeventyFour, Config.StringTable.Get(2528), 1, LineWeight.LineWeight050, true, Config.StringTable.Get(2760));
             EntityHelpers.EnsureLayer(db, DrawingSettings.KeySixtyEight, Config.StringTable.Get(2528), 50, LineWeight.LineWeight020, true, Config.StringTable.Get(2764));
@@ -155,10 +155,10 @@ namespace App.Drawing
             #region 过程
             Document doc = Application.DocumentManager.MdiActiveDocument;
             Database db = doc.Database;
-            EntityHelpers.EnsureDimStyle(db, DrawingSettings.KeyOne, 75.0);
-            EntityHelpers.EnsureDimStyle(db, DrawingSettings.KeyTwo, 150.0);
-            EntityHelpers.EnsureDimStyle(db, DrawingSettings.KeyThree, 300.0);
-            EntityHelpers.EnsureDimStyle(db, DrawingSettings.KeyFour, 375.0);
+            EntityHelpers.EnsureDimStyle(db, DrawingSettings.DimStyle25, 75.0);
+            EntityHelpers.EnsureDimStyle(db, DrawingSettings.DimStyle50, 150.0);
+            EntityHelpers.EnsureDimStyle(db, DrawingSettings.DimStyle100, 300.0);
+            EntityHelpers.EnsureDimStyle(db, DrawingSettings.DimStyle150, 375.0);
             #endregion
         }
         #endregion

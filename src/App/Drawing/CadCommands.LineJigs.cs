@@ -32,8 +32,8 @@ namespace App.Drawing
                 }
                 using (Transaction tr = db.TransactionManager.StartTransaction())
                 {
-                    EntityHelpers.EnsureLayer(db, DrawingSettings.KeyTwentySeven, "Continuous", 4, LineWeight.LineWeight015, true, "Normal");
-                    EntityHelpers.EnsureLayer(db, DrawingSettings.KeyTwentyOne, "Continuous", 230, LineWeight.LineWeight015, true, "Çizgitipi");
+                    EntityHelpers.EnsureLayer(db, DrawingSettings.SymbolLayer, "Continuous", 4, LineWeight.LineWeight015, true, "Normal");
+                    EntityHelpers.EnsureLayer(db, DrawingSettings.CenterLineLayer, "Continuous", 230, LineWeight.LineWeight015, true, "Çizgitipi");
                     isActive = true;
                     while (isActive)
                     {
@@ -151,14 +151,14 @@ namespace App.Drawing
                 endTickTwo.StartPoint = endTickEnds[1];
                 endTickTwo.EndPoint = endTickOtherEnds[1];
 
-                CadExtensions.SetLayer(baseLine, DrawingSettings.KeyTwentyOne);
-                CadExtensions.SetLayer(startTickOne, DrawingSettings.KeyTwentySeven);
+                CadExtensions.SetLayer(baseLine, DrawingSettings.CenterLineLayer);
+                CadExtensions.SetLayer(startTickOne, DrawingSettings.SymbolLayer);
 
-                CadExtensions.SetLayer(startTickTwo, DrawingSettings.KeyTwentySeven);
+                CadExtensions.SetLayer(startTickTwo, DrawingSettings.SymbolLayer);
 
-                CadExtensions.SetLayer(endTickOne, DrawingSettings.KeyTwentySeven);
+                CadExtensions.SetLayer(endTickOne, DrawingSettings.SymbolLayer);
 
-                CadExtensions.SetLayer(endTickTwo, DrawingSettings.KeyTwentySeven);
+                CadExtensions.SetLayer(endTickTwo, DrawingSettings.SymbolLayer);
                 return SamplerStatus.OK;
             }
 
@@ -196,7 +196,7 @@ namespace App.Drawing
                 }
                 using (Transaction tr = db.TransactionManager.StartTransaction())
                 {
-                    EntityHelpers.EnsureLayer(db, DrawingSettings.KeyTwentySeven, "Continuous", 4, LineWeight.LineWeight015, true, "Normal");
+                    EntityHelpers.EnsureLayer(db, DrawingSettings.SymbolLayer, "Continuous", 4, LineWeight.LineWeight015, true, "Normal");
                     isSampling = true;
                     while (isSampling)
                     {
@@ -304,7 +304,7 @@ namespace App.Drawing
 
                 arrowPolyline.Dispose();
                 arrowPolyline = breakLine;
-                CadExtensions.SetLayer(arrowPolyline, DrawingSettings.KeyTwentySeven);
+                CadExtensions.SetLayer(arrowPolyline, DrawingSettings.SymbolLayer);
                 return SamplerStatus.OK;
             }
 
@@ -350,7 +350,7 @@ namespace App.Drawing
                 }
                 using (Transaction tr = db.TransactionManager.StartTransaction())
                 {
-                    EntityHelpers.EnsureLayer(db, DrawingSettings.KeyTwentyFive, "Continuous", 1, LineWeight.LineWeight050, true, "Gizli");
+                    EntityHelpers.EnsureLayer(db, DrawingSettings.TitleLayer, "Continuous", 1, LineWeight.LineWeight050, true, "Gizli");
                     isSampling = true;
                     while (isSampling)
                     {
@@ -454,9 +454,9 @@ namespace App.Drawing
                 secondLabel.TextString = "##.#";
                 firstLabel.Height = 450 * DrawingSettings.DrawingScale / 100;
                 secondLabel.Height = 450 * DrawingSettings.DrawingScale / 100;
-                CadExtensions.SetLayer(firstLabel, DrawingSettings.KeyTwentyFive);
+                CadExtensions.SetLayer(firstLabel, DrawingSettings.TitleLayer);
 
-                CadExtensions.SetLayer(secondLabel, DrawingSettings.KeyTwentyFive);
+                CadExtensions.SetLayer(secondLabel, DrawingSettings.TitleLayer);
                 leftPolyline.Dispose();
                 rightPolyline.Dispose();
                 if ((Control.ModifierKeys & Keys.Control) == Keys.Control)
@@ -482,8 +482,8 @@ namespace App.Drawing
                     pl2.AddVertexAt(2, CadExtensions.ToPoint2d(endInner), 0, 30 * DrawingSettings.DrawingScale / 100, 30 * DrawingSettings.DrawingScale / 100);
                     leftPolyline = pl1;
                     rightPolyline = pl2;
-                    CadExtensions.SetLayer(leftPolyline, DrawingSettings.KeyTwentyFive);
-                    CadExtensions.SetLayer(rightPolyline, DrawingSettings.KeyTwentyFive);
+                    CadExtensions.SetLayer(leftPolyline, DrawingSettings.TitleLayer);
+                    CadExtensions.SetLayer(rightPolyline, DrawingSettings.TitleLayer);
 
                     normalizedAngle = GeometryExtensions.GetNormalizedAngle(baseLine);
                     if (normalizedAngle > Math.PI / 2.0 && normalizedAngle < Math.PI)
@@ -563,8 +563,8 @@ namespace App.Drawing
                     pl2.AddVertexAt(1, CadExtensions.ToPoint2d(shortEndInner), 0, 30 * DrawingSettings.DrawingScale / 100, 30 * DrawingSettings.DrawingScale / 100);
                     leftPolyline = pl1;
                     rightPolyline = pl2;
-                    CadExtensions.SetLayer(leftPolyline, DrawingSettings.KeyTwentyFive);
-                    CadExtensions.SetLayer(rightPolyline, DrawingSettings.KeyTwentyFive);
+                    CadExtensions.SetLayer(leftPolyline, DrawingSettings.TitleLayer);
+                    CadExtensions.SetLayer(rightPolyline, DrawingSettings.TitleLayer);
 
                     normalizedAngle = GeometryExtensions.GetNormalizedAngle(baseLine);
                     if (normalizedAngle > Math.PI / 2.0 && normalizedAngle < Math.PI)

@@ -189,7 +189,7 @@ namespace App.Drawing
                             }
                         }
                         poly.Closed = true;
-                        CadExtensions.SetLayer(poly, DrawingSettings.KeyFourteen);
+                        CadExtensions.SetLayer(poly, DrawingSettings.AnnotationLayer);
                         outline = poly;
                     }
                 }
@@ -227,12 +227,12 @@ namespace App.Drawing
                 using (Transaction tran = db.TransactionManager.StartTransaction())
                 {
                     //进入命令增加轮廓线图层
-                    EntityHelpers.EnsureLayer(db, DrawingSettings.KeyTwenty, StringTable.Get(2528), 3, LineWeight.LineWeight015, true, StringTable.Get(2560));
+                    EntityHelpers.EnsureLayer(db, DrawingSettings.DimensionLayer, StringTable.Get(2528), 3, LineWeight.LineWeight015, true, StringTable.Get(2560));
 
                     previewLine.AddVertexAt(0, new Point2d(0, 0), 0, 8 * DrawingSettings.DrawingScale / 25, 8 * DrawingSettings.DrawingScale / 25);
                     previewLine.AddVertexAt(1, new Point2d(1, 1), 0, 8 * DrawingSettings.DrawingScale / 25, 8 * DrawingSettings.DrawingScale / 25);
 
-                    CadExtensions.SetLayer(previewLine, DrawingSettings.KeyTwenty);
+                    CadExtensions.SetLayer(previewLine, DrawingSettings.DimensionLayer);
                     while (isRunning)
                     {
                         if (placedPoints.Count == 0) promptText = StringTable.Get(4860);
@@ -257,7 +257,7 @@ namespace App.Drawing
                             p.AddVertexAt(0, min, 0, 8 * DrawingSettings.DrawingScale / 25, 8 * DrawingSettings.DrawingScale / 25);
                             p.AddVertexAt(1, max, 0, 8 * DrawingSettings.DrawingScale / 25, 8 * DrawingSettings.DrawingScale / 25);
 
-                            CadExtensions.SetLayer(p, DrawingSettings.KeyTwenty);
+                            CadExtensions.SetLayer(p, DrawingSettings.DimensionLayer);
                             EntityHelpers.AddToModelSpace(db, p);
                             tran.TransactionManager.QueueForGraphicsFlush();
                         }
@@ -386,7 +386,7 @@ namespace App.Drawing
                     previewPolyline.AddVertexAt(1, midPoint, 0, scaleFactor * 25, scaleFactor * 25);
                     previewPolyline.AddVertexAt(2, rightPoint, 0, scaleFactor * 25, scaleFactor * 25);
 
-                    CadExtensions.SetLayer(previewPolyline, DrawingSettings.KeyFourteen);
+                    CadExtensions.SetLayer(previewPolyline, DrawingSettings.AnnotationLayer);
                 }
                 return SamplerStatus.OK;
             }
@@ -431,7 +431,7 @@ namespace App.Drawing
                 using (Transaction t = db.TransactionManager.StartTransaction())
                 {
                     //进入命令增加轮廓线图层
-                    EntityHelpers.EnsureLayer(db, DrawingSettings.KeyTwentySeven, StringTable.Get(2528), 4, LineWeight.LineWeight015, true, StringTable.Get(2592));
+                    EntityHelpers.EnsureLayer(db, DrawingSettings.SymbolLayer, StringTable.Get(2528), 4, LineWeight.LineWeight015, true, StringTable.Get(2592));
 
                     while (isCollecting)
                     {
@@ -457,7 +457,7 @@ namespace App.Drawing
                             mainPolyline.AddVertexAt(count - 1, CadExtensions.ToPoint2d(arrowPoint), 0, DrawingSettings.DrawingScale / 50 * 40, 0);
                             mainPolyline.AddVertexAt(count, CadExtensions.ToPoint2d(points[count - 1]), 0, 0, 0);
 
-                            CadExtensions.SetLayer(mainPolyline, DrawingSettings.KeyTwentySeven);
+                            CadExtensions.SetLayer(mainPolyline, DrawingSettings.SymbolLayer);
                             EntityHelpers.AddToModelSpace(db, mainPolyline);
 
                             t.Commit();
@@ -518,7 +518,7 @@ namespace App.Drawing
                         }
                         preview.AddVertexAt(count, CadExtensions.ToPoint2d(arrowPoint), 0, DrawingSettings.DrawingScale / 50 * 40, 0);
                         preview.AddVertexAt(count + 1, CadExtensions.ToPoint2d(cursorPoint), 0, 0, 0);
-                        CadExtensions.SetLayer(preview, DrawingSettings.KeyTwentySeven);
+                        CadExtensions.SetLayer(preview, DrawingSettings.SymbolLayer);
                         previewOutline = preview;
                     }
                 }

@@ -309,7 +309,7 @@ namespace App.Drawing
 
             if (text != null)
             {
-                if (text.Layer == DrawingSettings.KeySeventyEight)
+                if (text.Layer == DrawingSettings.FixedTextLayer)
                 {
                     editor.WriteMessage(StringTable.Get(4740) + text.TextString);
 

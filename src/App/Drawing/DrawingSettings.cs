@@ -213,13 +213,13 @@ namespace App.Drawing
 
         public static int BufferSize;
 
-        public static string KeyOne;
+        public static string DimStyle25;
 
-        public static string KeyTwo;
+        public static string DimStyle50;
 
-        public static string KeyThree;
+        public static string DimStyle100;
 
-        public static string KeyFour;
+        public static string DimStyle150;
 
         public static string KeyFive;
 
@@ -239,11 +239,11 @@ namespace App.Drawing
 
         public static string KeyThirteen;
 
-        public static string KeyFourteen;
+        public static string AnnotationLayer;
 
         public static string KeyFifteen;
 
-        public static string KeySixteen;
+        public static string TextLayer;
 
         public static string KeySeventeen;
 
@@ -251,9 +251,9 @@ namespace App.Drawing
 
         public static string KeyNineteen;
 
-        public static string KeyTwenty;
+        public static string DimensionLayer;
 
-        public static string KeyTwentyOne;
+        public static string CenterLineLayer;
 
         public static string KeyTwentyTwo;
 
@@ -261,11 +261,11 @@ namespace App.Drawing
 
         public static string KeyTwentyFour;
 
-        public static string KeyTwentyFive;
+        public static string TitleLayer;
 
-        public static string KeyTwentySix;
+        public static string PolylineLayer;
 
-        public static string KeyTwentySeven;
+        public static string SymbolLayer;
 
         public static string KeyTwentyEight;
 
@@ -369,7 +369,7 @@ namespace App.Drawing
 
         public static string KeySeventySeven;
 
-        public static string KeySeventyEight;
+        public static string FixedTextLayer;
 
         public static string KeySeventyNine;
 
@@ -505,10 +505,10 @@ namespace App.Drawing
                 PrefixText = "";
                 SuffixText = "";
                 BufferSize = 256;
-                KeyOne = Config.StringTable.Get(44);
-                KeyTwo = Config.StringTable.Get(48);
-                KeyThree = Config.StringTable.Get(52);
-                KeyFour = Config.StringTable.Get(56);
+                DimStyle25 = Config.StringTable.Get(44);
+                DimStyle50 = Config.StringTable.Get(48);
+                DimStyle100 = Config.StringTable.Get(52);
+                DimStyle150 = Config.StringTable.Get(56);
                 KeyFive = Config.StringTable.Get(60);
                 KeySix = Config.StringTable.Get(64);
                 KeySeven = Config.StringTable.Get(68);
@@ -518,20 +518,20 @@ namespace App.Drawing
                 KeyEleven = Config.StringTable.Get(84);
                 KeyTwelve = Config.StringTable.Get(88);
                 KeyThirteen = Config.StringTable.Get(92);
-                KeyFourteen = Config.StringTable.Get(96);
+                AnnotationLayer = Config.StringTable.Get(96);
                 KeyFifteen = Config.StringTable.Get(100);
-                KeySixteen = Config.StringTable.Get(104);
+                TextLayer = Config.StringTable.Get(104);
                 KeySeventeen = Config.StringTable.Get(108);
                 KeyEighteen = Config.StringTable.Get(112);
                 KeyNineteen = Config.StringTable.Get(116);
-                KeyTwenty = Config.StringTable.Get(120);
-                KeyTwentyOne = Config.StringTable.Get(124);
+                DimensionLayer = Config.StringTable.Get(120);
+                CenterLineLayer = Config.StringTable.Get(124);
                 KeyTwentyTwo = Config.StringTable.Get(128);
                 KeyTwentyThree = Config.StringTable.Get(132);
                 KeyTwentyFour = Config.StringTable.Get(136);
-                KeyTwentyFive = Config.StringTable.Get(140);
-                KeyTwentySix = Config.StringTable.Get(144);
-                KeyTwentySeven = Config.StringTable.Get(148);
+                TitleLayer = Config.StringTable.Get(140);
+                PolylineLayer = Config.StringTable.Get(144);
+                SymbolLayer = Config.StringTable.Get(148);
                 KeyTwentyEight = Config.StringTable.Get(152);
                 KeyTwentyNine = Config.StringTable.Get(156);
                 KeyThirty = Config.StringTable.Get(160);
@@ -583,7 +583,7 @@ namespace App.Drawing
                 KeySeventyFive = Config.StringTable.Get(340);
                 KeySeventySix = Config.StringTable.Get(344);
                 KeySeventySeven = Config.StringTable.Get(348);
-                KeySeventyEight = Config.StringTable.Get(352);
+                FixedTextLayer = Config.StringTable.Get(352);
                 KeySeventyNine = Config.StringTable.Get(356);
                 KeyEighty = Config.StringTable.Get(360);
                 DefaultWidth = 100.0;
