@@ -163,7 +163,7 @@ namespace BELTENIA.Tests
             HostRun.Load();
             DrawingSettings.CommandsLocked = 0;
             LanguageSet();
-            DrawingSettings.ViewSettings.KeyboardHookProc(0, (int)Keys.Escape, IntPtr.Zero);
+            DrawingSettings.KeyMonitor.KeyboardHookProc(0, (int)Keys.Escape, IntPtr.Zero);
             Assert.True(LanguageSet());
         }
 
@@ -181,8 +181,8 @@ namespace BELTENIA.Tests
             try
             {
                 Marshal.StructureToPtr(new MouseNativeMethods.MouseHookStruct(), hookStruct, false);
-                DrawingSettings.BlockReader.MouseHookProc(0, 513, hookStruct);
-                DrawingSettings.BlockReader.MouseHookProc(0, 513, hookStruct);
+                DrawingSettings.MouseMonitor.MouseHookProc(0, 513, hookStruct);
+                DrawingSettings.MouseMonitor.MouseHookProc(0, 513, hookStruct);
                 Assert.True(LanguageSet());
                 Assert.True(DrawingSettings.HasSelection);
             }
@@ -198,21 +198,21 @@ namespace BELTENIA.Tests
         public void HidingTheMouseToolRemovesItsHook()
         {
             HostRun.Load();
-            DoubleClickMonitor started = DrawingSettings.BlockReader;
+            DoubleClickMonitor started = DrawingSettings.MouseMonitor;
             try
             {
                 CadCommands.InstallLeftDoubleClickMonitor();
-                DoubleClickMonitor shown = DrawingSettings.BlockReader;
+                DoubleClickMonitor shown = DrawingSettings.MouseMonitor;
                 CadCommands.UninstallLeftDoubleClickMonitor();
                 Assert.False(MouseNativeMethods.UnhookWindowsHookEx(shown.HookHandle));
                 CadCommands.InstallRightDoubleClickMonitor();
-                shown = DrawingSettings.BlockReader;
+                shown = DrawingSettings.MouseMonitor;
                 CadCommands.UninstallRightDoubleClickMonitor();
                 Assert.False(MouseNativeMethods.UnhookWindowsHookEx(shown.HookHandle));
             }
             finally
             {
-                DrawingSettings.BlockReader = started;
+                DrawingSettings.MouseMonitor = started;
             }
         }
 

@@ -421,54 +421,54 @@ namespace App.Drawing
 
         public static void InstallKeyboardMonitor()
         {
-            DrawingSettings.ViewSettings = new KeyboardMonitor();
-            DrawingSettings.ViewSettings.Install();
+            DrawingSettings.KeyMonitor = new KeyboardMonitor();
+            DrawingSettings.KeyMonitor.Install();
 
-            DrawingSettings.ViewSettings.KeyDown += new KeyEventHandler(DocumentEventHandlers.HandleKeyDown);
+            DrawingSettings.KeyMonitor.KeyDown += new KeyEventHandler(DocumentEventHandlers.HandleKeyDown);
         }
 
 
         public static void InstallMessageHook()
         {
-            DrawingSettings.TextOptions = new MessageHook();
+            DrawingSettings.MessageHook = new MessageHook();
             MessageBox.Show(Config.StringTable.Get(3296));
-            DrawingSettings.TextOptions.InstallHook();
+            DrawingSettings.MessageHook.InstallHook();
             MessageBox.Show(Config.StringTable.Get(3300));
         }
 
 
         public static void InstallLeftDoubleClickMonitor()
         {
-            DrawingSettings.BlockReader = new DoubleClickMonitor();
-            DrawingSettings.BlockReader.Install();
+            DrawingSettings.MouseMonitor = new DoubleClickMonitor();
+            DrawingSettings.MouseMonitor.Install();
 
-            DrawingSettings.BlockReader.LeftDoubleClick += new MouseEventHandler(DocumentEventHandlers.TrackDoubleClickCandidate);
+            DrawingSettings.MouseMonitor.LeftDoubleClick += new MouseEventHandler(DocumentEventHandlers.TrackDoubleClickCandidate);
         }
 
         public static void InstallRightDoubleClickMonitor()
         {
-            DrawingSettings.BlockReader = new DoubleClickMonitor();
-            DrawingSettings.BlockReader.Install();
+            DrawingSettings.MouseMonitor = new DoubleClickMonitor();
+            DrawingSettings.MouseMonitor.Install();
 
-            DrawingSettings.BlockReader.RightDoubleClick += new MouseEventHandler(DocumentEventHandlers.TrackTextClick);
+            DrawingSettings.MouseMonitor.RightDoubleClick += new MouseEventHandler(DocumentEventHandlers.TrackTextClick);
         }
 
 
         public static void UninstallLeftDoubleClickMonitor()
         {
-            DrawingSettings.BlockReader = DrawingSettings.BlockReader ?? new DoubleClickMonitor();
-            DrawingSettings.BlockReader.Uninstall();
+            DrawingSettings.MouseMonitor = DrawingSettings.MouseMonitor ?? new DoubleClickMonitor();
+            DrawingSettings.MouseMonitor.Uninstall();
 
-            DrawingSettings.BlockReader.LeftDoubleClick -= new MouseEventHandler(DocumentEventHandlers.TrackDoubleClickCandidate);
+            DrawingSettings.MouseMonitor.LeftDoubleClick -= new MouseEventHandler(DocumentEventHandlers.TrackDoubleClickCandidate);
         }
 
 
         public static void UninstallRightDoubleClickMonitor()
         {
-            DrawingSettings.BlockReader = DrawingSettings.BlockReader ?? new DoubleClickMonitor();
-            DrawingSettings.BlockReader.Uninstall();
+            DrawingSettings.MouseMonitor = DrawingSettings.MouseMonitor ?? new DoubleClickMonitor();
+            DrawingSettings.MouseMonitor.Uninstall();
 
-            DrawingSettings.BlockReader.RightDoubleClick -= new MouseEventHandler(DocumentEventHandlers.TrackTextClick);
+            DrawingSettings.MouseMonitor.RightDoubleClick -= new MouseEventHandler(DocumentEventHandlers.TrackTextClick);
         }
 
 

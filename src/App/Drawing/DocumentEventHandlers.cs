@@ -338,8 +338,8 @@ namespace App.Drawing
         {
             try
             {
-                DrawingSettings.BlockReader.OnIdle();
-                DrawingSettings.ViewSettings.OnIdle();
+                DrawingSettings.MouseMonitor.OnIdle();
+                DrawingSettings.KeyMonitor.OnIdle();
             }
             catch
             {

@@ -115,11 +115,11 @@ namespace App.Drawing
 
         public static adGe.Point3d AnchorPoint;
 
-        public static KeyboardMonitor ViewSettings;
+        public static KeyboardMonitor KeyMonitor;
 
-        public static DoubleClickMonitor BlockReader;
+        public static DoubleClickMonitor MouseMonitor;
 
-        public static MessageHook TextOptions;
+        public static MessageHook MessageHook;
 
         public static int ErrorCode;
 

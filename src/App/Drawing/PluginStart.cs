@@ -48,10 +48,10 @@ namespace App.Drawing
                 document.CommandFailed -= DocumentEventHandlers.HandleCommandEnded;
             }
             Application.BeginQuit -= DocumentEventHandlers.HandleApplicationIdle;
-            DrawingSettings.ViewSettings.OnIdle();
-            if (DrawingSettings.BlockReader != null)
+            DrawingSettings.KeyMonitor.OnIdle();
+            if (DrawingSettings.MouseMonitor != null)
             {
-                DrawingSettings.BlockReader.OnIdle();
+                DrawingSettings.MouseMonitor.OnIdle();
             }
         }
     }
