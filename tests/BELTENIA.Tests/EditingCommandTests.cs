@@ -10,7 +10,7 @@ using Xunit;
 
 namespace BELTENIA.Tests
 {
-    // The editing commands (src/App/Drawing/EditCommands.cs) and the other commands of src/CadCommands.cs, run from scripts.
+    // The editing commands (EditCommands) and the other commands of CadCommands, run from scripts.
     public class EditingCommandTests
     {
         private static readonly string[] Square = { "PLINE", "0,0", "1000,0", "1000,500", "0,500", "C" };

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace BELTENIA.Tests
 {
-    // Text, label and dimension tools (Dravirix...cs, Beltenia Commands.cs) and the clean-up commands (bny.cs).
+    // Text, label and dimension tools and the clean-up commands, run from scripts.
     public class TextAndDimensionTests
     {
         private static readonly string[] ThreeTexts = { "TEXT", "0,0", "10", "0", "AAA", "TEXT", "3,100", "10", "30", "BBB", "TEXT", "200,4", "10", "0", "CCC" };
