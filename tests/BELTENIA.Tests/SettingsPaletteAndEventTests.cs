@@ -63,13 +63,13 @@ namespace BELTENIA.Tests
                 string output = HostRun.Run("EISHZH", "DIALOG rbFontThe=1", "DIALOG cbNewLayer=0", "DIALOG txEndTag=eiwz", "DIALOG click btnAdd",
                     "DIALOG txPartHigh=250", "DIALOG txSpecHigh=50", "DIALOG click button1");
                 Assert.Contains("[dialog PaletteSettingsForm", output);
-                DrawingSettings.SelectionMode = 0;
+                DrawingSettings.DoubleClickMode = 0;
                 DrawingSettings.RepeatCount = 1;
                 DrawingSettings.TagNames = new List<string>();
                 DrawingSettings.DrawingScale = 100;
                 ToolkitHelpers.LoadConfigFile();
                 Assert.Equal(50, DrawingSettings.DrawingScale);
-                Assert.Equal(2, DrawingSettings.SelectionMode);
+                Assert.Equal(2, DrawingSettings.DoubleClickMode);
                 Assert.Equal(0, DrawingSettings.RepeatCount);
                 Assert.Equal(250, DrawingSettings.DpiValue);
                 Assert.Equal(new List<string> { "EIWZ" }, DrawingSettings.TagNames);
@@ -128,17 +128,17 @@ namespace BELTENIA.Tests
         public void CommandStartAndEndSwitchTheInputLanguage(int mode, string tags, string command, bool secondaryAtStart)
         {
             HostRun.Load();
-            DrawingSettings.SelectionMode = mode;
+            DrawingSettings.DoubleClickMode = mode;
             DrawingSettings.TagNames = new List<string> { tags };
-            DrawingSettings.SelectionCount = 0;
-            DrawingSettings.SelectionIndex = 1;
+            DrawingSettings.SecondaryLanguageIndex = 0;
+            DrawingSettings.PrimaryLanguageIndex = 1;
             bool? atStart = null;
             DocumentLockModeChangedEventHandler look = (s, e) =>
             {
                 if (e.GlobalCommandName == command)
                 {
                     atStart = LanguageSet();
-                    DrawingSettings.SelectionIndex = 0;
+                    DrawingSettings.PrimaryLanguageIndex = 0;
                 }
             };
             CoreApp.DocumentManager.DocumentLockModeChanged += look;
@@ -173,7 +173,7 @@ namespace BELTENIA.Tests
         public void HookedDoubleClickOnMTextSwitchesToTheSecondaryLanguage()
         {
             HostRun.Load();
-            DrawingSettings.SelectionMode = 1;
+            DrawingSettings.DoubleClickMode = 1;
             InNewDrawing(new MText { Contents = "abc", Location = new Point3d(10, 10, 0) });
             HostRun.Continue("SELECT ALL");
             LanguageSet();
@@ -270,7 +270,7 @@ namespace BELTENIA.Tests
         {
             KeepingSettings(() =>
             {
-                DrawingSettings.SelectionIndex = InputLanguage.InstalledInputLanguages.Count;
+                DrawingSettings.PrimaryLanguageIndex = InputLanguage.InstalledInputLanguages.Count;
                 DrawingSettings.RepeatCount = 1;
                 string output = HostRun.Run("EISHZH", "DIALOG cbNewLayer=0", "DIALOG click button1");
                 Assert.Contains("[dialog PaletteSettingsForm", output);
@@ -292,13 +292,13 @@ namespace BELTENIA.Tests
             try
             {
                 Marshal.StructureToPtr(new MouseNativeMethods.MouseHookStruct(), hookStruct, false);
-                DrawingSettings.SelectionMode = 2;
+                DrawingSettings.DoubleClickMode = 2;
                 foreach (int message in new[] { 512, 516, 516, 512, 513 })
                 {
                     monitor.MouseHookProc(0, message, hookStruct);
                 }
                 Assert.Equal(1, right);
-                DrawingSettings.SelectionMode = 1;
+                DrawingSettings.DoubleClickMode = 1;
                 foreach (int message in new[] { 512, 513, 513 })
                 {
                     monitor.MouseHookProc(0, message, hookStruct);

@@ -204,11 +204,11 @@ namespace App.Drawing
                 {
                     return;
                 }
-                else if (DrawingSettings.FieldNames.Contains(commandName) && commandName != "" && DrawingSettings.SelectionMode == 1)
+                else if (DrawingSettings.FieldNames.Contains(commandName) && commandName != "" && DrawingSettings.DoubleClickMode == 1)
                 {
                     ToolkitHelpers.SetSecondaryLanguage(0);
                 }
-                else if (commandName == StringTable.Get(1088) && DrawingSettings.SelectionMode == 1 && DrawingSettings.HasSelection)
+                else if (commandName == StringTable.Get(1088) && DrawingSettings.DoubleClickMode == 1 && DrawingSettings.HasSelection)
                 {
                     if ((DateTime.Now - DrawingSettings.CreatedAt).TotalMilliseconds < 1.2 * MouseNativeMethods.GetDoubleClickTime())
                     {
@@ -221,15 +221,15 @@ namespace App.Drawing
                         Editor activeEditor = Application.DocumentManager.MdiActiveDocument.Editor;
                     }
                 }
-                else if (DrawingSettings.AttributeNames.Contains(commandName) && DrawingSettings.SelectionMode == 1)
+                else if (DrawingSettings.AttributeNames.Contains(commandName) && DrawingSettings.DoubleClickMode == 1)
                 {
                     ToolkitHelpers.SetPrimaryLanguage(0);
                 }
-                else if (DrawingSettings.BlockNames.Contains(commandName) && DrawingSettings.SelectionMode == 2)
+                else if (DrawingSettings.BlockNames.Contains(commandName) && DrawingSettings.DoubleClickMode == 2)
                 {
                     ToolkitHelpers.SetSecondaryLanguage(0);
                 }
-                else if (DrawingSettings.LayerNames.Contains(commandName) && DrawingSettings.SelectionMode == 2)
+                else if (DrawingSettings.LayerNames.Contains(commandName) && DrawingSettings.DoubleClickMode == 2)
                 {
                     ToolkitHelpers.SetPrimaryLanguage(0);
                 }

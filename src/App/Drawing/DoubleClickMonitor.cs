@@ -102,7 +102,7 @@ namespace App.Drawing
                             var e = new forms.MouseEventArgs(buttons, ClickCount, hookStruct.Point.X, hookStruct.Point.Y, 0);
                             ClickCount = 0;
 
-                            if (DrawingSettings.SelectionMode == 1)
+                            if (DrawingSettings.DoubleClickMode == 1)
                             {
                                 LeftDoubleClick(this, e);
                             }
@@ -150,7 +150,7 @@ namespace App.Drawing
                             var e = new forms.MouseEventArgs(buttons, ClickCount, hookStruct.Point.X, hookStruct.Point.Y, 0);
                             ClickCount = 0;
 
-                            if (DrawingSettings.SelectionMode == 2)
+                            if (DrawingSettings.DoubleClickMode == 2)
                             {
                                 RightDoubleClick(this, e);
                             }

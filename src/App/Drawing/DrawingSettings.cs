@@ -75,11 +75,11 @@ namespace App.Drawing
 
         public static bool IsDirty;
 
-        public static int SelectionCount;
+        public static int SecondaryLanguageIndex;
 
-        public static int SelectionIndex;
+        public static int PrimaryLanguageIndex;
 
-        public static int SelectionMode;
+        public static int DoubleClickMode;
 
         public static bool IsLocked;
 
@@ -452,9 +452,9 @@ namespace App.Drawing
                 TextStyles = new List<TextStyleInfo>();
                 LastText = "";
                 IsDirty = false;
-                SelectionCount = 0;
-                SelectionIndex = 0;
-                SelectionMode = 0;
+                SecondaryLanguageIndex = 0;
+                PrimaryLanguageIndex = 0;
+                DoubleClickMode = 0;
                 IsLocked = false;
                 StartIndex = 0;
                 StepSize = 1;

@@ -98,19 +98,19 @@ namespace App.Drawing
 
             if (rbFontOne.Checked)
             {
-                DrawingSettings.SelectionMode = 0;
+                DrawingSettings.DoubleClickMode = 0;
             }
             if (rbFontTwo.Checked)
             {
-                DrawingSettings.SelectionMode = 1;
+                DrawingSettings.DoubleClickMode = 1;
             }
             if (rbFontThe.Checked)
             {
-                DrawingSettings.SelectionMode = 2;
+                DrawingSettings.DoubleClickMode = 2;
             }
 
-            DrawingSettings.SelectionCount = cmBefKBInSet.SelectedIndex;
-            DrawingSettings.SelectionIndex = cmAfKBInSet.SelectedIndex;
+            DrawingSettings.SecondaryLanguageIndex = cmBefKBInSet.SelectedIndex;
+            DrawingSettings.PrimaryLanguageIndex = cmAfKBInSet.SelectedIndex;
 
             DrawingSettings.TagNames.Clear();
             foreach (Object o in lbEndTag.Items)
@@ -173,8 +173,8 @@ namespace App.Drawing
                 cmAfKBInSet.Items.Add(i.ToString() + Config.StringTable.Get(492) + language.LayoutName);
                 i++;
             }
-            cmBefKBInSet.SelectedIndex = DrawingSettings.SelectionCount < i ? DrawingSettings.SelectionCount : -1;
-            cmAfKBInSet.SelectedIndex = DrawingSettings.SelectionIndex < i ? DrawingSettings.SelectionIndex : -1;
+            cmBefKBInSet.SelectedIndex = DrawingSettings.SecondaryLanguageIndex < i ? DrawingSettings.SecondaryLanguageIndex : -1;
+            cmAfKBInSet.SelectedIndex = DrawingSettings.PrimaryLanguageIndex < i ? DrawingSettings.PrimaryLanguageIndex : -1;
             if (DrawingSettings.RepeatCount == 1) cbNewLayer.Checked = true;
             else cbNewLayer.Checked = false;
             if (DrawingSettings.StartIndex == 1) cbtxSame.Checked = true;
@@ -183,19 +183,19 @@ namespace App.Drawing
             else cbtxAlign.Checked = false;
             if (DrawingSettings.ActiveIndex == 1) cbFormatActive.Checked = true;
             else cbFormatActive.Checked = false;
-            if (DrawingSettings.SelectionMode == 0)
+            if (DrawingSettings.DoubleClickMode == 0)
             {
                 rbFontOne.Checked = true;
                 rbFontTwo.Checked = false;
                 rbFontThe.Checked = false;
             }
-            else if (DrawingSettings.SelectionMode == 1)
+            else if (DrawingSettings.DoubleClickMode == 1)
             {
                 rbFontOne.Checked = false;
                 rbFontTwo.Checked = true;
                 rbFontThe.Checked = false;
             }
-            else if (DrawingSettings.SelectionMode == 2)
+            else if (DrawingSettings.DoubleClickMode == 2)
             {
                 rbFontOne.Checked = false;
                 rbFontTwo.Checked = false;

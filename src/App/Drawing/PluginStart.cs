@@ -24,11 +24,11 @@ namespace App.Drawing
             ToolkitHelpers.LoadLayerTable();
             CadCommands.RegisterDocumentEvents();
             CadCommands.InstallKeyboardMonitor();
-            if (DrawingSettings.SelectionMode == 1)
+            if (DrawingSettings.DoubleClickMode == 1)
             {
                 CadCommands.InstallLeftDoubleClickMonitor();
             }
-            else if (DrawingSettings.SelectionMode == 2)
+            else if (DrawingSettings.DoubleClickMode == 2)
             {
                 CadCommands.InstallRightDoubleClickMonitor();
             }

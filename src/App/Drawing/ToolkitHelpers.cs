@@ -222,9 +222,9 @@ namespace App.Drawing
                 ck.WriteInt(@"RibbonTab", Config.StringTable.Get(704), (int)DrawingSettings.DrawingScale);
                 ck.WriteString(@"RibbonTab", Config.StringTable.Get(636), DrawingSettings.LineSpacing.ToString(Config.StringTable.Get(640)));
 
-                ck.WriteInt(@"RibbonPanel", Config.StringTable.Get(648), DrawingSettings.SelectionMode);
-                ck.WriteInt(@"RibbonPanel", Config.StringTable.Get(652), DrawingSettings.SelectionIndex);
-                ck.WriteInt(@"RibbonPanel", Config.StringTable.Get(656), DrawingSettings.SelectionCount);
+                ck.WriteInt(@"RibbonPanel", Config.StringTable.Get(648), DrawingSettings.DoubleClickMode);
+                ck.WriteInt(@"RibbonPanel", Config.StringTable.Get(652), DrawingSettings.PrimaryLanguageIndex);
+                ck.WriteInt(@"RibbonPanel", Config.StringTable.Get(656), DrawingSettings.SecondaryLanguageIndex);
                 ck.WriteInt(@"RibbonPanel", Config.StringTable.Get(660), DrawingSettings.StartIndex);
                 ck.WriteInt(@"RibbonPanel", Config.StringTable.Get(664), DrawingSettings.StepSize);
                 ck.WriteInt(@"RibbonPanel", Config.StringTable.Get(668), DrawingSettings.RepeatCount);
@@ -248,9 +248,9 @@ namespace App.Drawing
                 DrawingSettings.LineSpacing = ValueExtensions.ParseDoubleOrZero(ck.ReadString(@"RibbonTab", Config.StringTable.Get(636), Config.StringTable.Get(708)));
                 DrawingSettings.OffsetX = ck.ReadInt(@"RibbonTab", Config.StringTable.Get(620), 0);
 
-                DrawingSettings.SelectionMode = ck.ReadInt(@"RibbonPanel", Config.StringTable.Get(648), 0);
-                DrawingSettings.SelectionIndex = ck.ReadInt(@"RibbonPanel", Config.StringTable.Get(652), 0);
-                DrawingSettings.SelectionCount = ck.ReadInt(@"RibbonPanel", Config.StringTable.Get(656), 0);
+                DrawingSettings.DoubleClickMode = ck.ReadInt(@"RibbonPanel", Config.StringTable.Get(648), 0);
+                DrawingSettings.PrimaryLanguageIndex = ck.ReadInt(@"RibbonPanel", Config.StringTable.Get(652), 0);
+                DrawingSettings.SecondaryLanguageIndex = ck.ReadInt(@"RibbonPanel", Config.StringTable.Get(656), 0);
                 DrawingSettings.StartIndex = ck.ReadInt(@"RibbonPanel", Config.StringTable.Get(660), 0);
                 DrawingSettings.StepSize = ck.ReadInt(@"RibbonPanel", Config.StringTable.Get(664), 0);
                 DrawingSettings.RepeatCount = ck.ReadInt(@"RibbonPanel", Config.StringTable.Get(668), 1);
@@ -655,7 +655,7 @@ namespace App.Drawing
             {
                 try
                 {
-                    SetInputLanguage(DrawingSettings.SelectionIndex);
+                    SetInputLanguage(DrawingSettings.PrimaryLanguageIndex);
                 }
                 catch (System.Exception) { }
             }
@@ -666,7 +666,7 @@ namespace App.Drawing
             {
                 try
                 {
-                    SetInputLanguage(DrawingSettings.SelectionCount);
+                    SetInputLanguage(DrawingSettings.SecondaryLanguageIndex);
                 }
                 catch (System.Exception) { }
             }
