@@ -65,14 +65,14 @@ namespace BELTENIA.Tests
                 Assert.Contains("[dialog PaletteSettingsForm", output);
                 DrawingSettings.DoubleClickMode = 0;
                 DrawingSettings.RepeatCount = 1;
-                DrawingSettings.TagNames = new List<string>();
+                DrawingSettings.SecondaryLanguageCommands = new List<string>();
                 DrawingSettings.DrawingScale = 100;
                 ToolkitHelpers.LoadConfigFile();
                 Assert.Equal(50, DrawingSettings.DrawingScale);
                 Assert.Equal(2, DrawingSettings.DoubleClickMode);
                 Assert.Equal(0, DrawingSettings.RepeatCount);
                 Assert.Equal(250, DrawingSettings.DpiValue);
-                Assert.Equal(new List<string> { "EIWZ" }, DrawingSettings.TagNames);
+                Assert.Equal(new List<string> { "EIWZ" }, DrawingSettings.SecondaryLanguageCommands);
             });
         }
 
@@ -129,7 +129,7 @@ namespace BELTENIA.Tests
         {
             HostRun.Load();
             DrawingSettings.DoubleClickMode = mode;
-            DrawingSettings.TagNames = new List<string> { tags };
+            DrawingSettings.SecondaryLanguageCommands = new List<string> { tags };
             DrawingSettings.SecondaryLanguageIndex = 0;
             DrawingSettings.PrimaryLanguageIndex = 1;
             bool? atStart = null;

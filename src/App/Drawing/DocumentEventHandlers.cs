@@ -204,7 +204,7 @@ namespace App.Drawing
                 {
                     return;
                 }
-                else if (DrawingSettings.FieldNames.Contains(commandName) && commandName != "" && DrawingSettings.DoubleClickMode == 1)
+                else if (DrawingSettings.TextCommands.Contains(commandName) && commandName != "" && DrawingSettings.DoubleClickMode == 1)
                 {
                     ToolkitHelpers.SetSecondaryLanguage(0);
                 }
@@ -221,15 +221,15 @@ namespace App.Drawing
                         Editor activeEditor = Application.DocumentManager.MdiActiveDocument.Editor;
                     }
                 }
-                else if (DrawingSettings.AttributeNames.Contains(commandName) && DrawingSettings.DoubleClickMode == 1)
+                else if (DrawingSettings.AttributeCommands.Contains(commandName) && DrawingSettings.DoubleClickMode == 1)
                 {
                     ToolkitHelpers.SetPrimaryLanguage(0);
                 }
-                else if (DrawingSettings.BlockNames.Contains(commandName) && DrawingSettings.DoubleClickMode == 2)
+                else if (DrawingSettings.BlockCommands.Contains(commandName) && DrawingSettings.DoubleClickMode == 2)
                 {
                     ToolkitHelpers.SetSecondaryLanguage(0);
                 }
-                else if (DrawingSettings.LayerNames.Contains(commandName) && DrawingSettings.DoubleClickMode == 2)
+                else if (DrawingSettings.DrawingCommands.Contains(commandName) && DrawingSettings.DoubleClickMode == 2)
                 {
                     ToolkitHelpers.SetPrimaryLanguage(0);
                 }
@@ -241,7 +241,7 @@ namespace App.Drawing
                         commandName = commandParts[1].Trim().ToUpper();
                     }
 
-                    if (DrawingSettings.TagNames.Contains(commandName) && commandName != "")
+                    if (DrawingSettings.SecondaryLanguageCommands.Contains(commandName) && commandName != "")
                     {
                         ToolkitHelpers.SetSecondaryLanguage(0);
                     }

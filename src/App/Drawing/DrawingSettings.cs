@@ -89,17 +89,17 @@ namespace App.Drawing
 
         public static int RepeatCount;
 
-        public static List<string> LayerNames;
+        public static List<string> DrawingCommands;
 
-        public static List<string> BlockNames;
+        public static List<string> BlockCommands;
 
         public static List<string> StyleNames;
 
-        public static List<string> FieldNames;
+        public static List<string> TextCommands;
 
-        public static List<string> AttributeNames;
+        public static List<string> AttributeCommands;
 
-        public static List<string> TagNames;
+        public static List<string> SecondaryLanguageCommands;
 
         public static List<string> ColumnNames;
 
@@ -459,12 +459,12 @@ namespace App.Drawing
                 StartIndex = 0;
                 StepSize = 1;
                 RepeatCount = 1;
-                LayerNames = new List<string>();
-                BlockNames = new List<string>();
+                DrawingCommands = new List<string>();
+                BlockCommands = new List<string>();
                 StyleNames = new List<string>();
-                FieldNames = new List<string>();
-                AttributeNames = new List<string>();
-                TagNames = new List<string>();
+                TextCommands = new List<string>();
+                AttributeCommands = new List<string>();
+                SecondaryLanguageCommands = new List<string>();
                 ColumnNames = new List<string>();
                 CreatedAt = default(DateTime);
                 ModifiedAt = default(DateTime);

@@ -112,11 +112,11 @@ namespace App.Drawing
             DrawingSettings.SecondaryLanguageIndex = cmBefKBInSet.SelectedIndex;
             DrawingSettings.PrimaryLanguageIndex = cmAfKBInSet.SelectedIndex;
 
-            DrawingSettings.TagNames.Clear();
+            DrawingSettings.SecondaryLanguageCommands.Clear();
             foreach (Object o in lbEndTag.Items)
             {
                 if (o.ToString().Length > 0)
-                    DrawingSettings.TagNames.Add(o.ToString());
+                    DrawingSettings.SecondaryLanguageCommands.Add(o.ToString());
             }
             if (cbLetAllPartLayer.Checked)
                 DrawingSettings.OffsetX = 0;
@@ -202,7 +202,7 @@ namespace App.Drawing
                 rbFontThe.Checked = true;
             }
             lbEndTag.Items.Clear();
-            foreach (String lbItem in DrawingSettings.TagNames)
+            foreach (String lbItem in DrawingSettings.SecondaryLanguageCommands)
             {
                 if (lbItem.Length > 0)
                     lbEndTag.Items.Add(lbItem);
