@@ -64,14 +64,14 @@ namespace BELTENIA.Tests
                     "DIALOG txPartHigh=250", "DIALOG txSpecHigh=50", "DIALOG click button1");
                 Assert.Contains("[dialog PaletteSettingsForm", output);
                 DrawingSettings.DoubleClickMode = 0;
-                DrawingSettings.RepeatCount = 1;
+                DrawingSettings.DoubleClickEdit = 1;
                 DrawingSettings.SecondaryLanguageCommands = new List<string>();
                 DrawingSettings.DrawingScale = 100;
                 ToolkitHelpers.LoadConfigFile();
                 Assert.Equal(50, DrawingSettings.DrawingScale);
                 Assert.Equal(2, DrawingSettings.DoubleClickMode);
-                Assert.Equal(0, DrawingSettings.RepeatCount);
-                Assert.Equal(250, DrawingSettings.DpiValue);
+                Assert.Equal(0, DrawingSettings.DoubleClickEdit);
+                Assert.Equal(250, DrawingSettings.BaseTextHeight);
                 Assert.Equal(new List<string> { "EIWZ" }, DrawingSettings.SecondaryLanguageCommands);
             });
         }
@@ -221,7 +221,7 @@ namespace BELTENIA.Tests
         public void DoubleClickedTextIsEditedInTheTextForm()
         {
             HostRun.Load();
-            DrawingSettings.RepeatCount = 1;
+            DrawingSettings.DoubleClickEdit = 1;
             string output = HostRun.RunOpen("TEXT", "10,10", "5", "0", "HELLO", "DBLCLICK 11,11", "DIALOG textBox1=WORLD", "DIALOG click button1");
             Assert.Contains("[dialog MultilineTextForm", output);
             Assert.Contains("\"WORLD\" at (10,10,0)", output);
@@ -233,7 +233,7 @@ namespace BELTENIA.Tests
         public void DoubleClickedPresetTextIsPickedInTheValueForm()
         {
             HostRun.Load();
-            DrawingSettings.RepeatCount = 1;
+            DrawingSettings.DoubleClickEdit = 1;
             string output = HostRun.RunOpen("TEXT", "10,10", "5", "0", "有", "DBLCLICK 11,11", "DIALOG click labelZ1");
             Assert.Contains("[dialog ValuePickerForm \"字高:5 比例:", output);
             Assert.Contains("\"√\" at (10,10,0)", output);
@@ -244,7 +244,7 @@ namespace BELTENIA.Tests
         public void DoubleClickedDimensionGetsTheSuffixFormText()
         {
             HostRun.Load();
-            DrawingSettings.RepeatCount = 1;
+            DrawingSettings.DoubleClickEdit = 1;
             InNewDrawing(new AlignedDimension(new Point3d(0, 0, 0), new Point3d(100, 0, 0), new Point3d(50, 10, 0), "", ObjectId.Null));
             string output = HostRun.Continue("DBLCLICK 50,10", "DIALOG textBox1=100/2", "DIALOG click button1");
             Assert.Contains("[dialog SuffixPickerForm", output);
@@ -259,8 +259,8 @@ namespace BELTENIA.Tests
             KeepingSettings(() =>
             {
                 HostRun.Run("EISHZH", "DIALOG cbFormatActive=1", "DIALOG click button1", "EISHZH", "DIALOG click button1");
-                Assert.Equal(1, DrawingSettings.ActiveIndex);
-                DrawingSettings.ActiveIndex = 0;
+                Assert.Equal(1, DrawingSettings.FormatEnabled);
+                DrawingSettings.FormatEnabled = 0;
             });
         }
 
@@ -271,10 +271,10 @@ namespace BELTENIA.Tests
             KeepingSettings(() =>
             {
                 DrawingSettings.PrimaryLanguageIndex = InputLanguage.InstalledInputLanguages.Count;
-                DrawingSettings.RepeatCount = 1;
+                DrawingSettings.DoubleClickEdit = 1;
                 string output = HostRun.Run("EISHZH", "DIALOG cbNewLayer=0", "DIALOG click button1");
                 Assert.Contains("[dialog PaletteSettingsForm", output);
-                Assert.Equal(0, DrawingSettings.RepeatCount);
+                Assert.Equal(0, DrawingSettings.DoubleClickEdit);
             });
         }
 

@@ -212,8 +212,8 @@ namespace App.Drawing
                             MultilineTextForm dlg = new MultilineTextForm();
                             dlg.StartPosition = FormStartPosition.CenterScreen;
                             dlg.ShowDialog();
-                            if (pts[i].X > pts[i - 1].X) EntityHelpers.AddText(db, DrawingSettings.LastText, Config.StringTable.Get(96), ((DrawingSettings.DrawingScale / 100) * DrawingSettings.DpiValue), AttachmentPoint.BottomRight, 0, 0, pts[i], Config.StringTable.Get(2172), 0.7);
-                            else EntityHelpers.AddText(db, DrawingSettings.LastText, Config.StringTable.Get(96), ((DrawingSettings.DrawingScale / 100) * DrawingSettings.DpiValue), AttachmentPoint.BottomLeft, 0, 0, pts[i], Config.StringTable.Get(2172), 0.7);
+                            if (pts[i].X > pts[i - 1].X) EntityHelpers.AddText(db, DrawingSettings.LastText, Config.StringTable.Get(96), ((DrawingSettings.DrawingScale / 100) * DrawingSettings.BaseTextHeight), AttachmentPoint.BottomRight, 0, 0, pts[i], Config.StringTable.Get(2172), 0.7);
+                            else EntityHelpers.AddText(db, DrawingSettings.LastText, Config.StringTable.Get(96), ((DrawingSettings.DrawingScale / 100) * DrawingSettings.BaseTextHeight), AttachmentPoint.BottomLeft, 0, 0, pts[i], Config.StringTable.Get(2172), 0.7);
                             return;
                         }
                         pts.Add(pPtRes.Value);
@@ -301,8 +301,8 @@ namespace App.Drawing
                         EntityHelpers.AddPolyline(db, Config.StringTable.Get(140), new Point3d(insertionPoint.X - quotetxtlhd, insertionPoint.Y - quoteblockLength, 0), new Point3d(insertionPoint.X + txtWdh + (quoteLengthExt * 0.7), insertionPoint.Y - quoteblockLength, 0), quotetxtAxis, quotetxtAxis);
 
                     }
-                    EntityHelpers.AddText(db, Config.StringTable.Get(2188), Config.StringTable.Get(96), ((DrawingSettings.DrawingScale / 100) * DrawingSettings.DpiValue), AttachmentPoint.BottomLeft, 0, 0, new Point3d(insertionPoint.X, insertionPoint.Y - quoteblockHeight - (DrawingSettings.DrawingScale / 100) * DrawingSettings.DpiValue, 0), Config.StringTable.Get(64), 0.7);
-                    EntityHelpers.AddText(db, Config.StringTable.Get(2192) + ((int)DrawingSettings.DrawingScale).ToString(), Config.StringTable.Get(96), ((DrawingSettings.DrawingScale / 100) * DrawingSettings.DpiValue), AttachmentPoint.BottomLeft, 0, 0, new Point3d(insertionPoint.X + txtWdh + quoteblockAxis, insertionPoint.Y, 0), Config.StringTable.Get(64), 0.7);
+                    EntityHelpers.AddText(db, Config.StringTable.Get(2188), Config.StringTable.Get(96), ((DrawingSettings.DrawingScale / 100) * DrawingSettings.BaseTextHeight), AttachmentPoint.BottomLeft, 0, 0, new Point3d(insertionPoint.X, insertionPoint.Y - quoteblockHeight - (DrawingSettings.DrawingScale / 100) * DrawingSettings.BaseTextHeight, 0), Config.StringTable.Get(64), 0.7);
+                    EntityHelpers.AddText(db, Config.StringTable.Get(2192) + ((int)DrawingSettings.DrawingScale).ToString(), Config.StringTable.Get(96), ((DrawingSettings.DrawingScale / 100) * DrawingSettings.BaseTextHeight), AttachmentPoint.BottomLeft, 0, 0, new Point3d(insertionPoint.X + txtWdh + quoteblockAxis, insertionPoint.Y, 0), Config.StringTable.Get(64), 0.7);
                 }
             }
         }

@@ -598,7 +598,7 @@ namespace App.Drawing
                     dbtext.TextString = DrawingSettings.LastText;
                     EntityHelpers.EnsureLayer(db, DrawingSettings.TextLayer);
                     dbtext.Layer = DrawingSettings.TextLayer;
-                    dbtext.Height = DrawingSettings.DpiValue;
+                    dbtext.Height = DrawingSettings.BaseTextHeight;
                     dbtext.Oblique = 0;
                     dbtext.Justify = AttachmentPoint.BottomLeft;        // 默认左下对齐
                     dbtext.TextStyleId = sid;
@@ -703,7 +703,7 @@ namespace App.Drawing
                     textEntity.TextString = DrawingSettings.LastText;
                     EntityHelpers.EnsureLayer(db, DrawingSettings.AnnotationLayer);
                     textEntity.Layer = DrawingSettings.AnnotationLayer;
-                    textEntity.Height = DrawingSettings.DpiValue;
+                    textEntity.Height = DrawingSettings.BaseTextHeight;
                     textEntity.Oblique = 0;
                     textEntity.Justify = AttachmentPoint.BottomLeft;
                     textEntity.TextStyleId = sid;

@@ -60,19 +60,19 @@ namespace  App.Drawing
 
                     if (ValueExtensions.ToInt(DrawingSettings.DrawingScale) == 25)
                     {
-                        PreviewAlignedDimension.DimensionStyle = EntityHelpers.EnsureDimStyle(db, DrawingSettings.DimStyle25, DrawingSettings.DpiValue * 0.25);
+                        PreviewAlignedDimension.DimensionStyle = EntityHelpers.EnsureDimStyle(db, DrawingSettings.DimStyle25, DrawingSettings.BaseTextHeight * 0.25);
                     }
                     else if (ValueExtensions.ToInt(DrawingSettings.DrawingScale) == 50)
                     {
-                        PreviewAlignedDimension.DimensionStyle = EntityHelpers.EnsureDimStyle(db, DrawingSettings.DimStyle50, DrawingSettings.DpiValue * 0.5);
+                        PreviewAlignedDimension.DimensionStyle = EntityHelpers.EnsureDimStyle(db, DrawingSettings.DimStyle50, DrawingSettings.BaseTextHeight * 0.5);
                     }
                     else if (ValueExtensions.ToInt(DrawingSettings.DrawingScale) == 150)
                     {
-                        PreviewAlignedDimension.DimensionStyle = EntityHelpers.EnsureDimStyle(db, DrawingSettings.DimStyle150, DrawingSettings.DpiValue * 1.5);
+                        PreviewAlignedDimension.DimensionStyle = EntityHelpers.EnsureDimStyle(db, DrawingSettings.DimStyle150, DrawingSettings.BaseTextHeight * 1.5);
                     }
                     else
                     {
-                        PreviewAlignedDimension.DimensionStyle = EntityHelpers.EnsureDimStyle(db, DrawingSettings.DimStyle100, DrawingSettings.DpiValue);
+                        PreviewAlignedDimension.DimensionStyle = EntityHelpers.EnsureDimStyle(db, DrawingSettings.DimStyle100, DrawingSettings.BaseTextHeight);
                     }
 
                     Autodesk.AutoCAD.EditorInput.PromptResult resx = ed.Drag(this);
@@ -175,19 +175,19 @@ namespace  App.Drawing
 
                     if (ValueExtensions.ToInt(DrawingSettings.DrawingScale) == 25)
                     {
-                        PreviewRotatedDimension.DimensionStyle = EntityHelpers.EnsureDimStyle(db, DrawingSettings.DimStyle25, DrawingSettings.DpiValue * 0.25);
+                        PreviewRotatedDimension.DimensionStyle = EntityHelpers.EnsureDimStyle(db, DrawingSettings.DimStyle25, DrawingSettings.BaseTextHeight * 0.25);
                     }
                     else if (ValueExtensions.ToInt(DrawingSettings.DrawingScale) == 50)
                     {
-                        PreviewRotatedDimension.DimensionStyle = EntityHelpers.EnsureDimStyle(db, DrawingSettings.DimStyle50, DrawingSettings.DpiValue * 0.5);
+                        PreviewRotatedDimension.DimensionStyle = EntityHelpers.EnsureDimStyle(db, DrawingSettings.DimStyle50, DrawingSettings.BaseTextHeight * 0.5);
                     }
                     else if (ValueExtensions.ToInt(DrawingSettings.DrawingScale) == 150)
                     {
-                        PreviewRotatedDimension.DimensionStyle = EntityHelpers.EnsureDimStyle(db, DrawingSettings.DimStyle150, DrawingSettings.DpiValue * 1.5);
+                        PreviewRotatedDimension.DimensionStyle = EntityHelpers.EnsureDimStyle(db, DrawingSettings.DimStyle150, DrawingSettings.BaseTextHeight * 1.5);
                     }
                     else
                     {
-                        PreviewRotatedDimension.DimensionStyle = EntityHelpers.EnsureDimStyle(db, DrawingSettings.DimStyle100, DrawingSettings.DpiValue);
+                        PreviewRotatedDimension.DimensionStyle = EntityHelpers.EnsureDimStyle(db, DrawingSettings.DimStyle100, DrawingSettings.BaseTextHeight);
                     }
 
 
@@ -375,19 +375,19 @@ namespace  App.Drawing
 
                     if (ValueExtensions.ToInt(DrawingSettings.DrawingScale) == 25)
                     {
-                        PreviewAngularDimension.DimensionStyle = EntityHelpers.EnsureDimStyle(db, DrawingSettings.DimStyle25, DrawingSettings.DpiValue * 0.25);
+                        PreviewAngularDimension.DimensionStyle = EntityHelpers.EnsureDimStyle(db, DrawingSettings.DimStyle25, DrawingSettings.BaseTextHeight * 0.25);
                     }
                     else if (ValueExtensions.ToInt(DrawingSettings.DrawingScale) == 50)
                     {
-                        PreviewAngularDimension.DimensionStyle = EntityHelpers.EnsureDimStyle(db, DrawingSettings.DimStyle50, DrawingSettings.DpiValue * 0.5);
+                        PreviewAngularDimension.DimensionStyle = EntityHelpers.EnsureDimStyle(db, DrawingSettings.DimStyle50, DrawingSettings.BaseTextHeight * 0.5);
                     }
                     else if (ValueExtensions.ToInt(DrawingSettings.DrawingScale) == 150)
                     {
-                        PreviewAngularDimension.DimensionStyle = EntityHelpers.EnsureDimStyle(db, DrawingSettings.DimStyle150, DrawingSettings.DpiValue * 1.5);
+                        PreviewAngularDimension.DimensionStyle = EntityHelpers.EnsureDimStyle(db, DrawingSettings.DimStyle150, DrawingSettings.BaseTextHeight * 1.5);
                     }
                     else
                     {
-                        PreviewAngularDimension.DimensionStyle = EntityHelpers.EnsureDimStyle(db, DrawingSettings.DimStyle100, DrawingSettings.DpiValue);
+                        PreviewAngularDimension.DimensionStyle = EntityHelpers.EnsureDimStyle(db, DrawingSettings.DimStyle100, DrawingSettings.BaseTextHeight);
                     }
 
                     Autodesk.AutoCAD.EditorInput.PromptResult resx = ed.Drag(this);

@@ -72,7 +72,7 @@ namespace App.Drawing
 
                 if (selectionResult.Status == PromptStatus.OK)
                 {
-                    if (DrawingSettings.RepeatCount == 1)
+                    if (DrawingSettings.DoubleClickEdit == 1)
                     {
                         ObjectId objectId = selectionResult.Value.GetObjectIds()[0];
                         Transaction transaction = database.TransactionManager.StartTransaction();
@@ -359,7 +359,7 @@ namespace App.Drawing
         {
             if (StringTable.GetFlag(1072)) return;
 
-            if (e.KeyData == System.Windows.Forms.Keys.Escape && DrawingSettings.StepSize == 1)
+            if (e.KeyData == System.Windows.Forms.Keys.Escape && DrawingSettings.EscSwitchesBack == 1)
             {
                 try
                 {
@@ -372,7 +372,7 @@ namespace App.Drawing
                 {
                 }
             }
-            else if (e.KeyData == System.Windows.Forms.Keys.Return && DrawingSettings.StartIndex == 1)
+            else if (e.KeyData == System.Windows.Forms.Keys.Return && DrawingSettings.EnterSwitchesBack == 1)
             {
                 try
                 {

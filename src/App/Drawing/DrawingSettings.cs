@@ -45,7 +45,7 @@ namespace App.Drawing
 
         public static bool ShowBorders;
 
-        public static int DpiValue;
+        public static int BaseTextHeight;
 
         public static double LineSpacing;
 
@@ -83,11 +83,11 @@ namespace App.Drawing
 
         public static bool IsLocked;
 
-        public static int StartIndex;
+        public static int EnterSwitchesBack;
 
-        public static int StepSize;
+        public static int EscSwitchesBack;
 
-        public static int RepeatCount;
+        public static int DoubleClickEdit;
 
         public static List<string> DrawingCommands;
 
@@ -111,7 +111,7 @@ namespace App.Drawing
 
         public static bool IsPreview;
 
-        public static int ActiveIndex;
+        public static int FormatEnabled;
 
         public static adGe.Point3d AnchorPoint;
 
@@ -437,7 +437,7 @@ namespace App.Drawing
                 UnlicensedMessage = Config.StringTable.Get(24);
                 DrawingScale = 100.0;
                 ShowBorders = true;
-                DpiValue = 300;
+                BaseTextHeight = 300;
                 LineSpacing = 0.7;
                 LabelFormat = Config.StringTable.Get(28);
                 OffsetX = 0;
@@ -456,9 +456,9 @@ namespace App.Drawing
                 PrimaryLanguageIndex = 0;
                 DoubleClickMode = 0;
                 IsLocked = false;
-                StartIndex = 0;
-                StepSize = 1;
-                RepeatCount = 1;
+                EnterSwitchesBack = 0;
+                EscSwitchesBack = 1;
+                DoubleClickEdit = 1;
                 DrawingCommands = new List<string>();
                 BlockCommands = new List<string>();
                 StyleNames = new List<string>();
@@ -470,7 +470,7 @@ namespace App.Drawing
                 ModifiedAt = default(DateTime);
                 HasSelection = false;
                 IsPreview = false;
-                ActiveIndex = 0;
+                FormatEnabled = 0;
                 AnchorPoint = default(adGe.Point3d);
                 ErrorCode = 0;
                 WindowHandle = IntPtr.Zero;

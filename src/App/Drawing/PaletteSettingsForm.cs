@@ -82,19 +82,19 @@ namespace App.Drawing
         {
             if (cbNewLayer.Checked)
             {
-                DrawingSettings.RepeatCount = 1;
+                DrawingSettings.DoubleClickEdit = 1;
             }
-            else DrawingSettings.RepeatCount = 0;
+            else DrawingSettings.DoubleClickEdit = 0;
 
             if (cbFormatActive.Checked)
-                DrawingSettings.ActiveIndex = 1;
-            else DrawingSettings.ActiveIndex = 0;
+                DrawingSettings.FormatEnabled = 1;
+            else DrawingSettings.FormatEnabled = 0;
             if (cbtxSame.Checked)
-                DrawingSettings.StartIndex = 1;
-            else DrawingSettings.StartIndex = 0;
+                DrawingSettings.EnterSwitchesBack = 1;
+            else DrawingSettings.EnterSwitchesBack = 0;
             if (cbtxAlign.Checked)
-                DrawingSettings.StepSize = 1;
-            else DrawingSettings.StepSize = 0;
+                DrawingSettings.EscSwitchesBack = 1;
+            else DrawingSettings.EscSwitchesBack = 0;
 
             if (rbFontOne.Checked)
             {
@@ -122,7 +122,7 @@ namespace App.Drawing
                 DrawingSettings.OffsetX = 0;
             else DrawingSettings.OffsetX = 1;
 
-            DrawingSettings.DpiValue = ValueExtensions.ParseIntOrZero(txPartHigh.Text);
+            DrawingSettings.BaseTextHeight = ValueExtensions.ParseIntOrZero(txPartHigh.Text);
             DrawingSettings.LineSpacing = ValueExtensions.ParseDoubleOrZero(txPartWidth.Text);
 
             DrawingSettings.DrawingScale = ValueExtensions.ParseIntOrZero(txSpecHigh.Text);
@@ -175,13 +175,13 @@ namespace App.Drawing
             }
             cmBefKBInSet.SelectedIndex = DrawingSettings.SecondaryLanguageIndex < i ? DrawingSettings.SecondaryLanguageIndex : -1;
             cmAfKBInSet.SelectedIndex = DrawingSettings.PrimaryLanguageIndex < i ? DrawingSettings.PrimaryLanguageIndex : -1;
-            if (DrawingSettings.RepeatCount == 1) cbNewLayer.Checked = true;
+            if (DrawingSettings.DoubleClickEdit == 1) cbNewLayer.Checked = true;
             else cbNewLayer.Checked = false;
-            if (DrawingSettings.StartIndex == 1) cbtxSame.Checked = true;
+            if (DrawingSettings.EnterSwitchesBack == 1) cbtxSame.Checked = true;
             else cbtxSame.Checked = false;
-            if (DrawingSettings.StepSize == 1) cbtxAlign.Checked = true;
+            if (DrawingSettings.EscSwitchesBack == 1) cbtxAlign.Checked = true;
             else cbtxAlign.Checked = false;
-            if (DrawingSettings.ActiveIndex == 1) cbFormatActive.Checked = true;
+            if (DrawingSettings.FormatEnabled == 1) cbFormatActive.Checked = true;
             else cbFormatActive.Checked = false;
             if (DrawingSettings.DoubleClickMode == 0)
             {
@@ -210,7 +210,7 @@ namespace App.Drawing
             if (DrawingSettings.OffsetX == 0)
                 cbLetAllPartLayer.Checked = true;
             else cbLetAllPartLayer.Checked = false;
-            txPartHigh.Text = DrawingSettings.DpiValue.ToString(Config.StringTable.Get(3244));
+            txPartHigh.Text = DrawingSettings.BaseTextHeight.ToString(Config.StringTable.Get(3244));
             txPartWidth.Text = DrawingSettings.LineSpacing.ToString(Config.StringTable.Get(640));
             txSpecHigh.Text = DrawingSettings.DrawingScale.ToString(Config.StringTable.Get(3244));
 

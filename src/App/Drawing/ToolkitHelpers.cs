@@ -218,16 +218,16 @@ namespace App.Drawing
                 ck.WriteInt(@"RibbonTab", Config.StringTable.Get(620), DrawingSettings.OffsetX);
                 ck.WriteInt(@"RibbonTab", Config.StringTable.Get(624), DrawingSettings.OffsetY);
                 ck.WriteInt(@"RibbonTab", Config.StringTable.Get(628), DrawingSettings.OffsetZ);
-                ck.WriteInt(@"RibbonTab", Config.StringTable.Get(632), DrawingSettings.DpiValue);
+                ck.WriteInt(@"RibbonTab", Config.StringTable.Get(632), DrawingSettings.BaseTextHeight);
                 ck.WriteInt(@"RibbonTab", Config.StringTable.Get(704), (int)DrawingSettings.DrawingScale);
                 ck.WriteString(@"RibbonTab", Config.StringTable.Get(636), DrawingSettings.LineSpacing.ToString(Config.StringTable.Get(640)));
 
                 ck.WriteInt(@"RibbonPanel", Config.StringTable.Get(648), DrawingSettings.DoubleClickMode);
                 ck.WriteInt(@"RibbonPanel", Config.StringTable.Get(652), DrawingSettings.PrimaryLanguageIndex);
                 ck.WriteInt(@"RibbonPanel", Config.StringTable.Get(656), DrawingSettings.SecondaryLanguageIndex);
-                ck.WriteInt(@"RibbonPanel", Config.StringTable.Get(660), DrawingSettings.StartIndex);
-                ck.WriteInt(@"RibbonPanel", Config.StringTable.Get(664), DrawingSettings.StepSize);
-                ck.WriteInt(@"RibbonPanel", Config.StringTable.Get(668), DrawingSettings.RepeatCount);
+                ck.WriteInt(@"RibbonPanel", Config.StringTable.Get(660), DrawingSettings.EnterSwitchesBack);
+                ck.WriteInt(@"RibbonPanel", Config.StringTable.Get(664), DrawingSettings.EscSwitchesBack);
+                ck.WriteInt(@"RibbonPanel", Config.StringTable.Get(668), DrawingSettings.DoubleClickEdit);
                 ck.WriteString(@"RibbonPanel", Config.StringTable.Get(672), ValueExtensions.JoinTrimmed(DrawingSettings.SecondaryLanguageCommands, ','));
                 ck.WriteString(@"Copyright", Config.StringTable.Get(680), ValueExtensions.JoinTrimmed(DrawingSettings.GroupTitles, ','));
                 ck.WriteString(@"Copyright", Config.StringTable.Get(684), ValueExtensions.JoinTrimmed(DrawingSettings.GroupNames, ','));
@@ -243,7 +243,7 @@ namespace App.Drawing
             if (File.Exists(DrawingSettings.SettingsFolder + @"/" + DrawingSettings.ConfigFileName))
             {
                 IniFile ck = new IniFile(DrawingSettings.SettingsFolder + @"/" + DrawingSettings.ConfigFileName);
-                DrawingSettings.DpiValue = ck.ReadInt(@"RibbonTab", Config.StringTable.Get(632), 300);
+                DrawingSettings.BaseTextHeight = ck.ReadInt(@"RibbonTab", Config.StringTable.Get(632), 300);
                 DrawingSettings.DrawingScale = ck.ReadInt(@"RibbonTab", Config.StringTable.Get(704), 100);
                 DrawingSettings.LineSpacing = ValueExtensions.ParseDoubleOrZero(ck.ReadString(@"RibbonTab", Config.StringTable.Get(636), Config.StringTable.Get(708)));
                 DrawingSettings.OffsetX = ck.ReadInt(@"RibbonTab", Config.StringTable.Get(620), 0);
@@ -251,9 +251,9 @@ namespace App.Drawing
                 DrawingSettings.DoubleClickMode = ck.ReadInt(@"RibbonPanel", Config.StringTable.Get(648), 0);
                 DrawingSettings.PrimaryLanguageIndex = ck.ReadInt(@"RibbonPanel", Config.StringTable.Get(652), 0);
                 DrawingSettings.SecondaryLanguageIndex = ck.ReadInt(@"RibbonPanel", Config.StringTable.Get(656), 0);
-                DrawingSettings.StartIndex = ck.ReadInt(@"RibbonPanel", Config.StringTable.Get(660), 0);
-                DrawingSettings.StepSize = ck.ReadInt(@"RibbonPanel", Config.StringTable.Get(664), 0);
-                DrawingSettings.RepeatCount = ck.ReadInt(@"RibbonPanel", Config.StringTable.Get(668), 1);
+                DrawingSettings.EnterSwitchesBack = ck.ReadInt(@"RibbonPanel", Config.StringTable.Get(660), 0);
+                DrawingSettings.EscSwitchesBack = ck.ReadInt(@"RibbonPanel", Config.StringTable.Get(664), 0);
+                DrawingSettings.DoubleClickEdit = ck.ReadInt(@"RibbonPanel", Config.StringTable.Get(668), 1);
                 DrawingSettings.SecondaryLanguageCommands = SplitTrimmed(ck.ReadString(@"RibbonPanel", Config.StringTable.Get(672), @""), ',');
 
                 DrawingSettings.AngleDegrees = ValueExtensions.ParseIntOrZero(ck.ReadString(@"Secured", Config.StringTable.Get(692), Config.StringTable.Get(712)));
