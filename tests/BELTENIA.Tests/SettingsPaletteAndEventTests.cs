@@ -184,12 +184,12 @@ namespace BELTENIA.Tests
                 DrawingSettings.MouseMonitor.MouseHookProc(0, 513, hookStruct);
                 DrawingSettings.MouseMonitor.MouseHookProc(0, 513, hookStruct);
                 Assert.True(LanguageSet());
-                Assert.True(DrawingSettings.HasSelection);
+                Assert.True(DrawingSettings.TextDoubleClicked);
             }
             finally
             {
                 Marshal.FreeHGlobal(hookStruct);
-                DrawingSettings.HasSelection = false;
+                DrawingSettings.TextDoubleClicked = false;
             }
         }
 

@@ -208,16 +208,16 @@ namespace App.Drawing
                 {
                     ToolkitHelpers.SetSecondaryLanguage(0);
                 }
-                else if (commandName == StringTable.Get(1088) && DrawingSettings.DoubleClickMode == 1 && DrawingSettings.HasSelection)
+                else if (commandName == StringTable.Get(1088) && DrawingSettings.DoubleClickMode == 1 && DrawingSettings.TextDoubleClicked)
                 {
-                    if ((DateTime.Now - DrawingSettings.CreatedAt).TotalMilliseconds < 1.2 * MouseNativeMethods.GetDoubleClickTime())
+                    if ((DateTime.Now - DrawingSettings.TextDoubleClickedAt).TotalMilliseconds < 1.2 * MouseNativeMethods.GetDoubleClickTime())
                     {
                         Editor waitingEditor = Application.DocumentManager.MdiActiveDocument.Editor;
                     }
                     else
                     {
                         ToolkitHelpers.SetPrimaryLanguage(0);
-                        DrawingSettings.HasSelection = false;
+                        DrawingSettings.TextDoubleClicked = false;
                         Editor activeEditor = Application.DocumentManager.MdiActiveDocument.Editor;
                     }
                 }
@@ -365,8 +365,8 @@ namespace App.Drawing
                 {
                     Editor editor = Application.DocumentManager.MdiActiveDocument.Editor;
                     ToolkitHelpers.SetPrimaryLanguage(0);
-                    DrawingSettings.CreatedAt = System.DateTime.Now.AddSeconds(-3);
-                    DrawingSettings.ModifiedAt = System.DateTime.Now.AddSeconds(-3);
+                    DrawingSettings.TextDoubleClickedAt = System.DateTime.Now.AddSeconds(-3);
+                    DrawingSettings.TextRightDoubleClickedAt = System.DateTime.Now.AddSeconds(-3);
                 }
                 catch (System.Exception)
                 {
@@ -378,8 +378,8 @@ namespace App.Drawing
                 {
                     Editor editor = Application.DocumentManager.MdiActiveDocument.Editor;
                     ToolkitHelpers.SetPrimaryLanguage(0);
-                    DrawingSettings.CreatedAt = System.DateTime.Now.AddSeconds(-3);
-                    DrawingSettings.ModifiedAt = System.DateTime.Now.AddSeconds(-3);
+                    DrawingSettings.TextDoubleClickedAt = System.DateTime.Now.AddSeconds(-3);
+                    DrawingSettings.TextRightDoubleClickedAt = System.DateTime.Now.AddSeconds(-3);
                 }
                 catch (System.Exception)
                 {
@@ -412,8 +412,8 @@ namespace App.Drawing
                             if (entity.GetType().Name.ToUpper() == StringTable.Get(4748) || entity.GetType().Name.ToUpper() == StringTable.Get(4752))
                             {
                                 ToolkitHelpers.SetSecondaryLanguage(0);
-                                DrawingSettings.HasSelection = true;
-                                DrawingSettings.CreatedAt = System.DateTime.Now;
+                                DrawingSettings.TextDoubleClicked = true;
+                                DrawingSettings.TextDoubleClickedAt = System.DateTime.Now;
                             }
                             transaction.Commit();
                         }
@@ -450,8 +450,8 @@ namespace App.Drawing
                             if (entity.GetType().Name.ToUpper() == StringTable.Get(3420))
                             {
                                 ToolkitHelpers.SetSecondaryLanguage(0);
-                                DrawingSettings.IsPreview = true;
-                                DrawingSettings.ModifiedAt = System.DateTime.Now;
+                                DrawingSettings.TextRightDoubleClicked = true;
+                                DrawingSettings.TextRightDoubleClickedAt = System.DateTime.Now;
                             }
                             transaction.Commit();
                         }

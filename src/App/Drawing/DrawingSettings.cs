@@ -103,13 +103,13 @@ namespace App.Drawing
 
         public static List<string> ColumnNames;
 
-        public static DateTime CreatedAt;
+        public static DateTime TextDoubleClickedAt;
 
-        public static DateTime ModifiedAt;
+        public static DateTime TextRightDoubleClickedAt;
 
-        public static bool HasSelection;
+        public static bool TextDoubleClicked;
 
-        public static bool IsPreview;
+        public static bool TextRightDoubleClicked;
 
         public static int FormatEnabled;
 
@@ -466,10 +466,10 @@ namespace App.Drawing
                 AttributeCommands = new List<string>();
                 SecondaryLanguageCommands = new List<string>();
                 ColumnNames = new List<string>();
-                CreatedAt = default(DateTime);
-                ModifiedAt = default(DateTime);
-                HasSelection = false;
-                IsPreview = false;
+                TextDoubleClickedAt = default(DateTime);
+                TextRightDoubleClickedAt = default(DateTime);
+                TextDoubleClicked = false;
+                TextRightDoubleClicked = false;
                 FormatEnabled = 0;
                 AnchorPoint = default(adGe.Point3d);
                 ErrorCode = 0;
