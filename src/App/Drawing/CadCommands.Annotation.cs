@@ -323,7 +323,7 @@ namespace App.Drawing
                     PromptPointResult pPtRes;
                     int i = 0;
                     string strLayer = Config.StringTable.Get(144);
-                    switch (DrawingSettings.OutputFolder)
+                    switch (DrawingSettings.LineCategory)
                     {
                         case var p1 when p1 == Config.StringTable.Get(1972):
                             strLayer = EntityHelpers.GetCurrentLayerName(db);
@@ -368,7 +368,7 @@ namespace App.Drawing
                     List<Point3d> pts = new List<Point3d>();
                     List<ObjectId> lineIds = new List<ObjectId>();
 
-                    PromptPointOptions pPtOpts = new PromptPointOptions(Config.StringTable.Get(2224) + DrawingSettings.OutputFolder + Config.StringTable.Get(2228));
+                    PromptPointOptions pPtOpts = new PromptPointOptions(Config.StringTable.Get(2224) + DrawingSettings.LineCategory + Config.StringTable.Get(2228));
                     pPtOpts.AllowNone = true;
                     pPtRes = doc.Editor.GetPoint(pPtOpts);
                     pts.Add(pPtRes.Value);
@@ -378,7 +378,7 @@ namespace App.Drawing
                     while (pPtRes.Status == PromptStatus.OK || (pPtRes.Status == PromptStatus.Keyword))
                     {
                         pPtOpts.BasePoint = pts[i];
-                        pPtOpts.SetMessageAndKeywords(Config.StringTable.Get(2232) + DrawingSettings.OutputFolder + Config.StringTable.Get(2236), Config.StringTable.Get(2240));
+                        pPtOpts.SetMessageAndKeywords(Config.StringTable.Get(2232) + DrawingSettings.LineCategory + Config.StringTable.Get(2236), Config.StringTable.Get(2240));
                         pPtRes = doc.Editor.GetPoint(pPtOpts);
                         if (pPtRes.Status == PromptStatus.Keyword)
                         {
@@ -388,67 +388,67 @@ namespace App.Drawing
                             if (pPtRes.StringResult == Config.StringTable.Get(1972))
                             {
                                 strLayer = EntityHelpers.GetCurrentLayerName(db);
-                                DrawingSettings.OutputFolder = Config.StringTable.Get(1972);
+                                DrawingSettings.LineCategory = Config.StringTable.Get(1972);
                             }
                             else if (pPtRes.StringResult == Config.StringTable.Get(1660))
                             {
                                 strLayer = Config.StringTable.Get(148);
-                                DrawingSettings.OutputFolder = Config.StringTable.Get(1660);
+                                DrawingSettings.LineCategory = Config.StringTable.Get(1660);
                             }
                             else if (pPtRes.StringResult == Config.StringTable.Get(32))
                             {
                                 strLayer = Config.StringTable.Get(144);
-                                DrawingSettings.OutputFolder = Config.StringTable.Get(32);
+                                DrawingSettings.LineCategory = Config.StringTable.Get(32);
                             }
                             else if (pPtRes.StringResult == Config.StringTable.Get(1968))
                             {
                                 strLayer = Config.StringTable.Get(140);
-                                DrawingSettings.OutputFolder = Config.StringTable.Get(1968);
+                                DrawingSettings.LineCategory = Config.StringTable.Get(1968);
                             }
                             else if (pPtRes.StringResult == Config.StringTable.Get(2196))
                             {
                                 strLayer = Config.StringTable.Get(2200);
-                                DrawingSettings.OutputFolder = Config.StringTable.Get(2196);
+                                DrawingSettings.LineCategory = Config.StringTable.Get(2196);
                             }
                             else if (pPtRes.StringResult == Config.StringTable.Get(2204))
                             {
                                 strLayer = Config.StringTable.Get(156);
-                                DrawingSettings.OutputFolder = Config.StringTable.Get(2204);
+                                DrawingSettings.LineCategory = Config.StringTable.Get(2204);
                             }
                             else if (pPtRes.StringResult == Config.StringTable.Get(2208))
                             {
                                 strLayer = Config.StringTable.Get(152);
-                                DrawingSettings.OutputFolder = Config.StringTable.Get(2208);
+                                DrawingSettings.LineCategory = Config.StringTable.Get(2208);
                             }
                             else if (pPtRes.StringResult == Config.StringTable.Get(2216))
                             {
                                 strLayer = Config.StringTable.Get(360);
-                                DrawingSettings.OutputFolder = Config.StringTable.Get(2216);
+                                DrawingSettings.LineCategory = Config.StringTable.Get(2216);
                             }
                             else if (pPtRes.StringResult == Config.StringTable.Get(2212))
                             {
                                 strLayer = Config.StringTable.Get(356);
-                                DrawingSettings.OutputFolder = Config.StringTable.Get(2212);
+                                DrawingSettings.LineCategory = Config.StringTable.Get(2212);
                             }
                             else if (pPtRes.StringResult == Config.StringTable.Get(1960))
                             {
                                 strLayer = Config.StringTable.Get(124);
-                                DrawingSettings.OutputFolder = Config.StringTable.Get(1960);
+                                DrawingSettings.LineCategory = Config.StringTable.Get(1960);
                             }
                             else if (pPtRes.StringResult == Config.StringTable.Get(1964))
                             {
                                 strLayer = Config.StringTable.Get(132);
-                                DrawingSettings.OutputFolder = Config.StringTable.Get(1964);
+                                DrawingSettings.LineCategory = Config.StringTable.Get(1964);
                             }
                             else if (pPtRes.StringResult == Config.StringTable.Get(2220))
                             {
                                 strLayer = Config.StringTable.Get(136);
-                                DrawingSettings.OutputFolder = Config.StringTable.Get(2220);
+                                DrawingSettings.LineCategory = Config.StringTable.Get(2220);
                             }
                             else if (pPtRes.StringResult == Config.StringTable.Get(2140))
                             {
                                 strLayer = Config.StringTable.Get(96);
-                                DrawingSettings.OutputFolder = Config.StringTable.Get(2140);
+                                DrawingSettings.LineCategory = Config.StringTable.Get(2140);
                             }
 
 

@@ -32,47 +32,47 @@ namespace App.Drawing
                 }
                 string layer = Config.StringTable.Get(144);
                 #region 主流程
-                if (DrawingSettings.OutputFolderName == "00")
+                if (DrawingSettings.PolylineCategory == "00")
                 {
                     layer = EntityHelpers.GetCurrentLayerName(db);
                 }
-                else if (DrawingSettings.OutputFolderName == "fddk")
+                else if (DrawingSettings.PolylineCategory == "fddk")
                 {
                     layer = Config.StringTable.Get(148);
                 }
-                else if (DrawingSettings.OutputFolderName == "hsxfhch")
+                else if (DrawingSettings.PolylineCategory == "hsxfhch")
                 {
                     layer = Config.StringTable.Get(144);
                 }
-                else if (DrawingSettings.OutputFolderName == "zqwlxd")
+                else if (DrawingSettings.PolylineCategory == "zqwlxd")
                 {
                     layer = Config.StringTable.Get(140);
                 }
-                else if (DrawingSettings.OutputFolderName == "fwfg")
+                else if (DrawingSettings.PolylineCategory == "fwfg")
                 {
                     layer = Config.StringTable.Get(2200);
                 }
-                else if (DrawingSettings.OutputFolderName == "fddk2")
+                else if (DrawingSettings.PolylineCategory == "fddk2")
                 {
                     layer = Config.StringTable.Get(156);
                 }
-                else if (DrawingSettings.OutputFolderName == "hsxgc")
+                else if (DrawingSettings.PolylineCategory == "hsxgc")
                 {
                     layer = Config.StringTable.Get(152);
                 }
-                else if (DrawingSettings.OutputFolderName == "ddgd")
+                else if (DrawingSettings.PolylineCategory == "ddgd")
                 {
                     layer = Config.StringTable.Get(164);
                 }
-                else if (DrawingSettings.OutputFolderName == "hsgdjsl")
+                else if (DrawingSettings.PolylineCategory == "hsgdjsl")
                 {
                     layer = Config.StringTable.Get(132);
                 }
-                else if (DrawingSettings.OutputFolderName == "fddddd")
+                else if (DrawingSettings.PolylineCategory == "fddddd")
                 {
                     layer = Config.StringTable.Get(136);
                 }
-                else if (DrawingSettings.OutputFolderName == "sdjzj")
+                else if (DrawingSettings.PolylineCategory == "sdjzj")
                 {
                     layer = Config.StringTable.Get(96);
                 }
@@ -82,7 +82,7 @@ namespace App.Drawing
                 int index = 2;
                 #region 创建多段线
                 //创建点击点
-                PromptPointOptions PPO = new PromptPointOptions("\n请指定一个" + DrawingSettings.OutputFolderName + "点:"); 
+                PromptPointOptions PPO = new PromptPointOptions("\n请指定一个" + DrawingSettings.PolylineCategory + "点:"); 
                 PPO.AllowNone = true; //允许Enter
                 PromptPointResult PPR = ed.GetPoint(PPO); //获取第一个点
                 if (PPR.Status != PromptStatus.OK) return;
@@ -90,7 +90,7 @@ namespace App.Drawing
                 Point3d startPoint = PPR.Value;
                 /// 设置第一个点的橡皮筋线的基点 ///   
               
-                PPO.SetMessageAndKeywords("\n请指定下一" + DrawingSettings.OutputFolderName + "点或[00/fddk/hsxfhch/zqwlxd/fwfg/fddk2/hsxgc/ddgd/hsgdjsl/fddddd/sdjzj/闭合(C)]:" ,
+                PPO.SetMessageAndKeywords("\n请指定下一" + DrawingSettings.PolylineCategory + "点或[00/fddk/hsxfhch/zqwlxd/fwfg/fddk2/hsxgc/ddgd/hsgdjsl/fddddd/sdjzj/闭合(C)]:" ,
                 "00 fddk hsxfhch zqwlxd fwfg fddk2 hsxgc ddgd hsgdjsl fddddd sdjzj " + Config.StringTable.Get(1668));
                 PPO.UseBasePoint = true;
                 PPO.BasePoint = startPoint;
@@ -105,68 +105,68 @@ namespace App.Drawing
                         if (PPR.StringResult == "00")
                         {
                             layer = EntityHelpers.GetCurrentLayerName(db);
-                            DrawingSettings.OutputFolderName = "00";
-                            DrawingSettings.ExportCount = 0;
+                            DrawingSettings.PolylineCategory = "00";
+                            DrawingSettings.PolylineWidth = 0;
                         }
                         else if (PPR.StringResult == "fddk")
                         {
                             layer = Config.StringTable.Get(148);
-                            DrawingSettings.OutputFolderName = "fddk";
-                            DrawingSettings.ExportCount = 0;
+                            DrawingSettings.PolylineCategory = "fddk";
+                            DrawingSettings.PolylineWidth = 0;
                         }
                         else if (PPR.StringResult == "hsxfhch")
                         {
                             layer = Config.StringTable.Get(144);
-                            DrawingSettings.OutputFolderName = "hsxfhch";
-                            DrawingSettings.ExportCount = 0;
+                            DrawingSettings.PolylineCategory = "hsxfhch";
+                            DrawingSettings.PolylineWidth = 0;
                         }
                         else if (PPR.StringResult == "zqwlxd")
                         {
                             layer = Config.StringTable.Get(140);
-                            DrawingSettings.OutputFolderName = "zqwlxd";
-                            DrawingSettings.ExportCount = 0;
+                            DrawingSettings.PolylineCategory = "zqwlxd";
+                            DrawingSettings.PolylineWidth = 0;
                         }
                         else if (PPR.StringResult == "fwfg")
                         {
                             layer = Config.StringTable.Get(2200);
-                            DrawingSettings.OutputFolderName = "fwfg";
-                            DrawingSettings.ExportCount = 0;
+                            DrawingSettings.PolylineCategory = "fwfg";
+                            DrawingSettings.PolylineWidth = 0;
                         }
                         else if (PPR.StringResult == "fddk2")
                         {
                             layer = Config.StringTable.Get(156);
-                            DrawingSettings.OutputFolderName = "fddk2";
-                            DrawingSettings.ExportCount = 0;
+                            DrawingSettings.PolylineCategory = "fddk2";
+                            DrawingSettings.PolylineWidth = 0;
                         }
                         else if (PPR.StringResult == "hsxgc")
                         {
                             layer = Config.StringTable.Get(152);
-                            DrawingSettings.OutputFolderName = "hsxgc";
-                            DrawingSettings.ExportCount = 0;
+                            DrawingSettings.PolylineCategory = "hsxgc";
+                            DrawingSettings.PolylineWidth = 0;
                         }
                         else if (PPR.StringResult == "ddgd")
                         {
                             layer = Config.StringTable.Get(164);
-                            DrawingSettings.OutputFolderName = "ddgd";
-                            DrawingSettings.ExportCount = 16;
+                            DrawingSettings.PolylineCategory = "ddgd";
+                            DrawingSettings.PolylineWidth = 16;
                         }
                         else if (PPR.StringResult == "hsgdjsl")
                         {
                             layer = Config.StringTable.Get(132);
-                            DrawingSettings.OutputFolderName = "hsgdjsl";
-                            DrawingSettings.ExportCount = 0;
+                            DrawingSettings.PolylineCategory = "hsgdjsl";
+                            DrawingSettings.PolylineWidth = 0;
                         }
                         else if (PPR.StringResult == "fddddd")
                         {
                             layer = Config.StringTable.Get(136);
-                            DrawingSettings.OutputFolderName = "fddddd";
-                            DrawingSettings.ExportCount = 30;
+                            DrawingSettings.PolylineCategory = "fddddd";
+                            DrawingSettings.PolylineWidth = 30;
                         }
                         else if (PPR.StringResult == "sdjzj")
                         {
                             layer = Config.StringTable.Get(96);
-                            DrawingSettings.OutputFolderName = "sdjzj";
-                            DrawingSettings.ExportCount = 0;
+                            DrawingSettings.PolylineCategory = "sdjzj";
+                            DrawingSettings.PolylineWidth = 0;
                         }
                         else if (PPR.StringResult == Config.StringTable.Get(1668))
                         {
@@ -194,8 +194,8 @@ namespace App.Drawing
                             Point2d sp1 = new Point2d(startPoint.X, startPoint.Y);
                             Point2d tp1 = new Point2d(sPoint.X, sPoint.Y);
                             Polyline p1 = new Polyline();
-                            p1.AddVertexAt(0, sp1, 0, DrawingSettings.ExportCount, DrawingSettings.ExportCount); //添加多段线起始点
-                            p1.AddVertexAt(1, tp1, 0, DrawingSettings.ExportCount, DrawingSettings.ExportCount); //添加多段线终止点
+                            p1.AddVertexAt(0, sp1, 0, DrawingSettings.PolylineWidth, DrawingSettings.PolylineWidth); //添加多段线起始点
+                            p1.AddVertexAt(1, tp1, 0, DrawingSettings.PolylineWidth, DrawingSettings.PolylineWidth); //添加多段线终止点
                             CadExtensions.SetLayer(p1, layer); //设置polyline的图层
                             id = EntityHelpers.AddToModelSpace(db, p1); //添加polyline到ModelSpace
                         }
@@ -211,7 +211,7 @@ namespace App.Drawing
                                     Point2d tp1 = new Point2d(sPoint.X, sPoint.Y);
                                     p.AddVertexAt(index - 1, tp1, 0, 0, 0); //增加下一个端点
                                     CadExtensions.SetLayer(p, layer);   // 设置图层;
-                                    p.ConstantWidth = DrawingSettings.ExportCount;
+                                    p.ConstantWidth = DrawingSettings.PolylineWidth;
                                 }
                                 trans.Commit(); //关闭更新对象
                             } //end using
@@ -227,8 +227,8 @@ namespace App.Drawing
                             Point2d sp1 = new Point2d(startPoint.X, startPoint.Y);
                             Point2d tp1 = new Point2d(sPoint.X, sPoint.Y);
                             Polyline p1 = new Polyline();
-                            p1.AddVertexAt(0, sp1, 0, DrawingSettings.ExportCount, DrawingSettings.ExportCount);  
-                            p1.AddVertexAt(1, tp1, 0, DrawingSettings.ExportCount, DrawingSettings.ExportCount); 
+                            p1.AddVertexAt(0, sp1, 0, DrawingSettings.PolylineWidth, DrawingSettings.PolylineWidth);  
+                            p1.AddVertexAt(1, tp1, 0, DrawingSettings.PolylineWidth, DrawingSettings.PolylineWidth); 
                             CadExtensions.SetLayer(p1, layer); 
                             id = EntityHelpers.AddToModelSpace(db, p1); 
                         }
@@ -241,9 +241,9 @@ namespace App.Drawing
                                 if (p != null)
                                 {
                                     Point2d tp1 = new Point2d(sPoint.X, sPoint.Y);
-                                    p.AddVertexAt(index - 1, tp1, 0, DrawingSettings.ExportCount, DrawingSettings.ExportCount); 
+                                    p.AddVertexAt(index - 1, tp1, 0, DrawingSettings.PolylineWidth, DrawingSettings.PolylineWidth); 
                                     CadExtensions.SetLayer(p, layer);
-                                    p.ConstantWidth = DrawingSettings.ExportCount;
+                                    p.ConstantWidth = DrawingSettings.PolylineWidth;
                                 }
                                 trans.Commit();
                             } //end using

@@ -57,11 +57,11 @@ namespace App.Drawing
 
         public static int OffsetZ;
 
-        public static string OutputFolder;
+        public static string LineCategory;
 
-        public static string OutputFolderName;
+        public static string PolylineCategory;
 
-        public static int ExportCount;
+        public static int PolylineWidth;
 
         public static List<string> LayerEntries;
 
@@ -443,9 +443,9 @@ namespace App.Drawing
                 OffsetX = 0;
                 OffsetY = 0;
                 OffsetZ = 0;
-                OutputFolder = Config.StringTable.Get(32);
-                OutputFolderName = Config.StringTable.Get(32);
-                ExportCount = 0;
+                LineCategory = Config.StringTable.Get(32);
+                PolylineCategory = Config.StringTable.Get(32);
+                PolylineWidth = 0;
                 LayerEntries = new List<string>();
                 LayerFileLines = new List<string>();
                 Layers = new List<LayerInfo>();
