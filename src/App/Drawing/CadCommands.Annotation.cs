@@ -39,11 +39,11 @@ namespace App.Drawing
                 dlg.StartPosition = FormStartPosition.CenterScreen;
 
                 dlg.Text = Config.StringTable.Get(2156);
-                DrawingSettings.IsDirty = false;
+                DrawingSettings.TextAccepted = false;
                 dlg.ShowDialog();
                 dlg.Dispose();
 
-                if (DrawingSettings.IsDirty)
+                if (DrawingSettings.TextAccepted)
                 {
                     PromptPointOptions pPtOpts = new PromptPointOptions(Config.StringTable.Get(2160));
                     PromptPointResult pPtRes = doc.Editor.GetPoint(pPtOpts);
@@ -57,7 +57,7 @@ namespace App.Drawing
 
                 tr.Commit();
             }
-            DrawingSettings.IsDirty = false;
+            DrawingSettings.TextAccepted = false;
 
             ed.WriteMessage(Config.StringTable.Get(2164));
             ToolkitHelpers.SetPrimaryLanguage(0);

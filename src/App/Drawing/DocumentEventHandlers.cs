@@ -92,7 +92,7 @@ namespace App.Drawing
                                 string dimensionText = dimension.DimensionText;
                                 if (dimensionText != "")
                                 {
-                                    DrawingSettings.LabelFormat = dimensionText;
+                                    DrawingSettings.DimensionText = dimensionText;
                                     SuffixPickerForm suffixForm = new SuffixPickerForm();
                                     suffixForm.HighlightEntry();
                                     suffixForm.StartPosition = FormStartPosition.CenterScreen;
@@ -101,15 +101,15 @@ namespace App.Drawing
                                 }
                                 else
                                 {
-                                    DrawingSettings.LabelFormat = measuredText;
+                                    DrawingSettings.DimensionText = measuredText;
                                     SuffixPickerForm suffixForm = new SuffixPickerForm();
                                     suffixForm.StartPosition = FormStartPosition.CenterScreen;
                                     suffixForm.ShowDialog();
                                     suffixForm.Dispose();
                                 }
-                                if (DrawingSettings.LabelFormat != "" && DrawingSettings.LabelFormat != measuredText)
+                                if (DrawingSettings.DimensionText != "" && DrawingSettings.DimensionText != measuredText)
                                 {
-                                    dimension.DimensionText = DrawingSettings.LabelFormat;
+                                    dimension.DimensionText = DrawingSettings.DimensionText;
                                 }
                                 else
                                 {

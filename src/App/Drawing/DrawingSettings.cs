@@ -49,7 +49,7 @@ namespace App.Drawing
 
         public static double LineSpacing;
 
-        public static string LabelFormat;
+        public static string DimensionText;
 
         public static int OffsetX;
 
@@ -73,7 +73,7 @@ namespace App.Drawing
 
         public static string LastText;
 
-        public static bool IsDirty;
+        public static bool TextAccepted;
 
         public static int SecondaryLanguageIndex;
 
@@ -439,7 +439,7 @@ namespace App.Drawing
                 ShowBorders = true;
                 BaseTextHeight = 300;
                 LineSpacing = 0.7;
-                LabelFormat = Config.StringTable.Get(28);
+                DimensionText = Config.StringTable.Get(28);
                 OffsetX = 0;
                 OffsetY = 0;
                 OffsetZ = 0;
@@ -451,7 +451,7 @@ namespace App.Drawing
                 Layers = new List<LayerInfo>();
                 TextStyles = new List<TextStyleInfo>();
                 LastText = "";
-                IsDirty = false;
+                TextAccepted = false;
                 SecondaryLanguageIndex = 0;
                 PrimaryLanguageIndex = 0;
                 DoubleClickMode = 0;

@@ -41,7 +41,7 @@ namespace App.Drawing
         private void OkButton_Click(object sender, EventArgs e)
         {
             DrawingSettings.LastText = this.textBox.Text;
-            DrawingSettings.IsDirty = true;
+            DrawingSettings.TextAccepted = true;
             if ((ModifierKeys & Keys.Control) == Keys.Control)
             {
                 ContinueRequested = true;
@@ -58,7 +58,7 @@ namespace App.Drawing
             if (e.KeyCode == Keys.Return)
             {
                 DrawingSettings.LastText = this.textBox.Text;
-                DrawingSettings.IsDirty = true;
+                DrawingSettings.TextAccepted = true;
                 this.Close();
             }
             if (e.KeyCode == Keys.Return && (Control.ModifierKeys & Keys.Control) == Keys.Control)

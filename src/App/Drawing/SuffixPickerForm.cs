@@ -32,14 +32,14 @@ namespace App.Drawing
 
             Text = Config.StringTable.Get(3520);
             
-            textBox1.Text = DrawingSettings.LabelFormat;
+            textBox1.Text = DrawingSettings.DimensionText;
             textBox1.Focus();
             textBox1.SelectAll();
         }
 
         private void button1_Click(object sender, System.EventArgs e)
         {
-            DrawingSettings.LabelFormat = textBox1.Text;
+            DrawingSettings.DimensionText = textBox1.Text;
             Close();
         }
 
@@ -48,7 +48,7 @@ namespace App.Drawing
             if (e.KeyCode == Keys.Escape) Close();
             else if (e.KeyCode == Keys.Enter)
             {
-                DrawingSettings.LabelFormat = textBox1.Text;
+                DrawingSettings.DimensionText = textBox1.Text;
                 Close();
             }
         }
@@ -60,83 +60,83 @@ namespace App.Drawing
 
         private void textBox1_DoubleClick(object sender, EventArgs e)
         {
-            DrawingSettings.LabelFormat = "";
+            DrawingSettings.DimensionText = "";
             Close();
         }
         private void LABELGB_Click(object sender, EventArgs e)
         {
-            DrawingSettings.LabelFormat = DrawingSettings.LabelFormat.Split(new char[] { '/' })[0] + Config.StringTable.Get(3524);
+            DrawingSettings.DimensionText = DrawingSettings.DimensionText.Split(new char[] { '/' })[0] + Config.StringTable.Get(3524);
             Close();
         }
 
         private void lABELZ6_Click(object sender, EventArgs e)
         {
-            DrawingSettings.LabelFormat = DrawingSettings.LabelFormat.Split(new char[] { '/' })[0] + Config.StringTable.Get(3528);
+            DrawingSettings.DimensionText = DrawingSettings.DimensionText.Split(new char[] { '/' })[0] + Config.StringTable.Get(3528);
             Close();
         }
 
         private void LABELGA_Click(object sender, EventArgs e)
         {
-            DrawingSettings.LabelFormat = DrawingSettings.LabelFormat.Split(new char[] { '/' })[0] + Config.StringTable.Get(3532);
+            DrawingSettings.DimensionText = DrawingSettings.DimensionText.Split(new char[] { '/' })[0] + Config.StringTable.Get(3532);
             Close();
         }
 
         private void LABEL1_Click(object sender, EventArgs e)
         {
-            DrawingSettings.LabelFormat = DrawingSettings.LabelFormat.Split(new char[] { '/' })[0] + Config.StringTable.Get(3536);
+            DrawingSettings.DimensionText = DrawingSettings.DimensionText.Split(new char[] { '/' })[0] + Config.StringTable.Get(3536);
             Close();
         }
 
         private void LABEL2_Click(object sender, EventArgs e)
         {
-            DrawingSettings.LabelFormat = DrawingSettings.LabelFormat.Split(new char[] { '/' })[0] + Config.StringTable.Get(3540);
+            DrawingSettings.DimensionText = DrawingSettings.DimensionText.Split(new char[] { '/' })[0] + Config.StringTable.Get(3540);
             Close();
         }
         private void LABEL3_Click(object sender, EventArgs e)
         {
-            DrawingSettings.LabelFormat = DrawingSettings.LabelFormat.Split(new char[] { '/' })[0] + Config.StringTable.Get(3544);
+            DrawingSettings.DimensionText = DrawingSettings.DimensionText.Split(new char[] { '/' })[0] + Config.StringTable.Get(3544);
             Close();
         }
 
         private void LABEL4_Click(object sender, EventArgs e)
         {
-            DrawingSettings.LabelFormat = DrawingSettings.LabelFormat.Split(new char[] { '/' })[0] + Config.StringTable.Get(3548);
+            DrawingSettings.DimensionText = DrawingSettings.DimensionText.Split(new char[] { '/' })[0] + Config.StringTable.Get(3548);
             Close();
         }
 
         private void LABELBK_Click(object sender, EventArgs e)
         {
-            DrawingSettings.LabelFormat = DrawingSettings.LabelFormat.Split(new char[] { '/' })[0] + Config.StringTable.Get(3552);
+            DrawingSettings.DimensionText = DrawingSettings.DimensionText.Split(new char[] { '/' })[0] + Config.StringTable.Get(3552);
             Close();
         }
 
         private void LABELCT_Click(object sender, EventArgs e)
         {
-            DrawingSettings.LabelFormat = DrawingSettings.LabelFormat.Split(new char[] { '/' })[0] + Config.StringTable.Get(3556);
+            DrawingSettings.DimensionText = DrawingSettings.DimensionText.Split(new char[] { '/' })[0] + Config.StringTable.Get(3556);
             Close();
         }
 
         private void LABELZ5_Click(object sender, EventArgs e)
         {
-            DrawingSettings.LabelFormat = DrawingSettings.LabelFormat.Split(new char[] { '/' })[0] + Config.StringTable.Get(3560);
+            DrawingSettings.DimensionText = DrawingSettings.DimensionText.Split(new char[] { '/' })[0] + Config.StringTable.Get(3560);
             Close();
         }
 
         private void LABELZ3_Click(object sender, EventArgs e)
         {
-            DrawingSettings.LabelFormat = DrawingSettings.LabelFormat.Split(new char[] { '/' })[0] + Config.StringTable.Get(3564);
+            DrawingSettings.DimensionText = DrawingSettings.DimensionText.Split(new char[] { '/' })[0] + Config.StringTable.Get(3564);
             Close();
         }
 
         private void LABELYS_Click(object sender, EventArgs e)
         {
-            DrawingSettings.LabelFormat = DrawingSettings.LabelFormat.Split(new char[] { '/' })[0] + Config.StringTable.Get(3568);
+            DrawingSettings.DimensionText = DrawingSettings.DimensionText.Split(new char[] { '/' })[0] + Config.StringTable.Get(3568);
             Close();
         }
 
         private void LABELSN_Click(object sender, EventArgs e)
         {
-            DrawingSettings.LabelFormat = DrawingSettings.LabelFormat.Split(new char[] { '/' })[0] + Config.StringTable.Get(3572);
+            DrawingSettings.DimensionText = DrawingSettings.DimensionText.Split(new char[] { '/' })[0] + Config.StringTable.Get(3572);
             Close();
         }
 
