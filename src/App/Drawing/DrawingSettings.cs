@@ -131,25 +131,25 @@ namespace App.Drawing
 
         public static adEd.PromptPointResult SecondPickResult;
 
-        public static bool UseGrid;
+        public static bool AskNewBasePoint;
 
-        public static bool UseSnap;
+        public static bool EraseSources;
 
-        public static bool ShowLabels;
+        public static bool KeepCopying;
 
-        public static bool ShowLegend;
+        public static bool MirrorAcrossVertical;
 
-        public static bool AutoNumber;
+        public static bool MirrorAcrossHorizontal;
 
         public static bool IncludeHidden;
 
-        public static bool ReverseOrder;
+        public static bool AskCopyRotation;
 
-        public static double MarginSize;
+        public static double CopyRotation;
 
-        public static bool KeepAspect;
+        public static bool AskCopyScale;
 
-        public static double RowHeight;
+        public static double CopyScale;
 
         public static float LineWeight;
 

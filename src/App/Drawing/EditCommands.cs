@@ -37,17 +37,17 @@ namespace App.Drawing
                 return;
             }
 
-            DrawingSettings.ShowLabels = true;
+            DrawingSettings.KeepCopying = true;
             DrawingSettings.IsPointPicked = false;
-            DrawingSettings.UseGrid = false;
-            DrawingSettings.UseSnap = false;
-            DrawingSettings.ShowLegend = false;
-            DrawingSettings.AutoNumber = false;
+            DrawingSettings.AskNewBasePoint = false;
+            DrawingSettings.EraseSources = false;
+            DrawingSettings.MirrorAcrossVertical = false;
+            DrawingSettings.MirrorAcrossHorizontal = false;
             DrawingSettings.IncludeHidden = false;
-            DrawingSettings.KeepAspect = false;
-            DrawingSettings.RowHeight = 1;
-            DrawingSettings.ReverseOrder = false;
-            DrawingSettings.MarginSize = 0;
+            DrawingSettings.AskCopyScale = false;
+            DrawingSettings.CopyScale = 1;
+            DrawingSettings.AskCopyRotation = false;
+            DrawingSettings.CopyRotation = 0;
 
             //选择
             PromptSelectionOptions pso = new PromptSelectionOptions();
@@ -109,7 +109,7 @@ namespace App.Drawing
             if (DrawingSettings.FirstPickResult != null)
             {
                 ObjectIdCollection created = new ObjectIdCollection();
-                while (DrawingSettings.ShowLabels)
+                while (DrawingSettings.KeepCopying)
                 {
                     //继续复制上一次生成的图元
                     if (created.Count != 0)
@@ -137,19 +137,19 @@ namespace App.Drawing
                         }
                     }
 
-                    if (DrawingSettings.UseGrid)
+                    if (DrawingSettings.AskNewBasePoint)
                     {
                         DrawingSettings.FirstPickResult = ed.GetPoint("\n指定新基点:");
                     }
-                    if (DrawingSettings.KeepAspect)
+                    if (DrawingSettings.AskCopyScale)
                     {
                         double scale = PromptInput.PromptDouble("\n输入缩放比例:", 2, false, false);
-                        if (scale != -1111) DrawingSettings.RowHeight = scale;
+                        if (scale != -1111) DrawingSettings.CopyScale = scale;
                     }
-                    if (DrawingSettings.ReverseOrder)
+                    if (DrawingSettings.AskCopyRotation)
                     {
                         double angle = PromptInput.PromptDouble("\n输入旋转角度:", 0, true, false);
-                        if (angle != -1111) DrawingSettings.MarginSize = angle / 180 * Math.PI;
+                        if (angle != -1111) DrawingSettings.CopyRotation = angle / 180 * Math.PI;
                     }
 
                     using (Transaction ts = db.TransactionManager.StartTransaction())
@@ -162,26 +162,26 @@ namespace App.Drawing
                             sources[i].Highlight();
 
                             //镜像文字
-                            if (DrawingSettings.ShowLegend && copies[i].GetType() == typeof(DBText))
+                            if (DrawingSettings.MirrorAcrossVertical && copies[i].GetType() == typeof(DBText))
                             {
                                 DBText text = (DBText)copies[i];
                                 double rotation = text.Rotation;
                                 Point3d min = text.GeometricExtents.MinPoint;
                                 Point3d max = text.GeometricExtents.MaxPoint;
                                 Point3d center = new Point3d(min.X + (max.X - min.X) / 2, min.Y + (max.Y - min.Y) / 2, min.Z + (max.Z - min.Z) / 2);
-                                bool upright = rotation + DrawingSettings.MarginSize == Math.PI / 2 || rotation + DrawingSettings.MarginSize == Math.PI * 1.5;
+                                bool upright = rotation + DrawingSettings.CopyRotation == Math.PI / 2 || rotation + DrawingSettings.CopyRotation == Math.PI * 1.5;
                                 double axis = upright ? rotation : rotation + Math.PI / 2;
                                 Point3d axisPoint = new Point3d(center.X + 100 * Math.Cos(axis), center.Y + 100 * Math.Sin(axis), center.Z);
                                 copies[i].TransformBy(Matrix3d.Mirroring(new Line3d(center, axisPoint)));
                             }
-                            if (DrawingSettings.AutoNumber && copies[i].GetType() == typeof(DBText))
+                            if (DrawingSettings.MirrorAcrossHorizontal && copies[i].GetType() == typeof(DBText))
                             {
                                 DBText text = (DBText)copies[i];
                                 double rotation = text.Rotation;
                                 Point3d min = text.GeometricExtents.MinPoint;
                                 Point3d max = text.GeometricExtents.MaxPoint;
                                 Point3d center = new Point3d(min.X + (max.X - min.X) / 2, min.Y + (max.Y - min.Y) / 2, min.Z + (max.Z - min.Z) / 2);
-                                bool upright = rotation + DrawingSettings.MarginSize == Math.PI / 2 || rotation + DrawingSettings.MarginSize == Math.PI * 1.5;
+                                bool upright = rotation + DrawingSettings.CopyRotation == Math.PI / 2 || rotation + DrawingSettings.CopyRotation == Math.PI * 1.5;
                                 double axis = upright ? rotation + Math.PI / 2 : rotation;
                                 Point3d axisPoint = new Point3d(center.X + 100 * Math.Cos(axis), center.Y + 100 * Math.Sin(axis), center.Z);
                                 copies[i].TransformBy(Matrix3d.Mirroring(new Line3d(center, axisPoint)));
@@ -197,7 +197,7 @@ namespace App.Drawing
                             return;
                         }
 
-                        DrawingSettings.UseGrid = false;
+                        DrawingSettings.AskNewBasePoint = false;
                         EntityTransformJig jig = new EntityTransformJig(DrawingSettings.FirstPickResult.Value, sources, copies);
                         CadCommands.SetForegroundWindow((int)foreground);
                         KeyboardHook hook = new KeyboardHook();
@@ -207,10 +207,10 @@ namespace App.Drawing
                         {
                             created.Clear();
                         }
-                        if (dragResult.Status == PromptStatus.OK || DrawingSettings.UseGrid)
+                        if (dragResult.Status == PromptStatus.OK || DrawingSettings.AskNewBasePoint)
                         {
                             //移动时删除原图元
-                            if (dragResult.Status == PromptStatus.OK && DrawingSettings.UseSnap)
+                            if (dragResult.Status == PromptStatus.OK && DrawingSettings.EraseSources)
                             {
                                 for (int i = 0; i < ids.Length; i++)
                                 {
@@ -237,14 +237,14 @@ namespace App.Drawing
                                 }
                             }
                             DrawingSettings.FirstPickResult = DrawingSettings.SecondPickResult;
-                            DrawingSettings.UseSnap = DrawingSettings.UseGrid;
-                            DrawingSettings.ShowLegend = false;
-                            DrawingSettings.AutoNumber = false;
+                            DrawingSettings.EraseSources = DrawingSettings.AskNewBasePoint;
+                            DrawingSettings.MirrorAcrossVertical = false;
+                            DrawingSettings.MirrorAcrossHorizontal = false;
                             DrawingSettings.IncludeHidden = false;
-                            DrawingSettings.KeepAspect = false;
-                            DrawingSettings.RowHeight = 1;
-                            DrawingSettings.ReverseOrder = false;
-                            DrawingSettings.MarginSize = 0;
+                            DrawingSettings.AskCopyScale = false;
+                            DrawingSettings.CopyScale = 1;
+                            DrawingSettings.AskCopyRotation = false;
+                            DrawingSettings.CopyRotation = 0;
                         }
                         jig.ClearHighlight();
                         ts.Commit();

@@ -75,57 +75,57 @@ namespace App.Drawing
             Point3d inputPoint = presult.Value;
             if (presult.StringResult == Config.StringTable.Get(1960))
             {
-                DrawingSettings.MarginSize -= Math.PI / 2;
+                DrawingSettings.CopyRotation -= Math.PI / 2;
                 keyboardHook.Uninstall();
                 return SamplerStatus.OK;
             }
             else if (presult.StringResult == Config.StringTable.Get(1980))
             {
-                DrawingSettings.MarginSize += Math.PI / 2;
+                DrawingSettings.CopyRotation += Math.PI / 2;
                 keyboardHook.Uninstall();
                 return SamplerStatus.OK;
             }
             else if (presult.StringResult == Config.StringTable.Get(32))
             {
-                DrawingSettings.ShowLegend = !DrawingSettings.ShowLegend;
+                DrawingSettings.MirrorAcrossVertical = !DrawingSettings.MirrorAcrossVertical;
                 keyboardHook.Uninstall();
                 return SamplerStatus.OK;
             }
             else if (presult.StringResult == Config.StringTable.Get(2116))
             {
-                DrawingSettings.AutoNumber = !DrawingSettings.AutoNumber;
+                DrawingSettings.MirrorAcrossHorizontal = !DrawingSettings.MirrorAcrossHorizontal;
                 keyboardHook.Uninstall();
                 return SamplerStatus.OK;
             }
             else if (presult.StringResult == Config.StringTable.Get(2140))
             {
-                DrawingSettings.UseGrid = true;
-                DrawingSettings.UseSnap = false;
+                DrawingSettings.AskNewBasePoint = true;
+                DrawingSettings.EraseSources = false;
                 DrawingSettings.IncludeHidden = false;
-                DrawingSettings.ShowLegend = false;
-                DrawingSettings.AutoNumber = false;
-                DrawingSettings.ReverseOrder = false;
-                DrawingSettings.MarginSize = 0;
-                DrawingSettings.KeepAspect = false;
-                DrawingSettings.RowHeight = 1.0;
+                DrawingSettings.MirrorAcrossVertical = false;
+                DrawingSettings.MirrorAcrossHorizontal = false;
+                DrawingSettings.AskCopyRotation = false;
+                DrawingSettings.CopyRotation = 0;
+                DrawingSettings.AskCopyScale = false;
+                DrawingSettings.CopyScale = 1.0;
                 keyboardHook.Uninstall();
                 return SamplerStatus.OK;
             }
             else if (presult.StringResult == Config.StringTable.Get(2132))
             {
-                DrawingSettings.ReverseOrder = true;
+                DrawingSettings.AskCopyRotation = true;
                 keyboardHook.Uninstall();
                 return SamplerStatus.OK;
             }
             else if (presult.StringResult == Config.StringTable.Get(1972))
             {
-                DrawingSettings.KeepAspect = true;
+                DrawingSettings.AskCopyScale = true;
                 keyboardHook.Uninstall();
                 return SamplerStatus.OK;
             }
             else if (presult.StringResult == "")
             {
-                DrawingSettings.ShowLabels = false;
+                DrawingSettings.KeepCopying = false;
                 keyboardHook.Uninstall();
                 return SamplerStatus.OK;
             }
@@ -135,7 +135,7 @@ namespace App.Drawing
                 //刷新点position位置点
                 CurrentPoint = inputPoint;
                 //围绕插入点转动
-                Matrix3d rotation = Matrix3d.Rotation(DrawingSettings.MarginSize, Vector3d.ZAxis, cenPoint);
+                Matrix3d rotation = Matrix3d.Rotation(DrawingSettings.CopyRotation, Vector3d.ZAxis, cenPoint);
                 for (int i = 0; i < this.MovingEntities.Length; i++)
                 {
                     if (this.MovingEntities[i] != null)
@@ -149,7 +149,7 @@ namespace App.Drawing
                 rotationInverse = rotation.Inverse();
                 //围绕插入点变换大小
                 //对象缩放
-                Matrix3d scaling = Matrix3d.Scaling(DrawingSettings.RowHeight, cenPoint);
+                Matrix3d scaling = Matrix3d.Scaling(DrawingSettings.CopyScale, cenPoint);
                 for (int i = 0; i < this.MovingEntities.Length; i++)
                 {
                     if (this.MovingEntities[i] != null)
@@ -161,7 +161,7 @@ namespace App.Drawing
                 //变换矩阵
                 scalingInverse = scaling.Inverse();
                 //镜像
-                if (DrawingSettings.ShowLegend)
+                if (DrawingSettings.MirrorAcrossVertical)
                 {
                     double xmir = StartPoint.X;
                     Point3d ymirPt = new Point3d(xmir, StartPoint.Y + 100, StartPoint.Z).TransformBy(ucs);
@@ -178,7 +178,7 @@ namespace App.Drawing
                     verticalMirrorInverse = mirror.Inverse();
                 }
                 //镜像
-                if (DrawingSettings.AutoNumber)
+                if (DrawingSettings.MirrorAcrossHorizontal)
                 {
                     double ymir = StartPoint.Y;
                     Point3d xmirPt = new Point3d(StartPoint.X + 100, ymir, StartPoint.Z).TransformBy(ucs);
