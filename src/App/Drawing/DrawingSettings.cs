@@ -151,21 +151,21 @@ namespace App.Drawing
 
         public static double CopyScale;
 
-        public static float LineWeight;
+        public static float AddValue;
 
-        public static string SeparatorText;
+        public static string AddValueScope;
 
-        public static int TotalPages;
+        public static int AddValueAccepted;
 
-        public static int PagesPerRow;
+        public static int AddValueDecimals;
 
-        public static int PagesPerColumn;
+        public static int AddValueColorSet;
 
-        public static int FirstPage;
+        public static int AddValueColor;
 
-        public static int CurrentPage;
+        public static int ClampToMinimum;
 
-        public static int SkippedCount;
+        public static int MinimumValue;
 
         public static int MergedCount;
 
@@ -474,14 +474,14 @@ namespace App.Drawing
                 AnchorPoint = default(adGe.Point3d);
                 ErrorCode = 0;
                 WindowHandle = IntPtr.Zero;
-                LineWeight = 0f;
-                SeparatorText = Config.StringTable.Get(36);
-                TotalPages = 0;
-                PagesPerRow = 3;
-                PagesPerColumn = 0;
-                FirstPage = 1;
-                CurrentPage = 0;
-                SkippedCount = 0;
+                AddValue = 0f;
+                AddValueScope = Config.StringTable.Get(36);
+                AddValueAccepted = 0;
+                AddValueDecimals = 3;
+                AddValueColorSet = 0;
+                AddValueColor = 1;
+                ClampToMinimum = 0;
+                MinimumValue = 0;
                 MergedCount = 0;
                 FailedCount = 0;
                 SourcePath = Config.StringTable.Get(40);

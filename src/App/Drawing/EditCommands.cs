@@ -1208,10 +1208,10 @@ namespace App.Drawing
             ctf.StartPosition = FormStartPosition.CenterScreen;
             ctf.ShowDialog();
 
-            if (DrawingSettings.TotalPages == 1)
+            if (DrawingSettings.AddValueAccepted == 1)
             {
                 PromptSelectionResult psr;
-                if (DrawingSettings.SeparatorText == Config.StringTable.Get(1960))
+                if (DrawingSettings.AddValueScope == Config.StringTable.Get(1960))
                     psr = ed.SelectAll();
                 else
                     psr = ed.GetSelection();
@@ -1232,41 +1232,41 @@ namespace App.Drawing
 
                                 if (ValueExtensions.IsNumeric(txt.TextString))
                                 {
-                                    EntityExtensions.SetColorIndex(tempId, (short)DrawingSettings.FirstPage);
-                                    if (DrawingSettings.PagesPerRow == 0)
+                                    EntityExtensions.SetColorIndex(tempId, (short)DrawingSettings.AddValueColor);
+                                    if (DrawingSettings.AddValueDecimals == 0)
                                     {
-                                        int number = (int)(ValueExtensions.ParseFloatOrZero(txt.TextString) + DrawingSettings.LineWeight);
-                                        if (DrawingSettings.CurrentPage == 1) number = Math.Max(number, DrawingSettings.SkippedCount);
+                                        int number = (int)(ValueExtensions.ParseFloatOrZero(txt.TextString) + DrawingSettings.AddValue);
+                                        if (DrawingSettings.ClampToMinimum == 1) number = Math.Max(number, DrawingSettings.MinimumValue);
                                         txt.TextString = number.ToString();
                                     }
-                                    else if (DrawingSettings.PagesPerRow == 1)
+                                    else if (DrawingSettings.AddValueDecimals == 1)
                                     {
-                                        float number = ValueExtensions.ParseFloatOrZero(txt.TextString) + DrawingSettings.LineWeight;
-                                        if (DrawingSettings.CurrentPage == 1) number = Math.Max(number, DrawingSettings.SkippedCount);
+                                        float number = ValueExtensions.ParseFloatOrZero(txt.TextString) + DrawingSettings.AddValue;
+                                        if (DrawingSettings.ClampToMinimum == 1) number = Math.Max(number, DrawingSettings.MinimumValue);
                                         txt.TextString = number.ToString("0.0");
                                     }
-                                    else if (DrawingSettings.PagesPerRow == 2)
+                                    else if (DrawingSettings.AddValueDecimals == 2)
                                     {
-                                        float number = ValueExtensions.ParseFloatOrZero(txt.TextString) + DrawingSettings.LineWeight;
-                                        if (DrawingSettings.CurrentPage == 1) number = Math.Max(number, DrawingSettings.SkippedCount);
+                                        float number = ValueExtensions.ParseFloatOrZero(txt.TextString) + DrawingSettings.AddValue;
+                                        if (DrawingSettings.ClampToMinimum == 1) number = Math.Max(number, DrawingSettings.MinimumValue);
                                         txt.TextString = number.ToString("0.00");
                                     }
-                                    else if (DrawingSettings.PagesPerRow == 3)
+                                    else if (DrawingSettings.AddValueDecimals == 3)
                                     {
-                                        float number = ValueExtensions.ParseFloatOrZero(txt.TextString) + DrawingSettings.LineWeight;
-                                        if (DrawingSettings.CurrentPage == 1) number = Math.Max(number, DrawingSettings.SkippedCount);
+                                        float number = ValueExtensions.ParseFloatOrZero(txt.TextString) + DrawingSettings.AddValue;
+                                        if (DrawingSettings.ClampToMinimum == 1) number = Math.Max(number, DrawingSettings.MinimumValue);
                                         txt.TextString = number.ToString("0.000");
                                     }
-                                    else if (DrawingSettings.PagesPerRow == 4)
+                                    else if (DrawingSettings.AddValueDecimals == 4)
                                     {
-                                        float number = ValueExtensions.ParseFloatOrZero(txt.TextString) + DrawingSettings.LineWeight;
-                                        if (DrawingSettings.CurrentPage == 1) number = Math.Max(number, DrawingSettings.SkippedCount);
+                                        float number = ValueExtensions.ParseFloatOrZero(txt.TextString) + DrawingSettings.AddValue;
+                                        if (DrawingSettings.ClampToMinimum == 1) number = Math.Max(number, DrawingSettings.MinimumValue);
                                         txt.TextString = number.ToString("0.0000");
                                     }
                                     else
                                     {
-                                        float number = ValueExtensions.ParseFloatOrZero(txt.TextString) + DrawingSettings.LineWeight;
-                                        if (DrawingSettings.CurrentPage == 1) number = Math.Max(number, DrawingSettings.SkippedCount);
+                                        float number = ValueExtensions.ParseFloatOrZero(txt.TextString) + DrawingSettings.AddValue;
+                                        if (DrawingSettings.ClampToMinimum == 1) number = Math.Max(number, DrawingSettings.MinimumValue);
                                         txt.TextString = number.ToString();
                                     }
                                 }
@@ -1275,11 +1275,11 @@ namespace App.Drawing
                         ts.Commit();
                         ed.WriteMessage("修改完毕！");
                     }
-                    DrawingSettings.TotalPages = 0;
+                    DrawingSettings.AddValueAccepted = 0;
                 }
                 else
                 {
-                    DrawingSettings.TotalPages = 0;
+                    DrawingSettings.AddValueAccepted = 0;
                     ed.WriteMessage("未做任何修改！");
                 }
             }

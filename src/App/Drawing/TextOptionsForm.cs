@@ -32,43 +32,43 @@ namespace App.Drawing
 
         private void CancelButton_Click(object sender, EventArgs e)
         {
-            DrawingSettings.TotalPages = 0;
+            DrawingSettings.AddValueAccepted = 0;
             this.Close();
         }
         private void OkButton_Click(object sender, EventArgs e)
         {
             if (allRadioButton.Checked)
-                DrawingSettings.SeparatorText = Config.StringTable.Get(1960);
+                DrawingSettings.AddValueScope = Config.StringTable.Get(1960);
             else if (selectedRadioButton.Checked)
-                DrawingSettings.SeparatorText = Config.StringTable.Get(36);
+                DrawingSettings.AddValueScope = Config.StringTable.Get(36);
 
-            DrawingSettings.LineWeight = ValueExtensions.ParseFloatOrZero(valueTextBox.Text);
-            DrawingSettings.PagesPerRow = ValueExtensions.ParseIntOrZero(perRowTextBox.Text);
+            DrawingSettings.AddValue = ValueExtensions.ParseFloatOrZero(valueTextBox.Text);
+            DrawingSettings.AddValueDecimals = ValueExtensions.ParseIntOrZero(perRowTextBox.Text);
             if (firstPageCheckBox.Checked)
             {
-                DrawingSettings.FirstPage = ValueExtensions.ParseIntOrZero(firstPageTextBox.Text);
-                DrawingSettings.PagesPerColumn = 1;
+                DrawingSettings.AddValueColor = ValueExtensions.ParseIntOrZero(firstPageTextBox.Text);
+                DrawingSettings.AddValueColorSet = 1;
             }
 
             else
             {
-                DrawingSettings.FirstPage = 256;
-                DrawingSettings.PagesPerColumn = 0;
+                DrawingSettings.AddValueColor = 256;
+                DrawingSettings.AddValueColorSet = 0;
 
             }
 
             if (skipCheckBox.Checked)
             {
-                DrawingSettings.CurrentPage = 1;
-                DrawingSettings.SkippedCount = ValueExtensions.ParseIntOrZero(skipTextBox.Text);
+                DrawingSettings.ClampToMinimum = 1;
+                DrawingSettings.MinimumValue = ValueExtensions.ParseIntOrZero(skipTextBox.Text);
             }
             else
             {
-                DrawingSettings.CurrentPage = 0;
-                DrawingSettings.SkippedCount = 0;
+                DrawingSettings.ClampToMinimum = 0;
+                DrawingSettings.MinimumValue = 0;
             }
 
-            DrawingSettings.TotalPages = 1;
+            DrawingSettings.AddValueAccepted = 1;
             this.Close();
         }
 
@@ -78,7 +78,7 @@ namespace App.Drawing
             {
                 firstPageCheckBox.Checked = true;
                 firstPageTextBox.Enabled = true;
-                firstPageTextBox.Text = DrawingSettings.FirstPage.ToString();
+                firstPageTextBox.Text = DrawingSettings.AddValueColor.ToString();
             }
             else
             {
