@@ -288,7 +288,7 @@ namespace App.Drawing
                     ed.WriteMessage("消息:插入取消！");  
                     return;
                 }
-                int len1 = Math.Min(DrawingSettings.GroupNames.Count, DrawingSettings.GroupTitles.Count);
+                int len1 = Math.Min(DrawingSettings.LegendColors.Count, DrawingSettings.LegendLinetypes.Count);
                 if (len1 == 0)
                 {
                     ed.WriteMessage("消息:请设置图例！");
@@ -299,8 +299,8 @@ namespace App.Drawing
                     CreateLayers();   
                     for (int i = 0; i < len1; i++)
                     {
-                        EntityHelpers.DrawLegend(db, DrawingSettings.GroupNames[i], DrawingSettings.GroupTitles[i]);
-                        ed.WriteMessage("插入图例成功：颜色：" + DrawingSettings.GroupNames[i] + " 线型：" + DrawingSettings.GroupTitles[i] + "\r"); 
+                        EntityHelpers.DrawLegend(db, DrawingSettings.LegendColors[i], DrawingSettings.LegendLinetypes[i]);
+                        ed.WriteMessage("插入图例成功：颜色：" + DrawingSettings.LegendColors[i] + " 线型：" + DrawingSettings.LegendLinetypes[i] + "\r"); 
                     }
                 }
             }

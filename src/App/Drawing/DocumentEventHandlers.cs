@@ -138,12 +138,12 @@ namespace App.Drawing
 
                                 if (ValueExtensions.IsAffirmativeAnswer(text.TextString))
                                 {
-                                    DrawingSettings.GroupLabel = text.TextString;
+                                    DrawingSettings.PickedValue = text.TextString;
                                     ValuePickerForm valueForm = new ValuePickerForm() { StartPosition = FormStartPosition.CenterScreen };
                                     valueForm.Text = StringTable.Get(4684) + text.Height.ToString(StringTable.Get(3244)) + StringTable.Get(4688) + DrawingSettings.DrawingScale.ToString(StringTable.Get(3244)) + StringTable.Get(4692);
                                     Application.ShowModalDialog(valueForm);
 
-                                    text.TextString = DrawingSettings.GroupLabel;
+                                    text.TextString = DrawingSettings.PickedValue;
                                     ToolkitHelpers.SetPrimaryLanguage(14);
                                 }
                                 else

@@ -399,11 +399,11 @@ namespace App.Drawing
 
         public static int MinItems;
 
-        public static string GroupLabel;
+        public static string PickedValue;
 
-        public static List<string> GroupNames;
+        public static List<string> LegendColors;
 
-        public static List<string> GroupTitles;
+        public static List<string> LegendLinetypes;
 
         public static int RowIndex;
 
@@ -598,9 +598,9 @@ namespace App.Drawing
                 TextMargin = 30.0;
                 MaxItems = 100;
                 MinItems = 0;
-                GroupLabel = Config.StringTable.Get(372);
-                GroupNames = new List<string>();
-                GroupTitles = new List<string>();
+                PickedValue = Config.StringTable.Get(372);
+                LegendColors = new List<string>();
+                LegendLinetypes = new List<string>();
                 RowIndex = 0;
                 ColumnIndex = 0;
                 AngleDegrees = 45;

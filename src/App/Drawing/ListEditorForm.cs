@@ -33,11 +33,11 @@ namespace App.Drawing
 
         private void ListEditorForm_Load(object sender, EventArgs e)
         {
-            for (int count = Math.Min(DrawingSettings.GroupNames.Count, DrawingSettings.GroupTitles.Count), i = 0; i < count; i++)
+            for (int count = Math.Min(DrawingSettings.LegendColors.Count, DrawingSettings.LegendLinetypes.Count), i = 0; i < count; i++)
             {
                 groupsGrid.Rows.Add();
-                groupsGrid.Rows[i].Cells[0].Value = DrawingSettings.GroupNames[i];
-                groupsGrid.Rows[i].Cells[1].Value = DrawingSettings.GroupTitles[i];
+                groupsGrid.Rows[i].Cells[0].Value = DrawingSettings.LegendColors[i];
+                groupsGrid.Rows[i].Cells[1].Value = DrawingSettings.LegendLinetypes[i];
             }
             if (DrawingSettings.RowIndex == 0) saveConfigCheckBox.Checked = true;
             else saveConfigCheckBox.Checked = false;
@@ -55,12 +55,12 @@ namespace App.Drawing
             DataSaved = true;
 
             int count = this.groupsGrid.Rows.Count;
-            DrawingSettings.GroupTitles = new List<string>();
-            DrawingSettings.GroupNames = new List<string>();
+            DrawingSettings.LegendLinetypes = new List<string>();
+            DrawingSettings.LegendColors = new List<string>();
             for (int i = 0; i < (count - 1); i++)
             {
-                DrawingSettings.GroupNames.Add(Convert.ToString(this.groupsGrid.Rows[i].Cells[0].Value));
-                DrawingSettings.GroupTitles.Add(Convert.ToString(this.groupsGrid.Rows[i].Cells[1].Value));
+                DrawingSettings.LegendColors.Add(Convert.ToString(this.groupsGrid.Rows[i].Cells[0].Value));
+                DrawingSettings.LegendLinetypes.Add(Convert.ToString(this.groupsGrid.Rows[i].Cells[1].Value));
             }
             if (this.saveConfigCheckBox.Checked)
             {

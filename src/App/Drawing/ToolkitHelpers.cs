@@ -229,8 +229,8 @@ namespace App.Drawing
                 ck.WriteInt(@"RibbonPanel", Config.StringTable.Get(664), DrawingSettings.EscSwitchesBack);
                 ck.WriteInt(@"RibbonPanel", Config.StringTable.Get(668), DrawingSettings.DoubleClickEdit);
                 ck.WriteString(@"RibbonPanel", Config.StringTable.Get(672), ValueExtensions.JoinTrimmed(DrawingSettings.SecondaryLanguageCommands, ','));
-                ck.WriteString(@"Copyright", Config.StringTable.Get(680), ValueExtensions.JoinTrimmed(DrawingSettings.GroupTitles, ','));
-                ck.WriteString(@"Copyright", Config.StringTable.Get(684), ValueExtensions.JoinTrimmed(DrawingSettings.GroupNames, ','));
+                ck.WriteString(@"Copyright", Config.StringTable.Get(680), ValueExtensions.JoinTrimmed(DrawingSettings.LegendLinetypes, ','));
+                ck.WriteString(@"Copyright", Config.StringTable.Get(684), ValueExtensions.JoinTrimmed(DrawingSettings.LegendColors, ','));
                 ck.WriteInt(@"Secured", Config.StringTable.Get(692), DrawingSettings.AngleDegrees);
                 ck.WriteInt(@"Secured", Config.StringTable.Get(696), DrawingSettings.ColumnIndex);
                 ck.WriteInt(@"Secured", Config.StringTable.Get(700), DrawingSettings.MaxWidth);
@@ -260,8 +260,8 @@ namespace App.Drawing
                 DrawingSettings.ColumnIndex = ValueExtensions.ParseIntOrZero(ck.ReadString(@"Secured", Config.StringTable.Get(696), Config.StringTable.Get(716)));
                 DrawingSettings.MaxWidth = ValueExtensions.ParseIntOrZero(ck.ReadString(@"Secured", Config.StringTable.Get(700), Config.StringTable.Get(720)));
 
-                DrawingSettings.GroupNames = ValueExtensions.SplitToStrings(ck.ReadString(@"Copyright", Config.StringTable.Get(684), @""), ',');
-                DrawingSettings.GroupTitles = ValueExtensions.SplitToStrings(ck.ReadString(@"Copyright", Config.StringTable.Get(680), @""), ',');
+                DrawingSettings.LegendColors = ValueExtensions.SplitToStrings(ck.ReadString(@"Copyright", Config.StringTable.Get(684), @""), ',');
+                DrawingSettings.LegendLinetypes = ValueExtensions.SplitToStrings(ck.ReadString(@"Copyright", Config.StringTable.Get(680), @""), ',');
             }
         }
 

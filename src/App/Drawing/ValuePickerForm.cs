@@ -20,38 +20,38 @@ namespace App.Drawing
         public ValuePickerForm()
         {
             InitializeComponent();
-            textBox1.Text = DrawingSettings.GroupLabel;
+            textBox1.Text = DrawingSettings.PickedValue;
             textBox1.SelectAll();
             textBox1.Focus();
         }
 
         private void button1_Click(object sender, EventArgs e)
         {
-            DrawingSettings.GroupLabel = textBox1.Text;
+            DrawingSettings.PickedValue = textBox1.Text;
             Close();
         }
 
         private void LABELZ1_Click(object sender, EventArgs e)
         {
-            DrawingSettings.GroupLabel = Config.StringTable.Get(1680);
+            DrawingSettings.PickedValue = Config.StringTable.Get(1680);
             Close();
         }
 
         private void LABELZ2_Click(object sender, EventArgs e)
         {
-            DrawingSettings.GroupLabel = Config.StringTable.Get(1684);
+            DrawingSettings.PickedValue = Config.StringTable.Get(1684);
             Close();
         }
 
         private void LABELZ3_Click(object sender, EventArgs e)
         {
-            DrawingSettings.GroupLabel = Config.StringTable.Get(372);
+            DrawingSettings.PickedValue = Config.StringTable.Get(372);
             Close();
         }
 
         private void LABELZ4_Click(object sender, EventArgs e)
         {
-            DrawingSettings.GroupLabel = Config.StringTable.Get(1688);
+            DrawingSettings.PickedValue = Config.StringTable.Get(1688);
             Close();
         }
 
@@ -60,7 +60,7 @@ namespace App.Drawing
             if(e.KeyCode == Keys.Escape) Close();
             if (e.KeyCode == Keys.Enter)
             {
-                DrawingSettings.GroupLabel = textBox1.Text;
+                DrawingSettings.PickedValue = textBox1.Text;
                 Close();
             }
         }
