@@ -155,10 +155,10 @@ namespace App.Drawing
                     if (diagonalLength > 50)
                     {
                         //把每条边都进行等分
-                        List<Point3d> topLine = (Point3dExtensions.GetPointsAlongLine(maxpoint, minpoint, DrawingSettings.MaxWidth * DrawingSettings.DrawingScale / 100, 90, 110));
-                        List<Point3d> rightLine = (Point3dExtensions.GetPointsAlongLine(minpoint, oppositePoint, DrawingSettings.MaxWidth * DrawingSettings.DrawingScale / 100, 90, 110));
-                        List<Point3d> bottomLine = (Point3dExtensions.GetPointsAlongLine(oppositePoint, sidePoint, DrawingSettings.MaxWidth * DrawingSettings.DrawingScale / 100, 90, 110));
-                        List<Point3d> leftLine = (Point3dExtensions.GetPointsAlongLine(sidePoint, maxpoint, DrawingSettings.MaxWidth * DrawingSettings.DrawingScale / 100, 90, 110));
+                        List<Point3d> topLine = (Point3dExtensions.GetPointsAlongLine(maxpoint, minpoint, DrawingSettings.CloudArcLength * DrawingSettings.DrawingScale / 100, 90, 110));
+                        List<Point3d> rightLine = (Point3dExtensions.GetPointsAlongLine(minpoint, oppositePoint, DrawingSettings.CloudArcLength * DrawingSettings.DrawingScale / 100, 90, 110));
+                        List<Point3d> bottomLine = (Point3dExtensions.GetPointsAlongLine(oppositePoint, sidePoint, DrawingSettings.CloudArcLength * DrawingSettings.DrawingScale / 100, 90, 110));
+                        List<Point3d> leftLine = (Point3dExtensions.GetPointsAlongLine(sidePoint, maxpoint, DrawingSettings.CloudArcLength * DrawingSettings.DrawingScale / 100, 90, 110));
                         vertices.Clear();
                         for (int j = 0; j < topLine.Count - 1; j++)
                         {
@@ -181,11 +181,11 @@ namespace App.Drawing
                         {
                             if (j % 2 == 0)
                             {
-                                poly.AddVertexAt(0, CadExtensions.ToPoint2d(vertices[j]), bulgeSign * 0.6, DrawingSettings.ColumnIndex * DrawingSettings.DrawingScale / 100, DrawingSettings.AngleDegrees * DrawingSettings.DrawingScale / 100);
+                                poly.AddVertexAt(0, CadExtensions.ToPoint2d(vertices[j]), bulgeSign * 0.6, DrawingSettings.CloudNarrowWidth * DrawingSettings.DrawingScale / 100, DrawingSettings.CloudWideWidth * DrawingSettings.DrawingScale / 100);
                             }
                             else
                             {
-                                poly.AddVertexAt(0, CadExtensions.ToPoint2d(vertices[j]), bulgeSign * 0.6, DrawingSettings.AngleDegrees * DrawingSettings.DrawingScale / 100, DrawingSettings.ColumnIndex * DrawingSettings.DrawingScale / 100);
+                                poly.AddVertexAt(0, CadExtensions.ToPoint2d(vertices[j]), bulgeSign * 0.6, DrawingSettings.CloudWideWidth * DrawingSettings.DrawingScale / 100, DrawingSettings.CloudNarrowWidth * DrawingSettings.DrawingScale / 100);
                             }
                         }
                         poly.Closed = true;

@@ -407,11 +407,11 @@ namespace App.Drawing
 
         public static int RowIndex;
 
-        public static int ColumnIndex;
+        public static int CloudNarrowWidth;
 
-        public static int AngleDegrees;
+        public static int CloudWideWidth;
 
-        public static int MaxWidth;
+        public static int CloudArcLength;
 
         public static string DefaultFolder;
 
@@ -602,9 +602,9 @@ namespace App.Drawing
                 LegendColors = new List<string>();
                 LegendLinetypes = new List<string>();
                 RowIndex = 0;
-                ColumnIndex = 0;
-                AngleDegrees = 45;
-                MaxWidth = 400;
+                CloudNarrowWidth = 0;
+                CloudWideWidth = 45;
+                CloudArcLength = 400;
                 DefaultFolder = Config.StringTable.Get(96);
             }
         }

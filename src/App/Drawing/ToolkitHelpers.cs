@@ -231,9 +231,9 @@ namespace App.Drawing
                 ck.WriteString(@"RibbonPanel", Config.StringTable.Get(672), ValueExtensions.JoinTrimmed(DrawingSettings.SecondaryLanguageCommands, ','));
                 ck.WriteString(@"Copyright", Config.StringTable.Get(680), ValueExtensions.JoinTrimmed(DrawingSettings.LegendLinetypes, ','));
                 ck.WriteString(@"Copyright", Config.StringTable.Get(684), ValueExtensions.JoinTrimmed(DrawingSettings.LegendColors, ','));
-                ck.WriteInt(@"Secured", Config.StringTable.Get(692), DrawingSettings.AngleDegrees);
-                ck.WriteInt(@"Secured", Config.StringTable.Get(696), DrawingSettings.ColumnIndex);
-                ck.WriteInt(@"Secured", Config.StringTable.Get(700), DrawingSettings.MaxWidth);
+                ck.WriteInt(@"Secured", Config.StringTable.Get(692), DrawingSettings.CloudWideWidth);
+                ck.WriteInt(@"Secured", Config.StringTable.Get(696), DrawingSettings.CloudNarrowWidth);
+                ck.WriteInt(@"Secured", Config.StringTable.Get(700), DrawingSettings.CloudArcLength);
             }
         }
 
@@ -256,9 +256,9 @@ namespace App.Drawing
                 DrawingSettings.DoubleClickEdit = ck.ReadInt(@"RibbonPanel", Config.StringTable.Get(668), 1);
                 DrawingSettings.SecondaryLanguageCommands = SplitTrimmed(ck.ReadString(@"RibbonPanel", Config.StringTable.Get(672), @""), ',');
 
-                DrawingSettings.AngleDegrees = ValueExtensions.ParseIntOrZero(ck.ReadString(@"Secured", Config.StringTable.Get(692), Config.StringTable.Get(712)));
-                DrawingSettings.ColumnIndex = ValueExtensions.ParseIntOrZero(ck.ReadString(@"Secured", Config.StringTable.Get(696), Config.StringTable.Get(716)));
-                DrawingSettings.MaxWidth = ValueExtensions.ParseIntOrZero(ck.ReadString(@"Secured", Config.StringTable.Get(700), Config.StringTable.Get(720)));
+                DrawingSettings.CloudWideWidth = ValueExtensions.ParseIntOrZero(ck.ReadString(@"Secured", Config.StringTable.Get(692), Config.StringTable.Get(712)));
+                DrawingSettings.CloudNarrowWidth = ValueExtensions.ParseIntOrZero(ck.ReadString(@"Secured", Config.StringTable.Get(696), Config.StringTable.Get(716)));
+                DrawingSettings.CloudArcLength = ValueExtensions.ParseIntOrZero(ck.ReadString(@"Secured", Config.StringTable.Get(700), Config.StringTable.Get(720)));
 
                 DrawingSettings.LegendColors = ValueExtensions.SplitToStrings(ck.ReadString(@"Copyright", Config.StringTable.Get(684), @""), ',');
                 DrawingSettings.LegendLinetypes = ValueExtensions.SplitToStrings(ck.ReadString(@"Copyright", Config.StringTable.Get(680), @""), ',');
