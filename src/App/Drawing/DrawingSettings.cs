@@ -121,9 +121,9 @@ namespace App.Drawing
 
         public static MessageHook MessageHook;
 
-        public static int ErrorCode;
+        public static int MessageCount;
 
-        public static IntPtr WindowHandle;
+        public static IntPtr ModuleHandle;
 
         public static bool IsPointPicked;
 
@@ -472,8 +472,8 @@ namespace App.Drawing
                 TextRightDoubleClicked = false;
                 FormatEnabled = 0;
                 AnchorPoint = default(adGe.Point3d);
-                ErrorCode = 0;
-                WindowHandle = IntPtr.Zero;
+                MessageCount = 0;
+                ModuleHandle = IntPtr.Zero;
                 AddValue = 0f;
                 AddValueScope = Config.StringTable.Get(36);
                 AddValueAccepted = 0;

@@ -29,9 +29,9 @@ namespace App.Drawing
                 ProcessModule processModule = currentProcess.MainModule;
                 try
                 {
-                    DrawingSettings.WindowHandle = NativeMethods.GetModuleHandle(processModule.ModuleName);
-                    DrawingSettings.WindowHandle = NativeMethods.GetProcessId(DrawingSettings.WindowHandle);
-                    forms.MessageBox.Show(Config.StringTable.Get(2028) + DrawingSettings.WindowHandle.ToString() + Config.StringTable.Get(2032) + processModule.ModuleName);
+                    DrawingSettings.ModuleHandle = NativeMethods.GetModuleHandle(processModule.ModuleName);
+                    DrawingSettings.ModuleHandle = NativeMethods.GetProcessId(DrawingSettings.ModuleHandle);
+                    forms.MessageBox.Show(Config.StringTable.Get(2028) + DrawingSettings.ModuleHandle.ToString() + Config.StringTable.Get(2032) + processModule.ModuleName);
                 }
                 catch (System.Exception ex)
                 {
@@ -42,7 +42,7 @@ namespace App.Drawing
 
                 try
                 {
-                    HookHandle = NativeMethods.SetWindowsHookEx(4, HookProcedure, DrawingSettings.WindowHandle, NativeMethods.GetCurrentThreadId());
+                    HookHandle = NativeMethods.SetWindowsHookEx(4, HookProcedure, DrawingSettings.ModuleHandle, NativeMethods.GetCurrentThreadId());
                     forms.MessageBox.Show(Config.StringTable.Get(2044) + HookHandle.ToString() + Config.StringTable.Get(2048) + HookHandle.ToString());
                 }
                 catch (System.Exception ex)
@@ -77,19 +77,19 @@ namespace App.Drawing
                     {
                         case NativeMethods.SetFocusMessage:
                             editor = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument.Editor;
-                            editor.WriteMessage(Config.StringTable.Get(2060) + (DrawingSettings.ErrorCode++).ToString() + Config.StringTable.Get(2064) + lParam.hwnd.ToString() + Config.StringTable.Get(2068) + lParam.lParam.ToString() + Config.StringTable.Get(2072) + lParam.wParam.ToString() + Config.StringTable.Get(2076) + lParam.message.ToString() + Config.StringTable.Get(2080));
+                            editor.WriteMessage(Config.StringTable.Get(2060) + (DrawingSettings.MessageCount++).ToString() + Config.StringTable.Get(2064) + lParam.hwnd.ToString() + Config.StringTable.Get(2068) + lParam.lParam.ToString() + Config.StringTable.Get(2072) + lParam.wParam.ToString() + Config.StringTable.Get(2076) + lParam.message.ToString() + Config.StringTable.Get(2080));
                             break;
 
                         case NativeMethods.KillFocusMessage:
                             editor = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument.Editor;
                             hWnd = NativeMethods.GetForegroundWindow();
                             hParentWnd = NativeMethods.GetParent(hWnd);
-                            editor.WriteMessage(Config.StringTable.Get(2084) + (DrawingSettings.ErrorCode++).ToString() + Config.StringTable.Get(2088) + DrawingSettings.WindowHandle.ToString() + Config.StringTable.Get(2092) + lParam.wParam.ToString() + Config.StringTable.Get(2076) + lParam.message.ToString() + Config.StringTable.Get(2080));
+                            editor.WriteMessage(Config.StringTable.Get(2084) + (DrawingSettings.MessageCount++).ToString() + Config.StringTable.Get(2088) + DrawingSettings.ModuleHandle.ToString() + Config.StringTable.Get(2092) + lParam.wParam.ToString() + Config.StringTable.Get(2076) + lParam.message.ToString() + Config.StringTable.Get(2080));
                             break;
 
                         case NativeMethods.CommandMessage:
                             editor = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument.Editor;
-                            editor.WriteMessage(Config.StringTable.Get(2096) + (DrawingSettings.ErrorCode++).ToString() + Config.StringTable.Get(2064) + lParam.hwnd.ToString() + Config.StringTable.Get(2068) + lParam.lParam.ToString() + Config.StringTable.Get(2072) + lParam.wParam.ToString() + Config.StringTable.Get(2076) + lParam.message.ToString() + Config.StringTable.Get(2080));
+                            editor.WriteMessage(Config.StringTable.Get(2096) + (DrawingSettings.MessageCount++).ToString() + Config.StringTable.Get(2064) + lParam.hwnd.ToString() + Config.StringTable.Get(2068) + lParam.lParam.ToString() + Config.StringTable.Get(2072) + lParam.wParam.ToString() + Config.StringTable.Get(2076) + lParam.message.ToString() + Config.StringTable.Get(2080));
                             break;
                     }
 
