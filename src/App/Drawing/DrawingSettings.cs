@@ -15,7 +15,7 @@ namespace App.Drawing
 
         public static string ProductCode;
 
-        public static string DefaultPrefix;
+        public static string DonglePath;
 
         public static double ScaleFactor;
 
@@ -422,7 +422,7 @@ namespace App.Drawing
                 LicenseManager.Validate(Type.GetTypeFromHandle(Runtime2.TypeHandles.Resolve(33554434)));
                 BuildId = 55659175;
                 ProductCode = Config.StringTable.Get(0);
-                DefaultPrefix = "";
+                DonglePath = "";
                 ScaleFactor = 1.0;
                 LicenseStartStamp = 20210224;
                 LicenseEndStamp = 20210824;

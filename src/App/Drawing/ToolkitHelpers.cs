@@ -34,14 +34,14 @@ namespace App.Drawing
 
             HidDevice pr = new HidDevice();
 
-            int serialact = pr.FindMatchingDevice(0, DrawingSettings.ProductCode, ref DrawingSettings.DefaultPrefix);
+            int serialact = pr.FindMatchingDevice(0, DrawingSettings.ProductCode, ref DrawingSettings.DonglePath);
             if (serialact == 0)
             {
                 DrawingSettings.CheckStatus = LicenseStatus.Reject;
                 int fy = 2020;
                 byte fm = 01;
                 byte fd = 01;
-                pr.ReadDeviceInfo(ref fy, ref fm, ref fd, DrawingSettings.DefaultPrefix);
+                pr.ReadDeviceInfo(ref fy, ref fm, ref fd, DrawingSettings.DonglePath);
                 string fdate = fy.ToString() + @"/" + fm.ToString("00") + @"/" + fd.ToString("00");
                 double dfdate = ValueExtensions.ParseIntOrZero(fdate);
 
@@ -77,7 +77,7 @@ namespace App.Drawing
 
             HidDevice pr = new HidDevice();
 
-            int serialact = pr.FindMatchingDevice(0, DrawingSettings.ProductCode, ref DrawingSettings.DefaultPrefix);
+            int serialact = pr.FindMatchingDevice(0, DrawingSettings.ProductCode, ref DrawingSettings.DonglePath);
             if (serialact == 0)
             {
                 DrawingSettings.CommandsLocked = 0;
@@ -124,7 +124,7 @@ namespace App.Drawing
 
             HidDevice pr = new HidDevice();
 
-            int serialact = pr.FindMatchingDevice(0, DrawingSettings.ProductCode, ref DrawingSettings.DefaultPrefix);
+            int serialact = pr.FindMatchingDevice(0, DrawingSettings.ProductCode, ref DrawingSettings.DonglePath);
             if (serialact == 0)
             {
                 DrawingSettings.TrialEnded = 0;
