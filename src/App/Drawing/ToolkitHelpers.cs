@@ -32,16 +32,16 @@ namespace App.Drawing
             int h3 = 0;
             bool f = false;
 
-            HidDevice pr = new HidDevice();
+            HidDevice dongle = new HidDevice();
 
-            int serialact = pr.FindMatchingDevice(0, DrawingSettings.ProductCode, ref DrawingSettings.DonglePath);
+            int serialact = dongle.FindMatchingDevice(0, DrawingSettings.ProductCode, ref DrawingSettings.DonglePath);
             if (serialact == 0)
             {
                 DrawingSettings.CheckStatus = LicenseStatus.Reject;
                 int fy = 2020;
                 byte fm = 01;
                 byte fd = 01;
-                pr.ReadDeviceInfo(ref fy, ref fm, ref fd, DrawingSettings.DonglePath);
+                dongle.ReadDeviceInfo(ref fy, ref fm, ref fd, DrawingSettings.DonglePath);
                 string fdate = fy.ToString() + @"/" + fm.ToString("00") + @"/" + fd.ToString("00");
                 double dfdate = ValueExtensions.ParseIntOrZero(fdate);
 
@@ -75,9 +75,9 @@ namespace App.Drawing
             int h2 = 0;
             int h3 = 0;
 
-            HidDevice pr = new HidDevice();
+            HidDevice dongle = new HidDevice();
 
-            int serialact = pr.FindMatchingDevice(0, DrawingSettings.ProductCode, ref DrawingSettings.DonglePath);
+            int serialact = dongle.FindMatchingDevice(0, DrawingSettings.ProductCode, ref DrawingSettings.DonglePath);
             if (serialact == 0)
             {
                 DrawingSettings.CommandsLocked = 0;
@@ -122,9 +122,9 @@ namespace App.Drawing
             int h3 = ValueExtensions.ParseIntOrZero(GetNetworkDate());
             int ihour = ValueExtensions.ParseIntOrZero(GetNetworkTime());
 
-            HidDevice pr = new HidDevice();
+            HidDevice dongle = new HidDevice();
 
-            int serialact = pr.FindMatchingDevice(0, DrawingSettings.ProductCode, ref DrawingSettings.DonglePath);
+            int serialact = dongle.FindMatchingDevice(0, DrawingSettings.ProductCode, ref DrawingSettings.DonglePath);
             if (serialact == 0)
             {
                 DrawingSettings.TrialEnded = 0;
@@ -214,26 +214,26 @@ namespace App.Drawing
         {
             if (File.Exists(DrawingSettings.SettingsFolder + @"/" + DrawingSettings.ConfigFileName))
             {
-                IniFile ck = new IniFile(DrawingSettings.SettingsFolder + @"/" + DrawingSettings.ConfigFileName);
-                ck.WriteInt(@"RibbonTab", Config.StringTable.Get(620), DrawingSettings.OffsetX);
-                ck.WriteInt(@"RibbonTab", Config.StringTable.Get(624), DrawingSettings.OffsetY);
-                ck.WriteInt(@"RibbonTab", Config.StringTable.Get(628), DrawingSettings.OffsetZ);
-                ck.WriteInt(@"RibbonTab", Config.StringTable.Get(632), DrawingSettings.BaseTextHeight);
-                ck.WriteInt(@"RibbonTab", Config.StringTable.Get(704), (int)DrawingSettings.DrawingScale);
-                ck.WriteString(@"RibbonTab", Config.StringTable.Get(636), DrawingSettings.LineSpacing.ToString(Config.StringTable.Get(640)));
+                IniFile ini = new IniFile(DrawingSettings.SettingsFolder + @"/" + DrawingSettings.ConfigFileName);
+                ini.WriteInt(@"RibbonTab", Config.StringTable.Get(620), DrawingSettings.OffsetX);
+                ini.WriteInt(@"RibbonTab", Config.StringTable.Get(624), DrawingSettings.OffsetY);
+                ini.WriteInt(@"RibbonTab", Config.StringTable.Get(628), DrawingSettings.OffsetZ);
+                ini.WriteInt(@"RibbonTab", Config.StringTable.Get(632), DrawingSettings.BaseTextHeight);
+                ini.WriteInt(@"RibbonTab", Config.StringTable.Get(704), (int)DrawingSettings.DrawingScale);
+                ini.WriteString(@"RibbonTab", Config.StringTable.Get(636), DrawingSettings.LineSpacing.ToString(Config.StringTable.Get(640)));
 
-                ck.WriteInt(@"RibbonPanel", Config.StringTable.Get(648), DrawingSettings.DoubleClickMode);
-                ck.WriteInt(@"RibbonPanel", Config.StringTable.Get(652), DrawingSettings.PrimaryLanguageIndex);
-                ck.WriteInt(@"RibbonPanel", Config.StringTable.Get(656), DrawingSettings.SecondaryLanguageIndex);
-                ck.WriteInt(@"RibbonPanel", Config.StringTable.Get(660), DrawingSettings.EnterSwitchesBack);
-                ck.WriteInt(@"RibbonPanel", Config.StringTable.Get(664), DrawingSettings.EscSwitchesBack);
-                ck.WriteInt(@"RibbonPanel", Config.StringTable.Get(668), DrawingSettings.DoubleClickEdit);
-                ck.WriteString(@"RibbonPanel", Config.StringTable.Get(672), ValueExtensions.JoinTrimmed(DrawingSettings.SecondaryLanguageCommands, ','));
-                ck.WriteString(@"Copyright", Config.StringTable.Get(680), ValueExtensions.JoinTrimmed(DrawingSettings.LegendLinetypes, ','));
-                ck.WriteString(@"Copyright", Config.StringTable.Get(684), ValueExtensions.JoinTrimmed(DrawingSettings.LegendColors, ','));
-                ck.WriteInt(@"Secured", Config.StringTable.Get(692), DrawingSettings.CloudWideWidth);
-                ck.WriteInt(@"Secured", Config.StringTable.Get(696), DrawingSettings.CloudNarrowWidth);
-                ck.WriteInt(@"Secured", Config.StringTable.Get(700), DrawingSettings.CloudArcLength);
+                ini.WriteInt(@"RibbonPanel", Config.StringTable.Get(648), DrawingSettings.DoubleClickMode);
+                ini.WriteInt(@"RibbonPanel", Config.StringTable.Get(652), DrawingSettings.PrimaryLanguageIndex);
+                ini.WriteInt(@"RibbonPanel", Config.StringTable.Get(656), DrawingSettings.SecondaryLanguageIndex);
+                ini.WriteInt(@"RibbonPanel", Config.StringTable.Get(660), DrawingSettings.EnterSwitchesBack);
+                ini.WriteInt(@"RibbonPanel", Config.StringTable.Get(664), DrawingSettings.EscSwitchesBack);
+                ini.WriteInt(@"RibbonPanel", Config.StringTable.Get(668), DrawingSettings.DoubleClickEdit);
+                ini.WriteString(@"RibbonPanel", Config.StringTable.Get(672), ValueExtensions.JoinTrimmed(DrawingSettings.SecondaryLanguageCommands, ','));
+                ini.WriteString(@"Copyright", Config.StringTable.Get(680), ValueExtensions.JoinTrimmed(DrawingSettings.LegendLinetypes, ','));
+                ini.WriteString(@"Copyright", Config.StringTable.Get(684), ValueExtensions.JoinTrimmed(DrawingSettings.LegendColors, ','));
+                ini.WriteInt(@"Secured", Config.StringTable.Get(692), DrawingSettings.CloudWideWidth);
+                ini.WriteInt(@"Secured", Config.StringTable.Get(696), DrawingSettings.CloudNarrowWidth);
+                ini.WriteInt(@"Secured", Config.StringTable.Get(700), DrawingSettings.CloudArcLength);
             }
         }
 
@@ -242,26 +242,26 @@ namespace App.Drawing
             InitDefaultLists();
             if (File.Exists(DrawingSettings.SettingsFolder + @"/" + DrawingSettings.ConfigFileName))
             {
-                IniFile ck = new IniFile(DrawingSettings.SettingsFolder + @"/" + DrawingSettings.ConfigFileName);
-                DrawingSettings.BaseTextHeight = ck.ReadInt(@"RibbonTab", Config.StringTable.Get(632), 300);
-                DrawingSettings.DrawingScale = ck.ReadInt(@"RibbonTab", Config.StringTable.Get(704), 100);
-                DrawingSettings.LineSpacing = ValueExtensions.ParseDoubleOrZero(ck.ReadString(@"RibbonTab", Config.StringTable.Get(636), Config.StringTable.Get(708)));
-                DrawingSettings.OffsetX = ck.ReadInt(@"RibbonTab", Config.StringTable.Get(620), 0);
+                IniFile ini = new IniFile(DrawingSettings.SettingsFolder + @"/" + DrawingSettings.ConfigFileName);
+                DrawingSettings.BaseTextHeight = ini.ReadInt(@"RibbonTab", Config.StringTable.Get(632), 300);
+                DrawingSettings.DrawingScale = ini.ReadInt(@"RibbonTab", Config.StringTable.Get(704), 100);
+                DrawingSettings.LineSpacing = ValueExtensions.ParseDoubleOrZero(ini.ReadString(@"RibbonTab", Config.StringTable.Get(636), Config.StringTable.Get(708)));
+                DrawingSettings.OffsetX = ini.ReadInt(@"RibbonTab", Config.StringTable.Get(620), 0);
 
-                DrawingSettings.DoubleClickMode = ck.ReadInt(@"RibbonPanel", Config.StringTable.Get(648), 0);
-                DrawingSettings.PrimaryLanguageIndex = ck.ReadInt(@"RibbonPanel", Config.StringTable.Get(652), 0);
-                DrawingSettings.SecondaryLanguageIndex = ck.ReadInt(@"RibbonPanel", Config.StringTable.Get(656), 0);
-                DrawingSettings.EnterSwitchesBack = ck.ReadInt(@"RibbonPanel", Config.StringTable.Get(660), 0);
-                DrawingSettings.EscSwitchesBack = ck.ReadInt(@"RibbonPanel", Config.StringTable.Get(664), 0);
-                DrawingSettings.DoubleClickEdit = ck.ReadInt(@"RibbonPanel", Config.StringTable.Get(668), 1);
-                DrawingSettings.SecondaryLanguageCommands = SplitTrimmed(ck.ReadString(@"RibbonPanel", Config.StringTable.Get(672), @""), ',');
+                DrawingSettings.DoubleClickMode = ini.ReadInt(@"RibbonPanel", Config.StringTable.Get(648), 0);
+                DrawingSettings.PrimaryLanguageIndex = ini.ReadInt(@"RibbonPanel", Config.StringTable.Get(652), 0);
+                DrawingSettings.SecondaryLanguageIndex = ini.ReadInt(@"RibbonPanel", Config.StringTable.Get(656), 0);
+                DrawingSettings.EnterSwitchesBack = ini.ReadInt(@"RibbonPanel", Config.StringTable.Get(660), 0);
+                DrawingSettings.EscSwitchesBack = ini.ReadInt(@"RibbonPanel", Config.StringTable.Get(664), 0);
+                DrawingSettings.DoubleClickEdit = ini.ReadInt(@"RibbonPanel", Config.StringTable.Get(668), 1);
+                DrawingSettings.SecondaryLanguageCommands = SplitTrimmed(ini.ReadString(@"RibbonPanel", Config.StringTable.Get(672), @""), ',');
 
-                DrawingSettings.CloudWideWidth = ValueExtensions.ParseIntOrZero(ck.ReadString(@"Secured", Config.StringTable.Get(692), Config.StringTable.Get(712)));
-                DrawingSettings.CloudNarrowWidth = ValueExtensions.ParseIntOrZero(ck.ReadString(@"Secured", Config.StringTable.Get(696), Config.StringTable.Get(716)));
-                DrawingSettings.CloudArcLength = ValueExtensions.ParseIntOrZero(ck.ReadString(@"Secured", Config.StringTable.Get(700), Config.StringTable.Get(720)));
+                DrawingSettings.CloudWideWidth = ValueExtensions.ParseIntOrZero(ini.ReadString(@"Secured", Config.StringTable.Get(692), Config.StringTable.Get(712)));
+                DrawingSettings.CloudNarrowWidth = ValueExtensions.ParseIntOrZero(ini.ReadString(@"Secured", Config.StringTable.Get(696), Config.StringTable.Get(716)));
+                DrawingSettings.CloudArcLength = ValueExtensions.ParseIntOrZero(ini.ReadString(@"Secured", Config.StringTable.Get(700), Config.StringTable.Get(720)));
 
-                DrawingSettings.LegendColors = ValueExtensions.SplitToStrings(ck.ReadString(@"Copyright", Config.StringTable.Get(684), @""), ',');
-                DrawingSettings.LegendLinetypes = ValueExtensions.SplitToStrings(ck.ReadString(@"Copyright", Config.StringTable.Get(680), @""), ',');
+                DrawingSettings.LegendColors = ValueExtensions.SplitToStrings(ini.ReadString(@"Copyright", Config.StringTable.Get(684), @""), ',');
+                DrawingSettings.LegendLinetypes = ValueExtensions.SplitToStrings(ini.ReadString(@"Copyright", Config.StringTable.Get(680), @""), ',');
             }
         }
 
