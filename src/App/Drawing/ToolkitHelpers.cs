@@ -1065,25 +1065,25 @@ namespace App.Drawing
             if (File.Exists(sFileName))
             {
                 d.ReadDwgFile(sFileName, FileShare.ReadWrite, true, null);
-                using (Transaction acTrans_FreezeLayers = d.TransactionManager.StartTransaction())
+                using (Transaction acTrans = d.TransactionManager.StartTransaction())
                 {
                     // Open the Block table for write access
-                    BlockTable acBlkTbl_FreezeLayers = acTrans_FreezeLayers.GetObject(d.BlockTableId, OpenMode.ForWrite) as BlockTable;
+                    BlockTable acBlkTbl = acTrans.GetObject(d.BlockTableId, OpenMode.ForWrite) as BlockTable;
 
                     // Loop through each record in the symbol table
-                    foreach (ObjectId acObjId_FreezeLayers in acBlkTbl_FreezeLayers)
+                    foreach (ObjectId acObjId in acBlkTbl)
                     {
-                        BlockTableRecord acBlkTblRec_FreezeLayers = acTrans_FreezeLayers.GetObject(acObjId_FreezeLayers, OpenMode.ForWrite) as BlockTableRecord;
-                        foreach (ObjectId aci in acBlkTblRec_FreezeLayers)
+                        BlockTableRecord acBlkTblRec = acTrans.GetObject(acObjId, OpenMode.ForWrite) as BlockTableRecord;
+                        foreach (ObjectId aci in acBlkTblRec)
                         {
-                            Entity acEnt = acTrans_FreezeLayers.GetObject(aci, OpenMode.ForWrite) as Entity;
+                            Entity acEnt = acTrans.GetObject(aci, OpenMode.ForWrite) as Entity;
                             if (acEnt.Layer.Contains(Config.StringTable.Get(1648)))
                             {
                                 CadExtensions.TryEraseOnLayer(acEnt, acEnt.Layer);
                             }
                         }
                     }
-                    acTrans_FreezeLayers.Commit();
+                    acTrans.Commit();
                 }
 
             }
