@@ -141,12 +141,12 @@ namespace App.Drawing
             #region 过程
             Document doc = Application.DocumentManager.MdiActiveDocument;  //AutoCAD中的图形文件文档
             Database db = doc.Database;
-            EntityHelpers.EnsureTextStyle(db, DrawingSettings.KeyFive, ColorIndex.ByBlock, ColorIndex.Red, 0.7);
-            EntityHelpers.EnsureTextStyle(db, DrawingSettings.KeySix, ColorIndex.ByBlock, ColorIndex.Red, 0.7);
-            EntityHelpers.EnsureTextStyle(db, DrawingSettings.KeySeven, ColorIndex.ByBlock, ColorIndex.Red, 0.7);
-            EntityHelpers.EnsureTextStyle(db, DrawingSettings.KeyEight, ColorIndex.White, ColorIndex.Red, 0.7);
-            EntityHelpers.EnsureTextStyle(db, DrawingSettings.KeyNine, Config.StringTable.Get(3132), 1.0);
-            EntityHelpers.EnsureTextStyle(db, DrawingSettings.KeyTen, Config.StringTable.Get(3136), 0.7);
+            EntityHelpers.EnsureTextStyle(db, DrawingSettings.TextStyleHZ, ColorIndex.ByBlock, ColorIndex.Red, 0.7);
+            EntityHelpers.EnsureTextStyle(db, DrawingSettings.TextStyleFS, ColorIndex.ByBlock, ColorIndex.Red, 0.7);
+            EntityHelpers.EnsureTextStyle(db, DrawingSettings.TextStyleSZ, ColorIndex.ByBlock, ColorIndex.Red, 0.7);
+            EntityHelpers.EnsureTextStyle(db, DrawingSettings.TextStyleZM, ColorIndex.White, ColorIndex.Red, 0.7);
+            EntityHelpers.EnsureTextStyle(db, DrawingSettings.TextStyleST, Config.StringTable.Get(3132), 1.0);
+            EntityHelpers.EnsureTextStyle(db, DrawingSettings.TextStyleHT, Config.StringTable.Get(3136), 0.7);
             #endregion
         }
 

@@ -221,17 +221,17 @@ namespace App.Drawing
 
         public static string DimStyle150;
 
-        public static string KeyFive;
+        public static string TextStyleHZ;
 
-        public static string KeySix;
+        public static string TextStyleFS;
 
-        public static string KeySeven;
+        public static string TextStyleSZ;
 
-        public static string KeyEight;
+        public static string TextStyleZM;
 
-        public static string KeyNine;
+        public static string TextStyleST;
 
-        public static string KeyTen;
+        public static string TextStyleHT;
 
         public static string KeyEleven;
 
@@ -509,12 +509,12 @@ namespace App.Drawing
                 DimStyle50 = Config.StringTable.Get(48);
                 DimStyle100 = Config.StringTable.Get(52);
                 DimStyle150 = Config.StringTable.Get(56);
-                KeyFive = Config.StringTable.Get(60);
-                KeySix = Config.StringTable.Get(64);
-                KeySeven = Config.StringTable.Get(68);
-                KeyEight = Config.StringTable.Get(72);
-                KeyNine = Config.StringTable.Get(76);
-                KeyTen = Config.StringTable.Get(80);
+                TextStyleHZ = Config.StringTable.Get(60);
+                TextStyleFS = Config.StringTable.Get(64);
+                TextStyleSZ = Config.StringTable.Get(68);
+                TextStyleZM = Config.StringTable.Get(72);
+                TextStyleST = Config.StringTable.Get(76);
+                TextStyleHT = Config.StringTable.Get(80);
                 KeyEleven = Config.StringTable.Get(84);
                 KeyTwelve = Config.StringTable.Get(88);
                 KeyThirteen = Config.StringTable.Get(92);
