@@ -195,13 +195,13 @@ namespace App.Drawing
 
             string rootName = GetAutoCadRegistryPath();
 
-            RegistryKey rkk = Registry.CurrentUser;
+            RegistryKey currentUser = Registry.CurrentUser;
             string reg = rootName + Config.StringTable.Get(604);
             try
             {
-                RegistryKey skk = rkk.OpenSubKey(reg, true);
-                rkk.DeleteSubKey(reg, true);
-                skk.Close();
+                RegistryKey appKey = currentUser.OpenSubKey(reg, true);
+                currentUser.DeleteSubKey(reg, true);
+                appKey.Close();
 
                 ed.WriteMessage(Config.StringTable.Get(608));
             }
