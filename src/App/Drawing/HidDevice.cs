@@ -20,7 +20,7 @@ namespace App.Drawing
         private const short InvalidHandleValue = -1;
         private const short ErrorNoMoreItems = 0x103;
         private const uint GenericRead = 2147483648;
-        private const int GenericWrite = 0x40000000;
+        private const uint GenericWrite = 0x40000000;
         private const uint FileShareRead = 1;
         private const uint FileShareWrite = 2;
         private const uint OpenExisting = 3;
@@ -369,15 +369,15 @@ namespace App.Drawing
             int memberIndex = 0;
             count = 0;
             HidD_GetHidGuid(ref hidGuid);
-            IntPtr deviceInfo = SetupDiGetClassDevs(ref hidGuid, 0, 0, 0x12);
-            if (deviceInfo == new IntPtr(-1))
+            IntPtr deviceInfo = SetupDiGetClassDevs(ref hidGuid, 0, 0, DigcfPresent | DigcfDeviceInterface);
+            if (deviceInfo == new IntPtr(InvalidHandleValue))
             {
                 return false;
             }
             interfaceData.Size = Marshal.SizeOf(interfaceData);
             while (SetupDiEnumDeviceInterfaces(deviceInfo, 0, ref hidGuid, memberIndex, ref interfaceData))
             {
-                if (GetLastError() == 0x103)
+                if (GetLastError() == ErrorNoMoreItems)
                 {
                     break;
                 }
@@ -396,8 +396,8 @@ namespace App.Drawing
                     return false;
                 }
                 path = BytesToString(detail.Name);
-                IntPtr handle = CreateFile(path, 0xc0000000, 3, 0, 3, 0, 0);
-                if (handle != new IntPtr(-1))
+                IntPtr handle = CreateFile(path, GenericRead | GenericWrite, FileShareRead | FileShareWrite, 0, OpenExisting, 0, 0);
+                if (handle != new IntPtr(InvalidHandleValue))
                 {
                     if (HidD_GetAttributes(handle, ref attributes))
                     {
@@ -483,7 +483,7 @@ namespace App.Drawing
             int count = 0;
             if (!this.FindDevice(index, ref count, ref path))
             {
-                return -92;
+                return ErrorDeviceNotFound;
             }
             return 0;
         }
@@ -496,7 +496,7 @@ namespace App.Drawing
             {
                 if (!this.FindDevice(index, ref count, ref path))
                 {
-                    return -92;
+                    return ErrorDeviceNotFound;
                 }
                 int result = this.SetDeviceId(id, path);
                 if (result != 0)
@@ -509,7 +509,7 @@ namespace App.Drawing
                     return 0;
                 }
             }
-            return -92;
+            return ErrorDeviceNotFound;
         }
 
         private int OpenDevice(ref IntPtr handle, string path)
@@ -520,17 +520,17 @@ namespace App.Drawing
                 int count = 0;
                 if (!this.FindDevice(0, ref count, ref foundPath))
                 {
-                    return -92;
+                    return ErrorDeviceNotFound;
                 }
-                handle = CreateFile(foundPath, 0xc0000000, 3, 0, 3, 0x80, 0);
+                handle = CreateFile(foundPath, GenericRead | GenericWrite, FileShareRead | FileShareWrite, 0, OpenExisting, FileAttributeNormal, 0);
             }
             else
             {
-                handle = CreateFile(path, 0xc0000000, 3, 0, 3, 0x80, 0);
+                handle = CreateFile(path, GenericRead | GenericWrite, FileShareRead | FileShareWrite, 0, OpenExisting, FileAttributeNormal, 0);
             }
-            if (handle == new IntPtr(-1))
+            if (handle == new IntPtr(InvalidHandleValue))
             {
-                return -92;
+                return ErrorDeviceNotFound;
             }
             return 0;
         }
@@ -541,7 +541,7 @@ namespace App.Drawing
             IntPtr handle = IntPtr.Zero;
             if (this.OpenDevice(ref handle, path) != 0)
             {
-                return -92;
+                return ErrorDeviceNotFound;
             }
             if (!this.GetFeatureReport(handle, response, 5))
             {
@@ -562,7 +562,7 @@ namespace App.Drawing
             IntPtr handle = IntPtr.Zero;
             if (this.OpenDevice(ref handle, path) != 0)
             {
-                return -92;
+                return ErrorDeviceNotFound;
             }
             request[1] = 3;
             request[2] = b0;
@@ -584,7 +584,7 @@ namespace App.Drawing
             IntPtr handle = IntPtr.Zero;
             if (this.OpenDevice(ref handle, path) != 0)
             {
-                return -92;
+                return ErrorDeviceNotFound;
             }
             request[1] = 4;
             request[2] = b0;
@@ -607,7 +607,7 @@ namespace App.Drawing
             IntPtr handle = IntPtr.Zero;
             if (this.OpenDevice(ref handle, path) != 0)
             {
-                return -92;
+                return ErrorDeviceNotFound;
             }
             request[1] = 1;
             if (!this.SetFeatureReport(handle, request, 1))
@@ -633,7 +633,7 @@ namespace App.Drawing
             IntPtr handle = IntPtr.Zero;
             if (this.OpenDevice(ref handle, path) != 0)
             {
-                return -92;
+                return ErrorDeviceNotFound;
             }
             request[1] = 2;
             if (!this.SetFeatureReport(handle, request, 1))
@@ -660,7 +660,7 @@ namespace App.Drawing
         {
             byte[] request = new byte[0x200];
             byte[] response = new byte[0x200];
-            if ((address > 0x1ef) || (address < 0))
+            if ((address > MaxAddress) || (address < 0))
             {
                 return -81;
             }
@@ -668,7 +668,7 @@ namespace App.Drawing
             {
                 return -87;
             }
-            if ((length + address) > 0x1ef)
+            if ((length + address) > MaxAddress)
             {
                 return -88;
             }
@@ -677,7 +677,7 @@ namespace App.Drawing
             IntPtr handle = IntPtr.Zero;
             if (this.OpenDevice(ref handle, path) != 0)
             {
-                return -92;
+                return ErrorDeviceNotFound;
             }
             request[1] = 18;
             request[2] = (byte)high;
@@ -726,7 +726,7 @@ namespace App.Drawing
             IntPtr handle = IntPtr.Zero;
             if (this.OpenDevice(ref handle, path) != 0)
             {
-                return -92;
+                return ErrorDeviceNotFound;
             }
             request[1] = 0x13;
             request[2] = (byte)high;
@@ -765,7 +765,7 @@ namespace App.Drawing
             IntPtr handle = IntPtr.Zero;
             if (this.OpenDevice(ref handle, path) != 0)
             {
-                return -92;
+                return ErrorDeviceNotFound;
             }
             request[1] = 8;
             for (int i = 2; i <= 9; i++)
@@ -801,7 +801,7 @@ namespace App.Drawing
             IntPtr handle = IntPtr.Zero;
             if (this.OpenDevice(ref handle, path) != 0)
             {
-                return -92;
+                return ErrorDeviceNotFound;
             }
             request[1] = 9;
             request[2] = part;
@@ -863,7 +863,7 @@ namespace App.Drawing
         {
             int result;
             IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.Get(0x7c4));
-            WaitForSingleObject(semaphore, 0xffff);
+            WaitForSingleObject(semaphore, WaitTimeout);
             result = this.ReadShort(ref value, path);
             ReleaseSemaphore(semaphore, 1, 0);
             CloseHandle(semaphore);
@@ -874,7 +874,7 @@ namespace App.Drawing
         {
             int result;
             IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.Get(0x7c4));
-            WaitForSingleObject(semaphore, 0xffff);
+            WaitForSingleObject(semaphore, WaitTimeout);
             result = this.ReadIntPair(ref first, ref second, path);
             ReleaseSemaphore(semaphore, 1, 0);
             CloseHandle(semaphore);
@@ -885,7 +885,7 @@ namespace App.Drawing
         {
             int result;
             IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.Get(0x7c4));
-            WaitForSingleObject(semaphore, 0xffff);
+            WaitForSingleObject(semaphore, WaitTimeout);
             result = this.ReadDeviceId(ref id, path);
             ReleaseSemaphore(semaphore, 1, 0);
             CloseHandle(semaphore);
@@ -896,7 +896,7 @@ namespace App.Drawing
         {
             int result;
             IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.Get(0x7c4));
-            WaitForSingleObject(semaphore, 0xffff);
+            WaitForSingleObject(semaphore, WaitTimeout);
             result = this.SetDeviceId(id, path);
             ReleaseSemaphore(semaphore, 1, 0);
             CloseHandle(semaphore);
@@ -908,7 +908,7 @@ namespace App.Drawing
             int result = 0;
             byte[] password = new byte[8];
             int chunk = 0;
-            if ((address + length) - 1 > 0x1ef || address < 0)
+            if ((address + length) - 1 > MaxAddress || address < 0)
             {
                 return -81;
             }
@@ -924,7 +924,7 @@ namespace App.Drawing
             }
             this.ParsePassword(password1, password2, password);
             IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.Get(0x7c4));
-            WaitForSingleObject(semaphore, 0xffff);
+            WaitForSingleObject(semaphore, WaitTimeout);
             int misalignment = address % chunk;
             int head = chunk - misalignment;
             if (head > length)
@@ -990,7 +990,7 @@ namespace App.Drawing
             int result = 0;
             byte[] password = new byte[8];
             int chunk = 0;
-            if (((address + length) - 1) > 0x1ef || address < 0)
+            if (((address + length) - 1) > MaxAddress || address < 0)
             {
                 return -81;
             }
@@ -1005,7 +1005,7 @@ namespace App.Drawing
             }
             this.ParsePassword(password1, password2, password);
             IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.Get(0x7c4));
-            WaitForSingleObject(semaphore, 0xffff);
+            WaitForSingleObject(semaphore, WaitTimeout);
             int index;
             for (index = 0; index < (length / chunk); index++)
             {
@@ -1036,7 +1036,7 @@ namespace App.Drawing
         {
             int result;
             IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.Get(0x7c4));
-            WaitForSingleObject(semaphore, 0xffff);
+            WaitForSingleObject(semaphore, WaitTimeout);
             result = this.ScanDevices(start, id, expected, ref path);
             ReleaseSemaphore(semaphore, 1, 0);
             CloseHandle(semaphore);
@@ -1047,7 +1047,7 @@ namespace App.Drawing
         {
             int result;
             IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.Get(0x7c4));
-            WaitForSingleObject(semaphore, 0xffff);
+            WaitForSingleObject(semaphore, WaitTimeout);
             result = this.FindDevicePath(index, ref path);
             ReleaseSemaphore(semaphore, 1, 0);
             CloseHandle(semaphore);
@@ -1058,7 +1058,7 @@ namespace App.Drawing
         {
             int result;
             IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.Get(0x7c4));
-            WaitForSingleObject(semaphore, 0xffff);
+            WaitForSingleObject(semaphore, WaitTimeout);
             result = this.SetDeviceIdB(id, path);
             ReleaseSemaphore(semaphore, 1, 0);
             CloseHandle(semaphore);
@@ -1092,13 +1092,13 @@ namespace App.Drawing
         {
             int result;
             byte[] password = new byte[8];
-            if ((address > 0x1ef) || (address < 0))
+            if ((address > MaxAddress) || (address < 0))
             {
                 return -81;
             }
             this.ParsePassword(password1, password2, password);
             IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.Get(0x7c4));
-            WaitForSingleObject(semaphore, 0xffff);
+            WaitForSingleObject(semaphore, WaitTimeout);
             result = this.ReadByteCore(ref value, address, password, path);
             ReleaseSemaphore(semaphore, 1, 0);
             CloseHandle(semaphore);
@@ -1110,7 +1110,7 @@ namespace App.Drawing
             byte[] request = new byte[0x19];
             byte[] response = new byte[0x19];
             IntPtr handle = IntPtr.Zero;
-            if ((address > 0x1ef) || (address < 0))
+            if ((address > MaxAddress) || (address < 0))
             {
                 return -81;
             }
@@ -1122,7 +1122,7 @@ namespace App.Drawing
             }
             if (this.OpenDevice(ref handle, path) != 0)
             {
-                return -92;
+                return ErrorDeviceNotFound;
             }
             request[1] = 0x10;
             request[2] = bank;
@@ -1155,13 +1155,13 @@ namespace App.Drawing
         {
             int result;
             byte[] password = new byte[8];
-            if ((address > 0x1ef) || (address < 0))
+            if ((address > MaxAddress) || (address < 0))
             {
                 return -81;
             }
             this.ParsePassword(password1, password2, password);
             IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.Get(0x7c4));
-            WaitForSingleObject(semaphore, 0xffff);
+            WaitForSingleObject(semaphore, WaitTimeout);
             result = this.WriteByteCore(value, address, password, path);
             ReleaseSemaphore(semaphore, 1, 0);
             CloseHandle(semaphore);
@@ -1185,7 +1185,7 @@ namespace App.Drawing
             }
             if (this.OpenDevice(ref handle, path) != 0)
             {
-                return -92;
+                return ErrorDeviceNotFound;
             }
             request[1] = 0x11;
             request[2] = bank;
@@ -1222,7 +1222,7 @@ namespace App.Drawing
             this.ParsePassword(value1, value2, data);
             short address = 0x1f0;
             IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.Get(0x7c4));
-            WaitForSingleObject(semaphore, 0xffff);
+            WaitForSingleObject(semaphore, WaitTimeout);
             result = this.WriteBlock(data, address, 8, password, path, 0);
             ReleaseSemaphore(semaphore, 1, 0);
             CloseHandle(semaphore);
@@ -1238,7 +1238,7 @@ namespace App.Drawing
             this.ParsePassword(value1, value2, data);
             short address = 0x1f8;
             IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.Get(0x7c4));
-            WaitForSingleObject(semaphore, 0xffff);
+            WaitForSingleObject(semaphore, WaitTimeout);
             result = this.WriteBlock(data, address, 8, password, path, 0);
             ReleaseSemaphore(semaphore, 1, 0);
             CloseHandle(semaphore);
@@ -1269,12 +1269,12 @@ namespace App.Drawing
             byte[] data = new byte[length];
             RtlMoveMemory(data, text, length);
             int end = address + length;
-            if (end > 0x1ef)
+            if (end > MaxAddress)
             {
                 return -47;
             }
             IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.Get(0x7c4));
-            WaitForSingleObject(semaphore, 0xffff);
+            WaitForSingleObject(semaphore, WaitTimeout);
             int misalignment = address % chunk;
             int head = chunk - misalignment;
             if (head > length)
@@ -1356,12 +1356,12 @@ namespace App.Drawing
                 return status;
             }
             int end = address + length;
-            if (end > 0x1ef)
+            if (end > MaxAddress)
             {
                 return -47;
             }
             IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.Get(0x7c4));
-            WaitForSingleObject(semaphore, 0xffff);
+            WaitForSingleObject(semaphore, WaitTimeout);
             int index;
             for (index = 0; index < (length / chunk); index++)
             {
@@ -1401,7 +1401,7 @@ namespace App.Drawing
             byte[] key = new byte[0x10];
             this.HexToBytes(hex, ref key);
             IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.Get(0x7c4));
-            WaitForSingleObject(semaphore, 0xffff);
+            WaitForSingleObject(semaphore, WaitTimeout);
             result = this.SetKeyPart(key, 0, path, 8);
             if (result == 0)
             {
@@ -1416,7 +1416,7 @@ namespace App.Drawing
         {
             int result;
             IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.Get(0x7c4));
-            WaitForSingleObject(semaphore, 0xffff);
+            WaitForSingleObject(semaphore, WaitTimeout);
             result = this.TransformBlock(input, output, path, 0);
             ReleaseSemaphore(semaphore, 1, 0);
             CloseHandle(semaphore);
@@ -1437,7 +1437,7 @@ namespace App.Drawing
             RtlMoveMemory(source, text, byteCount);
             source.CopyTo(output, 0);
             IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.Get(0x7c4));
-            WaitForSingleObject(semaphore, 0xffff);
+            WaitForSingleObject(semaphore, WaitTimeout);
             for (int offset = 0; offset <= (size - 8); offset += 8)
             {
                 result = this.TransformBlock(source, output, path, offset);
@@ -1460,7 +1460,7 @@ namespace App.Drawing
         {
             int result;
             IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.Get(0x7c4));
-            WaitForSingleObject(semaphore, 0xffff);
+            WaitForSingleObject(semaphore, WaitTimeout);
             result = this.SetDeviceId(id, path);
             if (result == 0)
             {
@@ -1475,7 +1475,7 @@ namespace App.Drawing
         {
             int result;
             IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.Get(0x7c4));
-            WaitForSingleObject(semaphore, 0xffff);
+            WaitForSingleObject(semaphore, WaitTimeout);
             result = this.SetDeviceIdB(id, path);
             if (result == 0)
             {
@@ -1490,7 +1490,7 @@ namespace App.Drawing
         {
             int result;
             IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.Get(0x7c4));
-            WaitForSingleObject(semaphore, 0xffff);
+            WaitForSingleObject(semaphore, WaitTimeout);
             result = this.GetDeviceStatusCore(path);
             ReleaseSemaphore(semaphore, 1, 0);
             CloseHandle(semaphore);
@@ -1504,7 +1504,7 @@ namespace App.Drawing
             IntPtr handle = IntPtr.Zero;
             if (this.OpenDevice(ref handle, path) != 0)
             {
-                return -92;
+                return ErrorDeviceNotFound;
             }
             request[1] = 0x20;
             if (!this.SetFeatureReport(handle, request, 2))
@@ -1531,7 +1531,7 @@ namespace App.Drawing
             byte[] key = new byte[0x10];
             this.HexToBytes(hex, ref key);
             IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.Get(0x7c4));
-            WaitForSingleObject(semaphore, 0xffff);
+            WaitForSingleObject(semaphore, WaitTimeout);
             result = this.SetKeyPartB(key, 0, path, 8);
             if (result == 0)
             {
@@ -1546,7 +1546,7 @@ namespace App.Drawing
         {
             int result;
             IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.Get(0x7c4));
-            WaitForSingleObject(semaphore, 0xffff);
+            WaitForSingleObject(semaphore, WaitTimeout);
             result = this.TransformBlockB(input, output, path, 0);
             ReleaseSemaphore(semaphore, 1, 0);
             CloseHandle(semaphore);
@@ -1567,7 +1567,7 @@ namespace App.Drawing
             RtlMoveMemory(source, text, byteCount);
             source.CopyTo(output, 0);
             IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.Get(0x7c4));
-            WaitForSingleObject(semaphore, 0xffff);
+            WaitForSingleObject(semaphore, WaitTimeout);
             for (int offset = 0; offset <= (size - 8); offset += 8)
             {
                 result = this.TransformBlockB(source, output, path, offset);
@@ -1590,7 +1590,7 @@ namespace App.Drawing
         {
             int result;
             IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.Get(0x7c4));
-            WaitForSingleObject(semaphore, 0xffff);
+            WaitForSingleObject(semaphore, WaitTimeout);
             result = this.ReadShortB(ref value, path);
             ReleaseSemaphore(semaphore, 1, 0);
             CloseHandle(semaphore);
@@ -1604,7 +1604,7 @@ namespace App.Drawing
             IntPtr handle = IntPtr.Zero;
             if (this.OpenDevice(ref handle, path) != 0)
             {
-                return -92;
+                return ErrorDeviceNotFound;
             }
             request[1] = 12;
             for (int i = 2; i <= 9; i++)
@@ -1640,7 +1640,7 @@ namespace App.Drawing
             IntPtr handle = IntPtr.Zero;
             if (this.OpenDevice(ref handle, path) != 0)
             {
-                return -92;
+                return ErrorDeviceNotFound;
             }
             request[1] = 13;
             request[2] = part;
@@ -1673,7 +1673,7 @@ namespace App.Drawing
             IntPtr handle = IntPtr.Zero;
             if (this.OpenDevice(ref handle, path) != 0)
             {
-                return -92;
+                return ErrorDeviceNotFound;
             }
             request[1] = 5;
             if (!this.SetFeatureReport(handle, request, 1))
@@ -1762,7 +1762,7 @@ namespace App.Drawing
         {
             int result;
             IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.Get(0x7c4));
-            WaitForSingleObject(semaphore, 0xffff);
+            WaitForSingleObject(semaphore, WaitTimeout);
             result = this.SetFlagCore(flag, path);
             ReleaseSemaphore(semaphore, 1, 0);
             CloseHandle(semaphore);
@@ -1776,7 +1776,7 @@ namespace App.Drawing
             IntPtr handle = IntPtr.Zero;
             if (this.OpenDevice(ref handle, path) != 0)
             {
-                return -92;
+                return ErrorDeviceNotFound;
             }
             request[1] = 0x55;
             if (flag)
@@ -1809,7 +1809,7 @@ namespace App.Drawing
         {
             int result;
             IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.Get(0x7c4));
-            WaitForSingleObject(semaphore, 0xffff);
+            WaitForSingleObject(semaphore, WaitTimeout);
             result = this.GetFeatureStatusCore(path);
             ReleaseSemaphore(semaphore, 1, 0);
             CloseHandle(semaphore);
@@ -1823,7 +1823,7 @@ namespace App.Drawing
             IntPtr handle = IntPtr.Zero;
             if (this.OpenDevice(ref handle, path) != 0)
             {
-                return -92;
+                return ErrorDeviceNotFound;
             }
             request[1] = 0x56;
             if (!this.SetFeatureReport(handle, request, 3))
@@ -1867,7 +1867,7 @@ namespace App.Drawing
             IntPtr handle = IntPtr.Zero;
             if (this.OpenDevice(ref handle, path) != 0)
             {
-                return -92;
+                return ErrorDeviceNotFound;
             }
             int result = this.GetChunkSize(handle, ref size);
             CloseHandle(handle);
@@ -1881,7 +1881,7 @@ namespace App.Drawing
             IntPtr handle = IntPtr.Zero;
             if (this.OpenDevice(ref handle, path) != 0)
             {
-                return -92;
+                return ErrorDeviceNotFound;
             }
             request[1] = 50;
             for (int i = 0; i < 0x20; i++)
@@ -1907,7 +1907,7 @@ namespace App.Drawing
             CloseHandle(handle);
             if (response[0] != 0x20)
             {
-                return -50;
+                return ErrorInvalidData;
             }
             return 0;
         }
@@ -1920,7 +1920,7 @@ namespace App.Drawing
             response[0] = 0xfb;
             if (this.OpenDevice(ref handle, path) != 0)
             {
-                return -92;
+                return ErrorDeviceNotFound;
             }
             request[1] = 0x37;
             if (!this.SetFeatureReport(handle, request, 2))
@@ -1936,7 +1936,7 @@ namespace App.Drawing
             CloseHandle(handle);
             if (response[0] != 0x20)
             {
-                return -21;
+                return ErrorInvalidParameter;
             }
             for (int i = 0; i < 0x20; i++)
             {
@@ -1956,7 +1956,7 @@ namespace App.Drawing
             IntPtr handle = IntPtr.Zero;
             if (this.OpenDevice(ref handle, path) != 0)
             {
-                return -92;
+                return ErrorDeviceNotFound;
             }
             request[1] = 0x53;
             if (!this.SetFeatureReport(handle, request, 1))
@@ -1972,7 +1972,7 @@ namespace App.Drawing
             CloseHandle(handle);
             if (response[0] != 0x20)
             {
-                return -50;
+                return ErrorInvalidData;
             }
             for (int i = 0; i < 0x10; i++)
             {
@@ -1988,7 +1988,7 @@ namespace App.Drawing
             IntPtr handle = IntPtr.Zero;
             if (this.OpenDevice(ref handle, path) != 0)
             {
-                return -92;
+                return ErrorDeviceNotFound;
             }
             request[1] = 0x33;
             if (!this.SetFeatureReport(handle, request, 2))
@@ -2004,7 +2004,7 @@ namespace App.Drawing
             CloseHandle(handle);
             if (response[0] != 0x20)
             {
-                return -50;
+                return ErrorInvalidData;
             }
             for (int i = 0; i < 0x20; i++)
             {
@@ -2025,7 +2025,7 @@ namespace App.Drawing
             IntPtr handle = IntPtr.Zero;
             if (this.OpenDevice(ref handle, path) != 0)
             {
-                return -92;
+                return ErrorDeviceNotFound;
             }
             request[1] = 0x36;
             byte[] firstBytes = new byte[0x10];
@@ -2050,11 +2050,11 @@ namespace App.Drawing
             CloseHandle(handle);
             if (response[0] != 0x20)
             {
-                return -50;
+                return ErrorInvalidData;
             }
             if (response[1] != 0x20)
             {
-                return -24;
+                return ErrorInvalidState;
             }
             return 0;
         }
@@ -2066,7 +2066,7 @@ namespace App.Drawing
             IntPtr handle = IntPtr.Zero;
             if (this.OpenDevice(ref handle, path) != 0)
             {
-                return -92;
+                return ErrorDeviceNotFound;
             }
             request[1] = 52;
             request[2] = length;
@@ -2087,11 +2087,11 @@ namespace App.Drawing
             CloseHandle(handle);
             if (response[0] != 0x20)
             {
-                return -50;
+                return ErrorInvalidData;
             }
             if (response[1] == 0)
             {
-                return -22;
+                return ErrorBufferTooSmall;
             }
             for (int i = 0; i < (length + 0x61); i++)
             {
@@ -2107,7 +2107,7 @@ namespace App.Drawing
             IntPtr handle = IntPtr.Zero;
             if (this.OpenDevice(ref handle, path) != 0)
             {
-                return -92;
+                return ErrorDeviceNotFound;
             }
             request[1] = 0x35;
             byte[] pinBytes = new byte[0x10];
@@ -2134,15 +2134,15 @@ namespace App.Drawing
             CloseHandle(handle);
             if (response[2] != 0x20)
             {
-                return -24;
+                return ErrorInvalidState;
             }
             if (response[1] == 0)
             {
-                return -22;
+                return ErrorBufferTooSmall;
             }
             if (response[0] != 0x20)
             {
-                return -50;
+                return ErrorInvalidData;
             }
             for (int i = 0; i < (length - 0x61); i++)
             {
@@ -2158,7 +2158,7 @@ namespace App.Drawing
             IntPtr handle = IntPtr.Zero;
             if (this.OpenDevice(ref handle, path) != 0)
             {
-                return -92;
+                return ErrorDeviceNotFound;
             }
             request[1] = 0x51;
             byte[] pinBytes = new byte[0x10];
@@ -2184,11 +2184,11 @@ namespace App.Drawing
             CloseHandle(handle);
             if (response[1] != 0x20)
             {
-                return -24;
+                return ErrorInvalidState;
             }
             if (response[0] != 0x20)
             {
-                return -50;
+                return ErrorInvalidData;
             }
             for (int i = 0; i < 0x40; i++)
             {
@@ -2204,7 +2204,7 @@ namespace App.Drawing
             IntPtr handle = IntPtr.Zero;
             if (this.OpenDevice(ref handle, path) != 0)
             {
-                return -92;
+                return ErrorDeviceNotFound;
             }
             request[1] = 0x53;
             byte[] pinBytes = new byte[0x10];
@@ -2230,11 +2230,11 @@ namespace App.Drawing
             CloseHandle(handle);
             if (response[1] != 0x20)
             {
-                return -24;
+                return ErrorInvalidState;
             }
             if (response[0] != 0x20)
             {
-                return -50;
+                return ErrorInvalidData;
             }
             for (int i = 0; i < 0x40; i++)
             {
@@ -2250,7 +2250,7 @@ namespace App.Drawing
             IntPtr handle = IntPtr.Zero;
             if (this.OpenDevice(ref handle, path) != 0)
             {
-                return -92;
+                return ErrorDeviceNotFound;
             }
             request[1] = 82;
             for (int i = 0; i < 0x20; i++)
@@ -2275,7 +2275,7 @@ namespace App.Drawing
             verified = (response[1] != 0);
             if (response[0] != 0x20)
             {
-                return -50;
+                return ErrorInvalidData;
             }
             return 0;
         }
@@ -2301,7 +2301,7 @@ namespace App.Drawing
             byte[] firstBytes = new byte[0x20];
             byte[] rest = new byte[0x41];
             IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.Get(0x7c4));
-            WaitForSingleObject(semaphore, 0xffff);
+            WaitForSingleObject(semaphore, WaitTimeout);
             result = this.ReadKeyTripleCore(firstBytes, rest, path);
             ReleaseSemaphore(semaphore, 1, 0);
             CloseHandle(semaphore);
@@ -2328,7 +2328,7 @@ namespace App.Drawing
             this.HexToBytes(third, ref thirdBytes);
             RtlMoveMemory(textBytes, text, 80);
             IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.Get(0x7c4));
-            WaitForSingleObject(semaphore, 0xffff);
+            WaitForSingleObject(semaphore, WaitTimeout);
             result = this.WriteKeyTripleCore(firstBytes, secondBytes, thirdBytes, textBytes, path);
             ReleaseSemaphore(semaphore, 1, 0);
             CloseHandle(semaphore);
@@ -2342,7 +2342,7 @@ namespace App.Drawing
             byte[] secondBytes = new byte[0x20];
             byte[] textBytes = new byte[80];
             IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.Get(0x7c4));
-            WaitForSingleObject(semaphore, 0xffff);
+            WaitForSingleObject(semaphore, WaitTimeout);
             result = this.ReadKeyTripleBCore(firstBytes, secondBytes, textBytes, path);
             ReleaseSemaphore(semaphore, 1, 0);
             CloseHandle(semaphore);
@@ -2359,7 +2359,7 @@ namespace App.Drawing
             int result;
             byte[] data = new byte[0x10];
             IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.Get(0x7c4));
-            WaitForSingleObject(semaphore, 0xffff);
+            WaitForSingleObject(semaphore, WaitTimeout);
             result = this.ReadKeyBytesCore(data, path);
             ReleaseSemaphore(semaphore, 1, 0);
             CloseHandle(semaphore);
@@ -2375,7 +2375,7 @@ namespace App.Drawing
             byte[] chunk = new byte[0xe1];
             byte[] encrypted = new byte[0xe1];
             IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.Get(0x7c4));
-            WaitForSingleObject(semaphore, 0xffff);
+            WaitForSingleObject(semaphore, WaitTimeout);
             while (length > 0)
             {
                 int count;
@@ -2417,7 +2417,7 @@ namespace App.Drawing
             byte[] chunk = new byte[0xe1];
             byte[] decrypted = new byte[0xe1];
             IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.Get(0x7c4));
-            WaitForSingleObject(semaphore, 0xffff);
+            WaitForSingleObject(semaphore, WaitTimeout);
             while (length > 0)
             {
                 int count;
@@ -2464,7 +2464,7 @@ namespace App.Drawing
             byte[] input = new byte[remaining];
             RtlMoveMemory(input, text, remaining);
             IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.Get(0x7c4));
-            WaitForSingleObject(semaphore, 0xffff);
+            WaitForSingleObject(semaphore, WaitTimeout);
             while (remaining > 0)
             {
                 int count;
@@ -2512,7 +2512,7 @@ namespace App.Drawing
             byte[] output = new byte[total];
             this.HexToBytes(hex, ref input);
             IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.Get(0x7c4));
-            WaitForSingleObject(semaphore, 0xffff);
+            WaitForSingleObject(semaphore, WaitTimeout);
             while (remaining > 0)
             {
                 int count;
@@ -2553,7 +2553,7 @@ namespace App.Drawing
         {
             int result;
             IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.Get(0x7c4));
-            WaitForSingleObject(semaphore, 0xffff);
+            WaitForSingleObject(semaphore, WaitTimeout);
             result = this.WriteKeyPairDCore(first, second, path);
             ReleaseSemaphore(semaphore, 1, 0);
             CloseHandle(semaphore);
@@ -2567,7 +2567,7 @@ namespace App.Drawing
             IntPtr handle = IntPtr.Zero;
             if (this.OpenDevice(ref handle, path) != 0)
             {
-                return -92;
+                return ErrorDeviceNotFound;
             }
             request[1] = 7;
             for (int i = 2; i <= 9; i++)
@@ -2598,7 +2598,7 @@ namespace App.Drawing
             byte[] data = new byte[8];
             this.HexToBytes(hex, ref data);
             IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.Get(0x7c4));
-            WaitForSingleObject(semaphore, 0xffff);
+            WaitForSingleObject(semaphore, WaitTimeout);
             result = this.WriteDeviceBlockCore(data, path);
             ReleaseSemaphore(semaphore, 1, 0);
             CloseHandle(semaphore);
@@ -2612,7 +2612,7 @@ namespace App.Drawing
             IntPtr handle = IntPtr.Zero;
             if (this.OpenDevice(ref handle, path) != 0)
             {
-                return -92;
+                return ErrorDeviceNotFound;
             }
             request[1] = 15;
             if (!this.SetFeatureReport(handle, request, 1))
@@ -2638,7 +2638,7 @@ namespace App.Drawing
         {
             int result;
             IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.Get(0x7c4));
-            WaitForSingleObject(semaphore, 0xffff);
+            WaitForSingleObject(semaphore, WaitTimeout);
             result = this.ReadDeviceBytesCore(ref hex, path);
             ReleaseSemaphore(semaphore, 1, 0);
             CloseHandle(semaphore);
@@ -2669,7 +2669,7 @@ namespace App.Drawing
             }
             if (this.OpenDevice(ref handle, path) != 0)
             {
-                return -92;
+                return ErrorDeviceNotFound;
             }
             request[1] = 6;
             request[2] = 0;
@@ -2710,7 +2710,7 @@ namespace App.Drawing
             this.ParsePassword(value1, value2, data);
             short address = 0;
             IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.Get(0x7c4));
-            WaitForSingleObject(semaphore, 0xffff);
+            WaitForSingleObject(semaphore, WaitTimeout);
             result = this.WriteSmallBlock(data, address, 8, password, path);
             ReleaseSemaphore(semaphore, 1, 0);
             CloseHandle(semaphore);
@@ -2724,7 +2724,7 @@ namespace App.Drawing
             IntPtr handle = IntPtr.Zero;
             if (this.OpenDevice(ref handle, path) != 0)
             {
-                return -92;
+                return ErrorDeviceNotFound;
             }
             request[1] = 0x40;
             request[2] = 0;
@@ -2761,7 +2761,7 @@ namespace App.Drawing
             IntPtr handle = IntPtr.Zero;
             if (this.OpenDevice(ref handle, path) != 0)
             {
-                return -92;
+                return ErrorDeviceNotFound;
             }
             request[1] = 0x41;
             if (!this.SetFeatureReport(handle, request, 1))
@@ -2797,7 +2797,7 @@ namespace App.Drawing
                 value = 0xe5;
             }
             IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.Get(0x7c4));
-            WaitForSingleObject(semaphore, 0xffff);
+            WaitForSingleObject(semaphore, WaitTimeout);
             result = this.WriteSmallFlagCore(value, password, path);
             ReleaseSemaphore(semaphore, 1, 0);
             CloseHandle(semaphore);
@@ -2808,7 +2808,7 @@ namespace App.Drawing
         {
             int result;
             IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.Get(0x7c4));
-            WaitForSingleObject(semaphore, 0xffff);
+            WaitForSingleObject(semaphore, WaitTimeout);
             result = this.ReadSmallFlagCore(ref flag, path);
             ReleaseSemaphore(semaphore, 1, 0);
             CloseHandle(semaphore);
@@ -2829,7 +2829,7 @@ namespace App.Drawing
             IntPtr handle = IntPtr.Zero;
             if (this.OpenDevice(ref handle, path) != 0)
             {
-                return -92;
+                return ErrorDeviceNotFound;
             }
             if (requestLength > 0 && !this.SetFeatureReport(handle, request, requestLength))
             {
@@ -2880,7 +2880,7 @@ namespace App.Drawing
             {
                 chunkSize = 0xfc;
             }
-            WaitForSingleObject(semaphore, 0xffff);
+            WaitForSingleObject(semaphore, WaitTimeout);
             int result = this.BeginLargeBlock(flag, path);
             if (result == 0)
             {
@@ -2914,7 +2914,7 @@ namespace App.Drawing
             }
             catch (IOException)
             {
-                return -8017;
+                return ErrorOpenFile;
             }
             try
             {
@@ -2923,7 +2923,7 @@ namespace App.Drawing
             catch (IOException)
             {
                 reader.Close();
-                return -8026;
+                return ErrorReadFile;
             }
             reader.Close();
             int result = this.WriteLargeBlock(flag, buffer, (int)info.Length, path);
@@ -2968,10 +2968,10 @@ namespace App.Drawing
             int length = text.Length + 1;
             if (length > 0x19)
             {
-                return -79;
+                return ErrorStringTooLong;
             }
             IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.Get(0x7c4));
-            WaitForSingleObject(semaphore, 0xffff);
+            WaitForSingleObject(semaphore, WaitTimeout);
             result = this.SendStringCore(text, length, path);
             ReleaseSemaphore(semaphore, 1, 0);
             CloseHandle(semaphore);
@@ -3001,7 +3001,7 @@ namespace App.Drawing
                 return ErrorKeyTooLong;
             }
             IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.Get(0x7c4));
-            WaitForSingleObject(semaphore, 0xffff);
+            WaitForSingleObject(semaphore, WaitTimeout);
             result = this.ExecuteByteCommandCore(firstBytes, firstBytes.Length, secondBytes, secondBytes.Length, ref output, path);
             ReleaseSemaphore(semaphore, 1, 0);
             CloseHandle(semaphore);
@@ -3025,7 +3025,7 @@ namespace App.Drawing
                 return ErrorKeyTooLong;
             }
             IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.Get(0x7c4));
-            WaitForSingleObject(semaphore, 0xffff);
+            WaitForSingleObject(semaphore, WaitTimeout);
             result = this.SendPairCore(hex, path);
             ReleaseSemaphore(semaphore, 1, 0);
             CloseHandle(semaphore);
@@ -3058,7 +3058,7 @@ namespace App.Drawing
         {
             int result = 0;
             IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.Get(0x7c4));
-            WaitForSingleObject(semaphore, 0xffff);
+            WaitForSingleObject(semaphore, WaitTimeout);
             for (int offset = 0; offset < length; offset += 0xf9)
             {
                 int count = length - offset;
@@ -3096,7 +3096,7 @@ namespace App.Drawing
         {
             int result = 0;
             IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.Get(0x7c4));
-            WaitForSingleObject(semaphore, 0xffff);
+            WaitForSingleObject(semaphore, WaitTimeout);
             for (int offset = 0; offset < length; offset += 0xf9)
             {
                 int count = length - offset;
@@ -3140,7 +3140,7 @@ namespace App.Drawing
             byte lastLength = 0;
             int offset = 0;
             IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.Get(0x7c4));
-            WaitForSingleObject(semaphore, 0xffff);
+            WaitForSingleObject(semaphore, WaitTimeout);
             while (lastLength == 0)
             {
                 result = this.ReadPacket(data, offset, ref lastLength, path);
@@ -3169,7 +3169,7 @@ namespace App.Drawing
         {
             int result = 0;
             IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.Get(0x7c4));
-            WaitForSingleObject(semaphore, 0xffff);
+            WaitForSingleObject(semaphore, WaitTimeout);
             for (int offset = 0; offset < length; offset += 0xfb)
             {
                 int count = length - offset;
@@ -3228,7 +3228,7 @@ namespace App.Drawing
             this.PadName(name1, ref padded1);
             this.PadName(name2, ref padded2);
             IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.Get(0x7c4));
-            WaitForSingleObject(semaphore, 0xffff);
+            WaitForSingleObject(semaphore, WaitTimeout);
             for (uint offset = 0; offset < length; offset += 0xe8)
             {
                 uint count = length - offset;
@@ -3270,7 +3270,7 @@ namespace App.Drawing
             this.PadName(name1, ref padded1);
             this.PadName(name2, ref padded2);
             IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.Get(0x7c4));
-            WaitForSingleObject(semaphore, 0xffff);
+            WaitForSingleObject(semaphore, WaitTimeout);
             for (uint offset = 0; offset < length; offset += 0xe8)
             {
                 uint count = length - offset;
@@ -3326,7 +3326,7 @@ namespace App.Drawing
             this.PadName(name3, ref padded3);
             this.PadName(name4, ref padded4);
             IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.Get(0x7c4));
-            WaitForSingleObject(semaphore, 0xffff);
+            WaitForSingleObject(semaphore, WaitTimeout);
             result = this.SendNamedBlock(secure, padded1, padded2, padded3, padded4, path);
             ReleaseSemaphore(semaphore, 1, 0);
             CloseHandle(semaphore);
@@ -3356,7 +3356,7 @@ namespace App.Drawing
         {
             int result;
             IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.Get(0x7c4));
-            WaitForSingleObject(semaphore, 0xffff);
+            WaitForSingleObject(semaphore, WaitTimeout);
             result = this.ReadDeviceCountCore(ref count, path);
             ReleaseSemaphore(semaphore, 1, 0);
             CloseHandle(semaphore);
@@ -3393,7 +3393,7 @@ namespace App.Drawing
                 Array.Copy(input, 0, request, 2, inputLength);
             }
             IntPtr semaphore = CreateSemaphore(0, 1, 1, Config.StringTable.Get(0x7c4));
-            WaitForSingleObject(semaphore, 0xffff);
+            WaitForSingleObject(semaphore, WaitTimeout);
             result = this.Transfer(request, inputLength + 1, response, outputLength + 2, path);
             ReleaseSemaphore(semaphore, 1, 0);
             CloseHandle(semaphore);
@@ -3455,7 +3455,7 @@ namespace App.Drawing
             }
             if ((text.Length + 1) >= 200)
             {
-                return -8035;
+                return ErrorTextTooLong;
             }
             ByteSerializer.WriteString(request, 1, text, ByteSerializer.NoLimit);
             int result = this.SendCommand(0x7a, request, 1 + text.Length + 1, response, 1, path);
